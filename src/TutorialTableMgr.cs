@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using ElsarixFramework;
+
+/// <summary>
+/// The tutorials: each is a quest, played step by step.
+/// </summary>
+public class TutorialTableMgr : MonoSingleton<TutorialTableMgr>, ILoadData
+{
+    private List<TutorialInfo> m_TutorialList = new List<TutorialInfo>();
+
+    #region ILoadData_Function
+    public void LoadData()
+    {
+        MonoSingleton<LoadDataMgr>.instance.AddToILoadDataList(DataGID.GameDataGID.Tutorial, this);
+        MonoSingleton<LoadDataMgr>.instance.LoadSheet<TutorialCSV>(DataGID.GameDataGID.Tutorial, delegate (TutorialCSV[] infos)
+        {
+            m_TutorialList = new List<TutorialInfo>();
+            foreach (TutorialCSV kv in infos)
+            {
+                m_TutorialList.Add(new TutorialInfo(kv));
+            }
+        });
+    }
+
+    public void BeforehandTranslate()
+    { }
+
+    public void SetInCludeData()
+    { }
+
+    public void SetGameEvent(CustomNetwork.GameEventInfo info)
+    { }
+    #endregion
+
+    /// <summary>
+    /// Null past the tutorial's last step.
+    /// </summary>
+    public TutorialInfo GetTutorialInfo(int questId, int step)
+    {
+        return m_TutorialList.Find(info => info.QuestId == questId && info.Step == step);
+    }
+
+    /// <summary>
+    /// The first tutorial, in sheet order, whose quest the player has not cleared; 0 when all are.
+    /// </summary>
+    public int GetInProgressTutorialId()
+    {
+        TutorialInfo info = m_TutorialList.Find(item => !MonoSingleton<PlayerData>.instance.IsClearQuest(item.QuestId));
+        return info == null ? 0 : info.QuestId;
+    }
+
+    public enum ActionType
+    {
+        None = 0,
+        ClickScreen,
+        WaitForSeconds,
+        WaitForListenerEvent,
+        GoToInGameTutorial,
+    }
+
+    public enum PauseType
+    {
+        None = 0,
+        Pause,
+        UnPause,
+    }
+
+    /// <summary>
+    /// The listener events a step can wait for.
+    /// </summary>
+    public static class eWaitingListenerEvent
+    {
+        public const string InGameObjectEvent = "InGameObjectEvent";
+        public const string DropInBattlePortal = "DropInBattlePortal";
+        public const string KillMonster = "KillMonster";
+        public const string DropInChasePortal = "DropInChasePortal";
+        public const string InGameInputEvent = "InGameInputEvent";
+        public const string OutCameTutorialStart = "OutCameTutorialStart";
+        public const string TutorialBtnClick = "TutorialBtnClick";
+        public const string CharacterSkillLevelUp = "CharacterSkillLevelUp";
+        public const string TutorialGachaBtnClick = "TutorialGachaBtnClick";
+        public const string OutGameShopOpenClick = "OutGameShopOpenClick";
+        public const string GuideQuestOpen = "GuideQuestOpen";
+    }
+}
