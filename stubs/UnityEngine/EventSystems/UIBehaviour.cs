@@ -1,0 +1,19 @@
+// Stands in for the Unity engine: the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+	/// <summary>
+	/// A UI component. Objects that hold one get a RectTransform.
+	/// </summary>
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		public virtual bool IsActive()
+		{
+			return isActiveAndEnabled;
+		}
+
+		public bool IsDestroyed()
+		{
+			return this == null;
+		}
+	}
+}

@@ -1,0 +1,82 @@
+// Stands in for the Unity engine: scenes. Scene files are not written; the host builds a scene's objects on sceneLoaded.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode
+	{
+		Single,
+		Additive,
+	}
+
+	public struct Scene
+	{
+		public string name { get; internal set; }
+		public int buildIndex { get; internal set; }
+		public bool isLoaded { get { return name != null; } }
+		public bool IsValid() { return name != null; }
+	}
+
+	/// <summary>
+	/// LoadScene takes effect at the end of the frame: a Single load destroys the objects not
+	/// kept by DontDestroyOnLoad, then sceneLoaded is raised so that the host builds the scene.
+	/// </summary>
+	public static class SceneManager
+	{
+		static Scene s_active = new Scene { name = "Main" };
+		static Scene? s_pending;
+		static LoadSceneMode s_pendingMode;
+
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+		public static Scene GetActiveScene()
+		{
+			return s_active;
+		}
+
+		public static void LoadScene(string sceneName)
+		{
+			LoadScene(sceneName, LoadSceneMode.Single);
+		}
+
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			s_pending = new Scene { name = sceneName, buildIndex = -1 };
+			s_pendingMode = mode;
+		}
+
+		public static void LoadScene(int sceneBuildIndex)
+		{
+			LoadScene(sceneBuildIndex.ToString(), LoadSceneMode.Single);
+		}
+
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			LoadScene(sceneName);
+			return new AsyncOperation();
+		}
+
+		internal static void EndFrame()
+		{
+			if (s_pending == null)
+				return;
+			Scene scene = s_pending.Value;
+			LoadSceneMode mode = s_pendingMode;
+			s_pending = null;
+			if (mode == LoadSceneMode.Single)
+			{
+				EngineLoop.UnloadScene();
+				s_active = scene;
+				Time.LevelLoaded();
+			}
+			sceneLoaded?.Invoke(scene, mode);
+		}
+
+		internal static void Reset()
+		{
+			s_active = new Scene { name = "Main" };
+			s_pending = null;
+		}
+	}
+}
