@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to GetBuddyList and GetEvolveCompleteBuddy.
+    /// </summary>
+    public class BuddyList : CommonPacket
+    {
+        public Buddyinfo[] buddyList;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to BuyShopItem: the consumables.
+    /// </summary>
+    public class BuyShopInfo : CommonPacket
+    {
+        public ConsumableItemInfo[] consumableItemList;
+    }
+}

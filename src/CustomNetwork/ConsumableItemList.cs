@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// The owned consumables.
+    /// </summary>
+    public class ConsumableItemList : CommonPacket
+    {
+        public ConsumableItemInfo[] consumableItemList;
+    }
+}

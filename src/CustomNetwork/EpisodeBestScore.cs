@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to GetMyEpisodeBestScore.
+    /// </summary>
+    public class EpisodeBestScore : CommonPacket
+    {
+        public EpisodeBestScoreInfo[] myepisodebestscore;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// An event that changes a design table, by its sheet id.
+    /// </summary>
+    public class GameEventInfo
+    {
+        public int DocsId;
+    }
+}

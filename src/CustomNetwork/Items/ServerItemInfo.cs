@@ -1,0 +1,17 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// An owned character or treasure: uid, item id, count, enhance level, evolved (1), equipped
+    /// slot (0 for none) and skill levels as "abilityId:level,...".
+    /// </summary>
+    public class ServerItemInfo
+    {
+        public long u;
+        public int i;
+        public int n;
+        public int l;
+        public int e;
+        public int s;
+        public string sk;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// The owned materials.
+    /// </summary>
+    public class MaterialList : CommonPacket
+    {
+        public MaterialInfo[] materiallist;
+    }
+}

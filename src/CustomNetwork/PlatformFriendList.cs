@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// The game friends who are platform friends too.
+    /// </summary>
+    public class PlatformFriendList : CommonPacket
+    {
+        public FriendInfo[] platformfriendlist;
+    }
+}

@@ -1,0 +1,9 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to UserSecession.
+    /// </summary>
+    public class PlayerDelayQueue : CommonPacket
+    {
+    }
+}

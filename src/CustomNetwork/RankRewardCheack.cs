@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to GetRankRewardCheck: the four ranking-reward flags.
+    /// </summary>
+    public class RankRewardCheack : CommonPacket
+    {
+        public RankReward rankreward;
+    }
+}

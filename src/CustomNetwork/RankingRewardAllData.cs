@@ -1,0 +1,9 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to GetMyRankingRewardAll: the previous rankings' rewards.
+    /// </summary>
+    public class RankingRewardAllData : CommonPacket
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to SetReceiveObneNixMsg: 1 when messages are received.
+    /// </summary>
+    public class ToReceiveObneNixMagInfo : CommonPacket
+    {
+        public int allowtoreceivekakaomsg;
+    }
+}
