@@ -119,6 +119,7 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Resources.Reset();
 			SceneManagement.SceneManager.Reset();
+			Physics.Reset();
 		}
 
 		static void Call(MonoBehaviour[] snapshot, string message)

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: a UI label; plain data.
 using System;
 
-namespace UnityEngine.UI
+namespace UnityEngine
 {
 	public enum TextAnchor
 	{
@@ -22,7 +22,10 @@ namespace UnityEngine.UI
 	{
 		Truncate, Overflow,
 	}
+}
 
+namespace UnityEngine.UI
+{
 	/// <summary>
 	/// A label: the text and how it would be laid out. Its preferred size is estimated from
 	/// the text's length and the font size.
