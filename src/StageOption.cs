@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using ElsarixFramework;
-using ZenvoMex.HttpNetwork;
+using ZenvoMex = TangentFramework;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
