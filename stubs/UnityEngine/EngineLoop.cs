@@ -19,6 +19,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
+		static readonly List<Action> s_later = new List<Action>();
 
 		/// <summary>
 		/// Exceptions thrown by scripts during messages, coroutines and invokes (logged, and kept
@@ -41,6 +42,7 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.Advance(FrameSeconds);
+			RunLater();
 			Physics.Step();
 
 			MonoBehaviour[] snapshot = s_behaviours.ToArray();
@@ -120,6 +122,10 @@ namespace UnityEngine
 			Resources.Reset();
 			SceneManagement.SceneManager.Reset();
 			Physics.Reset();
+			Purchasing.UnityPurchasing.Reset();
+			AndroidJavaObject.Calls.Clear();
+			Handheld.PlayedMovies.Clear();
+			s_later.Clear();
 		}
 
 		static void Call(MonoBehaviour[] snapshot, string message)
@@ -127,6 +133,31 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in snapshot)
 				if (mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
 					Messages.Send(mb, message, null);
+		}
+
+		/// <summary>
+		/// A device or service answers on the next frame.
+		/// </summary>
+		internal static void Later(Action callback)
+		{
+			s_later.Add(callback);
+		}
+
+		static void RunLater()
+		{
+			Action[] due = s_later.ToArray();
+			s_later.Clear();
+			foreach (Action a in due)
+			{
+				try
+				{
+					a();
+				}
+				catch (Exception e)
+				{
+					Report(e, null);
+				}
+			}
 		}
 
 		internal static void Report(Exception e, Object context)

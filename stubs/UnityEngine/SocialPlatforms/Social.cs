@@ -1,0 +1,63 @@
+// Stands in for the Unity engine: the platform's social service (sign-in, scores, achievements); nobody is signed in.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IUserProfile
+	{
+		string userName { get; }
+		string id { get; }
+	}
+
+	public interface ILocalUser : IUserProfile
+	{
+		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
+	}
+
+	/// <summary>
+	/// The local player: a guest who never signs in.
+	/// </summary>
+	internal sealed class GuestUser : ILocalUser
+	{
+		public string userName { get { return string.Empty; } }
+		public string id { get { return string.Empty; } }
+		public bool authenticated { get { return false; } }
+
+		public void Authenticate(Action<bool> callback)
+		{
+			callback?.Invoke(false);
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// The social service: sign-in fails, so scores and progress are not reported.
+	/// </summary>
+	public static class Social
+	{
+		static readonly SocialPlatforms.ILocalUser s_localUser = new SocialPlatforms.GuestUser();
+
+		public static SocialPlatforms.ILocalUser localUser { get { return s_localUser; } }
+
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			callback?.Invoke(false);
+		}
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			callback?.Invoke(false);
+		}
+
+		public static void ShowAchievementsUI()
+		{
+		}
+
+		public static void ShowLeaderboardUI()
+		{
+		}
+	}
+}

@@ -1,0 +1,81 @@
+// Stands in for the Unity engine: the transport under WWW and UnityWebRequest, reading file and http(s) addresses for real.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// One request, run in the background: file:// (or a plain path) is read from disk, http and
+	/// https go over the network. Done, Status, Bytes, Headers and Error are read once Done.
+	/// </summary>
+	internal sealed class WebFetch
+	{
+		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+		volatile bool m_done;
+		internal bool Done { get { return m_done; } }
+		internal long Status { get; private set; }
+		internal byte[] Bytes { get; private set; } = new byte[0];
+		internal Dictionary<string, string> Headers { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		internal string Error { get; private set; }
+
+		internal WebFetch(string url, string method, byte[] body, IDictionary<string, string> headers)
+		{
+			Task.Run(() => Run(url, method, body, headers));
+		}
+
+		async Task Run(string url, string method, byte[] body, IDictionary<string, string> headers)
+		{
+			try
+			{
+				Uri uri;
+				if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || uri.IsFile)
+				{
+					string path = uri != null && uri.IsFile ? uri.LocalPath : url;
+					if (File.Exists(path))
+					{
+						Bytes = File.ReadAllBytes(path);
+						Status = 200;
+					}
+					else
+					{
+						Status = 404;
+						Error = "Cannot open " + path;
+					}
+					return;
+				}
+				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), uri))
+				{
+					if (body != null)
+						request.Content = new ByteArrayContent(body);
+					if (headers != null)
+						foreach (KeyValuePair<string, string> h in headers)
+							if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+								request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					using (HttpResponseMessage response = await s_client.SendAsync(request))
+					{
+						Status = (long)response.StatusCode;
+						Bytes = await response.Content.ReadAsByteArrayAsync();
+						foreach (var h in response.Headers)
+							Headers[h.Key] = string.Join(",", h.Value);
+						foreach (var h in response.Content.Headers)
+							Headers[h.Key] = string.Join(",", h.Value);
+						if (!response.IsSuccessStatusCode)
+							Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				Error = e.InnerException?.Message ?? e.Message;
+			}
+			finally
+			{
+				m_done = true;
+			}
+		}
+	}
+}
