@@ -9,14 +9,16 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// One request, run in the background: file:// (or a plain path) is read from disk, http and
-	/// https go over the network. Done, Status, Bytes, Headers and Error are read once Done.
+	/// https go over the network. Status, Bytes, Headers and Error are read once Done. Polling
+	/// Done waits up to a millisecond, so that the fixed-step frame loop, which runs faster than
+	/// real time, gives the request real time to finish.
 	/// </summary>
 	internal sealed class WebFetch
 	{
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		volatile bool m_done;
-		internal bool Done { get { return m_done; } }
+		readonly Task m_task;
+		internal bool Done { get { return m_task.Wait(1); } }
 		internal long Status { get; private set; }
 		internal byte[] Bytes { get; private set; } = new byte[0];
 		internal Dictionary<string, string> Headers { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -24,7 +26,7 @@ namespace UnityEngine
 
 		internal WebFetch(string url, string method, byte[] body, IDictionary<string, string> headers)
 		{
-			Task.Run(() => Run(url, method, body, headers));
+			m_task = Task.Run(() => Run(url, method, body, headers));
 		}
 
 		async Task Run(string url, string method, byte[] body, IDictionary<string, string> headers)
@@ -71,10 +73,6 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Error = e.InnerException?.Message ?? e.Message;
-			}
-			finally
-			{
-				m_done = true;
 			}
 		}
 	}
