@@ -2,7 +2,8 @@ namespace CustomNetwork
 {
     /// <summary>
     /// An owned character or treasure: uid, item id, count, enhance level, evolved (1), equipped
-    /// slot (0 for none) and skill levels as "abilityId:level,...".
+    /// slot (0 for none), a character's class and limit breaks, and skill levels as
+    /// "abilityId:level,...".
     /// </summary>
     public class ServerItemInfo
     {
@@ -12,6 +13,8 @@ namespace CustomNetwork
         public int l;
         public int e;
         public int s;
+        public int g;
+        public int b;
         public string sk;
     }
 }
