@@ -208,8 +208,25 @@ public partial class GameServer
             quest["r"] = 1;
             return Quests(QuestReward(Int(r, "questid")));
         };
-        m_Handlers["UpdateEventQuest"] = r => Reply();
-        m_Handlers["CompleteEventQuest"] = r => Reply();
+        m_Handlers["UpdateEventQuest"] = r =>
+        {
+            foreach (JsonData update in r["quests"] ?? Array())
+            {
+                JsonData quest = EventQuest(Long(update, "EventUID"));
+                if (quest != null)
+                    quest["v"] = update["Value"];
+            }
+            return Reply();
+        };
+        m_Handlers["CompleteEventQuest"] = r =>
+        {
+            JsonData quest = EventQuest(long.Parse((string)r["eventuid"]));
+            if (quest == null || (int)quest["r"] == 1)
+                return Error(ERROR_NOT_FOUND);
+            quest["r"] = 1;
+            QuestReward((int)quest["q"]);
+            return Reply();
+        };
         #endregion
 
         #region Mail
@@ -233,7 +250,7 @@ public partial class GameServer
             P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", "", "n", (string)P["nickname"], "i", Int(r, "itemid").ToString(), "c", Int(r, "value").ToString(), "l", DateTime.Now.AddDays(30).ToString("s")));
             return Reply();
         };
-        m_Handlers["setMailPlatformID"] = r => Reply();
+        m_Handlers["setMailPlatformID"] = r => Keep("mailplatformid", r["mainplatformid"]);
         #endregion
 
         #region Friends
@@ -255,13 +272,13 @@ public partial class GameServer
         m_Handlers["GetRecommendFriend"] = r => Recommended();
         m_Handlers["SendSocialPoint"] = r => Friends();
         m_Handlers["InviteFriend"] = r => { P["allinvitefriends"].Add((string)r["platformid"]); return Friends(); };
-        m_Handlers["SendplatformFriends"] = r => Reply();
+        m_Handlers["SendplatformFriends"] = r => Keep("platformfriends", r["platformids"]);
         m_Handlers["SendObneNixGameMessage"] = r =>
         {
-            P["totalsendcount"] = (P.ContainsKey("totalsendcount") ? (int)P["totalsendcount"] : 0) + ((string)r["platformids"]).Split(',').Length;
+            P["totalsendcount"] = (int)P["totalsendcount"] + ((string)r["platformids"]).Split(',').Length;
             return Reply("totalsendcount", P["totalsendcount"], "rankingreward", P["rankingreward"]);
         };
-        m_Handlers["SetReceiveObneNixMsg"] = r => Reply("allowtoreceivekakaomsg", r["isallowtoreceive"]);
+        m_Handlers["SetReceiveObneNixMsg"] = r => Keep("allowtoreceivekakaomsg", r["isallowtoreceive"], "allowtoreceivekakaomsg", r["isallowtoreceive"]);
         #endregion
 
         #region Shops
@@ -307,22 +324,33 @@ public partial class GameServer
         };
         m_Handlers["GetRankRewardCheck"] = r => Reply("rankreward", P["rankreward"]);
         m_Handlers["GetMyRankingRewardAll"] = r => Reply();
-        m_Handlers["SendRankingRewardAll"] = r => Reply();
-        m_Handlers["RankingReward"] = r => Reply("rankingreward", P["rankingreward"]);
+        m_Handlers["SendRankingRewardAll"] = r =>
+        {
+            foreach (string key in new[] { "tw", "fw", "td", "fd" })
+                P["rankreward"][key] = "Y";
+            return Reply();
+        };
+        m_Handlers["RankingReward"] = r =>
+        {
+            if (!P["rankreward"].ContainsKey((string)r["rewardtype"]) || (string)P["rankreward"][(string)r["rewardtype"]] == "Y")
+                return Error(ERROR_NOT_FOUND);
+            P["rankreward"][(string)r["rewardtype"]] = "Y";
+            return Reply("rankingreward", P["rankingreward"]);
+        };
         m_Handlers["GetOlympicList"] = r => Reply("rank", Array(), "mvp", Array(), "time_d", SecondsToMidnight(), "time_w", SecondsToMidnight());
         #endregion
 
         #region Player
         m_Handlers["SetPushID"] = r => { P["pushid"] = r["pushid"]; return Reply("pushid", P["pushid"]); };
-        m_Handlers["SetEventPush"] = r => Reply();
+        m_Handlers["SetEventPush"] = r => Keep("eventpush", r["onoff"]);
         m_Handlers["SetNickName"] = r =>
         {
             P["nickname"] = r["nickname"];
             P["numchangenickname"] = (int)P["numchangenickname"] + 1;
             return Reply("nickname", P["nickname"], "numchangenickname", P["numchangenickname"]);
         };
-        m_Handlers["AgeChange"] = r => Reply();
-        m_Handlers["UserSecession"] = r => Reply();
+        m_Handlers["AgeChange"] = r => Keep("age", r["age"]);
+        m_Handlers["UserSecession"] = r => Keep("secession", r["issecession"]);
         m_Handlers["UpdateUserData"] = r =>
         {
             P["ci"] = Long(r, "coin");

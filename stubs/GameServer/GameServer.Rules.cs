@@ -49,6 +49,24 @@ public partial class GameServer
         }
     }
 
+    /// <summary>
+    /// Stores a setting the request sends, and answers with the given fields.
+    /// </summary>
+    JsonData Keep(string field, JsonData value, params object[] fields)
+    {
+        P[field] = value;
+        return Reply(fields);
+    }
+
+    /// <summary>
+    /// The progress of the event quest that an event offer (by its uid) is tied to.
+    /// </summary>
+    JsonData EventQuest(long eventUid)
+    {
+        JsonData offer = Find(P["questEventInfo"], "UID", eventUid);
+        return offer == null ? null : Find(P["eventquestlist"], "q", (int)offer["QuestId"]);
+    }
+
     JsonData Characters()
     {
         return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"]);
@@ -215,17 +233,21 @@ public partial class GameServer
 
     #region Shops
     /// <summary>
-    /// Takes the price of count of an item, in the currency the price type names (or the item's
-    /// own one when priceType is -1), as the item table gives it.
+    /// Takes the price of count of an item as the item table gives it: in the currency the price
+    /// type names, or, for price type -1 and for pieces (sent as the coin type), Price of the
+    /// item's PriceItemId.
     /// </summary>
     bool PayItem(int itemId, int priceType, int count)
     {
         JsonData item = Row("Item", "ItemId", itemId);
         if (item == null)
             return false;
-        if (Int(item, "PriceItemId") > 0 && priceType <= 0)
-            return Take("materiallist", Int(item, "PriceItemId"), Int(item, "Price") * count);
-        string currency = priceType < 0 ? Currency(Int(item, "PriceType")) : Currency(priceType);
+        if (priceType < 0 || (priceType == 0 && Int(item, "PriceItemId") > 0))
+        {
+            string kind = ItemKind(Int(item, "PriceItemId"));
+            return kind.EndsWith("ist") ? Take(kind, Int(item, "PriceItemId"), Int(item, "Price") * count) : Pay(kind, (long)Int(item, "Price") * count);
+        }
+        string currency = Currency(priceType);
         return Pay(currency, (long)(currency == "cs" ? Int(item, "CashPrices") : Int(item, "CoinPrices")) * count);
     }
 
@@ -326,7 +348,7 @@ public partial class GameServer
     {
         foreach (JsonData row in Sheet("Config"))
         {
-            if ((string)row["Name"] == name)
+            if ((string)row["Key"] == name)
                 return Int(row, "Value");
         }
         return 0;
@@ -339,7 +361,7 @@ public partial class GameServer
     string Currency(int priceType)
     {
         string kind = ItemKind(priceType + 1);
-        return kind.EndsWith("list") || kind.EndsWith("List") ? "ci" : kind;
+        return kind.EndsWith("ist") ? "ci" : kind;
     }
 
     /// <summary>
@@ -352,12 +374,13 @@ public partial class GameServer
         {
             case "Coin": return "ci";
             case "Cash": return "cs";
-            case "SocialPoint": return "sp";
             case "Stamina": return "st";
+            case "Medal": return "rankingreward";
             case "Character": return "characterlist";
             case "Treasure": return "treasurelist";
             case "Buddy": return "buddyList";
-            case "ConsumableItem": return "consumableItemList";
+            case "ConsumableItem":
+            case "ExpPotion": return "consumableItemList";
             default: return "materiallist";
         }
     }
