@@ -1,83 +1,96 @@
-// Stand-in for UnityEngine.WWW: a real HTTP request that runs in the background; isDone is polled.
+// Stands in for the Unity engine: the WWW download, reading file and http(s) addresses for real in the background.
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Threading.Tasks;
+using System.Text;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// Fetches url, or posts postData to it, on a background task. text, bytes and error are set
-	/// once isDone; error is set for a failed connection or a reply that is not a success. The
-	/// texture of an image reply is a blank placeholder. Polling isDone waits up to a millisecond
-	/// for the reply, so that the fixed-step frame loop, which runs faster than real time, gives
-	/// the request real time to finish.
+	/// A download started at construction; yield it, or poll isDone.
 	/// </summary>
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		private static readonly HttpClient s_Client = new HttpClient();
-		private readonly Task m_Task;
-
-		public string text { get; private set; }
-		public byte[] bytes { get; private set; }
-		public string error { get; private set; }
-
-		public bool isDone
-		{
-			get { return m_Task.Wait(1); }
-		}
-
-		public Texture2D texture
-		{
-			get { return string.IsNullOrEmpty(error) ? new Texture2D() : null; }
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !isDone; }
-		}
+		readonly WebFetch m_fetch;
+		Texture2D m_texture;
 
 		public WWW(string url) : this(url, null, null)
 		{
 		}
 
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
 		{
-			HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-			if (postData != null)
-			{
-				request.Content = new ByteArrayContent(postData);
-				foreach (KeyValuePair<string, string> header in headers ?? new Dictionary<string, string>())
-					request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-			}
-			m_Task = Send(request);
 		}
 
-		private async Task Send(HttpRequestMessage request)
+		public WWW(string url, byte[] postData) : this(url, postData, null)
 		{
-			try
+		}
+
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			m_fetch = new WebFetch(url, postData == null ? "GET" : "POST", postData, headers);
+		}
+
+		public string url { get; private set; }
+		public bool isDone { get { return m_fetch.Done; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public override bool keepWaiting { get { return !isDone; } }
+		public string error { get { return isDone ? m_fetch.Error : null; } }
+		public byte[] bytes { get { return isDone ? m_fetch.Bytes : new byte[0]; } }
+		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		public Dictionary<string, string> responseHeaders { get { return m_fetch.Headers; } }
+
+		/// <summary>
+		/// The downloaded image as a texture (its size read from a PNG header).
+		/// </summary>
+		public Texture2D texture
+		{
+			get
 			{
-				using (HttpResponseMessage response = await s_Client.SendAsync(request))
+				if (m_texture == null)
 				{
-					bytes = await response.Content.ReadAsByteArrayAsync();
-					text = System.Text.Encoding.UTF8.GetString(bytes);
-					if (!response.IsSuccessStatusCode)
-						error = (int)response.StatusCode + " " + response.ReasonPhrase;
+					m_texture = new Texture2D(2, 2) { name = url };
+					m_texture.LoadImage(bytes);
 				}
-			}
-			catch (Exception e)
-			{
-				error = e.Message;
+				return m_texture;
 			}
 		}
 
 		public static string EscapeURL(string s)
 		{
-			return Uri.EscapeDataString(s);
+			return Uri.EscapeDataString(s).Replace("%20", "+");
+		}
+
+		public static string UnEscapeURL(string s)
+		{
+			return Uri.UnescapeDataString(s.Replace("+", " "));
 		}
 
 		public void Dispose()
 		{
+		}
+	}
+
+	/// <summary>
+	/// Form fields sent url-encoded.
+	/// </summary>
+	public class WWWForm
+	{
+		readonly StringBuilder m_data = new StringBuilder();
+
+		public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
+		public byte[] data { get { return Encoding.UTF8.GetBytes(m_data.ToString()); } }
+
+		public void AddField(string fieldName, string value)
+		{
+			if (m_data.Length > 0)
+				m_data.Append('&');
+			m_data.Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value ?? string.Empty));
+		}
+
+		public void AddField(string fieldName, int i)
+		{
+			AddField(fieldName, i.ToString());
 		}
 	}
 }
