@@ -13,6 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public class StageInGameContinue : Stage, IListener
 {
+	public const string stageObjectName = "StageInGameContinue";
 	public Text sp_txt_Wouldyou { get; set; }
 
 	public Text sp_txt_Cancel { get; set; }

@@ -11,6 +11,7 @@ using System.Text;
 
 public class StageLobby : Stage, IListener
 {
+    public const string stageObjectName = "StageLobby";
     private Image adRewardIcon0, adRewardIcon1;
 
     public enum SelectTagCharacter

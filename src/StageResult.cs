@@ -10,6 +10,7 @@ using System;
 
 public class StageResult : Stage
 {
+    public const string stageObjectName = "StageResult";
 
     public UnityEngine.UI.Text sp_txt_Title { get; set; }
     public GameObject sp_obj_NewRecordBG { get; set; }

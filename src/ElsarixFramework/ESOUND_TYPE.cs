@@ -1,0 +1,10 @@
+namespace ElsarixFramework
+{
+	/// <summary>
+	/// The channels sounds play on.
+	/// </summary>
+	public enum ESOUND_TYPE
+	{
+		UI,
+	}
+}

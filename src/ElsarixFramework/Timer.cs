@@ -1,0 +1,35 @@
+namespace ElsarixFramework
+{
+	/// <summary>
+	/// The game's pause state: the in-game pause events pause it and unpause it, and Reset starts
+	/// it afresh.
+	/// </summary>
+	public class Timer : MonoSingleton<Timer>, IListener
+	{
+		private static bool m_bPause = false;
+
+		public static bool IsPause()
+		{
+			return m_bPause;
+		}
+
+		public override void Init()
+		{
+			MonoSingleton<ListenerManager>.instance.AddListener(this);
+		}
+
+		public void Reset()
+		{
+			m_bPause = false;
+		}
+
+		bool IListener.HandleEvent(string eventName, object data)
+		{
+			if (eventName == "InGame_Pause")
+				m_bPause = true;
+			else if (eventName == "InGame_UnPause")
+				m_bPause = false;
+			return true;
+		}
+	}
+}

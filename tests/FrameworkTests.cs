@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using ElsarixFramework;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The stage framework through the first commit's stages: stages made from their views, popups
+/// stacking and closing in order with their callbacks, the loading indicator's layers.
+/// </summary>
+public class FrameworkTests
+{
+	static GameObject Stage(string name)
+	{
+		return MonoSingleton<StageMgr>.instance.GetStageObj(name);
+	}
+
+	static void Tap(string stageName, string buttonName)
+	{
+		Radical.FindChildIncludingDeactivated(Stage(stageName).transform, buttonName).GetComponent<Button>().onClick.Invoke();
+	}
+
+	[Fact]
+	public void PopupIsMadeFromItsViewWithItsObjectsBoundAndItsButtonsHandedOn()
+	{
+		EngineLoop.Reset();
+		List<string> answers = new List<string>();
+
+		MonoSingleton<StageMgr>.instance.OpenPopup("StageGachaPopup", UTIL.Hash("Price", "300", "Text", "Buy?"), answers.Add);
+
+		StageGachaPopup popup = Stage("StageGachaPopup").GetComponent<StageGachaPopup>();
+		Assert.True(popup.gameObject.activeSelf);
+		Assert.Equal("300", popup.sp_txt_ConfirmTitle.text);
+		Assert.Equal("Buy?", popup.sp_txt_price_text.text);
+		Assert.Same(Radical.FindChildIncludingDeactivated(popup.transform, "sp_img_PopupItem").GetComponent<Image>(), popup.sp_img_PopupItem);
+		Assert.Equal("StageGachaPopup", MonoSingleton<StageMgr>.instance.CurPopupName);
+
+		Tap("StageGachaPopup", "Button_Cancel");
+
+		Assert.Equal(new[] { "No" }, answers);
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Equal("StageGachaPopup", MonoSingleton<StageMgr>.instance.PrevPopupName);
+	}
+
+	[Fact]
+	public void PopupsCloseInReverseOrderAndEachAnswersItsOwnCaller()
+	{
+		EngineLoop.Reset();
+		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
+		List<string> answers = new List<string>();
+
+		stageMgr.OpenPopup("StageGachaPopup", UTIL.Hash("Price", "300"), s => answers.Add("gacha " + s));
+		stageMgr.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", "first"), s => answers.Add("first " + s));
+		// The message box opened again over itself shows the second message and buttons.
+		stageMgr.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "CustomTwoBtn", "Text", "second", "OKBtn", "Go", "CancelBtn", "Stay"), s => answers.Add("second " + s), false);
+
+		StageBasicPopup basic = Stage("StageBasicPopup").GetComponent<StageBasicPopup>();
+		Assert.Equal("second", basic.sp_txt_Text.text);
+		Assert.Equal("Stay", basic.sp_txt_No.text);
+		Assert.False(basic.sp_obj_OneBtn.activeSelf);
+
+		Tap("StageBasicPopup", "Button_No");
+		// The first message comes back with its own button and caller.
+		Assert.Equal("first", basic.sp_txt_Text.text);
+		Assert.True(basic.sp_obj_OneBtn.activeSelf);
+		Assert.Equal("StageBasicPopup", stageMgr.CurPopupName);
+
+		Tap("StageBasicPopup", "Button_OK");
+		Assert.False(basic.gameObject.activeSelf);
+		Assert.Equal("StageGachaPopup", stageMgr.CurPopupName);
+
+		Tap("StageGachaPopup", "Button_OK");
+		Assert.Equal(new[] { "second No", "first Yes", "gacha Yes" }, answers);
+		Assert.Equal(string.Empty, stageMgr.CurPopupName);
+
+		// Closing all closes without answering.
+		stageMgr.OpenPopup("StageGachaPopup", UTIL.Hash(), s => answers.Add("again " + s));
+		stageMgr.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", "third"), s => answers.Add("third " + s));
+		stageMgr.CloseAllPopup();
+		Assert.Equal(string.Empty, stageMgr.CurPopupName);
+		Assert.False(Stage("StageGachaPopup").activeSelf);
+		Assert.Equal(3, answers.Count);
+	}
+
+	[Fact]
+	public void LoadingIndicatorShowsWhileEitherLayerAsks()
+	{
+		EngineLoop.Reset();
+		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
+		GameObject indicator = Stage(GameDefine.StageLoadingIndicatorName);
+		Assert.False(indicator.activeSelf);
+
+		stageMgr.SetLoadingIndicator(true, StageMgr.LoadingIndicatorLayer.Server);
+		stageMgr.SetLoadingIndicator(true, StageMgr.LoadingIndicatorLayer.UI);
+		stageMgr.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
+		Assert.True(indicator.activeSelf);
+
+		stageMgr.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.UI);
+		Assert.False(indicator.activeSelf);
+	}
+}
