@@ -5,5 +5,6 @@ namespace CustomNetwork
     /// </summary>
     public class RankingRewardAllData : CommonPacket
     {
+        public PrevRankingReward[] rewardlist;
     }
 }

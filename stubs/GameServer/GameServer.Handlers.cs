@@ -323,11 +323,16 @@ public partial class GameServer
             return Reply("rank", mine["rank"], "score", mine["score"], "page", 1);
         };
         m_Handlers["GetRankRewardCheck"] = r => Reply("rankreward", P["rankreward"]);
-        m_Handlers["GetMyRankingRewardAll"] = r => Reply();
+        m_Handlers["GetMyRankingRewardAll"] = r => Reply("rewardlist", P["rewardlist"]);
         m_Handlers["SendRankingRewardAll"] = r =>
         {
-            foreach (string key in new[] { "tw", "fw", "td", "fd" })
-                P["rankreward"][key] = "Y";
+            foreach (JsonData ranking in P["rewardlist"])
+            {
+                foreach (JsonData reward in ranking["reward"])
+                    Give((int)reward["ItemId"], (int)reward["Value"]);
+                P["rankreward"][(string)ranking["t"]] = "Y";
+            }
+            P["rewardlist"].Clear();
             return Reply();
         };
         m_Handlers["RankingReward"] = r =>
