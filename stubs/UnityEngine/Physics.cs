@@ -128,6 +128,17 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// A push away from position, weaker with distance, none beyond radius.
+		/// </summary>
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
+		{
+			Vector3 d = transform.position - explosionPosition;
+			float distance = d.magnitude;
+			if (distance <= explosionRadius)
+				AddForce(d.normalized * explosionForce * (1f - distance / explosionRadius), ForceMode.Force);
+		}
+
 		public void Sleep() { }
 		public void WakeUp() { }
 	}
