@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace ElsarixFramework
@@ -74,6 +75,14 @@ namespace ElsarixFramework
 		public virtual void OnDropdownValueChanged(GameObject go, int value)
 		{
 		}
+
+		public virtual void OnSelect(GameObject go, BaseEventData data)
+		{
+		}
+
+		public virtual void OnPointerClick(GameObject go, BaseEventData data)
+		{
+		}
 		#endregion
 
 		public Hashtable Hash(params object[] args)
@@ -123,6 +132,9 @@ namespace ElsarixFramework
 				Button button = go.GetComponent<Button>();
 				if (button != null)
 					button.onClick.AddListener(() => onClick(target));
+				Dropdown dropdown = go.GetComponent<Dropdown>();
+				if (dropdown != null && onDropdown != null)
+					dropdown.onValueChanged.AddListener((value) => onDropdown(target, value));
 			}
 		}
 

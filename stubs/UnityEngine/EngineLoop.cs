@@ -95,6 +95,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void Reset()
 		{
+			for (int pass = 0; pass < 4 && s_objects.Count > 0; pass++) // objects made by OnDestroy go too
 			foreach (GameObject go in s_objects.ToArray())
 			{
 				if (go.transform.parent == null)
