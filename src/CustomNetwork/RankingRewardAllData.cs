@@ -1,0 +1,10 @@
+namespace CustomNetwork
+{
+    /// <summary>
+    /// Reply to GetMyRankingRewardAll: the previous rankings' rewards.
+    /// </summary>
+    public class RankingRewardAllData : CommonPacket
+    {
+        public PrevRankingReward[] rewardlist;
+    }
+}
