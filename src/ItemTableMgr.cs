@@ -58,14 +58,30 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
         });
     }
 
+    /// <summary>
+    /// Items take their translated names, abilities their translated descriptions; the others keep
+    /// the sheet's.
+    /// </summary>
     public void BeforehandTranslate()
     {
+        ItemLocalizationTableMgr localization = MonoSingleton<ItemLocalizationTableMgr>.instance;
         foreach (ItemInfo item in m_ItemTable.Values)
         {
-            string name = MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, item.ItemId);
+            string name = localization.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, item.ItemId);
             if (name != string.Empty)
             {
                 item.Name = name;
+            }
+        }
+        foreach (List<ItemAbilityInfo> abilities in m_ItemAbilityTable.Values)
+        {
+            foreach (ItemAbilityInfo ability in abilities)
+            {
+                string description = localization.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription, ability.ItemAbilityId);
+                if (description != string.Empty)
+                {
+                    ability.AbilitySkillDescription = description;
+                }
             }
         }
     }
