@@ -6,7 +6,7 @@ using ElsarixFramework;
 /// (the bonus maps); the special event maps are the episodes from the config's
 /// SpecialEventMapEpisodeMIN to SpecialEventMapEpisodeMAX.
 /// </summary>
-public class EpisodeTableMgr : MonoSingleton<EpisodeTableMgr>, ILoadData
+public partial class EpisodeTableMgr : MonoSingleton<EpisodeTableMgr>, ILoadData
 {
     public const int GoldMapID = 10001;
     public const int BMOMapID = 10002;
@@ -63,11 +63,6 @@ public class EpisodeTableMgr : MonoSingleton<EpisodeTableMgr>, ILoadData
         return info;
     }
 
-    public EpisodeInfo GetCurEpisodeInfo()
-    {
-        return GetEpisodeInfo(MonoSingleton<PlayerData>.instance.CurEpisodeID);
-    }
-
     public EpisodeStageInfo GetEpisodeStageInfo(int stageId)
     {
         EpisodeStageInfo info = null;
@@ -117,11 +112,6 @@ public class EpisodeTableMgr : MonoSingleton<EpisodeTableMgr>, ILoadData
         return last;
     }
 
-    public bool IsLastEpisode()
-    {
-        return MonoSingleton<PlayerData>.instance.CurEpisodeID == GetLastEpisodeID();
-    }
-
     /// <summary>
     /// The episode's platforms in running order: each stage's MapList. With stage markers, each
     /// stage's maps sit between "EpisodeStage" + its id (two digits) and "EpisodeStageEnd".
@@ -152,42 +142,5 @@ public class EpisodeTableMgr : MonoSingleton<EpisodeTableMgr>, ILoadData
             }
         }
         return names.ToArray();
-    }
-
-    /// <summary>
-    /// Where each stage's map begins in GetEpisodeMapNames(episodeId, withStageMarker): the index
-    /// of its first platform, the stage's name and its arrow image.
-    /// </summary>
-    public List<PlatformBuilder.MapChangeInfo> GetChangeMapPoint(int episodeId, bool withStageMarker)
-    {
-        List<PlatformBuilder.MapChangeInfo> list = new List<PlatformBuilder.MapChangeInfo>();
-        EpisodeInfo episode = GetEpisodeInfo(episodeId);
-        if (episode == null)
-        {
-            return list;
-        }
-
-        int index = 0;
-        foreach (int stageId in episode.StageIds)
-        {
-            EpisodeStageInfo stage = GetEpisodeStageInfo(stageId);
-            index += withStageMarker ? 1 : 0;
-            if (stage != null)
-            {
-                list.Add(new PlatformBuilder.MapChangeInfo { index = index, MapName = stage.Name, IconName = stage.ImageArrow });
-                index += stage.MapList == null ? 0 : stage.MapList.Length;
-            }
-            index += withStageMarker ? 1 : 0;
-        }
-        return list;
-    }
-
-    /// <summary>
-    /// The last platform of the current episode, where the goal is.
-    /// </summary>
-    public string GetCurEpisodeLastMapName()
-    {
-        string[] names = GetEpisodeMapNames(MonoSingleton<PlayerData>.instance.CurEpisodeID, false);
-        return names.Length == 0 ? string.Empty : names[names.Length - 1];
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// One item: a currency, character, companion, treasure, material or an in-game object. The
 /// ability lists are filled by ItemTableMgr once the ability sheets are in.
 /// </summary>
-public class ItemInfo
+public partial class ItemInfo
 {
     public int ItemId;
     public string Name;
@@ -18,8 +18,6 @@ public class ItemInfo
     public string PrefabName;
     public string Description;
     public ItemTableMgr.OriginalCharacter OriginalCharacterName;
-    public TomInGameObject.TYPE InGameItemType;
-    public TomInGameObject.ItemSubType InGameItemSubType;
     public float InGamePosY;
     public int ScaleSize;
     public int ColliderSize;
@@ -44,6 +42,11 @@ public class ItemInfo
     /// </summary>
     public List<ItemAbilityInfo> ListTreasureEvolveResult = new List<ItemAbilityInfo>();
 
+    /// <summary>
+    /// Sets what the item is in a run (ItemInfo.InGame.cs).
+    /// </summary>
+    partial void SetInGameItemType(ItemCSV csvinfo);
+
     public ItemInfo(ItemCSV csvinfo)
     {
         ItemId = csvinfo.ItemId;
@@ -58,8 +61,7 @@ public class ItemInfo
         PrefabName = csvinfo.PrefabName;
         Description = csvinfo.Description;
         OriginalCharacterName = ItemTableMgr.ParseEnum(csvinfo.OriginalCharacterName, ItemTableMgr.OriginalCharacter.None);
-        InGameItemType = ItemTableMgr.ParseEnum(csvinfo.InGameItemType, TomInGameObject.TYPE.None);
-        InGameItemSubType = ItemTableMgr.ParseEnum(csvinfo.InGameItemSubType, TomInGameObject.ItemSubType.None);
+        SetInGameItemType(csvinfo);
         InGamePosY = csvinfo.InGamePosY;
         ScaleSize = csvinfo.ScaleSize;
         ColliderSize = csvinfo.ColliderSize;

@@ -5,7 +5,7 @@ using ElsarixFramework;
 /// Translations of the tables' own texts (item names, ability and quest descriptions, ...), in the
 /// language the player chose.
 /// </summary>
-public class ItemLocalizationTableMgr : MonoSingleton<ItemLocalizationTableMgr>, ILoadData
+public partial class ItemLocalizationTableMgr : MonoSingleton<ItemLocalizationTableMgr>, ILoadData
 {
     private List<ItemLocalizationCSV> m_LocalizationList = new List<ItemLocalizationCSV>();
 
@@ -51,33 +51,6 @@ public class ItemLocalizationTableMgr : MonoSingleton<ItemLocalizationTableMgr>,
     {
         ItemLocalizationCSV info = Find(table, id, index);
         return info == null ? null : (info.Format ?? string.Empty);
-    }
-
-    /// <summary>
-    /// Replaces each name in format by that value of the item's ability itemAbilityId (Value1,
-    /// Value2, AbilityMaxTime, ...); a percent Value2 shows in percent. Names that are no value
-    /// stay as they are.
-    /// </summary>
-    public string[] GetFormatsString(string[] format, PlayerData.UserTreasureItem userItem, ItemInfo item, int itemAbilityId, int evolveState)
-    {
-        ItemAbilityInfo ability = item == null ? null : item.ListItemAbility.Find(info => info.ItemAbilityId == itemAbilityId);
-        if (ability == null)
-        {
-            return format;
-        }
-
-        ItemAbilityValueInfo value = ability.GetAbilityValueInfo();
-        string[] values = new string[format.Length];
-        for (int i = 0; i < format.Length; i++)
-        {
-            System.Reflection.FieldInfo field = typeof(ItemAbilityValueInfo).GetField(format[i]);
-            values[i] = field == null ? format[i] : field.GetValue(value).ToString();
-            if (format[i] == "Value2" && value.UseAblePercent == 1)
-            {
-                values[i] = TangentFramework.Utils.RoundValue(value.Value2 * 0.01f, 3).ToString();
-            }
-        }
-        return values;
     }
 
     /// <summary>

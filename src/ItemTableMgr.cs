@@ -6,7 +6,7 @@ using UnityEngine;
 /// The item table and the abilities that hang off its items: items by id, abilities by id, each
 /// item's abilities (ItemAbility rows, joined to their Ability row) and the character upgrade caps.
 /// </summary>
-public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
+public partial class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 {
     private Dictionary<int, ItemInfo> m_ItemTable = new Dictionary<int, ItemInfo>();
     private Dictionary<int, AbilityInfo> m_AbilityTable = new Dictionary<int, AbilityInfo>();
@@ -140,16 +140,6 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
     public List<ItemInfo> GetItemsByType(ItemInfo_ItemType type)
     {
         return new List<ItemInfo>(m_ItemTable.Values).FindAll(item => item.ItemType == type);
-    }
-
-    public ItemInfo GetItemInfoByInGameItemType(TomInGameObject.TYPE type)
-    {
-        return GetItemInfoListByInGameItemType(type).Find(item => true);
-    }
-
-    public List<ItemInfo> GetItemInfoListByInGameItemType(TomInGameObject.TYPE type)
-    {
-        return new List<ItemInfo>(m_ItemTable.Values).FindAll(item => item.InGameItemType == type);
     }
 
     public ItemInfo GetItemInfoByPrefabName(string prefabName)

@@ -9,7 +9,7 @@ using UnityEngine;
 /// step starts every table manager's LoadData and completes when every sheet in m_DocsLoadComplete
 /// is in; the asset steps have nothing to fetch ahead, since assets load on demand.
 /// </summary>
-public class LoadDataMgr : MonoSingleton<LoadDataMgr>
+public partial class LoadDataMgr : MonoSingleton<LoadDataMgr>
 {
     public enum enumLoadData
     {
@@ -119,9 +119,9 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
         }
     }
 
-    ILoadData[] GetTables()
+    List<ILoadData> GetTables()
     {
-        return new ILoadData[]
+        List<ILoadData> tables = new List<ILoadData>
         {
             MonoSingleton<ConfigTableMgr>.instance,
             MonoSingleton<StringConfigTableMgr>.instance,
@@ -131,7 +131,6 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
             MonoSingleton<QuestTableMgr>.instance,
             MonoSingleton<InGameScoreQuestTableMgr>.instance,
             MonoSingleton<ShopTableMgr>.instance,
-            MonoSingleton<SpecialShopTableMgr>.instance,
             MonoSingleton<GachaTableMgr>.instance,
             MonoSingleton<MedalShopTableMgr>.instance,
             MonoSingleton<AttendanceRewardTableMgr>.instance,
@@ -140,16 +139,21 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
             MonoSingleton<CharacterEquipmentInfoTableMgr>.instance,
             MonoSingleton<CharacterSoundTableMgr>.instance,
             MonoSingleton<PlayerLevelUpInfoTableMgr>.instance,
-            MonoSingleton<ExtractTableMgr>.instance,
             MonoSingleton<ExtendInvenTableMgr>.instance,
             MonoSingleton<RankingTableMgr>.instance,
             MonoSingleton<TutorialTableMgr>.instance,
             MonoSingleton<WhatNeedToSkillEnhanceTableMgr>.instance,
             MonoSingleton<PatternsTableMgr>.instance,
-            MonoSingleton<InAppPurchaseTableMgr>.instance,
             MonoSingleton<InGameDropItemTableMgr>.instance,
             MonoSingleton<InGameRandomItemTableMgr>.instance,
             MonoSingleton<TrialModeInGameSettingTableMgr>.instance,
         };
+        AddStoreTables(tables);
+        return tables;
     }
+
+    /// <summary>
+    /// Adds the tables of the in-app store, the special shop and extraction (LoadDataMgr.Store.cs).
+    /// </summary>
+    partial void AddStoreTables(List<ILoadData> tables);
 }

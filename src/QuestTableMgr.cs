@@ -4,7 +4,7 @@ using ElsarixFramework;
 /// <summary>
 /// The quests, by id and in sheet order.
 /// </summary>
-public class QuestTableMgr : MonoSingleton<QuestTableMgr>, ILoadData
+public partial class QuestTableMgr : MonoSingleton<QuestTableMgr>, ILoadData
 {
     private Dictionary<int, QuestInfo> m_QuestTable = new Dictionary<int, QuestInfo>();
 
@@ -61,14 +61,6 @@ public class QuestTableMgr : MonoSingleton<QuestTableMgr>, ILoadData
     public List<QuestInfo> GetQuestListByEpisode(int episodeId)
     {
         return new List<QuestInfo>(m_QuestTable.Values).FindAll(quest => quest.EpisodeId == episodeId);
-    }
-
-    /// <summary>
-    /// How many of the episode's quests the player has cleared.
-    /// </summary>
-    public int GetQuestClearCountByEpisode(int episodeId)
-    {
-        return GetQuestListByEpisode(episodeId).FindAll(quest => MonoSingleton<PlayerData>.instance.IsClearQuest(quest.Id)).Count;
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using ElsarixFramework;
 /// <summary>
 /// The tutorials: each is a quest, played step by step.
 /// </summary>
-public class TutorialTableMgr : MonoSingleton<TutorialTableMgr>, ILoadData
+public partial class TutorialTableMgr : MonoSingleton<TutorialTableMgr>, ILoadData
 {
     private List<TutorialInfo> m_TutorialList = new List<TutorialInfo>();
 
@@ -38,15 +38,6 @@ public class TutorialTableMgr : MonoSingleton<TutorialTableMgr>, ILoadData
     public TutorialInfo GetTutorialInfo(int questId, int step)
     {
         return m_TutorialList.Find(info => info.QuestId == questId && info.Step == step);
-    }
-
-    /// <summary>
-    /// The first tutorial, in sheet order, whose quest the player has not cleared; 0 when all are.
-    /// </summary>
-    public int GetInProgressTutorialId()
-    {
-        TutorialInfo info = m_TutorialList.Find(item => !MonoSingleton<PlayerData>.instance.IsClearQuest(item.QuestId));
-        return info == null ? 0 : info.QuestId;
     }
 
     public enum ActionType

@@ -51,7 +51,7 @@ public class TablesTests
         Assert.Equal(0, docsNotified);
         Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
         Assert.Equal(1, docsNotified);
-        Assert.Equal(33, loader.m_DocsLoadComplete.Count);
+        Assert.Equal(30, loader.m_DocsLoadComplete.Count);
         Assert.DoesNotContain(false, loader.m_DocsLoadComplete.Values);
 
         // Each manager holds its rows, joined to the other sheets.
@@ -59,7 +59,6 @@ public class TablesTests
         Assert.Equal("Coin Bonus", MonoSingleton<ItemTableMgr>.instance.GetItemData(10002).ListItemAbility[0].Ability.Name);
         Assert.Equal(new[] { 1, 2 }, MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeInfo(1).StageIds);
         Assert.Equal(8, MonoSingleton<ConfigTableMgr>.instance.GetConfigData("StaminaChargingTime"));
-        Assert.Equal(2, MonoSingleton<InAppPurchaseTableMgr>.instance.GetInAppPurchaseInfobyProductId("dia_550", (int)DeviceModel.MarketClientType.GooglePlay).Id);
         Assert.Equal(new[] { 101, 102 }, MonoSingleton<TrialModeInGameSettingTableMgr>.instance.GetSettingInfos(1)[0].ItemId);
         Assert.Equal(700001, MonoSingleton<CharacterEquipmentInfoTableMgr>.instance.GetCharacterEquipData(101).EquipmentItemInfo.ItemId);
 
