@@ -118,7 +118,8 @@ namespace ElsarixFramework
 		}
 
 		/// <summary>
-		/// Makes the view and puts it under the canvas of that name.
+		/// Makes the view and puts it under the canvas of that name; the inspector fields of its
+		/// root's components are bound as a stage's are.
 		/// </summary>
 		public GameObject LoadAndAttachPrefab(string prefabName, string scriptName, bool addToList, string canvasName)
 		{
@@ -130,6 +131,8 @@ namespace ElsarixFramework
 			Canvas canvas = GetCanvas(canvasName);
 			if (canvas != null)
 				Radical.SetParent(go.transform, canvas.gameObject);
+			foreach (MonoBehaviour component in go.GetComponents<MonoBehaviour>())
+				Stage.BindView(component, null, null);
 			return go;
 		}
 		#endregion

@@ -93,7 +93,8 @@ namespace ElsarixFramework
 		#region View binding
 		/// <summary>
 		/// Binds ui's members to the objects of their names under it, and hooks its buttons and
-		/// dropdowns. What lies under a nested Stage or ListItem is that one's own.
+		/// dropdowns to the handlers given. What lies under a nested Stage or ListItem is that one's
+		/// own.
 		/// </summary>
 		internal static void BindView(MonoBehaviour ui, Action<GameObject> onClick, Action<GameObject, int> onDropdown)
 		{
@@ -130,7 +131,7 @@ namespace ElsarixFramework
 			{
 				GameObject target = go;
 				Button button = go.GetComponent<Button>();
-				if (button != null)
+				if (button != null && onClick != null)
 					button.onClick.AddListener(() => onClick(target));
 				Dropdown dropdown = go.GetComponent<Dropdown>();
 				if (dropdown != null && onDropdown != null)
