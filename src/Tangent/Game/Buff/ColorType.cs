@@ -1,0 +1,11 @@
+namespace Tangent.Game.Buff
+{
+	/// <summary>
+	/// The colour of an in-game HUD text.
+	/// </summary>
+	public enum ColorType
+	{
+		White,
+		Red,
+	}
+}

@@ -1,0 +1,822 @@
+using UnityEngine;
+using System.Collections.Generic;
+using ElsarixFramework;
+using Tangent.Game;
+using Tangent.Game.Buff;
+
+/// <summary>
+/// The runner: it runs forward at the track's speed, changes lanes, jumps and slides on input,
+/// picks up items, takes damage from obstacles, uses its skill, and dies when its HP runs out.
+/// </summary>
+public partial class TomRunnerController : ATMainCharacter
+{
+	public enum JUMPTYPE
+	{
+		NONE,
+		NORMAL,
+		POGO,
+		JETPACK,
+	}
+
+	public TomInGameManager.CHARACTER m_character;
+	/// <summary>
+	/// Set by the ranger skill: the next spring jump lays the big coin pattern.
+	/// </summary>
+	public bool requireBigDispensePattern = false;
+	/// <summary>
+	/// True while the ranger skill runs.
+	/// </summary>
+	public bool rangerPowermeter = false;
+	public bool running = false;
+	public bool tagging = false;
+	public bool isInvincible = false;
+
+	SnappingMover m_snapper;
+	SpeedController m_speedController;
+	Skill m_skill;
+
+	bool m_controllable = true;
+	ATBattleManager.MODE m_controlMode = ATBattleManager.MODE.NORMAL;
+	bool m_battleMode = false;
+	float m_battleZone;
+
+	JUMPTYPE m_jumpType = JUMPTYPE.NONE;
+	JUMPTYPE m_prevJumpType = JUMPTYPE.NONE;
+	float m_verticalSpeed;
+	float m_jumpStartZ;
+	float m_jumpStartY;
+	float m_slideEndTime;
+
+	float m_speedFactor = 1f;
+	float m_normalSpeedDuration = 0.1f;
+	float m_speedEndTime = -1f;
+
+	float m_invincibleEndTime = -1f;
+	float m_doubleCoinEndTime = -1f;
+	float m_doubleScoreEndTime = -1f;
+	float m_magnetEndTime = -1f;
+	float m_shoesEndTime = -1f;
+	float m_jetpackEndTime = -1f;
+	bool m_magnet = false;
+
+	float m_nextSkillTime;
+	bool m_skillPaused = false;
+
+	bool m_btnClick = false;
+	bool m_btnPress = false;
+
+	Vector3 m_rememberedPos;
+	float m_tagHealValue;
+	GameObject m_weapon;
+
+	static TomInGameManager.InGameSetting setting
+	{
+		get { return TomInGameManager.ingameSetting; }
+	}
+
+	#region Setup
+	protected override void SetupActionsOnce()
+	{
+		base.SetupActionsOnce();
+		m_snapper = AddToActionPool(new SnappingMover());
+		m_speedController = AddToActionPool(new SpeedController());
+	}
+
+	protected override void OnInitialization()
+	{
+		base.OnInitialization();
+		m_character = m_param is FinnParameter ? TomInGameManager.CHARACTER.TOM : TomInGameManager.CHARACTER.JERRY;
+		if (m_skill != null)
+			RemoveAction(m_skill);
+		m_skill = m_param.GetSkill(GetAttack(), m_param.GetDuration());
+		if (m_skill != null)
+			AddToActionPool(m_skill);
+		ScheduleSkill();
+		m_snapper.Set(GetPosition().x);
+		running = false;
+		tagging = false;
+		isInvincible = false;
+		m_controllable = true;
+		m_jumpType = m_prevJumpType = JUMPTYPE.NONE;
+		m_verticalSpeed = 0f;
+		m_doubleCoinEndTime = m_doubleScoreEndTime = m_magnetEndTime = m_shoesEndTime = m_jetpackEndTime = m_invincibleEndTime = -1f;
+		m_magnet = false;
+	}
+	#endregion
+
+	#region Speed
+	/// <summary>
+	/// The base speed, scaled by the character's move speed stat.
+	/// </summary>
+	public float GetBaseSpeed()
+	{
+		return setting.runSpeed * (1f + m_param.GetMoveSpeed());
+	}
+
+	/// <summary>
+	/// The normal speed at a point of the track: it grows with the distance run, up to the maximum.
+	/// </summary>
+	public float GetSpeedAt(float z)
+	{
+		return Mathf.Min(GetBaseSpeed() + Mathf.Max(0f, z) * setting.speedIncreasePerMeter, setting.maxRunSpeed);
+	}
+
+	/// <summary>
+	/// The speed at which the runner now moves forward.
+	/// </summary>
+	public float moveSpeed
+	{
+		get { return m_speedController.GetMainValue() * m_speedFactor; }
+	}
+
+	/// <summary>
+	/// Runs at the given speed for the duration, then at the normal speed again.
+	/// </summary>
+	public void SetSpeed(float speed, float duration)
+	{
+		m_speedController.SetTargetSpeed(speed);
+		m_speedEndTime = TimeManager.time + duration;
+	}
+
+	/// <summary>
+	/// The time that the runner takes from a stop to its full speed.
+	/// </summary>
+	public void SetNormalSpeedDuration(float duration)
+	{
+		m_normalSpeedDuration = duration;
+	}
+	#endregion
+
+	#region Running
+	public void StartNormalRunning()
+	{
+		running = true;
+		m_speedEndTime = -1f;
+		m_speedController.Restore();
+		PlayAnimation("run", 0.2f);
+	}
+
+	public void StopRunning()
+	{
+		m_speedController.Stop();
+		PlayAnimation("idle", 0.2f);
+	}
+
+	public void SetStartRun()
+	{
+		running = true;
+		tagging = false;
+		m_speedFactor = 0f;
+	}
+
+	/// <summary>
+	/// Runs again after a relay; a catching-up runner runs faster than normal until it is given
+	/// control.
+	/// </summary>
+	public void Rerun(bool catchUp)
+	{
+		SetStartRun();
+		Heal(m_tagHealValue);
+		StartNormalRunning();
+		if (catchUp)
+			m_speedController.SetTargetSpeed(GetSpeedAt(GetPosition().z) * 1.5f);
+	}
+
+	/// <summary>
+	/// Hands over to the next runner: this one slows down and no longer plays.
+	/// </summary>
+	public void StartTag()
+	{
+		tagging = true;
+		m_controllable = false;
+		isInvincible = true;
+		CancelAbility();
+		m_speedController.SetTargetSpeed(GetSpeedAt(GetPosition().z) * 0.5f);
+		PlayAnimation("tag", 0.2f);
+	}
+
+	public void SetTagHealValue(float value)
+	{
+		m_tagHealValue = value;
+	}
+
+	public void SetControllable(bool b)
+	{
+		m_controllable = b;
+		if (b && running && !m_battleMode)
+			m_speedController.Restore();
+	}
+
+	public bool GetControllable()
+	{
+		return m_controllable;
+	}
+
+	public void SetControlMode(ATBattleManager.MODE mode)
+	{
+		m_controlMode = mode;
+	}
+
+	/// <summary>
+	/// In a battle zone the runner stops at the zone and fights; leaving it, it runs on.
+	/// </summary>
+	public void SetBattleMode(bool on, float zone, bool boss = false)
+	{
+		m_battleMode = on;
+		m_battleZone = zone;
+		if (on)
+			m_speedController.Stop();
+		else if (running && m_controllable)
+			m_speedController.Restore();
+	}
+
+	/// <summary>
+	/// On entering a mode the runner lands in the middle lane.
+	/// </summary>
+	public void SetChangeMode(int portalSystemId, bool ingameStart)
+	{
+		m_verticalSpeed = 0f;
+		m_jumpType = JUMPTYPE.NONE;
+		m_jetpackEndTime = -1f;
+		m_snapper.Set(0f);
+		if (!ingameStart)
+			m_speedFactor = 0f;
+	}
+
+	public void RememberCurPosbyEnterPortal(bool ingameStart)
+	{
+		m_rememberedPos = GetPosition();
+	}
+
+	public void ApplyRememberbyChangeMode()
+	{
+		m_rememberedPos.x = 0f;
+		SetPosition(m_rememberedPos, Vector3.forward, Vector3.up);
+		m_snapper.Set(0f);
+	}
+
+	public void OnEnteringPortal(Vector3 portalPos)
+	{
+		m_controllable = false;
+		isInvincible = true;
+		m_snapper.Move(portalPos.x, setting.laneChangeSpeed);
+		PlayAnimation("jump", 0.1f);
+	}
+
+	public void OnExitingFromPortal()
+	{
+		m_speedFactor = 0f;
+		PlayAnimation("run", 0.2f);
+	}
+
+	public void FinishPortalProcess()
+	{
+		isInvincible = false;
+		m_controllable = true;
+	}
+
+	/// <summary>
+	/// The goal is reached: the runner stops and the results follow.
+	/// </summary>
+	public void FinishGame()
+	{
+		running = false;
+		m_controllable = false;
+		StopRunning();
+		PlayAnimation("win", 0.2f);
+		MonoSingleton<ListenerManager>.instance.SendDirectEvent("episodeFinish");
+	}
+	#endregion
+
+	#region Input
+	public void HorMove(bool left)
+	{
+		if (!CanControl())
+			return;
+		float x = Mathf.Clamp(m_snapper.GetSnappingValue() + (left ? -1 : 1) * DynamicPlatform.widthPerLine, DynamicPlatform.minX, DynamicPlatform.maxX);
+		m_snapper.Move(x, setting.laneChangeSpeed);
+	}
+
+	/// <summary>
+	/// A jump; in the air it does nothing.
+	/// </summary>
+	public void Up()
+	{
+		if (!CanControl() || m_jumpType != JUMPTYPE.NONE)
+			return;
+		Jump(TimeManager.time < m_shoesEndTime ? JUMPTYPE.POGO : JUMPTYPE.NORMAL);
+	}
+
+	/// <summary>
+	/// In the air it drops the runner at once; on the ground it slides.
+	/// </summary>
+	public void Down()
+	{
+		if (!CanControl())
+			return;
+		if (m_jumpType == JUMPTYPE.JETPACK)
+			return;
+		if (m_jumpType != JUMPTYPE.NONE)
+		{
+			m_verticalSpeed = -JumpSpeed(setting.jumpHeight) * 2f;
+			return;
+		}
+		m_slideEndTime = TimeManager.time + setting.slideTime;
+		PlayAnimation("slide", 0.1f);
+	}
+
+	public bool IsSliding()
+	{
+		return TimeManager.time < m_slideEndTime;
+	}
+
+	/// <summary>
+	/// A drag moves the runner sideways freely in battle and boss modes.
+	/// </summary>
+	public void MoveOffset(Vector3 offset)
+	{
+		if (!CanControl() || (m_controlMode != ATBattleManager.MODE.BATTLE && m_controlMode != ATBattleManager.MODE.BOSS))
+			return;
+		m_snapper.Set(Mathf.Clamp(m_snapper.Get() + offset.x, DynamicPlatform.minX, DynamicPlatform.maxX));
+	}
+
+	/// <summary>
+	/// The end of a touch: outside battle the runner settles into the nearest lane.
+	/// </summary>
+	public override void StopMove()
+	{
+		if (m_snapper == null || m_snapper.IsTransitioning() || m_controlMode == ATBattleManager.MODE.BATTLE || m_controlMode == ATBattleManager.MODE.BOSS)
+			return;
+		float lane = Mathf.Clamp(Mathf.Round(m_snapper.Get() / DynamicPlatform.widthPerLine) * DynamicPlatform.widthPerLine, DynamicPlatform.minX, DynamicPlatform.maxX);
+		if (lane != m_snapper.Get())
+			m_snapper.Move(lane, setting.laneChangeSpeed);
+	}
+
+	bool CanControl()
+	{
+		return m_controllable && running && !IsDead() && !Timer.IsPause();
+	}
+
+	public void SetBtnState(bool click, bool press)
+	{
+		m_btnClick = click;
+		m_btnPress = press;
+	}
+
+	public bool IsBtnClick()
+	{
+		bool click = m_btnClick;
+		m_btnClick = false;
+		return click;
+	}
+
+	public bool IsBtnPress()
+	{
+		return m_btnPress;
+	}
+	#endregion
+
+	#region Jump
+	static float Gravity()
+	{
+		return setting.gravityScale * 9.8f;
+	}
+
+	static float JumpSpeed(float height)
+	{
+		return Mathf.Sqrt(2f * Gravity() * height);
+	}
+
+	/// <summary>
+	/// Seconds from the take-off of a normal jump to its landing.
+	/// </summary>
+	public static float CalculateJumpDuration()
+	{
+		return 2f * JumpSpeed(setting.jumpHeight) / Gravity();
+	}
+
+	void Jump(JUMPTYPE type)
+	{
+		var pos = GetPosition();
+		m_jumpType = type;
+		m_jumpStartZ = pos.z;
+		m_jumpStartY = pos.y;
+		m_verticalSpeed = JumpSpeed(type == JUMPTYPE.POGO ? setting.jetpackJumpHeight : setting.jumpHeight);
+		m_slideEndTime = -1f;
+		PlayAnimation("jump", 0.1f);
+		if (type == JUMPTYPE.POGO)
+			DynamicPlatform.Instance.m_builder.AddSpecialCoinPattern(pos, TomInGameObject.TYPE.Spring, 0f, null);
+	}
+
+	public JUMPTYPE GetJumpType()
+	{
+		return m_jumpType;
+	}
+
+	public JUMPTYPE GetPrevJumpType()
+	{
+		return m_prevJumpType;
+	}
+
+	/// <summary>
+	/// The height of the runner's path at pos.z, from its jump now under way; 0 where it has
+	/// landed. False when the runner is not jumping.
+	/// </summary>
+	public bool GetNextPositionHeight(Vector3 pos, out float height)
+	{
+		height = pos.y;
+		if (m_jumpType != JUMPTYPE.NORMAL && m_jumpType != JUMPTYPE.POGO)
+			return false;
+
+		float speed = moveSpeed;
+		if (speed <= 0f)
+			return false;
+		float t = (pos.z - m_jumpStartZ) / speed;
+		float v0 = JumpSpeed(m_jumpType == JUMPTYPE.POGO ? setting.jetpackJumpHeight : setting.jumpHeight);
+		height = Mathf.Max(0f, m_jumpStartY + v0 * t - 0.5f * Gravity() * t * t);
+		return true;
+	}
+
+	float GroundHeight(Vector3 pos)
+	{
+		var platform = DynamicPlatform.Instance;
+		var node = platform == null ? null : platform.GetNode(pos);
+		if (node == null)
+			return 0f;
+		Vector3 center, tangent, up, gravity;
+		node.GetTransformedPositionAndTangent(pos, out center, out tangent, out up, out gravity);
+		return center.y;
+	}
+	#endregion
+
+	#region Frame
+	protected override void Update()
+	{
+		base.Update();
+		if (m_snapper == null || IsDead() || Timer.IsPause())
+			return;
+
+		float dt = TimeManager.deltaTime;
+		float now = TimeManager.time;
+
+		if (m_speedEndTime >= 0 && now >= m_speedEndTime)
+		{
+			m_speedEndTime = -1f;
+			if (running && !m_battleMode)
+				m_speedController.Restore();
+		}
+		m_speedFactor = Mathf.MoveTowards(m_speedFactor, 1f, m_normalSpeedDuration > 0 ? dt / m_normalSpeedDuration : 1f);
+
+		var pos = GetPosition();
+		if (running)
+		{
+			pos.z += moveSpeed * dt;
+			if (m_battleMode)
+				pos.z = Mathf.Min(pos.z, m_battleZone);
+		}
+		pos.x = m_snapper.Get();
+		UpdateHeight(ref pos, dt, now);
+		SetPosition(pos, Vector3.forward, Vector3.up);
+
+		if (running)
+		{
+			UpdateTimedEffects(now);
+			UpdateMagnet();
+			UpdateSkill(now);
+			if (m_controlMode == ATBattleManager.MODE.NORMAL && m_controllable)
+				AddHP(-m_param.GetHPDrainPerSec() * dt);
+		}
+	}
+
+	void UpdateHeight(ref Vector3 pos, float dt, float now)
+	{
+		float ground = GroundHeight(pos);
+		if (m_jumpType == JUMPTYPE.JETPACK)
+		{
+			if (now < m_jetpackEndTime)
+			{
+				pos.y = Mathf.MoveTowards(pos.y, ground + setting.jetpackJumpHeight, JumpSpeed(setting.jumpHeight) * dt);
+				return;
+			}
+			m_jumpType = JUMPTYPE.NORMAL;
+			m_verticalSpeed = 0f;
+		}
+
+		if (m_jumpType == JUMPTYPE.NONE && pos.y <= ground + 0.01f)
+		{
+			pos.y = ground;
+			return;
+		}
+
+		m_verticalSpeed -= Gravity() * dt;
+		pos.y += m_verticalSpeed * dt;
+		if (pos.y <= ground)
+		{
+			pos.y = ground;
+			m_verticalSpeed = 0f;
+			if (m_jumpType != JUMPTYPE.NONE)
+			{
+				m_prevJumpType = m_jumpType;
+				m_jumpType = JUMPTYPE.NONE;
+				PlayAnimation("run", 0.1f);
+			}
+		}
+	}
+
+	void UpdateTimedEffects(float now)
+	{
+		if (m_invincibleEndTime >= 0 && now >= m_invincibleEndTime)
+		{
+			m_invincibleEndTime = -1f;
+			isInvincible = false;
+			SetColor(Color.white, 0f);
+		}
+		if (m_doubleCoinEndTime >= 0 && now >= m_doubleCoinEndTime)
+		{
+			m_doubleCoinEndTime = -1f;
+			ShowDoubleEffect(true, false);
+		}
+		if (m_doubleScoreEndTime >= 0 && now >= m_doubleScoreEndTime)
+		{
+			m_doubleScoreEndTime = -1f;
+			ShowDoubleEffect(false, false);
+		}
+		if (m_magnetEndTime >= 0 && now >= m_magnetEndTime)
+		{
+			m_magnetEndTime = -1f;
+			m_magnet = false;
+		}
+	}
+	#endregion
+
+	#region Items
+	public bool IsDoubleCoin()
+	{
+		return TimeManager.time < m_doubleCoinEndTime;
+	}
+
+	public bool IsDoubleScore()
+	{
+		return TimeManager.time < m_doubleScoreEndTime;
+	}
+
+	/// <summary>
+	/// Turns on or off the magnet that draws coins and score items within range to the runner.
+	/// </summary>
+	public void SetMagnet(bool on)
+	{
+		m_magnet = on;
+		m_magnetEndTime = -1f;
+	}
+
+	void UpdateMagnet()
+	{
+		if (!m_magnet)
+			return;
+		var pos = GetPosition();
+		for (int i = 0; i < TomInGameItem.m_items.Count; ++i)
+		{
+			var item = TomInGameItem.m_items[i];
+			if (item != null && item.IsActiveObject && item.IsMagnetizable() && Vector3.Distance(item.GetPosition(), pos) < setting.magnetRange)
+				item.SetMagnetized(transform, Vector3.up * GetRadius());
+		}
+	}
+
+	void ShowDoubleEffect(bool coin, bool on)
+	{
+		for (int i = 0; i < TomInGameItem.m_items.Count; ++i)
+		{
+			var item = TomInGameItem.m_items[i];
+			if (item != null && (coin ? item.isDoubleCoin : item.isDoubleScore))
+				item.SetDoubleEffect(on);
+		}
+	}
+
+	/// <summary>
+	/// The item's effect on the runner, then its gain for the run.
+	/// </summary>
+	void PickUp(TomInGameItem item)
+	{
+		float until = TimeManager.time + setting.itemDuration;
+		switch (item.m_type)
+		{
+			case TomInGameObject.TYPE.Magnet:
+				m_magnet = true;
+				m_magnetEndTime = until;
+				break;
+			case TomInGameObject.TYPE.Shoes:
+				m_shoesEndTime = until;
+				break;
+			case TomInGameObject.TYPE.Jetpack:
+				m_jumpType = JUMPTYPE.JETPACK;
+				m_jetpackEndTime = until;
+				DynamicPlatform.Instance.m_builder.AddSpecialCoinPattern(GetPosition(), TomInGameObject.TYPE.Jetpack, setting.itemDuration, null);
+				break;
+			case TomInGameObject.TYPE.DoubleCoin:
+				m_doubleCoinEndTime = until;
+				ShowDoubleEffect(true, true);
+				break;
+			case TomInGameObject.TYPE.DoubleScore:
+			case TomInGameObject.TYPE.FlyingDoubleScore:
+				m_doubleScoreEndTime = until;
+				ShowDoubleEffect(false, true);
+				break;
+			case TomInGameObject.TYPE.Shield:
+				SetInvincible(setting.itemDuration);
+				break;
+		}
+
+		var info = MonoSingleton<ItemTableMgr>.instance.GetItemInfoByPrefabName(item.name);
+		if (info == null)
+			info = MonoSingleton<ItemTableMgr>.instance.GetItemInfoByInGameItemType(item.m_type);
+		if (info != null)
+			MonoSingleton<OngoingGameDataMgr>.instance.GainItem(info.ItemId, this);
+		item.Disappear();
+	}
+
+	public bool CheckToMatchCharacterWithScore(string originalCharacterName)
+	{
+		var info = MonoSingleton<ItemTableMgr>.instance.GetItemData(GetID());
+		return info != null && !string.IsNullOrEmpty(originalCharacterName) && info.OriginalCharacterName == originalCharacterName;
+	}
+	#endregion
+
+	#region Collision
+	void OnTriggerEnter(Collider other)
+	{
+		var obj = TomInGameObject.GetTomInGameObject(other);
+		if (obj == null || obj.IsDeleting() || IsDead() || !running)
+			return;
+
+		var battle = BattleManager.Instance as ATBattleManager;
+		if (obj.IsPortal())
+		{
+			if (!m_controllable)
+				return;
+			if (obj.m_type == TomInGameObject.TYPE.ExitPortal)
+				battle.SetMode(ATBattleManager.MODE.NORMAL, obj);
+			else if (obj.m_type == TomInGameObject.TYPE.Inverse)
+			{
+				TomInGameCamera.Instance.isInverse = !TomInGameCamera.Instance.isInverse;
+				battle.ShowInverseText();
+			}
+			else
+				battle.SetMode(ATBattleManager.GetTargetMode(obj.m_type), obj);
+			return;
+		}
+
+		var item = obj as TomInGameItem;
+		if (item != null)
+		{
+			PickUp(item);
+			return;
+		}
+
+		if (obj.m_type == TomInGameObject.TYPE.Spring)
+		{
+			Jump(JUMPTYPE.POGO);
+			return;
+		}
+
+		if (isInvincible || !GetVulnerable() || m_jumpType == JUMPTYPE.JETPACK)
+			return;
+		GetDamagedBy(obj);
+	}
+
+	/// <summary>
+	/// An obstacle hurts the runner, which is then invincible for a while.
+	/// </summary>
+	public override void GetDamagedBy(InGameObject attacker)
+	{
+		if (isInvincible || !GetVulnerable() || IsDead())
+			return;
+		base.GetDamagedBy(attacker);
+		if (!IsDead())
+		{
+			SetInvincible(setting.invincibleTime);
+			PlayAnimation("hit", 0.1f);
+		}
+	}
+
+	void SetInvincible(float duration)
+	{
+		isInvincible = true;
+		m_invincibleEndTime = TimeManager.time + duration;
+		SetColor(Color.red, duration);
+	}
+
+	protected override void OnDeath()
+	{
+		base.OnDeath();
+		running = false;
+		m_controllable = false;
+		CancelAbility();
+		m_speedController.Stop();
+		PlayAnimation("die", 0.1f);
+		MonoSingleton<ListenerManager>.instance.SendDirectEvent("characterDead");
+	}
+
+	public float GetBaseMaxHP()
+	{
+		return m_param.GetHP();
+	}
+
+	/// <summary>
+	/// Brings the runner back with the given HP.
+	/// </summary>
+	public void Revive(float hp)
+	{
+		AddHP(hp);
+	}
+
+	/// <summary>
+	/// Marks the runner as just revived: it cannot be hurt for a while.
+	/// </summary>
+	public void Revive(bool revived)
+	{
+		if (revived)
+			SetInvincible(setting.invincibleTime);
+	}
+	#endregion
+
+	#region Skill
+	void ScheduleSkill()
+	{
+		m_nextSkillTime = TimeManager.time + Random.Range(m_param.GetMinCooltime(), m_param.GetMaxCooltime());
+	}
+
+	/// <summary>
+	/// When its cool time is over the skill is used with its execution chance, and the cool time
+	/// starts again.
+	/// </summary>
+	void UpdateSkill(float now)
+	{
+		if (m_skill == null || m_skillPaused || !m_controllable || m_skill.IsInSkill())
+			return;
+		if (now < m_nextSkillTime)
+			return;
+		ScheduleSkill();
+		if (Util.CheckProbability(m_param.GetExecutionChance()))
+			m_skill.StartSkill();
+	}
+
+	/// <summary>
+	/// The skill's cool time stands still while paused.
+	/// </summary>
+	public void OnPauseAbility(bool pause, bool barren = false)
+	{
+		if (pause && m_skill != null && m_skill.IsInSkill())
+			CancelAbility();
+		if (!pause && m_skillPaused)
+			ScheduleSkill();
+		m_skillPaused = pause;
+	}
+
+	public void CancelAbility()
+	{
+		if (m_skill == null || !m_skill.IsInSkill())
+			return;
+		m_skill.Cancel();
+		m_skill.FinishSkill();
+		SetVulnerable(true);
+		ScheduleSkill();
+	}
+
+	public void DestroyAbility()
+	{
+		CancelAbility();
+		if (m_skill != null)
+			RemoveAction(m_skill);
+		m_skill = null;
+	}
+
+	public void AddExplosionEffect()
+	{
+		if (!string.IsNullOrEmpty(m_param.GetExplosion()))
+			AttachEffect(m_param.GetExplosion(), 1f, Vector3.zero);
+	}
+
+	public void AttachWeapon(bool show)
+	{
+		if (m_weapon == null && !string.IsNullOrEmpty(m_param.GetWeapon()))
+		{
+			m_weapon = Pool.Instantiate(m_param.GetWeapon());
+			if (m_weapon != null)
+			{
+				var hand = Radical.FindChildIncludingDeactivated(transform, "Dummy_weapon");
+				m_weapon.transform.SetParent(hand != null ? hand : transform);
+				m_weapon.transform.localPosition = Vector3.zero;
+			}
+		}
+		if (m_weapon != null)
+			m_weapon.SetActive(show);
+	}
+
+	public void DetachWeapon()
+	{
+		if (m_weapon != null)
+			Pool.Despawn(m_weapon);
+		m_weapon = null;
+	}
+	#endregion
+}

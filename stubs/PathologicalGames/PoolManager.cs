@@ -1,0 +1,53 @@
+// Stands in for the PoolManager library: named spawn pools holding the prefabs that the game registers.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace PathologicalGames
+{
+	public static class PoolManager
+	{
+		public static readonly SpawnPoolsDict Pools = new SpawnPoolsDict();
+	}
+
+	/// <summary>
+	/// The spawn pools by name; a pool is made on its first use.
+	/// </summary>
+	public class SpawnPoolsDict
+	{
+		readonly Dictionary<string, SpawnPool> m_pools = new Dictionary<string, SpawnPool>();
+
+		public SpawnPool this[string name]
+		{
+			get
+			{
+				SpawnPool pool;
+				if (!m_pools.TryGetValue(name, out pool))
+					m_pools[name] = pool = new SpawnPool();
+				return pool;
+			}
+		}
+	}
+
+	public class SpawnPool
+	{
+		/// <summary>
+		/// The registered prefabs by name.
+		/// </summary>
+		public readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();
+
+		public void CreatePrefabPool(PrefabPool prefabPool)
+		{
+			prefabs[prefabPool.prefab.name] = prefabPool.prefab;
+		}
+	}
+
+	public class PrefabPool
+	{
+		public Transform prefab;
+
+		public PrefabPool(Transform prefab)
+		{
+			this.prefab = prefab;
+		}
+	}
+}
