@@ -29,6 +29,7 @@ public class TomInGameManager : InGameManager
 		public float jumpHeight = 2.5f;
 		public float jetpackJumpHeight = 8f;
 		public float slideTime = 0.8f;
+		public float pogoTime = 0.3f;
 		public float itemDuration = 10f;
 		public float invincibleTime = 2f;
 		public float magnetRange = 8f;

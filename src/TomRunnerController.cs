@@ -45,6 +45,8 @@ public partial class TomRunnerController : ATMainCharacter
 	float m_verticalSpeed;
 	float m_jumpStartZ;
 	float m_jumpStartY;
+	float m_jumpSpeed;
+	float m_pogoEndTime;
 	float m_slideEndTime;
 
 	float m_speedFactor = 1f;
@@ -61,6 +63,7 @@ public partial class TomRunnerController : ATMainCharacter
 
 	float m_nextSkillTime;
 	bool m_skillPaused = false;
+	bool m_skillActive = false;
 
 	bool m_btnClick = false;
 	bool m_btnPress = false;
@@ -166,6 +169,7 @@ public partial class TomRunnerController : ATMainCharacter
 	{
 		running = true;
 		tagging = false;
+		m_skillPaused = false;
 		m_speedFactor = 0f;
 	}
 
@@ -298,13 +302,13 @@ public partial class TomRunnerController : ATMainCharacter
 	}
 
 	/// <summary>
-	/// A jump; in the air it does nothing.
+	/// A jump, higher with the shoes on; in the air it does nothing.
 	/// </summary>
 	public void Up()
 	{
 		if (!CanControl() || m_jumpType != JUMPTYPE.NONE)
 			return;
-		Jump(TimeManager.time < m_shoesEndTime ? JUMPTYPE.POGO : JUMPTYPE.NORMAL);
+		Launch(TimeManager.time < m_shoesEndTime ? setting.jetpackJumpHeight : setting.jumpHeight);
 	}
 
 	/// <summary>
@@ -395,17 +399,29 @@ public partial class TomRunnerController : ATMainCharacter
 		return 2f * JumpSpeed(setting.jumpHeight) / Gravity();
 	}
 
-	void Jump(JUMPTYPE type)
+	/// <summary>
+	/// A spring's pogo: it bounces first, then launches a high leap along which the spring coins
+	/// are laid.
+	/// </summary>
+	void Pogo()
+	{
+		m_slideEndTime = -1f;
+		m_jumpType = JUMPTYPE.POGO;
+		m_pogoEndTime = TimeManager.time + setting.pogoTime;
+		PlayAnimation("pogo", 0.1f);
+		DynamicPlatform.Instance.m_builder.AddSpecialCoinPattern(GetPosition(), TomInGameObject.TYPE.Spring, 0f, null);
+	}
+
+	void Launch(float height)
 	{
 		var pos = GetPosition();
-		m_jumpType = type;
+		m_slideEndTime = -1f;
+		m_jumpType = JUMPTYPE.NORMAL;
 		m_jumpStartZ = pos.z;
 		m_jumpStartY = pos.y;
-		m_verticalSpeed = JumpSpeed(type == JUMPTYPE.POGO ? setting.jetpackJumpHeight : setting.jumpHeight);
-		m_slideEndTime = -1f;
+		m_jumpSpeed = JumpSpeed(height);
+		m_verticalSpeed = m_jumpSpeed;
 		PlayAnimation("jump", 0.1f);
-		if (type == JUMPTYPE.POGO)
-			DynamicPlatform.Instance.m_builder.AddSpecialCoinPattern(pos, TomInGameObject.TYPE.Spring, 0f, null);
 	}
 
 	public JUMPTYPE GetJumpType()
@@ -419,21 +435,18 @@ public partial class TomRunnerController : ATMainCharacter
 	}
 
 	/// <summary>
-	/// The height of the runner's path at pos.z, from its jump now under way; 0 where it has
-	/// landed. False when the runner is not jumping.
+	/// The height of the runner's path at pos.z, from its leap now under way; 0 where it has
+	/// landed. False when the runner is not in a leap.
 	/// </summary>
 	public bool GetNextPositionHeight(Vector3 pos, out float height)
 	{
 		height = pos.y;
-		if (m_jumpType != JUMPTYPE.NORMAL && m_jumpType != JUMPTYPE.POGO)
+		float speed = moveSpeed;
+		if (m_jumpType != JUMPTYPE.NORMAL || speed <= 0f)
 			return false;
 
-		float speed = moveSpeed;
-		if (speed <= 0f)
-			return false;
 		float t = (pos.z - m_jumpStartZ) / speed;
-		float v0 = JumpSpeed(m_jumpType == JUMPTYPE.POGO ? setting.jetpackJumpHeight : setting.jumpHeight);
-		height = Mathf.Max(0f, m_jumpStartY + v0 * t - 0.5f * Gravity() * t * t);
+		height = Mathf.Max(0f, m_jumpStartY + m_jumpSpeed * t - 0.5f * Gravity() * t * t);
 		return true;
 	}
 
@@ -500,6 +513,17 @@ public partial class TomRunnerController : ATMainCharacter
 			}
 			m_jumpType = JUMPTYPE.NORMAL;
 			m_verticalSpeed = 0f;
+		}
+
+		if (m_jumpType == JUMPTYPE.POGO)
+		{
+			pos.y = ground;
+			if (now >= m_pogoEndTime)
+			{
+				m_prevJumpType = JUMPTYPE.POGO;
+				Launch(setting.jetpackJumpHeight);
+			}
+			return;
 		}
 
 		if (m_jumpType == JUMPTYPE.NONE && pos.y <= ground + 0.01f)
@@ -674,7 +698,7 @@ public partial class TomRunnerController : ATMainCharacter
 
 		if (obj.m_type == TomInGameObject.TYPE.Spring)
 		{
-			Jump(JUMPTYPE.POGO);
+			Pogo();
 			return;
 		}
 
@@ -751,13 +775,22 @@ public partial class TomRunnerController : ATMainCharacter
 	/// </summary>
 	void UpdateSkill(float now)
 	{
+		if (m_skillActive && !m_skill.IsInSkill())
+		{
+			// A skill may leave the runner invulnerable; its end makes it vulnerable again.
+			m_skillActive = false;
+			SetVulnerable(true);
+		}
 		if (m_skill == null || m_skillPaused || !m_controllable || m_skill.IsInSkill())
 			return;
 		if (now < m_nextSkillTime)
 			return;
 		ScheduleSkill();
 		if (Util.CheckProbability(m_param.GetExecutionChance()))
+		{
+			m_skillActive = true;
 			m_skill.StartSkill();
+		}
 	}
 
 	/// <summary>
@@ -778,16 +811,18 @@ public partial class TomRunnerController : ATMainCharacter
 			return;
 		m_skill.Cancel();
 		m_skill.FinishSkill();
+		m_skillActive = false;
 		SetVulnerable(true);
 		ScheduleSkill();
 	}
 
+	/// <summary>
+	/// The runner leaves the play: its skill stops until it runs again.
+	/// </summary>
 	public void DestroyAbility()
 	{
 		CancelAbility();
-		if (m_skill != null)
-			RemoveAction(m_skill);
-		m_skill = null;
+		m_skillPaused = true;
 	}
 
 	public void AddExplosionEffect()

@@ -120,6 +120,16 @@ namespace Tangent.Game
 			return transform.up;
 		}
 
+		public Transform GetTransform()
+		{
+			return transform;
+		}
+
+		public void SetScale(Vector3 scale)
+		{
+			transform.localScale = scale;
+		}
+
 		public void SetRotation(Vector3 eulerAngles)
 		{
 			transform.rotation = Quaternion.Euler(eulerAngles);
@@ -239,6 +249,11 @@ namespace Tangent.Game
 		{
 			m_maxHP = hp;
 			m_hp = Mathf.Min(m_hp, m_maxHP);
+		}
+
+		public float GetNormalizedHP()
+		{
+			return m_maxHP > 0 ? m_hp / m_maxHP : 0f;
 		}
 
 		public bool IsDead()
