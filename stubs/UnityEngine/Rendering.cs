@@ -252,4 +252,26 @@ namespace UnityEngine
 		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
 	}
+
+	public enum FogMode
+	{
+		Linear = 1,
+		Exponential = 2,
+		ExponentialSquared = 3,
+	}
+
+	/// <summary>
+	/// The scene's fog and ambient light: plain data.
+	/// </summary>
+	public static class RenderSettings
+	{
+		public static bool fog { get; set; }
+		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+		public static Color fogColor { get; set; } = Color.gray;
+		public static float fogDensity { get; set; } = 0.01f;
+		public static float fogStartDistance { get; set; }
+		public static float fogEndDistance { get; set; } = 300f;
+		public static Color ambientLight { get; set; } = Color.gray;
+		public static Material skybox { get; set; }
+	}
 }
