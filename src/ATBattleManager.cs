@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DeveloperIDs;
+using static TomRunnerController;
 
 public class ATBattleManager : BattleManager
 {
@@ -417,9 +418,9 @@ public class ATBattleManager : BattleManager
             GetMain().RememberCurPosbyEnterPortal(ingameStart);
         }
 
-        // Every reserved spawn from PORTAL up to MAX is cancelled, so that nothing from the old
+        // Every reserved spawn from PORTAL up to NONE is cancelled, so that nothing from the old
         // mode appears after the switch.
-        for (PlatformBuilder.RESERVEED_TYPE type = PlatformBuilder.RESERVEED_TYPE.PORTAL; type < PlatformBuilder.RESERVEED_TYPE.MAX; ++type)
+        for (PlatformBuilder.RESERVEED_TYPE type = PlatformBuilder.RESERVEED_TYPE.PORTAL; type < PlatformBuilder.RESERVEED_TYPE.NONE; ++type)
             DynamicPlatform.Instance.m_builder.CancelReservedItem(type);
 
         DeleteAllEnemies();
@@ -664,7 +665,7 @@ public class ATBattleManager : BattleManager
             ATEffectAnimator.ChangeBGM(bgmname);
     }
 
-    public void SetMode(MODE m, InGameObject cause, bool ingameStart = false)
+    public void SetMode(MODE m, InGameObject cause = null, bool ingameStart = false)
     {
         MonoSingleton<ListenerManager>.instance.SendDirectEvent("SetInGameMode");
         // Only one mode change runs at a time. A new request stops the running coroutine partway
@@ -873,7 +874,7 @@ public class ATBattleManager : BattleManager
         runner.SetTagHealValue(0);
         runner.InitModel(ingameManager.GetBMOPrefabName(characterID));
         runner.CancelAbility();
-        if (PlayerData.instance.ServerType == eServerType.QA)
+        if (PlayerData.instance.ServerType == GamePath.EnumServerType.QA)
             MonoSingleton<ListenerManager>.instance.SendDirectEvent("InGameDevView", runner);
 
         if (gameStart == true)

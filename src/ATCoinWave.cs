@@ -1,0 +1,20 @@
+/// <summary>
+/// The gold episode's driver: the whole run is in the coin mode, laid from the gold map's pattern,
+/// with no time limit.
+/// </summary>
+public class ATCoinWave : ATModeWave
+{
+	private const string waveName = "GoldMap";
+
+	public override void InitMode()
+	{
+		base.InitMode();
+		m_Mode = ATBattleManager.MODE.COIN;
+	}
+
+	public override void EnterMode(UnityEngine.Vector3 pos)
+	{
+		base.EnterMode(pos);
+		curWaveName = waveName;
+	}
+}
