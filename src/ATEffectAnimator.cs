@@ -27,6 +27,7 @@ public class ATEffectAnimator : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+		Stage.BindView(this, go => { }, null);
 	}
 
 	void OnDestroy()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using ElsarixFramework;
 
 /// <summary>
 /// A full-screen fade: once sceneStarting is set it fades to black, calls the callback, fades back
@@ -15,6 +16,11 @@ public class SceneFadeInOut : MonoBehaviour
 
 	float m_alpha = 0f;
 	bool m_fadingIn = false;
+
+	void Awake()
+	{
+		Stage.BindView(this, go => { }, null);
+	}
 
 	void Update()
 	{

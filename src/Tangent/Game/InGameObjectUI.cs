@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using ElsarixFramework;
 
 namespace Tangent.Game
 {
@@ -21,6 +22,11 @@ namespace Tangent.Game
 
 		UIType m_type;
 		InGameObject m_owner;
+
+		void Awake()
+		{
+			Stage.BindView(this, go => { }, null);
+		}
 
 		public void SetUIType(UIType type)
 		{
