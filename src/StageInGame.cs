@@ -7,12 +7,14 @@ using Tangent.Game;
 
 /// <summary>
 /// The run's screen: the main character's HP, the score, the way to the goal, the relay
-/// characters, the HUD texts and the pause button. It sends a chosen continue to the time count.
+/// characters, the HUD texts, the buddy and pause buttons. It sends a chosen continue to the time
+/// count.
 /// </summary>
 public class StageInGame : Stage, IListener
 {
 	public const string stageObjectName = "StageInGame";
 	const float hudTextDuration = 1f;
+	const float buddySkillDuration = 1f;
 
 	public static System.Action<int> SetCount_MysteryBox_Handler;
 	public static System.Action<QuestInfo> m_SetActive_QuestUI_Handler;
@@ -32,7 +34,6 @@ public class StageInGame : Stage, IListener
 	public Text sp_txt_Quest { get; set; }
 	public Text sp_txt_HUD { get; set; }
 
-	ATBuddy m_buddy;
 	Coroutine m_hudHide;
 
 	#region Stage
@@ -64,7 +65,7 @@ public class StageInGame : Stage, IListener
 	public override void loop()
 	{
 		var manager = InGameManager.Instance as TomInGameManager;
-		var runner = manager == null ? null : manager.GetMainCharacter();
+		var runner = MainCharacter();
 		if (runner == null)
 			return;
 		sp_sld_hp.value = runner.GetNormalizedHP();
@@ -85,6 +86,15 @@ public class StageInGame : Stage, IListener
 				TimeManager.PauseAndResumeTime(float.PositiveInfinity);
 				ListenerManager.instance.SendDirectEvent("InGame_Pause");
 				MonoSingleton<StageMgr>.instance.SetCurStage("StageInGamePause");
+				break;
+			case "Button_Buddy":
+				// A tap on the buddy triggers its abilities that wait for a click.
+				var runner = MainCharacter();
+				if (runner == null || !IsBuddy() || s_playingBuddySkill)
+					return;
+				runner.SetBtnState(true, false);
+				runner.NotifyConditionBuff(ItemTableMgr.Ability_TriggerCondition.Behavior_Click, 0);
+				StartCoroutine(PlayBuddySkill());
 				break;
 		}
 	}
@@ -143,7 +153,21 @@ public class StageInGame : Stage, IListener
 	/// </summary>
 	public static bool IsBuddy()
 	{
-		return s_instance != null && s_instance.m_buddy != null;
+		var runner = MainCharacter();
+		return runner != null && runner.GetBuddy() != null;
+	}
+
+	static TomRunnerController MainCharacter()
+	{
+		var manager = InGameManager.Instance as TomInGameManager;
+		return manager == null ? null : manager.GetMainCharacter();
+	}
+
+	IEnumerator PlayBuddySkill()
+	{
+		s_playingBuddySkill = true;
+		yield return new WaitForSeconds(buddySkillDuration);
+		s_playingBuddySkill = false;
 	}
 
 	public static bool PlayingBuddySkill()

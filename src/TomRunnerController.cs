@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ElsarixFramework;
 using Tangent.Game;
 using Tangent.Game.Buff;
+using TangentFramework.Buff;
 
 /// <summary>
 /// The runner: it runs forward at the track's speed, changes lanes, jumps and slides on input,
@@ -104,16 +105,19 @@ public partial class TomRunnerController : ATMainCharacter
 		m_verticalSpeed = 0f;
 		m_doubleCoinEndTime = m_doubleScoreEndTime = m_magnetEndTime = m_shoesEndTime = m_jetpackEndTime = m_invincibleEndTime = -1f;
 		m_magnet = false;
+		if (m_buddy == null)
+			SetupBuddy();
 	}
 	#endregion
 
 	#region Speed
 	/// <summary>
-	/// The base speed, scaled by the character's move speed stat.
+	/// The base speed, scaled by the character's move speed stat, with the speed buffs.
 	/// </summary>
 	public float GetBaseSpeed()
 	{
-		return setting.runSpeed * (1f + m_param.GetMoveSpeed());
+		float speed = setting.runSpeed * (1f + m_param.GetMoveSpeed());
+		return speed + GetBuffValue(ItemTableMgr.Ability_Effect.AddSpeed, (long)speed);
 	}
 
 	/// <summary>
@@ -496,6 +500,7 @@ public partial class TomRunnerController : ATMainCharacter
 			UpdateTimedEffects(now);
 			UpdateMagnet();
 			UpdateSkill(now);
+			UpdateBuffs(now);
 			if (m_controlMode == ATBattleManager.MODE.NORMAL && m_controllable)
 				AddHP(-m_param.GetHPDrainPerSec() * dt);
 		}
@@ -760,6 +765,228 @@ public partial class TomRunnerController : ATMainCharacter
 	{
 		if (revived)
 			SetInvincible(setting.invincibleTime);
+	}
+	#endregion
+
+	#region Buffs
+	List<BuffData> m_buffs = new List<BuffData>();
+	ATBuddy m_buddy;
+
+	BuffData AddBuff(ItemAbilityInfo ability, bool isBaseStat)
+	{
+		var buff = new BuffData();
+		buff.effect = ability.Ability.Effect;
+		buff.condition = ability.Ability.TriggerCondition;
+		buff.value = ability.GetAbilityValueInfo();
+		buff.isBaseStat = isBaseStat;
+		m_buffs.Add(buff);
+		return buff;
+	}
+
+	void AddAbilities(int itemId, bool isBaseStat)
+	{
+		foreach (var ability in ItemTableMgr.instance.GetItemAbilityData(itemId))
+		{
+			if (ability.Ability != null && ability.Ability.Effect != ItemTableMgr.Ability_Effect.None)
+				AddBuff(ability, isBaseStat);
+		}
+	}
+
+	/// <summary>
+	/// The character's own abilities, which it keeps for the whole run.
+	/// </summary>
+	public void SetAbilityBaseStat()
+	{
+		m_buffs.RemoveAll(b => b.isBaseStat);
+		AddAbilities(GetID(), true);
+	}
+
+	/// <summary>
+	/// The abilities of the equipped treasures join the character's own, unless kept from before;
+	/// an HP buff raises the maximum HP at once.
+	/// </summary>
+	public void SetAbilityStat(bool keep)
+	{
+		if (!keep)
+		{
+			ClearBuffDataIgnoreBaseStat();
+			foreach (var treasure in PlayerData.instance.GetEquipUserTreasureList())
+				AddAbilities(treasure.ItemId, false);
+		}
+		float bonus = GetBuffValue(ItemTableMgr.Ability_Effect.AddHp, (long)GetBaseMaxHP());
+		SetMaxHP(GetBaseMaxHP() + bonus);
+		Heal(bonus);
+	}
+
+	public void ClearBuffDataIgnoreBaseStat()
+	{
+		foreach (var buff in m_buffs)
+		{
+			if (!buff.isBaseStat && buff.activeUntil >= 0f && buff.onActive != null)
+				buff.onActive(false);
+		}
+		m_buffs.RemoveAll(b => !b.isBaseStat);
+	}
+
+	/// <summary>
+	/// The value of the ability of the character's buddy that has the effect.
+	/// </summary>
+	ItemAbilityValueInfo BuddyAbility(ItemTableMgr.Ability_Effect effect)
+	{
+		var buddy = PlayerData.instance.GetEquipBuddy(GetID());
+		var info = buddy == null ? null : ItemTableMgr.instance.GetItemData(buddy.Level3_AbilityID);
+		var ability = info == null ? null : info.ListItemAbility.Find(a => a.Ability != null && a.Ability.Effect == effect);
+		return ability == null ? null : ability.GetAbilityValueInfo();
+	}
+
+	/// <summary>
+	/// A buddy's ability that triggers on a behaviour: asked through the check each frame, or told
+	/// through NotifyConditionBuff when there is none.
+	/// </summary>
+	public ItemAbilityValueInfo AddBuffDataByBuddy(ItemTableMgr.Ability_Effect effect, System.Action<float> onTrigger, ItemTableMgr.Ability_TriggerCondition condition, System.Func<bool> check = null, System.Action<bool> onActive = null)
+	{
+		var value = BuddyAbility(effect);
+		if (value == null)
+			return null;
+		var buff = new BuffData();
+		buff.effect = effect;
+		buff.condition = condition;
+		buff.value = value;
+		buff.onTrigger = onTrigger;
+		buff.checkCondition = check;
+		buff.onActive = onActive;
+		m_buffs.Add(buff);
+		return value;
+	}
+
+	/// <summary>
+	/// A buddy's ability that acts exactly while the check holds.
+	/// </summary>
+	public ItemAbilityValueInfo AddBuffDataByConstanceCheckConditionBuddy(ItemTableMgr.Ability_Effect effect, ItemTableMgr.Ability_TriggerCondition condition, System.Func<bool> check)
+	{
+		var value = AddBuffDataByBuddy(effect, null, condition, check);
+		if (value != null)
+			m_buffs[m_buffs.Count - 1].isConstant = true;
+		return value;
+	}
+
+	bool IsActive(BuffData buff)
+	{
+		if (buff.isConstant)
+			return buff.checkCondition();
+		return buff.condition == ItemTableMgr.Ability_TriggerCondition.None || TimeManager.time < buff.activeUntil;
+	}
+
+	/// <summary>
+	/// The sum of the acting buffs of the effect on the base value.
+	/// </summary>
+	public float GetBuffValue(ItemTableMgr.Ability_Effect effect, long baseValue)
+	{
+		float sum = 0f;
+		foreach (var buff in m_buffs)
+		{
+			if (buff.effect == effect && IsActive(buff))
+				sum += buff.GetValue(baseValue);
+		}
+		return sum;
+	}
+
+	/// <summary>
+	/// The buffs of the effect on the base yield of the given in-game item.
+	/// </summary>
+	public float GetBuffValue(ItemTableMgr.Ability_Effect effect, int itemId, long baseValue)
+	{
+		return GetBuffValue(effect, baseValue);
+	}
+
+	/// <summary>
+	/// The character's own buffs of the effect: on the value, or their plain values.
+	/// </summary>
+	public float GetBaseBuffValue(ItemTableMgr.Ability_Effect effect, long value, bool onValue)
+	{
+		float sum = 0f;
+		foreach (var buff in m_buffs)
+		{
+			if (buff.isBaseStat && buff.effect == effect && IsActive(buff))
+				sum += onValue ? buff.GetValue(value) : buff.value.Value2;
+		}
+		return sum;
+	}
+
+	public BuffData GetBuff(ItemTableMgr.Ability_Effect effect)
+	{
+		return m_buffs.Find(b => b.effect == effect && IsActive(b));
+	}
+
+	public bool CheckBuffEffect(ItemTableMgr.Ability_Effect effect)
+	{
+		return GetBuff(effect) != null;
+	}
+
+	/// <summary>
+	/// A behaviour happened: the buffs that it triggers, of the given character or of any when 0,
+	/// run with their chance.
+	/// </summary>
+	public void NotifyConditionBuff(ItemTableMgr.Ability_TriggerCondition condition, int itemId)
+	{
+		foreach (var buff in m_buffs.ToArray())
+		{
+			if (buff.condition == condition && buff.checkCondition == null && (itemId == 0 || buff.value.itemid == itemId))
+				TriggerBuff(buff);
+		}
+	}
+
+	/// <summary>
+	/// Value1 is the chance in percent; a triggered buff acts for its time and then cools down.
+	/// </summary>
+	void TriggerBuff(BuffData buff)
+	{
+		float now = TimeManager.time;
+		if (now < buff.nextTriggerTime || !Util.CheckProbability(buff.value.Value1))
+			return;
+		buff.nextTriggerTime = now + Random.Range(buff.value.MinCoolTime, buff.value.MaxCoolTime);
+		if (buff.onTrigger != null)
+			buff.onTrigger(buff.GetValue((long)GetMaxHP()));
+		buff.activeUntil = now + buff.value.AbilityMaxTime;
+		if (buff.onActive != null)
+			buff.onActive(true);
+	}
+
+	void UpdateBuffs(float now)
+	{
+		foreach (var buff in m_buffs.ToArray())
+		{
+			if (!buff.isConstant && buff.checkCondition != null && buff.checkCondition())
+				TriggerBuff(buff);
+			if (buff.activeUntil >= 0f && now >= buff.activeUntil)
+			{
+				buff.activeUntil = -1f;
+				if (buff.onActive != null)
+					buff.onActive(false);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The buddy equipped to the character runs beside it, and goes with it.
+	/// </summary>
+	void SetupBuddy()
+	{
+		var buddyData = PlayerData.instance.GetEquipBuddy(GetID());
+		var info = buddyData == null ? null : ItemTableMgr.instance.GetItemData(buddyData.ItemId);
+		if (info == null)
+			return;
+		m_buddy = BattleManager.Instance.UnmanagedNew(info.PrefabName) as ATBuddy;
+		if (m_buddy == null)
+			return;
+		m_buddy.transform.SetParent(transform);
+		m_buddy.SetOffsetPosition(new Vector3(-DynamicPlatform.widthPerLine * 0.5f, 1f, -1f));
+		m_buddy.SetAbility(this, buddyData);
+	}
+
+	public ATBuddy GetBuddy()
+	{
+		return m_buddy;
 	}
 	#endregion
 
