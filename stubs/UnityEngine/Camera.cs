@@ -36,7 +36,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (Object o in EngineLoop.FindAll(typeof(Camera), true))
-					if (((Camera)o).CompareTag("MainCamera"))
+					if (((Camera)o).enabled && ((Camera)o).CompareTag("MainCamera"))
 						return (Camera)o;
 				return null;
 			}

@@ -193,7 +193,7 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(go))
 					yield return go;
 				foreach (Component c in go.m_components.ToArray())
-					if (type.IsInstanceOfType(c) && (!activeOnly || !(c is Behaviour b) || b.enabled))
+					if (type.IsInstanceOfType(c))
 						yield return c;
 			}
 		}

@@ -123,7 +123,7 @@ namespace UnityEngine
 				}
 				return m_transform;
 			}
-			if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(componentType))
+			if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(componentType) || componentType == typeof(Canvas))
 				AddComponent(typeof(RectTransform));
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Attach(c);
