@@ -1,4 +1,4 @@
-// Stands in for Unity Purchasing's receipt check: only a receipt that the store stand-in issued is valid.
+// Stands in for the Unity engine's purchasing (Unity IAP) receipt check: only a receipt that the store stand-in issued is valid.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

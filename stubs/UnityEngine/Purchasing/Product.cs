@@ -1,4 +1,4 @@
-// Stands in for Unity Purchasing: products and the listener and controller interfaces of the store.
+// Stands in for the Unity engine's purchasing (Unity IAP): products and the listener and controller interfaces of the store.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stands in for Unity Purchasing: the store, which answers unpaid; every purchase fails unless a test sets Paid.
+// Stands in for the Unity engine's purchasing (Unity IAP): the store, which answers unpaid; every purchase fails unless a test sets Paid.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
