@@ -253,6 +253,33 @@ public class TomInGameManager : InGameManager
 		return CharacterEquipmentInfoTableMgr.instance.GetCharacterEquipData(itemId);
 	}
 
+	public CharacterStatInfo GetCharacterStat(int characterId)
+	{
+		return ItemTableMgr.instance.GetCharacterStat(characterId);
+	}
+
+	/// <summary>
+	/// An item's stats as its abilities give them; the battle scales them by level itself.
+	/// </summary>
+	public CharacterStatInfo GetItemStat(int itemId, int level, ItemTableMgr.ItemAbility_EnhanceType enhanceType)
+	{
+		return ItemTableMgr.instance.GetCharacterStat(itemId);
+	}
+
+	/// <summary>
+	/// The values of the abilities with the effect: of a character and a companion item, or with a
+	/// character of 0, of the main character and its equipped treasures.
+	/// </summary>
+	public List<ItemAbilityValueInfo> GetAdditiveAbilityList(int characterId, int subItemId, ItemTableMgr.Ability_Effect effect, long value, ItemTableMgr.Ability_TriggerCondition condition)
+	{
+		if (characterId != 0)
+			return ItemTableMgr.instance.GetAdditiveAbilityList(characterId, subItemId, effect, value, condition);
+		var list = ItemTableMgr.instance.GetAdditiveAbilityList(GetMainCharacterID(), subItemId, effect, value, condition);
+		foreach (var treasure in PlayerData.instance.GetEquipUserTreasureList())
+			list.AddRange(ItemTableMgr.instance.GetAdditiveAbilityList(treasure.ItemId, 0, effect, value, condition));
+		return list;
+	}
+
 	public int GetConfigData(string key)
 	{
 		return ConfigTableMgr.instance.GetConfigData(key);

@@ -413,6 +413,7 @@ public class TomInGameObject : ATInGameObject
 		EventCoin,
 		BMOCoin,
 		Inverse,
+		Potion,
 		None
 
 	}

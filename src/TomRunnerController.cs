@@ -663,10 +663,10 @@ public partial class TomRunnerController : ATMainCharacter
 		item.Disappear();
 	}
 
-	public bool CheckToMatchCharacterWithScore(string originalCharacterName)
+	public bool CheckToMatchCharacterWithScore(ItemTableMgr.OriginalCharacter originalCharacter)
 	{
 		var info = MonoSingleton<ItemTableMgr>.instance.GetItemData(GetID());
-		return info != null && !string.IsNullOrEmpty(originalCharacterName) && info.OriginalCharacterName == originalCharacterName;
+		return info != null && originalCharacter != ItemTableMgr.OriginalCharacter.None && info.OriginalCharacterName == originalCharacter;
 	}
 	#endregion
 
