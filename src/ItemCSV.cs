@@ -17,6 +17,8 @@ public class ItemCSV
     public string PrefabName;
     public string Description;
     public string OriginalCharacterName;
+    public string CharacterType;
+    public float Radius;
     public string InGameItemType;
     public string InGameItemSubType;
     public float InGamePosY;

@@ -18,6 +18,8 @@ public partial class ItemInfo
     public string PrefabName;
     public string Description;
     public ItemTableMgr.OriginalCharacter OriginalCharacterName;
+    public ItemTableMgr.CharacterType characterType;
+    public float Radius;
     public float InGamePosY;
     public int ScaleSize;
     public int ColliderSize;
@@ -61,6 +63,8 @@ public partial class ItemInfo
         PrefabName = csvinfo.PrefabName;
         Description = csvinfo.Description;
         OriginalCharacterName = ItemTableMgr.ParseEnum(csvinfo.OriginalCharacterName, ItemTableMgr.OriginalCharacter.None);
+        characterType = ItemTableMgr.ParseEnum(csvinfo.CharacterType, ItemTableMgr.CharacterType.None);
+        Radius = csvinfo.Radius;
         SetInGameItemType(csvinfo);
         InGamePosY = csvinfo.InGamePosY;
         ScaleSize = csvinfo.ScaleSize;

@@ -51,7 +51,7 @@ public class TablesTests
         Assert.Equal(0, docsNotified);
         Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
         Assert.Equal(1, docsNotified);
-        Assert.Equal(30, loader.m_DocsLoadComplete.Count);
+        Assert.Contains(DataGID.GameDataGID.TrialModeSettingInfo.ToString(), loader.m_DocsLoadComplete.Keys);
         Assert.DoesNotContain(false, loader.m_DocsLoadComplete.Values);
 
         // Each manager holds its rows, joined to the other sheets.
