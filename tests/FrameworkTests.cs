@@ -99,4 +99,26 @@ public class FrameworkTests
 		stageMgr.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.UI);
 		Assert.False(indicator.activeSelf);
 	}
+
+	[Fact]
+	public void ToastShowsOverTheCurrentStageAndClosesItselfWithNo()
+	{
+		EngineLoop.Reset();
+		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
+		List<string> answers = new List<string>();
+		stageMgr.SetCurStage("StageBlind");
+		stageMgr.SetCurStage(StageCI.stageObjectName);
+		Assert.False(Stage("StageBlind").activeSelf);
+		Assert.Equal("StageCI", stageMgr.CurStageName);
+
+		stageMgr.OpenPopup("StageToast", UTIL.Hash("TextInfo", "Bought"), answers.Add);
+		StageToast toast = Stage("StageToast").GetComponent<StageToast>();
+		Assert.Equal("Bought", toast.sp_txt_PurchaseTitle.text);
+		Assert.True(toast.sp_obj_PurchaseComplete.activeSelf);
+
+		Assert.True(EngineLoop.RunUntil(() => stageMgr.CurPopupName == string.Empty, 1.5f));
+		Assert.Contains("No", answers);
+		Assert.False(toast.sp_obj_PurchaseComplete.activeSelf);
+		Assert.True(Stage("StageCI").activeSelf);
+	}
 }
