@@ -90,6 +90,15 @@ namespace ElsarixFramework
 			return UTIL.Hash(args);
 		}
 
+		/// <summary>
+		/// The object of that name in the stage's view; null if there is none.
+		/// </summary>
+		public GameObject GetElement(string name)
+		{
+			Transform element = Radical.FindChildIncludingDeactivated(transform, name);
+			return (element != null) ? element.gameObject : null;
+		}
+
 		#region View binding
 		/// <summary>
 		/// Binds ui's members to the objects of their names under it, and hooks its buttons and
