@@ -27,6 +27,7 @@ namespace Tangent.Game
 			string m_explosion;
 			string m_ai;
 			object m_portalSystemData;
+			CharacterEquipmentInfoTableMgr.MoveType m_enemyMoveType;
 
 			public void InitHP(float hp) { m_hp = hp; }
 			public float GetHP() { return m_hp; }
@@ -64,6 +65,8 @@ namespace Tangent.Game
 			public void SetAI(string name) { m_ai = name; }
 			public string GetAI() { return m_ai; }
 			public void SetPortalSystemData(object data) { m_portalSystemData = data; }
+			public void SetEnemyMoveType(CharacterEquipmentInfoTableMgr.MoveType type) { m_enemyMoveType = type; }
+			public CharacterEquipmentInfoTableMgr.MoveType GetEnemyMoveType() { return m_enemyMoveType; }
 
 			/// <summary>
 			/// The skill that an object made with this parameter uses, with its main value and
