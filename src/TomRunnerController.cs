@@ -84,6 +84,13 @@ public partial class TomRunnerController : ATMainCharacter
 		base.SetupActionsOnce();
 		m_snapper = AddToActionPool(new SnappingMover());
 		m_speedController = AddToActionPool(new SpeedController());
+
+		// The runner moves itself and meets the track's objects through its triggers.
+		var body = GetComponent<Rigidbody>();
+		if (body != null)
+			body.isKinematic = true;
+		foreach (var c in GetComponentsInChildren<Collider>())
+			c.isTrigger = true;
 	}
 
 	protected override void OnInitialization()
@@ -260,7 +267,6 @@ public partial class TomRunnerController : ATMainCharacter
 	{
 		m_rememberedPos.x = 0f;
 		SetPosition(m_rememberedPos, Vector3.forward, Vector3.up);
-		m_snapper.Set(0f);
 	}
 
 	public void OnEnteringPortal(Vector3 portalPos)
@@ -297,6 +303,16 @@ public partial class TomRunnerController : ATMainCharacter
 	#endregion
 
 	#region Input
+	/// <summary>
+	/// A placed runner keeps to its new x.
+	/// </summary>
+	public override void SetPosition(Vector3 pos, Vector3 dir, Vector3 up)
+	{
+		base.SetPosition(pos, dir, up);
+		if (m_snapper != null)
+			m_snapper.Set(pos.x);
+	}
+
 	public void HorMove(bool left)
 	{
 		if (!CanControl())
@@ -493,7 +509,7 @@ public partial class TomRunnerController : ATMainCharacter
 		}
 		pos.x = m_snapper.Get();
 		UpdateHeight(ref pos, dt, now);
-		SetPosition(pos, Vector3.forward, Vector3.up);
+		base.SetPosition(pos, Vector3.forward, Vector3.up);
 
 		if (running)
 		{
