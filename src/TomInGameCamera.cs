@@ -37,7 +37,6 @@ public class TomInGameCamera : MonoBehaviour
 	float m_blendDuration;
 
 	Transform m_override;
-	bool m_overrideBlend;
 	float m_overrideWeight;
 	float m_overrideFrom;
 	float m_overrideTo;
@@ -119,8 +118,7 @@ public class TomInGameCamera : MonoBehaviour
 		if (pose == null)
 			return;
 		m_override = pose;
-		m_overrideBlend = blend && duration > 0f;
-		StartOverrideBlend(1f, m_overrideBlend ? duration : 0f);
+		StartOverrideBlend(1f, blend ? duration : 0f);
 	}
 
 	public void RestoreCameraTransformOverride(float duration)
