@@ -124,6 +124,7 @@ public partial class LoadDataMgr : MonoSingleton<LoadDataMgr>
         List<ILoadData> tables = new List<ILoadData>
         {
             MonoSingleton<ConfigTableMgr>.instance,
+            MonoSingleton<LocalizationMgr>.instance,
             MonoSingleton<StringConfigTableMgr>.instance,
             MonoSingleton<ItemLocalizationTableMgr>.instance,
             MonoSingleton<ItemTableMgr>.instance,

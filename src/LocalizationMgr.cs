@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using ElsarixFramework;
+using TangentFramework;
 using UnityEngine;
 
 /// <summary>
-/// The game's messages by number, in the language chosen. An unknown number gives string.Empty.
+/// The game's messages by number, in the language chosen, from the message sheet that the docs
+/// step loads. An unknown number gives string.Empty.
 /// </summary>
-public class LocalizationMgr : MonoSingleton<LocalizationMgr>
+public class LocalizationMgr : MonoSingleton<LocalizationMgr>, ILoadData
 {
 	public enum ELanguage
 	{
@@ -19,6 +21,9 @@ public class LocalizationMgr : MonoSingleton<LocalizationMgr>
 	/// The PlayerPrefs key of the language the player chose.
 	/// </summary>
 	public const string LanguageKey = "Language";
+
+	private const int SheetId = 1433962417;
+	private const string SheetName = "Localization";
 
 	/// <summary>
 	/// The loading tips are the messages numbered from 60000 on.
@@ -45,7 +50,7 @@ public class LocalizationMgr : MonoSingleton<LocalizationMgr>
 	{
 		Dictionary<ELanguage, string> texts;
 		string text;
-		if (!m_dicMessage.TryGetValue(id, out texts) || !texts.TryGetValue(GameDefine.SelectedLanguage, out text) || text == null)
+		if (!m_dicMessage.TryGetValue(id, out texts) || !texts.TryGetValue(GameDefine.SelectedLanguage, out text))
 			return string.Empty;
 		return (args != null && args.Length > 0) ? string.Format(text, args) : text;
 	}
@@ -56,4 +61,42 @@ public class LocalizationMgr : MonoSingleton<LocalizationMgr>
 		PlayerPrefs.SetString(LanguageKey, language.ToString());
 		PlayerPrefs.Save();
 	}
+
+	#region ILoadData_Function
+	public void LoadData()
+	{
+		MonoSingleton<LoadDataMgr>.instance.m_DocsLoadComplete[SheetName] = false;
+
+		WWWData.RequestReadFromGoogleDrive(SheetId, delegate (WWWData docs)
+		{
+			LocalizationCSV[] rows = (GameDefine.IsTableEncodedAsJson) ?
+				Utils.GetInstance_Docs<LocalizationCSV[]>(docs.dataString) :
+				Utils.GetInstance_Docs<LocalizationCSV[]>(docs.Lines);
+
+			m_dicMessage.Clear();
+			foreach (LocalizationCSV row in rows)
+			{
+				Dictionary<ELanguage, string> texts;
+				if (!m_dicMessage.TryGetValue(row.Id, out texts))
+					m_dicMessage[row.Id] = texts = new Dictionary<ELanguage, string>();
+				if (Utils.IsEnumParseName(typeof(ELanguage), row.Language))
+					texts[(ELanguage)System.Enum.Parse(typeof(ELanguage), row.Language)] = row.Text;
+			}
+
+			MonoSingleton<LoadDataMgr>.instance.m_DocsLoadComplete[SheetName] = true;
+		}, false);
+	}
+
+	public void BeforehandTranslate()
+	{
+	}
+
+	public void SetInCludeData()
+	{
+	}
+
+	public void SetGameEvent(CustomNetwork.GameEventInfo info)
+	{
+	}
+	#endregion
 }

@@ -121,4 +121,20 @@ public class FrameworkTests
 		Assert.False(toast.sp_obj_PurchaseComplete.activeSelf);
 		Assert.True(Stage("StageCI").activeSelf);
 	}
+
+	[Fact]
+	public void MessagesLoadWithTheTablesInTheChosenLanguage()
+	{
+		EngineLoop.Reset();
+		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
+		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;
+		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
+
+		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.Korean);
+		Assert.Equal("게임을 종료할까요?", LocalizationMgr.GetMessage(50008));
+		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+		Assert.Equal("Lv.7", LocalizationMgr.GetMessage(10100, 7));
+		Assert.Equal(string.Empty, LocalizationMgr.GetMessage(1));
+		Assert.Equal(2, LocalizationMgr.LoadingTipLocalization.Count);
+	}
 }
