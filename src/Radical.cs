@@ -8,7 +8,7 @@ public static class Radical
 	/// <summary>
 	/// The first descendant of that name, depth first, inactive ones included; null if none.
 	/// </summary>
-	public static Transform FindChildIncludingDeactivated(Transform parent, string name)
+	public static Transform FindChildIncludingDeactivated(this Transform parent, string name)
 	{
 		for (int i = 0; i < parent.childCount; i++)
 		{

@@ -17,6 +17,7 @@ namespace ElsarixFramework
 		{
 			Live = 0,
 			Dev = 1,
+			QA = 2,
 		}
 
 		public static string ServerURL
