@@ -250,8 +250,13 @@ namespace UnityEngine
 			SendMessage(methodName, null, options);
 		}
 
+		/// <summary>
+		/// Calls the method on every script of the object; an inactive object gets no message.
+		/// </summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			if (!activeInHierarchy)
+				return;
 			bool received = false;
 			foreach (Component c in m_components.ToArray())
 				if (c is MonoBehaviour mb && !c.m_destroyed)
