@@ -157,9 +157,9 @@ public class PlatformBuilder : MonoBehaviour
         
         if (ingameManager.IsTutorial())
         {
-            curPlatformName = ElsarixFramework.TutorialMgr.instance.GetCurTutorialInfo().PatternName;
+            curPlatformName = TutorialMgr.instance.GetCurTutorialInfo().PatternName;
         }
-		else if (ElsarixFramework.PlayerData.instance.IsGoldEpisode)
+		else if (PlayerData.instance.IsGoldEpisode)
 		{
 			ATModeWave wave = ((ATBattleManager)Tangent.Game.BattleManager.Instance).GetModeWave(m_mode);
 			if (wave != null)
@@ -502,9 +502,9 @@ public class PlatformBuilder : MonoBehaviour
 
 		var curEpisodeString = string.Empty;
 
-        MapChangeDatas = ElsarixFramework.EpisodeTableMgr.instance.GetChangeMapPoint(ElsarixFramework.PlayerData.instance.CurEpisodeID, true);
+        MapChangeDatas = EpisodeTableMgr.instance.GetChangeMapPoint(PlayerData.instance.CurEpisodeID, true);
 
-        Dictionary<int, ElsarixFramework.EpisodeStageInfo> StageInfoDatas = new Dictionary<int, EpisodeStageInfo>();
+        Dictionary<int, EpisodeStageInfo> StageInfoDatas = new Dictionary<int, EpisodeStageInfo>();
 
         for (int i = 0; i < platforms.Length; i++)
         {
@@ -690,12 +690,12 @@ public class PlatformBuilder : MonoBehaviour
 		{
 			ItemInfo info = ingameManager.GetItemInfo(name);
             
-			if(ElsarixFramework.PlayerData.instance.IsBMOEpisode && info != null)
+			if(PlayerData.instance.IsBMOEpisode && info != null)
 			{
 				switch(info.ItemType)
 				{
-				case ElsarixFramework.ItemTableMgr.ItemInfo_ItemType.InGameCoin:
-				case ElsarixFramework.ItemTableMgr.ItemInfo_ItemType.InGameScore:
+				case ItemTableMgr.ItemInfo_ItemType.InGameCoin:
+				case ItemTableMgr.ItemInfo_ItemType.InGameScore:
 					name = "BMOCoin";
 					break; 
 				}
@@ -710,7 +710,7 @@ public class PlatformBuilder : MonoBehaviour
 
 			info = ingameManager.GetItemInfo(name);
 
-			if (!ElsarixFramework.PlayerData.instance.m_IsSpecialShopEvent && info != null && info.InGameItemType == TomInGameObject.TYPE.EventCoin)
+			if (!PlayerData.instance.m_IsSpecialShopEvent && info != null && info.InGameItemType == TomInGameObject.TYPE.EventCoin)
 			{
 				return null;
 			}
@@ -749,7 +749,7 @@ public class PlatformBuilder : MonoBehaviour
 			if(info.ItemType == ItemTableMgr.ItemInfo_ItemType.Enemy && info.InGameItemType != TomInGameObject.TYPE.PoisonSwamp && info.InGameItemType != TomInGameObject.TYPE.SyrupSwamp)
 			{
 				//enemy일 때 예외적으로 타입별로 몬스터가 생성되는 포지션을 보정함.
-				bool isRush = ElsarixFramework.CharacterEquipmentInfoTableMgr.instance.GetCharacterEquipData(info.ItemId).AI == "RushAI";
+				bool isRush = CharacterEquipmentInfoTableMgr.instance.GetCharacterEquipData(info.ItemId).AI == "RushAI";
 				if(isRush)
 				{
 					// A rushing enemy is pushed ahead by up to 5 seconds of travel, then pulled
@@ -757,7 +757,7 @@ public class PlatformBuilder : MonoBehaviour
 					float delta = Mathf.Min(5f, ingameManager.GetEstimatedArrivalTimeFromPlayer(pPos)) ;
 					pPos += Vector3.forward * delta * ingameManager.GetMainCharacter().GetSpeedAt(pPos.z);
 					
-					pPos.z -= ElsarixFramework.ConfigTableMgr.instance.GetConfigData("MonsterSightRange");
+					pPos.z -= ConfigTableMgr.instance.GetConfigData("MonsterSightRange");
 					if(pPos.z > DynamicPlatform.Instance.TheLatest().GetMax().z)
 					{
 						pPos.z = DynamicPlatform.Instance.TheLatest().GetMax().z;
@@ -843,7 +843,7 @@ public class PlatformBuilder : MonoBehaviour
 			if (runner.requireBigDispensePattern)
 			{
                 int id1, id2;
-                if (ElsarixFramework.PlayerData.instance.IsBMOEpisode)
+                if (PlayerData.instance.IsBMOEpisode)
                 {
                     id1 = ConfigTableMgr.instance.GetConfigData("BMOGamePatternItemId");
                     id2 = ConfigTableMgr.instance.GetConfigData("BMOGamePatternItemId");
@@ -1428,7 +1428,7 @@ public class PlatformBuilder : MonoBehaviour
 
 					// In a BMO episode, the BMO item row is held back until a goal pattern is set.
 					// Taking that row also clears the goal, so it is placed only once.
-					if (ElsarixFramework.PlayerData.instance.IsBMOEpisode && row.path1 != null && row.path1.Contains("BMOitem"))
+					if (PlayerData.instance.IsBMOEpisode && row.path1 != null && row.path1.Contains("BMOitem"))
 					{
 						// 마지막 패턴 직전에 BMO코인이 생기도록...
 						if(!string.IsNullOrEmpty(goalPlatformPattern))
@@ -1446,7 +1446,7 @@ public class PlatformBuilder : MonoBehaviour
 							continue;
 						}
 					}
-					else if (ElsarixFramework.PlayerData.instance.IsBMOEpisode && !string.IsNullOrEmpty(goalPlatformPattern))
+					else if (PlayerData.instance.IsBMOEpisode && !string.IsNullOrEmpty(goalPlatformPattern))
 					{
 						//bmo일떄는 공백을 제외한 아이템 아닌 다른 아이템은 모두 제거 
 						for (int i = 0; i < m_obstacleQueue.Count; i++)
@@ -1800,7 +1800,7 @@ public class PlatformBuilder : MonoBehaviour
 		else if (curItem.Contains("Random"))
 		{
 			ItemInfo dropinfo = ingameManager.GetItemInfo(curItem);
-			InGameDropItemInfo ingameDropInfo = ElsarixFramework.InGameDropItemTableMgr.instance.CheckDropItemChance(dropinfo.ItemId);
+			InGameDropItemInfo ingameDropInfo = InGameDropItemTableMgr.instance.CheckDropItemChance(dropinfo.ItemId);
 			if (ingameDropInfo != null)
 			{
 				int mixindex = CheckDuplicationObstacleIndex(curParent, pos, midair);
@@ -2218,7 +2218,7 @@ public class PlatformBuilder : MonoBehaviour
 	PatternRowInfo[] GetPattern(int stageid, string name, bool mode = false)
 	{
 		mode = ingameManager.IsTutorial() ? false : mode;
-		return ElsarixFramework.PatternsTableMgr.instance.GetOtherPattern(name, stageid, ref _prevPattern, mode);
+		return PatternsTableMgr.instance.GetOtherPattern(name, stageid, ref _prevPattern, mode);
 	}
 
 
@@ -2226,7 +2226,7 @@ public class PlatformBuilder : MonoBehaviour
 	{
 		mode = ((TomInGameManager)TomInGameManager.Instance).IsTutorial() ? false : mode;
 
-		return ElsarixFramework.PatternsTableMgr.instance.GetPattern(p.GetPlatformName(), stageid, mode) != null;
+		return PatternsTableMgr.instance.GetPattern(p.GetPlatformName(), stageid, mode) != null;
 	}
 
 	private void FillPatternQueue(PlatformNode p, int stageid)
