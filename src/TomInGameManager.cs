@@ -28,7 +28,6 @@ public class TomInGameManager : InGameManager
 		public float gravityScale = 3f;
 		public float jumpHeight = 2.5f;
 		public float jetpackJumpHeight = 8f;
-		public float slideTime = 0.8f;
 		public float pogoTime = 0.3f;
 		public float itemDuration = 10f;
 		public float invincibleTime = 2f;

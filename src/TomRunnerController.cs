@@ -48,7 +48,6 @@ public partial class TomRunnerController : ATMainCharacter
 	float m_jumpStartY;
 	float m_jumpSpeed;
 	float m_pogoEndTime;
-	float m_slideEndTime;
 
 	float m_speedFactor = 1f;
 	float m_normalSpeedDuration = 0.1f;
@@ -345,13 +344,7 @@ public partial class TomRunnerController : ATMainCharacter
 			m_verticalSpeed = -JumpSpeed(setting.jumpHeight) * 2f;
 			return;
 		}
-		m_slideEndTime = TimeManager.time + setting.slideTime;
 		PlayAnimation("slide", 0.1f);
-	}
-
-	public bool IsSliding()
-	{
-		return TimeManager.time < m_slideEndTime;
 	}
 
 	/// <summary>
@@ -425,7 +418,6 @@ public partial class TomRunnerController : ATMainCharacter
 	/// </summary>
 	void Pogo()
 	{
-		m_slideEndTime = -1f;
 		m_jumpType = JUMPTYPE.POGO;
 		m_pogoEndTime = TimeManager.time + setting.pogoTime;
 		PlayAnimation("pogo", 0.1f);
@@ -435,7 +427,6 @@ public partial class TomRunnerController : ATMainCharacter
 	void Launch(float height)
 	{
 		var pos = GetPosition();
-		m_slideEndTime = -1f;
 		m_jumpType = JUMPTYPE.NORMAL;
 		m_jumpStartZ = pos.z;
 		m_jumpStartY = pos.y;

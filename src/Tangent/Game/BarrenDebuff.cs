@@ -10,7 +10,6 @@ namespace Tangent.Game
 	{
 		class Barren
 		{
-			public int graphicId;
 			public float start;
 			public float end;
 		}
@@ -20,12 +19,7 @@ namespace Tangent.Game
 
 		public void AddBarrenDist(int graphicId, float start, float end)
 		{
-			m_barrens.Add(new Barren { graphicId = graphicId, start = start, end = end });
-		}
-
-		public int GetCurGraphicId()
-		{
-			return m_current == null ? 0 : m_current.graphicId;
+			m_barrens.Add(new Barren { start = start, end = end });
 		}
 
 		/// <summary>

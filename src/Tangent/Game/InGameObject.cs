@@ -152,11 +152,6 @@ namespace Tangent.Game
 			return m_speed;
 		}
 
-		public void SetSpeed(float speed)
-		{
-			m_speed = speed;
-		}
-
 		public void Move(Vector3 target, Vector3 dir, float speed)
 		{
 			var loco = GetAction<Locomotion>();

@@ -46,16 +46,6 @@ namespace Tangent.Game
 			m_range = r;
 		}
 
-		public float GetRange()
-		{
-			return m_range;
-		}
-
-		public SkillState GetSkillState()
-		{
-			return skillState;
-		}
-
 		public bool IsInSkill()
 		{
 			return skillState != SkillState.None;

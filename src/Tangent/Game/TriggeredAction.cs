@@ -14,11 +14,6 @@ namespace Tangent.Game
 			SetExecutionTime(0f);
 		}
 
-		public float GetTriggerTime()
-		{
-			return m_time;
-		}
-
 		protected override bool CheckExecutionTrigger()
 		{
 			var manager = InGameManager.Instance as TomInGameManager;
