@@ -48,19 +48,28 @@ public class AdManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// PlayerData's AdOpenPrevSec counts the seconds since each slot's last ad, from the value the
-	/// login gives; a slot cools down until that reaches its cool-down.
+	/// The part of a second not yet counted in PlayerData's AdOpenPrevSec.
+	/// </summary>
+	private float m_SecondFraction = 0f;
+
+	/// <summary>
+	/// PlayerData's AdOpenPrevSec counts the whole seconds since each slot's last ad, from the
+	/// value the login gives; a slot cools down until that reaches its cool-down.
 	/// </summary>
 	void Update()
 	{
-		PlayerData data = MonoSingleton<PlayerData>.instance;
-		data.AdOpenPrevSec_1 += Time.unscaledDeltaTime;
-		data.AdOpenPrevSec_3 += Time.unscaledDeltaTime;
-		data.AdOpenPrevSec_4 += Time.unscaledDeltaTime;
+		m_SecondFraction += Time.unscaledDeltaTime;
+		int seconds = (int)m_SecondFraction;
+		m_SecondFraction -= seconds;
 
-		adRemainingTimeInSec_1 = Mathf.Max(0f, adCooltimeInSec_1 - data.AdOpenPrevSec_1);
-		adRemainingTimeInSec_3 = Mathf.Max(0f, adCooltimeInSec_3 - data.AdOpenPrevSec_3);
-		adRemainingTimeInSec_4 = Mathf.Max(0f, adCooltimeInSec_4 - data.AdOpenPrevSec_4);
+		PlayerData data = MonoSingleton<PlayerData>.instance;
+		data.AdOpenPrevSec_1 += seconds;
+		data.AdOpenPrevSec_3 += seconds;
+		data.AdOpenPrevSec_4 += seconds;
+
+		adRemainingTimeInSec_1 = Mathf.Max(0f, adCooltimeInSec_1 - data.AdOpenPrevSec_1 - m_SecondFraction);
+		adRemainingTimeInSec_3 = Mathf.Max(0f, adCooltimeInSec_3 - data.AdOpenPrevSec_3 - m_SecondFraction);
+		adRemainingTimeInSec_4 = Mathf.Max(0f, adCooltimeInSec_4 - data.AdOpenPrevSec_4 - m_SecondFraction);
 	}
 
 	/// <summary>
@@ -135,17 +144,17 @@ public class AdManager : MonoBehaviour
 		{
 			case RewardType.LobbySlot1:
 				receivedCountPerDay_1++;
-				data.AdOpenPrevSec_1 = 0f;
+				data.AdOpenPrevSec_1 = 0;
 				adRemainingTimeInSec_1 = adCooltimeInSec_1;
 				break;
 			case RewardType.LobbySlot2:
 				receivedCountPerDay_3++;
-				data.AdOpenPrevSec_3 = 0f;
+				data.AdOpenPrevSec_3 = 0;
 				adRemainingTimeInSec_3 = adCooltimeInSec_3;
 				break;
 			case RewardType.LobbySlot3:
 				receivedCountPerDay_4++;
-				data.AdOpenPrevSec_4 = 0f;
+				data.AdOpenPrevSec_4 = 0;
 				adRemainingTimeInSec_4 = adCooltimeInSec_4;
 				break;
 		}

@@ -33,12 +33,12 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 	#endregion
 
 	/// <summary>
-	/// Sets a quest's behaviour from the player's progress on it. A rewarded quest has none.
+	/// Sets a quest's behaviour from the player's progress on it.
 	/// </summary>
 	public void SetUserBehaviorData(PlayerData.UserQuest quest)
 	{
 		QuestInfo info = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(quest.QuestId);
-		if (info == null || quest.IsTakeReward == 1)
+		if (info == null)
 		{
 			m_DicUserBehavior.Remove(quest.QuestId);
 			return;
@@ -70,7 +70,7 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 		List<UserBehavior> updateList = new List<UserBehavior>();
 		foreach (UserBehavior behavior in findUserBehaviors(type, itemId))
 		{
-			if (applyBehavior(behavior, number, name))
+			if (applyBehavior(behavior, itemId, number, true, name))
 				updateList.Add(behavior);
 		}
 
@@ -88,7 +88,7 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 		{
 			foreach (UserBehavior behavior in findUserBehaviors(gained.m_BehaviorType, gained.m_ItemId))
 			{
-				if (applyBehavior(behavior, gained.m_Number, string.Empty) && !updateList.Contains(behavior))
+				if (applyBehavior(behavior, gained.m_ItemId, gained.m_Number, false, string.Empty) && !updateList.Contains(behavior))
 					updateList.Add(behavior);
 			}
 		}
@@ -112,13 +112,20 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 		});
 	}
 
+	/// <summary>
+	/// Takes every quest of the table that the player has progress on.
+	/// </summary>
 	private void refreshUserBehaviors()
 	{
 		m_DicUserBehavior.Clear();
-		foreach (PlayerData.QuestType questType in Enum.GetValues(typeof(PlayerData.QuestType)))
+		foreach (QuestTableMgr.Quest_Type questType in Enum.GetValues(typeof(QuestTableMgr.Quest_Type)))
 		{
-			foreach (PlayerData.UserQuest quest in MonoSingleton<PlayerData>.instance.GetUserQuestListByType(questType))
-				SetUserBehaviorData(quest);
+			foreach (QuestInfo info in MonoSingleton<QuestTableMgr>.instance.GetQuestListByType(questType))
+			{
+				PlayerData.UserQuest quest = MonoSingleton<PlayerData>.instance.GetQuestData(info.Id);
+				if (quest != null)
+					SetUserBehaviorData(quest);
+			}
 		}
 	}
 
@@ -135,16 +142,18 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 
 	/// <summary>
 	/// Moves the quest on by the action, up to its target. False when nothing changed: the quest
-	/// was done, or a StageOpen quest names another stage.
+	/// is not open or was rewarded, was done, or is a StageOpen quest of another stage.
 	/// </summary>
-	private bool applyBehavior(UserBehavior behavior, long number, string name)
+	private bool applyBehavior(UserBehavior behavior, int itemId, long number, bool isOutGame, string name)
 	{
 		QuestInfo info = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(behavior.m_QuestId);
+		if (!MonoSingleton<PlayerData>.instance.CheckUpdateQuest(behavior, itemId, number, isOutGame, string.Empty))
+			return false;
 		if (behavior.m_BehaviorType == QuestTableMgr.PostconditionType.StageOpen && info.LinkedPopup_LobbyIcon != name)
 			return false;
 
 		long value = (Array.IndexOf(m_ReachTypes, behavior.m_BehaviorType) >= 0) ? Math.Max(behavior.m_Number, number) : behavior.m_Number + number;
-		value = Math.Min(value, (long)info.Postcondition.Value);
+		value = Math.Min(value, info.Postcondition.Value);
 		if (value <= behavior.m_Number)
 			return false;
 
