@@ -123,7 +123,7 @@ public class Active_CharacterController : MonoSingleton<Active_CharacterControll
 			}
 
 			GameObject clone = GameObject.Instantiate(prefab) as GameObject;
-			clone.SetParent(parent);
+			clone.transform.SetParent(parent.transform);
 			float size = 0.01f * info.ScaleSize;
 			clone.transform.localScale = new Vector3(size, size, size);
 			clone.SetActive(false);

@@ -6,6 +6,6 @@ namespace CustomNetwork
     public class UpdateQuestEventInfo
     {
         public long EventUID;
-        public int Value;
+        public long Value;
     }
 }

@@ -7,6 +7,6 @@ namespace CustomNetwork
     {
         public string t;
         public int q;
-        public int v;
+        public long v;
     }
 }
