@@ -9,7 +9,7 @@ using UnityEngine;
 /// step starts every table manager's LoadData and completes when every sheet in m_DocsLoadComplete
 /// is in; the asset steps have nothing to fetch ahead, since assets load on demand.
 /// </summary>
-public partial class LoadDataMgr : MonoSingleton<LoadDataMgr>
+public class LoadDataMgr : MonoSingleton<LoadDataMgr>
 {
     public enum enumLoadData
     {
@@ -119,9 +119,9 @@ public partial class LoadDataMgr : MonoSingleton<LoadDataMgr>
         }
     }
 
-    List<ILoadData> GetTables()
+    ILoadData[] GetTables()
     {
-        List<ILoadData> tables = new List<ILoadData>
+        return new ILoadData[]
         {
             MonoSingleton<ConfigTableMgr>.instance,
             MonoSingleton<LocalizationMgr>.instance,
@@ -148,13 +148,9 @@ public partial class LoadDataMgr : MonoSingleton<LoadDataMgr>
             MonoSingleton<InGameDropItemTableMgr>.instance,
             MonoSingleton<InGameRandomItemTableMgr>.instance,
             MonoSingleton<TrialModeInGameSettingTableMgr>.instance,
+            MonoSingleton<InAppPurchaseTableMgr>.instance,
+            MonoSingleton<SpecialShopTableMgr>.instance,
+            MonoSingleton<ExtractTableMgr>.instance,
         };
-        AddStoreTables(tables);
-        return tables;
     }
-
-    /// <summary>
-    /// Adds the tables of the in-app store, the special shop and extraction (LoadDataMgr.Store.cs).
-    /// </summary>
-    partial void AddStoreTables(List<ILoadData> tables);
 }
