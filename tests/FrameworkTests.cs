@@ -137,4 +137,29 @@ public class FrameworkTests
 		Assert.Equal(string.Empty, LocalizationMgr.GetMessage(1));
 		Assert.Equal(2, LocalizationMgr.LoadingTipLocalization.Count);
 	}
+
+	[Fact]
+	public void ChosenLanguageIsAskedForThenKeptAndTheGameLogsInAgain()
+	{
+		EngineLoop.Reset();
+		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
+		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+		stageMgr.OpenPopup("StagePopupSelectLanguage", null, s => { });
+
+		ListItemSelectLanguage[] rows = Stage("StagePopupSelectLanguage").GetComponentsInChildren<ListItemSelectLanguage>();
+		ListItemSelectLanguage korean = System.Array.Find(rows, row => row.GetLanguage() == LocalizationMgr.ELanguage.Korean);
+		Assert.Equal(3, rows.Length);
+		Assert.True(System.Array.Find(rows, row => row.GetLanguage() == LocalizationMgr.ELanguage.English).sp_obj_ToggleOn.activeSelf);
+		Assert.False(korean.sp_obj_ToggleOn.activeSelf);
+
+		korean.GetComponentInChildren<Button>().onClick.Invoke();
+		Assert.Equal(LocalizationMgr.ELanguage.English, GameDefine.SelectedLanguage);
+		Tap("StageBasicPopup", "Button_Yes");
+		EngineLoop.Step();
+
+		Assert.Equal(LocalizationMgr.ELanguage.Korean, GameDefine.SelectedLanguage);
+		Assert.Equal("Korean", PlayerPrefs.GetString(LocalizationMgr.LanguageKey));
+		Assert.Equal("ReLoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+	}
 }
