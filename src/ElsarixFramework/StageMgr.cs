@@ -133,6 +133,12 @@ namespace ElsarixFramework
 				Radical.SetParent(go.transform, canvas.gameObject);
 
 			Stage stage = go.GetComponent<Stage>();
+			if (stage == null)
+			{
+				CLog.LogError("The view of " + name + " holds no stage");
+				Destroy(go);
+				return null;
+			}
 			m_dicStage[name] = stage;
 			stage.SetProperty(name);
 			return stage;
