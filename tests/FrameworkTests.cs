@@ -162,4 +162,52 @@ public class FrameworkTests
 		Assert.Equal("ReLoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
 	}
+
+	class Listener : MonoBehaviour, IListener
+	{
+		public List<string> m_heard;
+
+		bool IListener.HandleEvent(string eventName, object data)
+		{
+			m_heard.Add(name + ":" + eventName);
+			return true;
+		}
+	}
+
+	[Fact]
+	public void EventsReachEveryListenerInPriorityOrderAndNotDestroyedOnes()
+	{
+		EngineLoop.Reset();
+		List<string> heard = new List<string>();
+		Listener late = new GameObject("late").AddComponent<Listener>();
+		Listener early = new GameObject("early").AddComponent<Listener>();
+		Listener gone = new GameObject("gone").AddComponent<Listener>();
+		late.m_heard = early.m_heard = gone.m_heard = heard;
+		ListenerManager listeners = MonoSingleton<ListenerManager>.instance;
+		listeners.AddListener(late);
+		listeners.AddListener(gone);
+		listeners.AddListener(early, 0);
+		listeners.AddListener(late);
+
+		Object.Destroy(gone.gameObject);
+		EngineLoop.Step();
+		listeners.SendDirectEvent("TutorialEnd");
+
+		Assert.Equal(new[] { "early:TutorialEnd", "late:TutorialEnd" }, heard);
+	}
+
+	[Fact]
+	public void NoticeStaysOnUntilItsNumberIsNoted()
+	{
+		EngineLoop.Reset();
+		UINotificationMgr notices = MonoSingleton<UINotificationMgr>.instance;
+		Assert.True(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14));
+
+		notices.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14);
+		notices.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14);
+
+		Assert.False(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14));
+		Assert.True(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_HeartEvent, 14));
+		Assert.Equal(new[] { 14 }, notices.GetNoticeNumver(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent));
+	}
 }
