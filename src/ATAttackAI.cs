@@ -4,13 +4,11 @@ using Tangent.Game;
 
 /// <summary>
 /// An enemy's thinking: once the main character comes within its sight it turns to it, then
-/// attacks it while it is within range. Out of range, a rushing enemy ("RushAI") runs at it and a
-/// close-moving one walks up to it; the others keep their place.
+/// attacks it while it is within range. Out of range, a close-moving enemy runs up to it; the
+/// others keep their place.
 /// </summary>
 public class ATAttackAI : AIAction
 {
-	public const string RushAI = "RushAI";
-
 	/// <summary>
 	/// Where an enemy is made: within the lanes.
 	/// </summary>
@@ -52,7 +50,7 @@ public class ATAttackAI : AIAction
 				owner.Attack(target);
 			}
 		}
-		else if (owner.GetParameter().GetAI() == RushAI || owner.GetParameter().GetEnemyMoveType() == CharacterEquipmentInfoTableMgr.MoveType.close)
+		else if (owner.GetParameter().GetEnemyMoveType() == CharacterEquipmentInfoTableMgr.MoveType.close)
 		{
 			owner.PlayAnimation(ATAnimation.Run);
 			owner.Move(target.GetPosition(), toTarget, owner.GetSpeed());

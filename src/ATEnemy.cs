@@ -1,13 +1,15 @@
 using Tangent.Game;
 
 /// <summary>
-/// An enemy that the patterns place on the track: it thinks with the attack AI.
+/// An enemy that the patterns place on the track. It thinks with the AI that its equipment row
+/// names (an AIAction by class name), or with the attack AI when the row names none.
 /// </summary>
 public class ATEnemy : ATMob
 {
 	protected override void SetupActionsOnce()
 	{
 		base.SetupActionsOnce();
-		AddToActionPool(new ATAttackAI());
+		var type = System.Type.GetType(GetParameter().GetAI() ?? string.Empty);
+		AddToActionPool(type != null && type.IsSubclassOf(typeof(AIAction)) ? (AIAction)System.Activator.CreateInstance(type) : new ATAttackAI());
 	}
 }
