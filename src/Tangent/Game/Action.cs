@@ -28,11 +28,13 @@ namespace Tangent.Game
 		}
 
 		/// <summary>
-		/// Called by the owner each time it is (re)initialized.
+		/// Called by the owner each time it is (re)initialized; a pooled owner's actions, disabled
+		/// when it was deleted, are enabled again.
 		/// </summary>
 		public void Init(Actor owner)
 		{
 			m_owner = owner;
+			m_enabled = true;
 			m_executing = false;
 			m_executedOnce = false;
 			OnInit();
