@@ -200,6 +200,7 @@ public class FrameworkTests
 	public void NoticeStaysOnUntilItsNumberIsNoted()
 	{
 		EngineLoop.Reset();
+		PlayerPrefs.DeleteAll();
 		UINotificationMgr notices = MonoSingleton<UINotificationMgr>.instance;
 		Assert.True(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14));
 
