@@ -137,4 +137,78 @@ public class FrameworkTests
 		Assert.Equal(string.Empty, LocalizationMgr.GetMessage(1));
 		Assert.Equal(2, LocalizationMgr.LoadingTipLocalization.Count);
 	}
+
+	[Fact]
+	public void ChosenLanguageIsAskedForThenKeptAndTheGameLogsInAgain()
+	{
+		EngineLoop.Reset();
+		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
+		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+		stageMgr.OpenPopup("StagePopupSelectLanguage", null, s => { });
+
+		ListItemSelectLanguage[] rows = Stage("StagePopupSelectLanguage").GetComponentsInChildren<ListItemSelectLanguage>();
+		ListItemSelectLanguage korean = System.Array.Find(rows, row => row.GetLanguage() == LocalizationMgr.ELanguage.Korean);
+		Assert.Equal(3, rows.Length);
+		Assert.True(System.Array.Find(rows, row => row.GetLanguage() == LocalizationMgr.ELanguage.English).sp_obj_ToggleOn.activeSelf);
+		Assert.False(korean.sp_obj_ToggleOn.activeSelf);
+
+		korean.GetComponentInChildren<Button>().onClick.Invoke();
+		Assert.Equal(LocalizationMgr.ELanguage.English, GameDefine.SelectedLanguage);
+		Tap("StageBasicPopup", "Button_Yes");
+		EngineLoop.Step();
+
+		Assert.Equal(LocalizationMgr.ELanguage.Korean, GameDefine.SelectedLanguage);
+		Assert.Equal("Korean", PlayerPrefs.GetString(LocalizationMgr.LanguageKey));
+		Assert.Equal("ReLoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+	}
+
+	class Listener : MonoBehaviour, IListener
+	{
+		public List<string> m_heard;
+
+		bool IListener.HandleEvent(string eventName, object data)
+		{
+			m_heard.Add(name + ":" + eventName);
+			return true;
+		}
+	}
+
+	[Fact]
+	public void EventsReachEveryListenerInPriorityOrderAndNotDestroyedOnes()
+	{
+		EngineLoop.Reset();
+		List<string> heard = new List<string>();
+		Listener late = new GameObject("late").AddComponent<Listener>();
+		Listener early = new GameObject("early").AddComponent<Listener>();
+		Listener gone = new GameObject("gone").AddComponent<Listener>();
+		late.m_heard = early.m_heard = gone.m_heard = heard;
+		ListenerManager listeners = MonoSingleton<ListenerManager>.instance;
+		listeners.AddListener(late);
+		listeners.AddListener(gone);
+		listeners.AddListener(early, 0);
+		listeners.AddListener(late);
+
+		Object.Destroy(gone.gameObject);
+		EngineLoop.Step();
+		listeners.SendDirectEvent("TutorialEnd");
+
+		Assert.Equal(new[] { "early:TutorialEnd", "late:TutorialEnd" }, heard);
+	}
+
+	[Fact]
+	public void NoticeStaysOnUntilItsNumberIsNoted()
+	{
+		EngineLoop.Reset();
+		PlayerPrefs.DeleteAll();
+		UINotificationMgr notices = MonoSingleton<UINotificationMgr>.instance;
+		Assert.True(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14));
+
+		notices.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14);
+		notices.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14);
+
+		Assert.False(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, 14));
+		Assert.True(notices.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_HeartEvent, 14));
+		Assert.Equal(new[] { 14 }, notices.GetNoticeNumver(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent));
+	}
 }
