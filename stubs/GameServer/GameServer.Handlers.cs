@@ -20,7 +20,8 @@ public partial class GameServer
         m_Handlers["EnterLobby"] = r => Reply("imagenotice", P["imagenotice"], "freegachalist", P["freegachalist"], "playerexp", P["playerexp"], "playerlevel", P["playerlevel"],
             "friendRequest", P["waitingfriends"].Count > 0, "mailRequest", P["maillist"].Count > 0, "rankingreward", P["rankingreward"], "buddyList", FinishEvolutions(),
             "refreshtime", ChargeStamina(), "membership", P["membership"], "olympic_d", Array());
-        m_Handlers["CheckUserCode"] = r => Reply();
+        // User codes 3 and above are the admin accounts the client adds its admin helper for.
+        m_Handlers["CheckUserCode"] = r => (int)P["usercode"] >= 3 ? Reply() : Error(ERROR_NOT_FOUND);
         m_Handlers["DeleteOldAccountForUnitTesting"] = r => { P = JsonMapper.ToObject(seed.ToJson()); return Reply(); };
         #endregion
 
@@ -45,7 +46,8 @@ public partial class GameServer
                 Give((int)item["i"], (int)item["n"]);
             JsonData best = Find(P["myepisodebestscore"], "e", Int(r, "episodeid"));
             if (best == null)
-                P["myepisodebestscore"].Add(best = Object("e", Int(r, "episodeid"), "s", 0L, "d", 0));
+                P["myepisodebestscore"].Add(best = Object("e", Int(r, "episodeid"), "s", 0L, "d", 0, "a", 0));
+            best["a"] = (int)best["a"] + Int(r, "score");
             if (Long(r, "score") > (long)best["s"])
             {
                 best["s"] = Long(r, "score");
@@ -56,9 +58,18 @@ public partial class GameServer
             return Reply("playerlevel", P["playerlevel"], "playerexp", P["playerexp"], "randombooster", P["randombooster"], "consumableItemList", P["consumableItemList"],
                 "treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "myepisodebestscore", bests, "getrewardrandomboxs", Array(), "hackUser", 0);
         };
-        m_Handlers["InGameRevival"] = r => Pay("cs", Config("RevivalCash") * Int(r, "revivecount")) ? Reply("r", 1) : Reply("r", 0);
+        // Revival 0 is the one the ad pays for; after it, revival n costs Relay_Dia * 2^n cash.
+        m_Handlers["InGameRevival"] = r => Pay("cs", Int(r, "revivecount") == 0 ? 0 : (long)Config("Relay_Dia") << Int(r, "revivecount")) ? Reply("r", 1) : Reply("r", 0);
         m_Handlers["GetMyEpisodeBestScore"] = r => Reply("myepisodebestscore", P["myepisodebestscore"]);
-        m_Handlers["GetAccumulatedScoreReward"] = r => Reply();
+        m_Handlers["GetAccumulatedScoreReward"] = r =>
+        {
+            JsonData episode = Row("Episode", "Id", Int(r, "episodeid")), best = Find(P["myepisodebestscore"], "e", Int(r, "episodeid"));
+            if (episode == null || best == null || (int)best["a"] < Int(episode, "CumulativeScore2"))
+                return Error(ERROR_NOT_FOUND);
+            best["a"] = (int)best["a"] - Int(episode, "CumulativeScore2");
+            Give(Int(episode, "RewardItemId"), Int(episode, "RewardAmount"));
+            return Reply();
+        };
         #endregion
 
         #region Characters
@@ -85,8 +96,17 @@ public partial class GameServer
             Give(id, 1);
             return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"], "materiallist", P["materiallist"]);
         };
-        m_Handlers["UpGradeCharacter"] = r => Upgrade("characterlist", r, "characteruid", "l") ? Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"]) : Error(ERROR_NOT_FOUND);
-        m_Handlers["CharacterBreakLimit"] = r => Upgrade("characterlist", r, "characteruid", "l") ? Characters() : Error(ERROR_NOT_FOUND);
+        m_Handlers["UpGradeCharacter"] = r =>
+        {
+            JsonData character = Find(P["characterlist"], "u", Long(r, "characteruid"));
+            if (character == null)
+                return Error(ERROR_NOT_FOUND);
+            if (!Pay("b_coin", Config("Grade_" + ((int)character["g"] + 1))))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            character["g"] = (int)character["g"] + 1;
+            return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"]);
+        };
+        m_Handlers["CharacterBreakLimit"] = r => Upgrade("characterlist", r, "characteruid", "b") ? Characters() : Error(ERROR_NOT_FOUND);
         m_Handlers["EvolveCharacter"] = r => Upgrade("characterlist", r, "characteruid", "e") ? Characters() : Error(ERROR_NOT_FOUND);
         m_Handlers["EnhanceCharacterSkill"] = r =>
         {
@@ -102,19 +122,35 @@ public partial class GameServer
                 return Error(ERROR_NOT_FOUND);
             return Reply("list", P["characterlist"], "consumableItemList", P["consumableItemList"]);
         };
-        m_Handlers["GetAllPieceOfCharacter100"] = r => Reply();
+        // Item ids from 150001 up to 200001 are the characters' pieces.
+        m_Handlers["GetAllPieceOfCharacter100"] = r =>
+        {
+            foreach (JsonData item in Sheet("Item"))
+            {
+                if (Int(item, "ItemId") >= 150001 && Int(item, "ItemId") < 200001)
+                    Give(Int(item, "ItemId"), 100);
+            }
+            return Reply();
+        };
         #endregion
 
         #region Treasures, materials and consumables
         m_Handlers["GetTreasureList"] = r => Treasures();
-        m_Handlers["GetAllTreasure"] = r => Reply();
+        m_Handlers["GetAllTreasure"] = r =>
+        {
+            foreach (JsonData item in Sheet("Item"))
+            {
+                if ((string)item["ItemType"] == "Treasure")
+                    Give(Int(item, "ItemId"), 1);
+            }
+            return Reply();
+        };
         m_Handlers["SellTreasure"] = r =>
         {
             JsonData treasure = Find(P["treasurelist"], "u", Long(r, "uid"));
             if (treasure == null)
                 return Error(ERROR_NOT_FOUND);
             Remove(P["treasurelist"], treasure);
-            P["ci"] = (long)P["ci"] + SellPrice((int)treasure["i"]);
             return Treasures();
         };
         m_Handlers["PutOnTreasure"] = r =>
@@ -143,10 +179,12 @@ public partial class GameServer
                 return Error(ERROR_NOT_ENOUGH_PRICE);
             return Upgrade("treasurelist", r, "treasureuid", "e") ? Treasures() : Error(ERROR_NOT_FOUND);
         };
-        m_Handlers["ExtendTreasureInven"] = r => Extend("treasureinvennumber", Config("ExtendTreasureInvenNumber"), r);
-        m_Handlers["ExtendTreasureSlot"] = r => Extend("treasureslotnumber", 1, r);
+        m_Handlers["ExtendTreasureInven"] = r => Extend("TreasureInven", "ExtendNumberOfTreasureInven", "treasureinvennumber", r);
+        m_Handlers["ExtendTreasureSlot"] = r => Extend("TreasureSlot", "treasureslotnumber", "treasureslotnumber", r);
         m_Handlers["BuyRunnerTreasureSlot"] = r =>
         {
+            if (!Pay(ItemKind(Config("RunnerTreasureSlotPriceType")), Config("RunnerTreasureSlotPrice")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
             P["TreasureExclusiveSlot"] = 1;
             return Inventory();
         };
@@ -155,8 +193,10 @@ public partial class GameServer
             string[] items = ((string)r["itemuids"]).Split(','), counts = ((string)r["itemcounts"]).Split(',');
             for (int i = 0; i < items.Length; i++)
             {
-                if (!Take("materiallist", int.Parse(items[i]), int.Parse(counts[i])))
+                JsonData extract = Row("Extract", "SourceItemId", int.Parse(items[i]));
+                if (extract == null || !Take("materiallist", int.Parse(items[i]), int.Parse(counts[i])))
                     return Error(ERROR_NOT_FOUND);
+                GiveItems((string)extract["Items_Json"], int.Parse(counts[i]));
             }
             return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", DateTime.Now.ToString("s"));
         };
@@ -166,7 +206,6 @@ public partial class GameServer
         {
             if (!Take("materiallist", Int(r, "itemid"), Int(r, "number")))
                 return Error(ERROR_NOT_FOUND);
-            P["ci"] = (long)P["ci"] + SellPrice(Int(r, "itemid")) * Int(r, "number");
             return Reply("materiallist", P["materiallist"]);
         };
         m_Handlers["GetConsumableItemList"] = r => Reply("consumableItemList", P["consumableItemList"]);
@@ -179,7 +218,7 @@ public partial class GameServer
         m_Handlers["UnEquipBuddy"] = r => Buddy(r, b => b["eq"] = 0);
         m_Handlers["SetImPrinting"] = r => Buddy(r, b => { b["cu"] = r["characteruid"]; b["ci"] = r["characterid"]; b["sm"] = 1; });
         m_Handlers["UnSetImPrinting"] = r => Buddy(r, b => { b["cu"] = 0; b["ci"] = 0; b["eq"] = 0; b["sm"] = 0; });
-        m_Handlers["EvolveBuddy"] = r => Buddy(r, b => { b["ev"] = 1; b["et"] = DateTime.Now.AddMinutes(Config("BuddyEvolveTime")).ToString("s"); });
+        m_Handlers["EvolveBuddy"] = r => Buddy(r, b => { b["ev"] = 1; b["et"] = DateTime.Now.AddMinutes(Int(Row("BuddyEvolve", "BuddyEvolveStep", (int)b["el"]) ?? Object("EvolveTime", 0), "EvolveTime")).ToString("s"); });
         m_Handlers["DirectEvolveBuddy"] = r => Buddy(r, b => { b["ev"] = 0; b["el"] = (int)b["el"] + 1; });
         m_Handlers["CancelEvolveBuddy"] = r => Buddy(r, b => b["ev"] = 0);
         m_Handlers["DownEvolveBuddy"] = r => Buddy(r, b => b["el"] = Math.Max(0, (int)b["el"] - 1));
@@ -206,7 +245,8 @@ public partial class GameServer
             if (quest == null || (int)quest["r"] == 1)
                 return Error(ERROR_NOT_FOUND);
             quest["r"] = 1;
-            return Quests(QuestReward(Int(r, "questid")));
+            QuestReward(Int(r, "questid"));
+            return Quests();
         };
         m_Handlers["UpdateEventQuest"] = r =>
         {
@@ -302,6 +342,7 @@ public partial class GameServer
         m_Handlers["MedalStore"] = r => MedalShop(false);
         m_Handlers["MedalShopItemRefresh"] = r => MedalShop(true);
         m_Handlers["BuyMedalShop"] = r => BuyMedalShop(Int(r, "medalshopid"));
+        // In-app purchases: the billing stand-in answers unpaid.
         m_Handlers["BuyPurchaseItem"] = r => Error(ERROR_NOT_ENOUGH_PRICE);
         m_Handlers["ButDiaPackage"] = r => Error(ERROR_NOT_ENOUGH_PRICE);
         m_Handlers["UseCoupon"] = r => Error(ERROR_NOT_FOUND);
@@ -363,8 +404,17 @@ public partial class GameServer
             P["st"] = Int(r, "stamina");
             return Reply();
         };
-        m_Handlers["AdStart"] = r => Reply("uid", (int)NextUid());
-        m_Handlers["AdEnd"] = r => Reply();
+        m_Handlers["AdStart"] = r => { P["aduid"] = (int)NextUid(); return Reply("uid", P["aduid"]); };
+        m_Handlers["AdEnd"] = r =>
+        {
+            if (!P.ContainsKey("aduid") || P["aduid"].ToString() != (string)r["uid"])
+                return Error(ERROR_NOT_FOUND);
+            P.Remove("aduid");
+            // Lobby slots 1, 3 and 4 give the rewards of the config keys ..._Global, _Global_2 and _Global_3.
+            string slot = Int(r, "type") == 1 ? "" : "_" + (Int(r, "type") - 1);
+            Give(Config("Adreward_Item_Global" + slot), Config("Adreward_Value_Global" + slot));
+            return Reply();
+        };
         #endregion
     }
 }

@@ -36,16 +36,16 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Adds exp and raises the level while the exp reaches the level-up table's need.
+    /// Adds exp, a total that is never reset, and raises the level to the highest that the
+    /// level-up table's Exp lets it reach.
     /// </summary>
     void AddExp(int exp)
     {
         P["playerexp"] = (int)P["playerexp"] + exp;
-        JsonData level;
-        while ((level = Row("PlayerLevelUp", "Level", (int)P["playerlevel"])) != null && Int(level, "NeedExp") > 0 && (int)P["playerexp"] >= Int(level, "NeedExp"))
+        foreach (JsonData level in Sheet("PlayerLevelUp"))
         {
-            P["playerexp"] = (int)P["playerexp"] - Int(level, "NeedExp");
-            P["playerlevel"] = (int)P["playerlevel"] + 1;
+            if (Int(level, "Exp") <= (int)P["playerexp"] && Int(level, "Level") > (int)P["playerlevel"])
+                P["playerlevel"] = Int(level, "Level");
         }
     }
 
@@ -82,12 +82,27 @@ public partial class GameServer
         return Reply("InvenNumber", P["treasureinvennumber"], "TreasureSlotNumber", P["treasureslotnumber"], "ExtendInvenNumber", P["ExtendNumberOfTreasureInven"], "TreasureExclusiveSlot", P["TreasureExclusiveSlot"]);
     }
 
-    JsonData Extend(string field, int step, JsonData request)
+    /// <summary>
+    /// Takes the price of the next step (the steps taken so far, kept in the steps field, + 1) of
+    /// the extend sheet's rows of the type, CoinPrices for price type 0, else CashPrices, and adds
+    /// one to field.
+    /// </summary>
+    JsonData Extend(string type, string steps, string field, JsonData request)
     {
-        if (!Pay(Currency(Int(request, "pricetype")), Config("ExtendTreasureInvenPrice")))
+        JsonData step = null;
+        foreach (JsonData row in Sheet("ExtendInven"))
+        {
+            if ((string)row["Type"] == type && Int(row, "Step") == (int)P[steps] + 1)
+                step = row;
+        }
+        int priceType = Int(request, "pricetype");
+        if (step == null)
+            return Error(ERROR_NOT_FOUND);
+        if (!Pay(Currency(priceType), Int(step, priceType == 0 ? "CoinPrices" : "CashPrices")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
-        P[field] = (int)P[field] + step;
-        P["ExtendNumberOfTreasureInven"] = (int)P["ExtendNumberOfTreasureInven"] + 1;
+        P[steps] = (int)P[steps] + 1;
+        if (field != steps)
+            P[field] = (int)P[field] + 1;
         return Inventory();
     }
 
@@ -133,24 +148,20 @@ public partial class GameServer
         return type == "Daily" ? "dailyllist" : type == "Weekly" ? "weeklyllist" : "normallist";
     }
 
-    JsonData Quests(params object[] more)
+    JsonData Quests()
     {
-        List<object> fields = new List<object> { "normallist", P["normallist"], "dailyllist", P["dailyllist"], "weeklyllist", P["weeklyllist"], "eventquestlist", P["eventquestlist"],
-            "complaterefresh", 0, "dailyquestids", P["dailyquestids"], "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToMidnight(), "playerexp", P["playerexp"], "playerlevel", P["playerlevel"] };
-        fields.AddRange(more);
-        return Reply(fields.ToArray());
+        return Reply("normallist", P["normallist"], "dailyllist", P["dailyllist"], "weeklyllist", P["weeklyllist"], "eventquestlist", P["eventquestlist"],
+            "complaterefresh", 0, "dailyquestids", P["dailyquestids"], "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToMidnight(), "playerexp", P["playerexp"], "playerlevel", P["playerlevel"]);
     }
 
     /// <summary>
-    /// Gives the quest table's reward for a quest and names it for the reply.
+    /// Gives the quest table's reward for a quest.
     /// </summary>
-    object[] QuestReward(int questId)
+    void QuestReward(int questId)
     {
         JsonData quest = Row("Quest", "Id", questId);
-        if (quest == null)
-            return new object[0];
-        Give(Int(quest, "RewardItemId"), Int(quest, "RewardItemCount"));
-        return new object[] { "RewardItemCount", Int(quest, "RewardItemCount") };
+        if (quest != null)
+            GiveItems((string)quest["Reward_Json"], 1);
     }
 
     /// <summary>
@@ -251,14 +262,21 @@ public partial class GameServer
         return Pay(currency, (long)(currency == "cs" ? Int(item, "CashPrices") : Int(item, "CoinPrices")) * count);
     }
 
+    /// <summary>
+    /// A shop row costs Price in the currency its PriceType names and gives Count of ItemId; a
+    /// special shop row costs Price event coins and gives its Items_Json.
+    /// </summary>
     JsonData Shop(JsonData request, string list)
     {
         JsonData row = list != null ? Row("Shop", "ShopId", Int(request, "shopid")) : Row("SpecialShop", "SpecialShopId", Int(request, "specialshopid"));
         if (row == null)
             return Error(ERROR_NOT_FOUND);
-        if (!Pay(list != null ? "sp" : "evt_it", Int(row, "Price")))
+        if (!Pay(list != null ? Kind((string)row["PriceType"]) : "evt_it", Int(row, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
-        Give(Int(row, "ItemId"), Int(row, "Count"));
+        if (list != null)
+            Give(Int(row, "ItemId"), Int(row, "Count"));
+        else
+            GiveItems((string)row["Items_Json"], 1);
         return Reply("consumableItemList", P["consumableItemList"], "characterlist", P["characterlist"], "treasurelist", P["treasurelist"], "materiallist", P["materiallist"]);
     }
 
@@ -299,24 +317,27 @@ public partial class GameServer
         Give(Int(row, "ItemId"), Int(row, "Count"));
         return Reply("rankingreward", P["rankingreward"], "materiallist", P["materiallist"]);
     }
-
-    int SellPrice(int itemId)
-    {
-        JsonData item = Row("Item", "ItemId", itemId);
-        return item == null ? 0 : Int(item, "SellPrice");
-    }
     #endregion
 
     #region Design tables
     /// <summary>
+    /// The ids of the sheets read, as the client's table managers load them (DataGID.GameDataGID).
+    /// </summary>
+    static readonly Dictionary<string, int> SheetIds = new Dictionary<string, int>
+    {
+        { "Config", 1 }, { "Item", 4 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
+        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 },
+    };
+
+    /// <summary>
     /// Reads a sheet of Assets/Tables (GAME_TABLES if set), found walking up from the current and
-    /// the program's folders; a missing sheet has no rows.
+    /// the program's folders, from the file named by its id; a missing sheet has no rows.
     /// </summary>
     JsonData Sheet(string name)
     {
         if (!m_Sheets.ContainsKey(name))
         {
-            string file = Path.Combine(TablePath(), name + ".json");
+            string file = Path.Combine(TablePath(), SheetIds[name] + ".json");
             m_Sheets[name] = File.Exists(file) ? JsonMapper.ToObject(File.ReadAllText(file)) : Array();
         }
         return m_Sheets[name];
@@ -370,7 +391,15 @@ public partial class GameServer
     string ItemKind(int itemId)
     {
         JsonData item = Row("Item", "ItemId", itemId);
-        switch (item == null ? "" : item["ItemType"].ToString())
+        return Kind(item == null ? "" : item["ItemType"].ToString());
+    }
+
+    /// <summary>
+    /// The record field or list that an item type is kept in.
+    /// </summary>
+    static string Kind(string itemType)
+    {
+        switch (itemType)
         {
             case "Coin": return "ci";
             case "Cash": return "cs";

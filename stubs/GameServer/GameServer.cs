@@ -208,7 +208,7 @@ public partial class GameServer
         {
             case "characterlist":
                 if (Find(P[kind], "i", itemId) == null)
-                    P[kind].Add(Object("u", NextUid(), "i", itemId, "n", 1, "l", 1, "e", 0, "s", 0, "sk", ""));
+                    P[kind].Add(Object("u", NextUid(), "i", itemId, "n", 1, "l", 1, "e", 0, "s", 0, "g", Int(Row("Item", "ItemId", itemId), "Grade"), "b", 0, "sk", ""));
                 break;
             case "treasurelist":
                 for (int i = 0; i < count; i++)
@@ -229,6 +229,21 @@ public partial class GameServer
             default:
                 P[kind] = Convert.ToInt64(Value(P[kind])) + count;
                 break;
+        }
+    }
+
+    /// <summary>
+    /// Gives, times over, the items of a table's JSON cell {"Items":[[item id, number, gacha flag]]}:
+    /// with the flag 1 the id is a gacha's, which gives the gacha's item.
+    /// </summary>
+    void GiveItems(string json, int times)
+    {
+        foreach (JsonData item in JsonMapper.ToObject(json)["Items"])
+        {
+            int itemId = (int)item[0];
+            if (item.Count > 2 && (int)item[2] == 1)
+                itemId = Int(Row("Gacha", "GachaId", itemId), "ItemId");
+            Give(itemId, (int)item[1] * times);
         }
     }
 
