@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using Packet = TangentFramework.HttpNetwork.Packet;
+
+/// <summary>
+/// The player data stream that PlayerDataMgr hands each request to. Server_PlayerDataStream sends
+/// them to the game server; OnResult brings the reply packet and whether it succeeded.
+/// </summary>
+public abstract class AbstractPlayerDataStream
+{
+    public delegate void OnResult(Packet p, bool success);
+
+    public abstract void ConnectInit(string hash, OnResult resultFunc);
+    public abstract void CheckLogin(string platformId, OnResult resultFunc);
+    public abstract void LoginWithObnenix(string ObnenixUserId, string obnenixAccessToken, OnResult resultFunc);
+    public abstract void SelectPlatformAccount(string clientid, string mainPlatformId, string newclientid, OnResult resultFunc);
+    public abstract void GameStart(int gameMode, int episodeID, int characterID, List<OngoingGameData.ItemInfo> useitems, OnResult resultFunc);
+    public abstract void GameResult(long playerCode, string dbDateName, float playtime, Int64 score, Int64 coin, string chooseCharacter, string relayingCharacter, string relayBuddy, List<OngoingGameData.ItemInfo> useItems, List<OngoingGameData.ItemInfo> resultItems,
+                        int userandomitem, int playerExp, int characterExp, int episodeId, List<PlayerData.UserFriend> friendusers, int distance, OnResult resultFunc);
+    public abstract void GetCharacterList(OnResult resultFunc);
+    public abstract void GetCharacterSkillList(OnResult resultFunc);
+    public abstract void ChoiceCharacter(Int64 characterUID, int characterID, string relayCharacterID, Boolean isBMOMap, OnResult resultFunc);
+    public abstract void CharacterBreakLimit(Int64 characterUID, int characterID, OnResult resultFunc);
+    public abstract void UpGradeCharacter(Int64 characterUID, OnResult resultFunc);
+    public abstract void BuyCharacter(int characterID,int priceType ,OnResult resultFunc);
+    public abstract void EvolveCharacter(Int64 characterUID, int priceType, OnResult resultFunc);
+    public abstract void EnhanceCharacterSkill(Int64 characterUID, int skillAbilityid, int priceType, OnResult resultFunc);
+    public abstract void UseCharacterExpItem(Int64 characterUID, int itemID, Int64 expItemUID, int useCount, OnResult resultFunc);
+    public abstract void GetTreasureList(OnResult resultFunc);
+    public abstract void GetBuddyList(OnResult resultFunc);
+    public abstract void GetEvolveCompleteBuddy(OnResult resultFunc);
+    public abstract void GetQuestList(OnResult resultFunc);
+    public abstract void GetMailList(OnResult resultFunc);
+    public abstract void GetMaterialList(OnResult resultFunc);
+    public abstract void GetFriendList(int page, OnResult resultFunc);
+    public abstract void LogoutFaceBook(OnResult resultFunc);
+    public abstract void ApplyGameFriend(List<PlayerData.UserFriend> applyFriendlist, OnResult resultFunc);
+    public abstract void AcceptGameFriend(List<PlayerData.UserFriend> acceptFriendlist, OnResult resultFunc);
+    public abstract void DeleteGameFriend(Int64 deleteFriendId, OnResult resultFunc);
+    public abstract void GetRecommendFriendListRefresh(OnResult resultFunc);
+    public abstract void GetRecommendFriend(OnResult resultFunc);
+    public abstract void SendSocialPoint(int page, List<PlayerData.UserFriend> sendfrienduserid, OnResult resultFunc);
+    public abstract void DenyGameFriend(List<PlayerData.UserFriend> denyfriendlist, OnResult resultFunc);
+    public abstract void InviteFriend(Int64 frienduserplatformid, OnResult resultFunc);
+    public abstract void SendplatformFriends(List<string> frienduserplatformlist, OnResult resultFunc);
+    public abstract void SetPushID(string pushid, OnResult resultFunc);
+    public abstract void SetEventPush(int onoff, OnResult resultFunc);
+    public abstract void SetNickName(string nickname, int sendType, OnResult resultFunc);
+    public abstract void SellTreasure(Int64 uid, int itemid, OnResult resultFunc);
+    public abstract void SellMaterial(int itemid, int number, OnResult resultFunc);
+    public abstract void UseCoupon(string couponcode, OnResult resultFunc);
+    public abstract void GetConsumableItemList(OnResult resultFunc);
+    public abstract void PutOnTreasure(Int64 treasureUID, int slotNumber, OnResult resultFunc);
+    public abstract void TakeOffTreasure(Int64 treasureUID, OnResult resultFunc);
+    public abstract void ExtendTreasureInven(int priceType, OnResult resultFunc);
+    public abstract void ExtendTreasureSlot(int priceType, OnResult resultFunc);
+    public abstract void EnhanceTreasure(Int64 treasureUID, int priceType, OnResult resultFunc);
+    public abstract void EvolveTreasure(Int64 treasureUID, int priceType, int priceValue, OnResult resultFunc);
+    public abstract void Extract(List<PlayerData.UserItem> items , OnResult resultFunc);
+    public abstract void Gacha(int gachaId, int butType, OnResult resultFunc);
+    public abstract void UpdateQuest(List<UserBehavior> updatequestList, OnResult resultFunc, bool IsActiveLoading = true);
+    public abstract void CompleteQuest(string questType, int questId, OnResult resultFunc);
+    public abstract void ReceiveMail(Int64 messageUID, OnResult resultFunc);
+    public abstract void ReceiveAllMail(OnResult resultFunc);
+    public abstract void UpdateEventQuest(List<UserBehavior> updatequestList, OnResult resultFunc);
+    public abstract void CompleteEventQuest(string eventUID, OnResult resultFunc);
+    public abstract void EnterLobby(OnResult resultFunc);
+    public abstract void GetOlympicList(RankingTableMgr.RankingRewardType type, OnResult resultFunc);
+    public abstract void BuySpecialShopItem(int specialShopId, OnResult resultFunc);
+    public abstract void BuyShopItem(int shopId, OnResult resultFunc);
+    public abstract void GetViewEpisodeRank(int episodeId, OnResult resultFunc);
+    public abstract void GetRankingList(int page, int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc);
+    public abstract void GetMyRanking(int episodeId, int weekly, string frienduserIds, OnResult resultFunc);
+    public abstract void GetRankRewardCheck(OnResult resultFunc);
+    public abstract void GetMyRankingRewardAll(List<PlayerData.UserFriend> friendusers, OnResult resultFunc);
+    public abstract void SendRankingRewardAll(OnResult resultFunc);
+    public abstract void GetFriendRanking(int page, int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc, bool useLoadingdIndicator);
+    public abstract void InGameRevival(int reviveCount, OnResult resultFunc);
+    public abstract void BuyConsumableItem(int itemId, int randombuycount, OnResult resultFunc, int count);
+    public abstract void RankingReward(string rank, int episodeId, string rewardtype, RankingTableMgr.RankingRewardType type, OnResult resultFunc);
+    public abstract void SetMailPlatformID(string mainPlatformId, OnResult resultFunc);
+    public abstract void BuyMaterial(int buyItemId, int buyNumber, int priceType, OnResult resultFunc);
+    public abstract void MedalStore(OnResult resultFunc);
+    public abstract void MedalShopItemRefresh(OnResult resultFunc);
+    public abstract void BuyMedalShop(int medalShopId, OnResult resultFunc);
+    public abstract void BuyPurchaseItem(InAppPurchaseTableMgr.IAPPayLoad payload, string TransactionId, string signature, string receipt, int marketType, int passBuy, OnResult resultFunc);
+    public abstract void AgeChange(int age, OnResult resultFunc);
+    public abstract void UserSecession(int isSecession, OnResult resultFunc);
+    public abstract void SetReceiveObneNixMsg(int isAllowToReceive, OnResult resultFunc);
+    public abstract void SendObneNixGameMessage(List<PlayerData.UserFriend> sendFriends, int templateId, long value, OnResult resultFunc);
+    public abstract void GetMyEpisodeBestScore(OnResult resultFunc);
+    public abstract void FacebookIdIsChanged(string id, OnResult resultFunc);
+    public abstract void EquipBuddy(Int64 charUID, Int64 buddyUID, OnResult resultFunc);
+    public abstract void UnEquipBuddy(Int64 charUID, Int64 buddyUID, OnResult resultFunc);
+    public abstract void SetImPrinting(Int64 charUID, int CharID, Int64 buddyUID, OnResult resultFunc);
+    public abstract void UnSetImPrinting(Int64 charUID, int CharID, Int64 buddyUID, OnResult resultFunc);
+    public abstract void EvolveBuddy(Int64 buddyUID, OnResult resultFunc);
+    public abstract void DownEvolveBuddy(Int64 buddyUID, OnResult resultFunc);
+    public abstract void CancelEvolveBuddy(Int64 buddyUID, OnResult resultFunc);
+    public abstract void DirectEvolveBuddy(Int64 buddyUID, OnResult resultFunc);
+    public abstract void DeleteOldAccountForUnitTesting(OnResult resultFunc);
+    public abstract void UpdateUserData(Int64 Coin, int Cash, int Stemina, OnResult resultFunc);
+    public abstract void UserSendMail(int itemid, int value, OnResult resultFunc);
+    public abstract void GetAllPieceOfCharacter100(OnResult resultFunc);
+    public abstract void GetAllTreasure(OnResult resultFunc);
+    public abstract void CheckUserCode(OnResult resultFunc);
+    public abstract void AdStart(int type, OnResult resultFunc);
+    public abstract void AdEnd(string uid, int type, OnResult resultFunc);
+    public abstract void GetCashCoin(OnResult resultFunc);
+    public abstract void BuyRunnerTreasureSlot(OnResult resultFunc);
+    public abstract void BuyDiaPackage(int packageId, OnResult resultFunc);
+    public abstract void GetAccumulatedScoreReward(int episodeId, OnResult resultFunc);
+    public abstract void AdvancementCharacter(Int64 charUID, int buyCount, OnResult resultFunc);
+}
