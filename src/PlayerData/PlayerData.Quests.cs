@@ -188,7 +188,7 @@ public partial class PlayerData
             return;
         foreach (EpisodeBestScoreInfo info in infos)
         {
-            SetMyEpisodeDistance(info.e, info.d, info.ld);
+            SetMyEpisodeDistance(info.e, info.d, info.d);
         }
     }
 

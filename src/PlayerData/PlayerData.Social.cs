@@ -12,7 +12,7 @@ public partial class PlayerData
     List<UserFriend> m_PlatformFriendList = new List<UserFriend>();
     List<UserFriend> m_RecommendFriendList = new List<UserFriend>();
     List<UserFriend> m_WaitingFriendList = new List<UserFriend>();
-    List<UserFriend> m_AllInviteFriendList = new List<UserFriend>();
+    List<string> m_AllInviteFriendList = new List<string>();
     public bool IsWaitFriendCheck;
     public int totalFacebookGameFriendCount;
 
@@ -45,9 +45,9 @@ public partial class PlayerData
         m_WaitingFriendList = ToFriendList(friends);
     }
 
-    public void AddAllInvitePlatformFriends(FriendInfo[] friends)
+    public void AddAllInvitePlatformFriends(string[] platformIds)
     {
-        m_AllInviteFriendList = ToFriendList(friends);
+        m_AllInviteFriendList = platformIds == null ? new List<string>() : new List<string>(platformIds);
     }
 
     public List<UserFriend> GetPlatformFriendList()
@@ -110,7 +110,7 @@ public partial class PlayerData
     /// </summary>
     public void SyncToSendedInviteFriends()
     {
-        PlayerPrefs.SetString("SendedInviteFriends", ConvertStringToPlatformId(m_AllInviteFriendList));
+        PlayerPrefs.SetString("SendedInviteFriends", string.Join(",", m_AllInviteFriendList.ToArray()));
     }
 
     /// <summary>
@@ -159,24 +159,19 @@ public partial class PlayerData
     public string m_AbleDailyTotalRankReward = string.Empty;
     public string m_AbleDailyFriendRankReward = string.Empty;
 
-    static List<UserFriend> ToRankList(RankInfo[] ranks)
+    public void AddTotalRanks(FriendInfo[] ranks)
     {
-        return ranks == null ? new List<UserFriend>() : new List<RankInfo>(ranks).ConvertAll(item => new UserFriend(item));
+        m_TotalRankList = ToFriendList(ranks);
     }
 
-    public void AddTotalRanks(RankInfo[] ranks)
+    public void AddFriendRanks(FriendInfo[] ranks)
     {
-        m_TotalRankList = ToRankList(ranks);
+        m_FriendRankList = ToFriendList(ranks);
     }
 
-    public void AddFriendRanks(RankInfo[] ranks)
+    public void AddPrevFriendRanks(FriendInfo[] ranks)
     {
-        m_FriendRankList = ToRankList(ranks);
-    }
-
-    public void AddPrevFriendRanks(RankInfo[] ranks)
-    {
-        m_PrevFriendRankList = ToRankList(ranks);
+        m_PrevFriendRankList = ToFriendList(ranks);
     }
 
     public List<UserFriend> GetTotalRankList()

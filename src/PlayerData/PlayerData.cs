@@ -111,7 +111,7 @@ public partial class PlayerData : MonoSingleton<PlayerData>
     public int m_QuestWeeklyRefreshTime;
     public int m_RankingRefreshTime_d;
     public int m_RankingRefreshTime_w;
-    public int FriendGiftRefreshTime;
+    public DateTime FriendGiftRefreshTime;
     #endregion
 
     #region Episode and game

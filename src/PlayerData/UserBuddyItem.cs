@@ -39,7 +39,7 @@ public partial class PlayerData
             IsSoulMate = info.sm == 1;
             EvolveLevel = info.el;
             isEvolve = info.ev == 1;
-            Evolve_time = info.et;
+            Evolve_time = Math.Max(0, (int)(info.et - DateTime.Now).TotalSeconds);
             Level0_AbilityID = info.a0;
             Level1_AbilityID = info.a1;
             Level2_AbilityID = info.a2;

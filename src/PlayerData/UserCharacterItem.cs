@@ -15,8 +15,8 @@ public partial class PlayerData
 
         public UserCharacterItem(ServerItemInfo info) : base(info)
         {
-            Grade = info.gr;
-            NumberBreakLimit = info.bl;
+            Grade = info.g;
+            NumberBreakLimit = info.b;
             // Skills come as "abilityId:level" pairs, for example "3001:2,3002:1".
             if (!string.IsNullOrEmpty(info.sk))
             {

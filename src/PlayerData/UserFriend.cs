@@ -26,18 +26,9 @@ public partial class PlayerData
             UserId = info.u;
             PlatformId = info.p ?? string.Empty;
             NickName = info.n ?? string.Empty;
-            CountryCode = info.c ?? string.Empty;
-            BestScroe = info.s;
-        }
-
-        public UserFriend(RankInfo info)
-        {
-            UserId = info.u;
-            PlatformId = info.p ?? string.Empty;
-            NickName = info.n ?? string.Empty;
-            CountryCode = info.c ?? string.Empty;
+            CountryCode = info.cc ?? string.Empty;
             Rank = info.r;
-            BestScroe = info.s;
+            BestScroe = info.bs;
             RunningCharacterIndex = TangentFramework.Utils.ConvertToIntList(info.rc);
             RelayBuddy = TangentFramework.Utils.ConvertToIntList(info.rb);
             EquipItems = TangentFramework.Utils.ConvertToIntList(info.ei);

@@ -16,8 +16,8 @@ public partial class PlayerData
         {
             UID = info.u;
             ImageURL = info.img ?? string.Empty;
-            LinkURL = info.l ?? string.Empty;
-            LinkURL_kor = info.lk ?? string.Empty;
+            LinkURL = info.link ?? string.Empty;
+            LinkURL_kor = info.link_kor ?? string.Empty;
         }
     }
 }

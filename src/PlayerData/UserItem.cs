@@ -37,8 +37,8 @@ public partial class PlayerData
             UID = info.u;
             ItemId = info.i;
             Number = info.n;
-            EnhanceLevel = info.el;
-            IsEvolve = info.ev;
+            EnhanceLevel = info.l;
+            IsEvolve = info.e;
         }
 
         public UserItem(MaterialInfo info)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using CustomNetwork;
 
@@ -18,10 +19,10 @@ public partial class PlayerData
         public UserMail(MailInfo info)
         {
             UID = info.u;
-            TextId = info.ti;
-            Text = info.t ?? string.Empty;
+            TextId = info.t;
+            Text = info.tx ?? string.Empty;
             NickName = info.n ?? string.Empty;
-            ReceiveLimit = info.rl;
+            ReceiveLimit = Math.Max(0, (int)(info.l - DateTime.Now).TotalSeconds);
             int[] itemIds = TangentFramework.Utils.ConvertToIntList(info.i);
             int[] counts = TangentFramework.Utils.ConvertToIntList(info.c);
             for (int i = 0; i < itemIds.Length; i++)

@@ -11,7 +11,7 @@ public partial class PlayerData
 
         public UserTreasureItem(ServerItemInfo info) : base(info)
         {
-            EquipedSlotNumber = info.sl;
+            EquipedSlotNumber = info.s;
         }
     }
 }

@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using ElsarixFramework;
+using CustomNetwork;
+using OnResult = AbstractPlayerDataStream.OnResult;
+
+/// <summary>
+/// The one door for every request about the player's data: the stages and managers call it, and
+/// it hands each request to the stream made by CreatePlayerDataSteam (Server_PlayerDataStream when
+/// online), which writes the reply into PlayerData.
+/// </summary>
+public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
+{
+    AbstractPlayerDataStream m_Stream;
+    bool m_OnlineMode;
+
+    public bool OnlineMode
+    {
+        get { return m_OnlineMode; }
+    }
+
+    /// <summary>
+    /// Online play talks to the game server. The offline stream is not part of this client, so
+    /// offline play has no stream.
+    /// </summary>
+    public void CreatePlayerDataSteam(bool online)
+    {
+        m_OnlineMode = online;
+        m_Stream = online ? new Server_PlayerDataStream() : null;
+    }
+
+    /// <summary>
+    /// A failed request: the player is told, and the caller gets the failure.
+    /// </summary>
+    public void NetworkErrorMsg(GameErrorCode errorCode, OnResult resultFunc)
+    {
+        CLog.LogWarning("PlayerDataMgr.NetworkErrorMsg / " + errorCode);
+        string text = (errorCode == GameErrorCode.ERROR_NETWORK) ? GameDefine.PopupErrorTextWhenTryToConnectServer : string.Format("Error_Code : {0}", (int)errorCode);
+        MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", text), (string str) => { }, false);
+
+        if (resultFunc != null)
+            resultFunc(null, false);
+    }
+
+    #region Login
+    public void ConnectInit(string hash, OnResult resultFunc)
+    {
+        m_Stream.ConnectInit(hash, resultFunc);
+    }
+
+    public void CheckLogin(string platformId, OnResult resultFunc)
+    {
+        m_Stream.CheckLogin(platformId, resultFunc);
+    }
+
+    public void LoginWithObnenix(string obnenixUserId, string obnenixAccessToken, OnResult resultFunc)
+    {
+        m_Stream.LoginWithObnenix(obnenixUserId, obnenixAccessToken, resultFunc);
+    }
+
+    public void EnterLobby(OnResult resultFunc)
+    {
+        m_Stream.EnterLobby(resultFunc);
+    }
+
+    public void LogoutFaceBook(OnResult resultFunc)
+    {
+        m_Stream.LogoutFaceBook(resultFunc);
+    }
+
+    public void SetEventPush(int onoff, OnResult resultFunc)
+    {
+        m_Stream.SetEventPush(onoff, resultFunc);
+    }
+
+    public void UserSecession(int isSecession, OnResult resultFunc)
+    {
+        m_Stream.UserSecession(isSecession, resultFunc);
+    }
+
+    public void GetCashCoin(OnResult resultFunc)
+    {
+        m_Stream.GetCashCoin(resultFunc);
+    }
+    #endregion
+
+    #region Game
+    public void GameStart(int gameMode, int episodeID, int characterID, List<OngoingGameData.ItemInfo> useitems, OnResult resultFunc)
+    {
+        m_Stream.GameStart(gameMode, episodeID, characterID, useitems, resultFunc);
+    }
+
+    public void GameResult(long playerCode, string dbDateName, float playtime, Int64 score, Int64 coin, string chooseCharacter, string relayingCharacter, string relayBuddy, List<OngoingGameData.ItemInfo> useItems, List<OngoingGameData.ItemInfo> resultItems,
+                        int userandomitem, int playerExp, int characterExp, int episodeId, List<PlayerData.UserFriend> friendusers, int distance, OnResult resultFunc)
+    {
+        m_Stream.GameResult(playerCode, dbDateName, playtime, score, coin, chooseCharacter, relayingCharacter, relayBuddy, useItems, resultItems, userandomitem, playerExp, characterExp, episodeId, friendusers, distance, resultFunc);
+    }
+
+    public void InGameRevival(int reviveCount, OnResult resultFunc)
+    {
+        m_Stream.InGameRevival(reviveCount, resultFunc);
+    }
+
+    public void GetAccumulatedScoreReward(int episodeId, OnResult resultFunc)
+    {
+        m_Stream.GetAccumulatedScoreReward(episodeId, resultFunc);
+    }
+
+    public void GetMyEpisodeBestScore(OnResult resultFunc)
+    {
+        m_Stream.GetMyEpisodeBestScore(resultFunc);
+    }
+    #endregion
+
+    #region Characters
+    public void GetCharacterList(OnResult resultFunc)
+    {
+        m_Stream.GetCharacterList(resultFunc);
+    }
+
+    public void ChoiceCharacter(PlayerData.UserCharacterItem item, string relayCharacterID, Boolean isBMOMap, OnResult resultFunc)
+    {
+        m_Stream.ChoiceCharacter(item.UID, item.ItemId, relayCharacterID, isBMOMap, resultFunc);
+    }
+
+    public void BuyCharacter(int characterID, int priceType, OnResult resultFunc)
+    {
+        m_Stream.BuyCharacter(characterID, priceType, resultFunc);
+    }
+
+    public void UpGradeCharacter(Int64 characterUID, OnResult resultFunc)
+    {
+        m_Stream.UpGradeCharacter(characterUID, resultFunc);
+    }
+
+    public void EvolveCharacter(PlayerData.UserItem character, int priceType, OnResult resultFunc)
+    {
+        m_Stream.EvolveCharacter(character.UID, priceType, resultFunc);
+    }
+
+    public void EnhanceCharacterSkill(PlayerData.UserItem character, int skillAbilityid, int priceType, OnResult resultFunc)
+    {
+        m_Stream.EnhanceCharacterSkill(character.UID, skillAbilityid, priceType, resultFunc);
+    }
+    #endregion
+
+    #region Treasures, items and buddies
+    public void GetTreasureList(OnResult resultFunc)
+    {
+        m_Stream.GetTreasureList(resultFunc);
+    }
+
+    public void PutOnTreasure(Int64 treasureUID, int slotNumber, OnResult resultFunc)
+    {
+        m_Stream.PutOnTreasure(treasureUID, slotNumber, resultFunc);
+    }
+
+    public void TakeOffTreasure(Int64 treasureUID, OnResult resultFunc)
+    {
+        m_Stream.TakeOffTreasure(treasureUID, resultFunc);
+    }
+
+    public void ExtendTreasureSlot(int priceType, OnResult resultFunc)
+    {
+        m_Stream.ExtendTreasureSlot(priceType, resultFunc);
+    }
+
+    public void BuyRunnerTreasureSlot(OnResult resultFunc)
+    {
+        m_Stream.BuyRunnerTreasureSlot(resultFunc);
+    }
+
+    public void EvoloveTreasure(Int64 treasureUID, int priceType, int priceValue, OnResult resultFunc)
+    {
+        m_Stream.EvolveTreasure(treasureUID, priceType, priceValue, resultFunc);
+    }
+
+    public void Extract(List<PlayerData.UserItem> items, OnResult resultFunc)
+    {
+        m_Stream.Extract(items, resultFunc);
+    }
+
+    public void GetMaterialList(OnResult resultFunc)
+    {
+        m_Stream.GetMaterialList(resultFunc);
+    }
+
+    public void GetConsumableItemList(OnResult resultFunc)
+    {
+        m_Stream.GetConsumableItemList(resultFunc);
+    }
+
+    public void GetBuddyList(OnResult resultFunc)
+    {
+        m_Stream.GetBuddyList(resultFunc);
+    }
+
+    public void EquipBuddy(Int64 charUID, Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.EquipBuddy(charUID, buddyUID, resultFunc);
+    }
+
+    public void UnEquipBuddy(Int64 charUID, Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.UnEquipBuddy(charUID, buddyUID, resultFunc);
+    }
+
+    public void SetImPrinting(Int64 charUID, int CharID, Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.SetImPrinting(charUID, CharID, buddyUID, resultFunc);
+    }
+
+    public void UnSetImPrinting(Int64 charUID, int CharID, Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.UnSetImPrinting(charUID, CharID, buddyUID, resultFunc);
+    }
+    #endregion
+
+    #region Quests and mail
+    public void UpdateQuest(List<UserBehavior> updatequestList, OnResult resultFunc, bool IsActiveLoading = true)
+    {
+        m_Stream.UpdateQuest(updatequestList, resultFunc, IsActiveLoading);
+    }
+
+    public void CompleteQuest(string questType, int questId, OnResult resultFunc)
+    {
+        m_Stream.CompleteQuest(questType, questId, resultFunc);
+    }
+
+    public void ReceiveMail(Int64 messageUID, OnResult resultFunc)
+    {
+        m_Stream.ReceiveMail(messageUID, resultFunc);
+    }
+    #endregion
+
+    #region Friends and rankings
+    public void GetFriendList(OnResult resultFunc, int page)
+    {
+        m_Stream.GetFriendList(page, resultFunc);
+    }
+
+    public void GetRankingList(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc)
+    {
+        m_Stream.GetRankingList(1, episodeId, type, resultFunc);
+    }
+
+    public void GetFriendRanking(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc)
+    {
+        m_Stream.GetFriendRanking(1, episodeId, type, resultFunc, true);
+    }
+
+    public void GetViewEpisodeRank(int episodeId, OnResult resultFunc)
+    {
+        m_Stream.GetViewEpisodeRank(episodeId, resultFunc);
+    }
+
+    public void GetRankRewardCheck(OnResult resultFunc)
+    {
+        m_Stream.GetRankRewardCheck(resultFunc);
+    }
+
+    public void GetMyRankingRewardAll(List<PlayerData.UserFriend> friendusers, OnResult resultFunc)
+    {
+        m_Stream.GetMyRankingRewardAll(friendusers, resultFunc);
+    }
+
+    public void GetOlympicList(RankingTableMgr.RankingRewardType type, OnResult resultFunc)
+    {
+        m_Stream.GetOlympicList(type, resultFunc);
+    }
+    #endregion
+
+    #region Shops
+    public void BuySpecialShopItem(int specialShopId, OnResult resultFunc)
+    {
+        m_Stream.BuySpecialShopItem(specialShopId, resultFunc);
+    }
+
+    public void MedalStore(OnResult resultFunc)
+    {
+        m_Stream.MedalStore(resultFunc);
+    }
+
+    public void MedalShopItemRefresh(OnResult resultFunc)
+    {
+        m_Stream.MedalShopItemRefresh(resultFunc);
+    }
+
+    public void BuyMedalShop(int medalShopId, OnResult resultFunc)
+    {
+        m_Stream.BuyMedalShop(medalShopId, resultFunc);
+    }
+
+    public void BuyDiaPackage(int packageId, OnResult resultFunc)
+    {
+        m_Stream.BuyDiaPackage(packageId, resultFunc);
+    }
+
+    public void BuyPurchaseItem(InAppPurchaseTableMgr.IAPPayLoad payload, string TransactionId, string signature, string receipt, int marketType, int passBuy, OnResult resultFunc)
+    {
+        m_Stream.BuyPurchaseItem(payload, TransactionId, signature, receipt, marketType, passBuy, resultFunc);
+    }
+    #endregion
+}
