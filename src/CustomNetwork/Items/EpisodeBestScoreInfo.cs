@@ -8,5 +8,6 @@ namespace CustomNetwork
         public int e;
         public long s;
         public int d;
+        public int a;
     }
 }

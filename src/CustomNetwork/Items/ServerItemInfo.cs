@@ -12,6 +12,8 @@ namespace CustomNetwork
         public int l;
         public int e;
         public int s;
+        public int g;
+        public int b;
         public string sk;
     }
 }
