@@ -114,12 +114,13 @@ public partial class PlayerData
     }
 
     /// <summary>
-    /// A quest opens at the player level that its table row names.
+    /// A quest opens with its episode, that is once the episode before it is cleared. A quest of
+    /// no episode or of the first one is always open.
     /// </summary>
     public bool CheckOpenLimit(int questId)
     {
         QuestInfo info = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(questId);
-        return info != null && PlayerLevel >= info.OpenLimit;
+        return info != null && (info.EpisodeId <= 1 || IsClearMap(info.EpisodeId - 1));
     }
 
     /// <summary>

@@ -71,11 +71,11 @@ public partial class PlayerData
     }
 
     /// <summary>
-    /// The Facebook friends come with the server's friend list, which the stream stores.
+    /// The Facebook friends come with the server's friend list.
     /// </summary>
     public void UpdateFaceBooKFriendList(Action<bool> callback)
     {
-        MonoSingleton<PlayerDataMgr>.instance.GetFriendList((p, success) => callback(success), 1);
+        UpdatePlatformFriendList(callback, PlatformHelper.ObnenixFriendsType.Whole);
     }
 
     /// <summary>
@@ -84,12 +84,18 @@ public partial class PlayerData
     /// </summary>
     public void UpdatePlatformFriendList(Action<bool> callback, PlatformHelper.ObnenixFriendsType type)
     {
-        MonoSingleton<PlayerDataMgr>.instance.GetFriendList((p, success) =>
+        ServerManager.Network.GetFriendList(1, (TangentFramework.HttpNetwork.Packet p) =>
         {
-            if (success && type == PlatformHelper.ObnenixFriendsType.Registered)
-                m_PlatformFriendList.RemoveAll(item => item.UserId <= 0);
+            FriendList friends = p as FriendList;
+            bool success = p.ERROR == GameErrorCode.ERROR_NONE && friends != null;
+            if (success)
+            {
+                AddPlatformFriends(friends.platformfriendlist);
+                if (type == PlatformHelper.ObnenixFriendsType.Registered)
+                    m_PlatformFriendList.RemoveAll(item => item.UserId <= 0);
+            }
             callback(success);
-        }, 1);
+        });
     }
 
     public ObnenixFriendInfo GetPlatformFriendInfo(string platformId)
