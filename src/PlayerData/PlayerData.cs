@@ -137,15 +137,18 @@ public partial class PlayerData : MonoSingleton<PlayerData>
     }
 
     /// <summary>
-    /// An episode is cleared once the player's best distance reached its last stage.
+    /// An episode is cleared once the player's longest run passed all of its milestones. Nothing
+    /// comes before the first episode.
     /// </summary>
     public bool IsClearMap(int episodeId)
     {
-        EpisodeInfo info = MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeInfo(episodeId);
+        if (episodeId <= 0)
+            return true;
         EpisodeBestScore best = GetMyEpisodeDistance(episodeId);
-        if (info == null || best == null || info.StageIds == null || info.StageIds.Length == 0)
+        string[] mapNames = MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeMapNames(episodeId, false);
+        if (best == null || mapNames == null)
             return false;
-        return best.LongestDistance >= info.StageIds.Length;
+        return best.LongestDistance >= Array.FindAll(mapNames, name => name.Contains("MileStone")).Length;
     }
 
     /// <summary>
