@@ -2771,7 +2771,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
             if (p.ERROR == GameErrorCode.ERROR_NONE)
             {
-                BuddyEvolveInfo info = p as BuddyEvolveInfo;
+                CustomNetwork.BuddyEvolveInfo info = p as CustomNetwork.BuddyEvolveInfo;
                 if (info.bd_tf == 1)
                 {
                     if (info.buddy_info != null)
@@ -2851,7 +2851,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
             if (p.ERROR == GameErrorCode.ERROR_NONE)
             {
-                BuddyEvolveInfo info = p as BuddyEvolveInfo;
+                CustomNetwork.BuddyEvolveInfo info = p as CustomNetwork.BuddyEvolveInfo;
                 if (info.bd_tf == 1)
                 {
                     if (info.buddy_info != null)
@@ -2888,7 +2888,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
             if (p.ERROR == GameErrorCode.ERROR_NONE)
             {
-                BuddyEvolveInfo info = p as BuddyEvolveInfo;
+                CustomNetwork.BuddyEvolveInfo info = p as CustomNetwork.BuddyEvolveInfo;
                 if (info.bd_tf == 1)
                 {
                     if (info.buddy_info != null)
@@ -2929,7 +2929,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
             if (p.ERROR == GameErrorCode.ERROR_NONE)
             {
-                BuddyEvolveInfo info = p as BuddyEvolveInfo;
+                CustomNetwork.BuddyEvolveInfo info = p as CustomNetwork.BuddyEvolveInfo;
                 if (info.bd_tf == 1)
                 {
                     if (info.buddy_info != null)
@@ -2965,7 +2965,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
             if (p.ERROR == GameErrorCode.ERROR_NONE)
             {
-                BuddyEvolveInfo info = p as BuddyEvolveInfo;
+                CustomNetwork.BuddyEvolveInfo info = p as CustomNetwork.BuddyEvolveInfo;
                 if (info.bd_tf == 1)
                 {
                     if (info.buddy_info != null)
