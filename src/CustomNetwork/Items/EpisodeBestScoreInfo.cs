@@ -1,7 +1,7 @@
 namespace CustomNetwork
 {
     /// <summary>
-    /// The best score and distance of an episode.
+    /// The best score, distance and accumulated score of an episode.
     /// </summary>
     public class EpisodeBestScoreInfo
     {
