@@ -83,6 +83,21 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     {
         m_Stream.GetCashCoin(resultFunc);
     }
+
+    public void SetPushID(string pushid, OnResult resultFunc)
+    {
+        m_Stream.SetPushID(pushid, resultFunc);
+    }
+
+    public void AdStart(int type, OnResult resultFunc)
+    {
+        m_Stream.AdStart(type, resultFunc);
+    }
+
+    public void AdEnd(string uid, int type, OnResult resultFunc)
+    {
+        m_Stream.AdEnd(uid, type, resultFunc);
+    }
     #endregion
 
     #region Game

@@ -154,7 +154,7 @@ public partial class PlayerData
     List<UserFriend> m_FriendRankList = new List<UserFriend>();
     List<UserFriend> m_PrevFriendRankList = new List<UserFriend>();
     List<PrevRankingReward> m_PrevRankingAllList = new List<PrevRankingReward>();
-    public int m_MyTotalRank;
+    public string m_MyTotalRank = string.Empty;
     public long m_MyTotalRankScore;
     public int m_MyRankPage;
     public int totalPageCount;
@@ -200,7 +200,7 @@ public partial class PlayerData
 
     public void AddPrevAllRank(RankingRewardAllData rank)
     {
-        m_PrevRankingAllList = rank.rewardinfolist == null ? new List<PrevRankingReward>() : new List<PrevRankingReward>(rank.rewardinfolist);
+        m_PrevRankingAllList = rank.rewardlist == null ? new List<PrevRankingReward>() : new List<PrevRankingReward>(rank.rewardlist);
     }
 
     public List<PrevRankingReward> GetPrevRankingAllList()
