@@ -64,6 +64,16 @@ namespace CustomNetwork
         #endregion
 
         #region Game
+        public void GameStart(int gameMode, int episodeId, int characterId, List<OngoingGameData.ItemInfo> useItems, Callback callback)
+        {
+            Send<GAMESTART>("GameStart", callback, "gamemode", gameMode, "episodeid", episodeId, "characterid", characterId, "useitems", useItems);
+        }
+
+        public void GameResult(long playCode, string dbDateName, long score, long coin, string chooseCharacter, string relayingCharacter, string relayBuddy, List<OngoingGameData.ItemInfo> useItems, List<OngoingGameData.ItemInfo> resultItems, int useRandomItem, int playerExp, int characterExp, int episodeId, string friends, int distance, string equipTreasures, string treasureLevels, string treasureEvolves, string treasureSlots, int playerLevel, float playTime, Callback callback)
+        {
+            Send<GAMERESULT>("GameResult", callback, "playcode", playCode, "dbdatename", dbDateName, "score", score, "coin", coin, "choosecharacter", chooseCharacter, "relayingcharacter", relayingCharacter, "relaybuddy", relayBuddy, "useitems", useItems, "resultitems", resultItems, "userandomitem", useRandomItem, "playerexp", playerExp, "characterexp", characterExp, "episodeid", episodeId, "friends", friends, "distance", distance, "equiptreasures", equipTreasures, "treasurelevels", treasureLevels, "treasureevolves", treasureEvolves, "treasureslots", treasureSlots, "playerlevel", playerLevel, "playtime", playTime);
+        }
+
         public void InGameRevival(int reviveCount, Callback callback)
         {
             Send<InGameRevivalPacket>("InGameRevival", callback, "revivecount", reviveCount);
@@ -468,6 +478,21 @@ namespace CustomNetwork
         public void SendRankingRewardAll(Callback callback)
         {
             Send<CommonPacket>("SendRankingRewardAll", callback);
+        }
+
+        public void GetRankingList(int page, int episodeId, RankingTableMgr.RankingRewardType type, bool friend, Callback callback)
+        {
+            Send<RankData>("GetRankingList", callback, "page", page, "episodeid", episodeId, "type", type, "friend", friend);
+        }
+
+        public void RankingReward(string rank, int episodeId, string rewardType, RankingTableMgr.RankingRewardType type, Callback callback)
+        {
+            Send<RankRweard>("RankingReward", callback, "rank", rank, "episodeid", episodeId, "rewardtype", rewardType, "type", type);
+        }
+
+        public void GetOlympicList(RankingTableMgr.RankingRewardType type, Callback callback)
+        {
+            Send<OlympicInfo>("GetOlympicList", callback, "type", type);
         }
         #endregion
 
