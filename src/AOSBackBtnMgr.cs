@@ -92,9 +92,9 @@ public class AOSBackBtnMgr : MonoBehaviour
             // match as ending.
             if (UIBuilderMgr.GetUIBuilder("UIBuilderInGame").isActiveAndEnabled)
             {
-                if (BattleManager.Instance.CheckAliveCharacters() == false)
+                if (((ATBattleManager)BattleManager.Instance).CheckAliveCharacters() == false)
                     return;
-                if (BattleManager.Instance.IsFinish(30) == true)
+                if (((ATBattleManager)BattleManager.Instance).IsFinish(30) == true)
                     return;
 
                 // An open popup is closed first. Only with no popup open does back toggle pause.

@@ -207,7 +207,7 @@ public class ListItemTreasure : ListItem
 	/// </summary>
 	/// <param name="inventype">Inventype.</param>
 	/// <param name="item">Item.</param>
-	public void SetInven(InvenTreaureType inventype, PlayerData.UserTreasureItem item , ItemInfo info =null, bool isEvolove = false)
+	public void SetInven(InvenTreaureType inventype, PlayerData.UserTreasureItem item = null, ItemInfo info =null, bool isEvolove = false)
 	{
 		this.InvenType = inventype;
 

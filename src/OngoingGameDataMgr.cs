@@ -1015,7 +1015,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         }
     }
 
-    public void AddUserBehavior(QuestTableMgr.PostconditionType type, long number, int itemid = 0)
+    public void AddUserBehavior(QuestTableMgr.PostconditionType type, long number = 1, int itemid = 0)
     {
         {
             int instanceid = ongoingGameData.listUserBehaviorOfGainingItem.FindIndex(item => item.m_ItemId == itemid && item.m_BehaviorType == type);
@@ -1392,7 +1392,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         }
         catch
         {
-            if(PlayerData.instance.ServerType == PlayerData.PlayerServerType.Server_Lobby)
+            if(PlayerData.instance.ServerType == GamePath.EnumServerType.Live)
             {
                 ongoingGameData = new OngoingGameData();
                 saveData();
@@ -1465,7 +1465,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         }
     }
 
-    IEnumerator StartGame_PostProcessing(List<OngoingGameData.ItemInfo> ListUsedItemWhileLobby, HttpNetwork.Packet p, bool success)
+    IEnumerator StartGame_PostProcessing(List<OngoingGameData.ItemInfo> ListUsedItemWhileLobby, TangentFramework.HttpNetwork.Packet p, bool success)
     {
         if (success)
         {

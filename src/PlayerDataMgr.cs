@@ -79,6 +79,21 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.UserSecession(isSecession, resultFunc);
     }
 
+    public void SetNickName(string nickname, int sendType, OnResult resultFunc)
+    {
+        m_Stream.SetNickName(nickname, sendType, resultFunc);
+    }
+
+    public void UseCoupon(string couponcode, OnResult resultFunc)
+    {
+        m_Stream.UseCoupon(couponcode, resultFunc);
+    }
+
+    public void AgeChange(int age, OnResult resultFunc)
+    {
+        m_Stream.AgeChange(age, resultFunc);
+    }
+
     public void GetCashCoin(OnResult resultFunc)
     {
         m_Stream.GetCashCoin(resultFunc);
@@ -247,6 +262,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     {
         m_Stream.ReceiveMail(messageUID, resultFunc);
     }
+
+    public void ReceiveAllMail(OnResult resultFunc)
+    {
+        m_Stream.ReceiveAllMail(resultFunc);
+    }
+
+    public void GetMailList(OnResult resultFunc)
+    {
+        m_Stream.GetMailList(resultFunc);
+    }
     #endregion
 
     #region Friends and rankings
@@ -255,14 +280,14 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.GetFriendList(page, resultFunc);
     }
 
-    public void GetRankingList(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc)
+    public void GetRankingList(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc, int page = 1)
     {
-        m_Stream.GetRankingList(1, episodeId, type, resultFunc);
+        m_Stream.GetRankingList(page, episodeId, type, resultFunc);
     }
 
-    public void GetFriendRanking(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc)
+    public void GetFriendRanking(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc, bool useLoadingIndicator = true, int page = 1)
     {
-        m_Stream.GetFriendRanking(1, episodeId, type, resultFunc, true);
+        m_Stream.GetFriendRanking(page, episodeId, type, resultFunc, useLoadingIndicator);
     }
 
     public void GetViewEpisodeRank(int episodeId, OnResult resultFunc)
@@ -287,6 +312,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     #endregion
 
     #region Shops
+    public void Gacha(int gachaId, int buyType, OnResult resultFunc)
+    {
+        m_Stream.Gacha(gachaId, buyType, resultFunc);
+    }
+
+    public void BuyShopItem(int shopId, OnResult resultFunc)
+    {
+        m_Stream.BuyShopItem(shopId, resultFunc);
+    }
+
     public void BuySpecialShopItem(int specialShopId, OnResult resultFunc)
     {
         m_Stream.BuySpecialShopItem(specialShopId, resultFunc);

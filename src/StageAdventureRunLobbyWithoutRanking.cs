@@ -321,7 +321,7 @@ public class StageAdventureRunLobbyWithoutRanking : Stage, IEventSystemHandler, 
             case "Button_AdventureRun":
                 StageLobby.instance.inGameReady = false;
                 // The start goes ahead only when this check on current stamina passes.
-                if (StageLobby.instance.NoticeLackWhenGameStartByOpenPopup(PlayerData.instance.Stamina))
+                if (StageLobby.instance.NoticeLackWhenGameStartByOpenPopup(PlayerData.instance.Stamina, 1))
                 {
                     // On a BMO episode, starting without a selected character shows a notice and
                     // does not load the game.

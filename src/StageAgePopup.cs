@@ -5,8 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Asks the player's age, from the start ("Type" BI) or the options. OK keeps a positive age in
-/// Player_AgeGate with the day it was given in Player_SetAgeTime, closes, and answers "Yes".
+/// Asks the player's age, from the start ("Type" BI) or the options ("Type" Option, where the
+/// server is told too). OK keeps a positive age in Player_AgeGate with the day it was given in
+/// Player_SetAgeTime, closes, and answers "Yes".
 /// </summary>
 public class StageAgePopup : Stage
 {
@@ -15,10 +16,12 @@ public class StageAgePopup : Stage
 	public Text sp_txt_Age { get; set; }
 
 	private int m_nAge = 0;
+	private bool m_bFromOption = false;
 
 	public override void OnPopupOpened(Hashtable hash, Action<string> callback)
 	{
 		PopupCallback = callback;
+		m_bFromOption = (string)hash["Type"] == "Option";
 		m_nAge = PlayerPrefs.GetInt("Player_AgeGate", 0);
 		sp_txt_Age.text = m_nAge.ToString();
 		BuildUI.Instance.SetCanvasSortOder(gameObject.name);
@@ -42,12 +45,26 @@ public class StageAgePopup : Stage
 				// No age given yet: the popup stays.
 				if (m_nAge <= 0)
 					break;
-				PlayerPrefs.SetInt("Player_AgeGate", m_nAge);
-				PlayerPrefs.SetString("Player_SetAgeTime", DateTime.UtcNow.Date.ToString());
-				MonoSingleton<StageMgr>.instance.CloseCurPopup(true, true);
-				if (PopupCallback != null)
-					PopupCallback("Yes");
+				if (!m_bFromOption)
+				{
+					Accept();
+					break;
+				}
+				MonoSingleton<PlayerDataMgr>.instance.AgeChange(m_nAge, (p, success) =>
+				{
+					if (success)
+						Accept();
+				});
 				break;
 		}
+	}
+
+	private void Accept()
+	{
+		PlayerPrefs.SetInt("Player_AgeGate", m_nAge);
+		PlayerPrefs.SetString("Player_SetAgeTime", DateTime.UtcNow.Date.ToString());
+		MonoSingleton<StageMgr>.instance.CloseCurPopup(true, true);
+		if (PopupCallback != null)
+			PopupCallback("Yes");
 	}
 }

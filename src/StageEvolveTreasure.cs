@@ -226,7 +226,7 @@ public class StageEvolveTreasure : Stage {
         // treasures show an event icon only when EventMark is nonzero; otherwise the badge stays
         // hidden.
         if (TreasureData.InGameItemType == TomInGameObject.TYPE.CharacterTreasure) {
-            sp_img_NoImPrinting2.sprite = sp_img_NoImPrinting.sprite = ItemTableMgr.instance.GetRunnerTreasureCharIcon((TomType.CHARACTER_ID)
+            sp_img_NoImPrinting2.sprite = sp_img_NoImPrinting.sprite = ItemTableMgr.instance.GetRunnerTreasureCharIcon(
                     TreasureData.ListItemAbility[0].Ability);
             sp_img_NoImPrinting.gameObject.SetActive(true);
             sp_img_NoImPrinting2.gameObject.SetActive(true);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CustomNetwork;
 using ElsarixFramework;
+using TangentFramework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -463,7 +463,7 @@ public class StageOption : Stage, IListener
 					{
 						// On this path the popup closes and the empty-string callback fires only
 						// when the server reports success. On failure the popup stays open.
-						MonoSingleton<PlayerDataMgr>.instance.SetEventPush(m_OptionState[(int)StageOption.OptionType.Notification_ObnenixPush] ? 1 : 0, (Packet p, bool success) =>
+						MonoSingleton<PlayerDataMgr>.instance.SetEventPush(m_OptionState[(int)StageOption.OptionType.Notification_ObnenixPush] ? 1 : 0, (ZenvoMex.HttpNetwork.Packet p, bool success) =>
 						{
 							if (success)
 							{

@@ -1072,13 +1072,13 @@ public class StageResult : Stage
                             // Treasure items look up the owned copy by UID to decide between the
                             // evolved icon and the plain one.
                             PlayerData.UserTreasureItem curInfo = MonoSingleton<PlayerData>.instance.GetUserTreasureList().Find(item => { return item.UID == TreasrueInfo[j].UID; });
-                            StageLobby.instance.SetIcon_ItemIconColorSet_Handler(ItemInfo.Grade, TreasureFrame[j], item: null, ItemID: ItemInfo.ItemId);
+                            StageLobby.instance.SetIcon_ItemIconColorSet_Handler(ItemInfo.Grade, TreasureFrame[j], null, ItemInfo.ItemId);
                             TreasureIcon[j].sprite = ElsarixFramework.MonoSingleton<ElsarixFramework.DataMgr>.instance.GetSprite(curInfo.IsEvolve == 1 ? ItemInfo.EvloveIcon : ItemInfo.Icon);
                             EvolveMark[j].SetActive(curInfo.IsEvolve == 1 ? true : false);
                         }
                         else
                         {
-                            StageLobby.instance.SetIcon_ItemIconColorSet_Handler(itemGrade: 0, frame: TreasureFrame[j], item: null, ItemID: -1);
+                            StageLobby.instance.SetIcon_ItemIconColorSet_Handler(0, TreasureFrame[j], null, -1);
                             TreasureIcon[j].sprite = ElsarixFramework.MonoSingleton<ElsarixFramework.DataMgr>.instance.GetSprite(ItemInfo.Icon);
                             EvolveMark[j].SetActive(false);
                         }

@@ -175,7 +175,7 @@ public class StageSetCharacter : Stage, IDragHandler, IBeginDragHandler, IEndDra
 
      public override void OnPopupOpened(Hashtable hash, System.Action<string> callback)
      {
-          StageLobby.instance.BottomLobbyIcon(name);
+          StageLobby.instance.BottomLobbyIcon(name, true);
           StageLobby.m_CloseLobbyPopup = closePopup;
           //스테이지 우선순위 설정
           BuildUI.Instance.SetCanvasSortOder(gameObject.name);

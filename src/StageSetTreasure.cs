@@ -853,7 +853,7 @@ public class StageSetTreasure : ElsarixFramework.Stage
 
         string str = string.Empty;
 
-        List<TreasureEvolveResultInfo> Evolveinfo = null;
+        List<ItemAbilityInfo> Evolveinfo = null;
 
         if (m_UserIteminfo == null)
         {

@@ -276,7 +276,7 @@ public class TrialModeManager : ElsarixFramework.MonoSingleton<TrialModeManager>
 
         GameObject effectobj = GameObject.Instantiate(ElsarixFramework.ObjectMgr.instance.GetObject(effectname), pos, Quaternion.identity) as GameObject;
         effectobj.transform.localScale = scale;
-        effectobj.SetParent(commoneffectParent);
+        effectobj.transform.SetParent(commoneffectParent.transform);
         effectobj.SetActive(false);
         m_CommonEffect.Add(effectname, effectobj);
 
@@ -416,7 +416,7 @@ public class TrialModeManager : ElsarixFramework.MonoSingleton<TrialModeManager>
             if (!dicDisplayedCharacter.ContainsKey(itemid))
             {
                 GameObject clone = GameObject.Instantiate(prefab, new Vector3(-.5f, 0.25f, 0), Quaternion.identity) as GameObject;
-                clone.SetParent(displayedCharacterParent);
+                clone.transform.SetParent(displayedCharacterParent.transform);
 
                 // ScaleSize is a percentage: 185 gives a local scale of 1.85.
                 float characterSize = 0.01f * ItemTableMgr.instance.GetItemData(itemid).ScaleSize;

@@ -742,7 +742,7 @@ public class UIBuilderOutGame : UIBuilder, IListener
 	public string GetPlatformId(GameDefine.eBuildType buildtype)
 	{
 		string platformId = string.Empty;
-		platformId = MonoSingleton<ServerManager>.instance.clientId;
+		platformId = MonoSingleton<CustomNetwork.ServerManager>.instance.clientId;
 
 		switch (buildtype)
 		{

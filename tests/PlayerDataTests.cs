@@ -24,6 +24,7 @@ public class PlayerDataTests : IDisposable
         probe.Stop();
         m_Server = GameServer.Start(port);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        NativeHelperContainer.Init();
         MonoSingleton<PlayerDataMgr>.instance.CreatePlayerDataSteam(true);
     }
 

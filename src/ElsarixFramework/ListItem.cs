@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace ElsarixFramework
@@ -31,6 +32,11 @@ namespace ElsarixFramework
 
 		public virtual void OnBtnClickEvent(GameObject go)
 		{
+		}
+
+		public Hashtable Hash(params object[] args)
+		{
+			return UTIL.Hash(args);
 		}
 
 		private void Awake()

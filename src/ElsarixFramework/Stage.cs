@@ -99,6 +99,11 @@ namespace ElsarixFramework
 			return (element != null) ? element.gameObject : null;
 		}
 
+		public bool EnsureButtonIsBlockedByTutorial(GameObject go)
+		{
+			return MonoSingleton<TutorialMgr>.instance.EnsureButtonIsBlockedByTutorial(stageName, go.name);
+		}
+
 		#region View binding
 		/// <summary>
 		/// Binds ui's members to the objects of their names under it, and hooks its buttons and

@@ -19,9 +19,11 @@ public partial class PlayerData
         public bool IsSoulMate;
         public int EvolveLevel;
         /// <summary>
-        /// True while an evolution is under way; Evolve_time is the seconds it still needs.
+        /// True while an evolution is under way; Evolve_time is the minutes it still needs from
+        /// Evolve_sDate, when the reply came.
         /// </summary>
         public bool isEvolve;
+        public DateTime Evolve_sDate;
         public int Evolve_time;
         public int Level0_AbilityID;
         public int Level1_AbilityID;
@@ -39,7 +41,8 @@ public partial class PlayerData
             IsSoulMate = info.sm == 1;
             EvolveLevel = info.el;
             isEvolve = info.ev == 1;
-            Evolve_time = Math.Max(0, (int)(info.et - DateTime.Now).TotalSeconds);
+            Evolve_sDate = DateTime.Now;
+            Evolve_time = Math.Max(0, (int)Math.Ceiling((info.et - Evolve_sDate).TotalMinutes));
             Level0_AbilityID = info.a0;
             Level1_AbilityID = info.a1;
             Level2_AbilityID = info.a2;

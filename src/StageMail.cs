@@ -16,7 +16,7 @@ public class StageMail : Stage
 		Draw,
 	}
 
-	public delegate void RefreshMail(int index, int count, GameObject item);
+	public delegate void RefreshMail(int index, long UId, GameObject item);
 	public delegate GameObject GetBackGround();
 
 	/// <summary>
@@ -38,7 +38,7 @@ public class StageMail : Stage
 
 	public override void init()
 	{
-		_RefreshMail = (index, count, item) => RequestMail();
+		_RefreshMail = (index, UId, item) => RequestMail();
 		m_GetBackGround = () => sp_obj_GachaBlack;
 	}
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// Named by a using directive of OngoingGameDataMgr; it holds nothing that the code uses.
+/// </summary>
+namespace Stores
+{
+}
