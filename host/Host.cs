@@ -74,18 +74,10 @@ public static class Host
 		GameObject builders = new GameObject("UIBuilderMgr");
 		builders.SetActive(false);
 		builders.AddComponent<UIBuilderMgr>();
-		Builder(builders, "UIBuilderInit", true);
-		Builder(builders, "UIBuilderOutGame", false);
-		Builder(builders, "UIBuilderInGame", false);
+		builders.AddComponent<UIBuilderInit>();
+		builders.AddComponent<UIBuilderOutGame>().enabled = false;
+		builders.AddComponent<UIBuilderInGame>().enabled = false;
 		builders.SetActive(true);
-	}
-
-	static void Builder(GameObject go, string name, bool enabled)
-	{
-		Type type = typeof(UIBuilderMgr).Assembly.GetType(name);
-		if (type == null)
-			return;
-		((MonoBehaviour)go.AddComponent(type)).enabled = enabled;
 	}
 
 	static GameObject Root(string name, params Type[] components)
@@ -116,7 +108,12 @@ public static class Host
 				Console.Write(ShowScreen());
 				break;
 			case "wait":
-				EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+				DateTime end = DateTime.Now.AddSeconds(double.Parse(arg, CultureInfo.InvariantCulture));
+				while (DateTime.Now < end && !Application.QuitRequested)
+				{
+					EngineLoop.Step();
+					Thread.Sleep(FrameMilliseconds);
+				}
 				break;
 			case "back":
 				Input.TapKey(KeyCode.Escape);

@@ -230,9 +230,13 @@ public class UIBuilderOutGame : UIBuilder, IListener
 			if (GameDefine.offlineModeWithoutSelectButton == false)
 				MonoSingleton<TutorialMgr>.instance.CheckNewTutorial(() => {
 					MonoSingleton<StageMgr>.instance.SetCurStage("StageLobby");
+					outGameLoadingStep++;
 				});
 			else
+			{
 				MonoSingleton<StageMgr>.instance.OpenPopup("StageEpisodeMapAdv", null, (argument) => { });
+				outGameLoadingStep++;
+			}
 		}
 	}
 
