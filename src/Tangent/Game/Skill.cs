@@ -7,7 +7,7 @@ namespace Tangent.Game
 	/// for the active time (repeating at the set gap); then it ends, and it finishes the end time
 	/// later, or by itself when the end time is negative.
 	/// </summary>
-	public abstract partial class Skill : IGOAction
+	public abstract class Skill : IGOAction
 	{
 		public enum SkillState
 		{
@@ -25,6 +25,14 @@ namespace Tangent.Game
 		float m_activeSkillTime;
 		float m_range;
 		float m_stateTime;
+
+		/// <summary>
+		/// The runner that uses the skill.
+		/// </summary>
+		protected TomRunnerController OwnerCharacter
+		{
+			get { return GetOwner() as TomRunnerController; }
+		}
 
 		public void SetStartExecuteTime(float t)
 		{
