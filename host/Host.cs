@@ -145,7 +145,17 @@ public static class Host
 		}
 		if (found == null)
 			return false;
-		found.onClick.Invoke();
+		// As the engine's event system does, a fault in the click's handler is logged (and kept
+		// with the frame loop's) and the game goes on.
+		try
+		{
+			found.onClick.Invoke();
+		}
+		catch (Exception e)
+		{
+			EngineLoop.Exceptions.Add(e);
+			Debug.LogException(e);
+		}
 		return true;
 	}
 

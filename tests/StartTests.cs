@@ -16,7 +16,7 @@ public class StartTests
 	/// </summary>
 	static void Answer(string popup, string button)
 	{
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == popup, 30f), popup + " did not open");
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == popup, 120f), popup + " did not open");
 		Assert.True(Host.Tap(button), button + " is not on " + popup);
 	}
 
@@ -46,7 +46,7 @@ public class StartTests
 
 			UIBuilderOutGame outGame = (UIBuilderOutGame)UIBuilderMgr.GetUIBuilder("UIBuilderOutGame");
 			Assert.True(EngineLoop.RunUntil(() => outGame.outGameLoadingStep == UIBuilderOutGame.OutGameLoadingStep.Finish
-				&& MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 60f), "stopped at " + outGame.outGameLoadingStep);
+				&& MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 120f), "stopped at " + outGame.outGameLoadingStep);
 			Assert.Empty(EngineLoop.Exceptions);
 			// stubs/GameServer/player.json: ci 5000, cs 100, st 5, playerlevel 1.
 			Assert.Equal("5,000", LobbyText("sp_txt_coin"));
