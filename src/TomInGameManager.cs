@@ -67,12 +67,13 @@ public class TomInGameManager : InGameManager
 
 	#region Run
 	/// <summary>
-	/// Starts the battle, which puts the main character on the track.
+	/// Starts the battle, which puts the main character on the track, and the camera follows it.
 	/// </summary>
 	public override void StartGame()
 	{
 		base.StartGame();
 		battleManager.StartBattle();
+		TomInGameCamera.Instance.SetTarget(GetMainCharacter());
 	}
 
 	public override void EndGame()

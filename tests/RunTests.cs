@@ -205,4 +205,30 @@ public class RunTests
 		EngineLoop.Run(TomInGameManager.ingameSetting.itemDuration);
 		Assert.False(runner.IsDoubleCoin());
 	}
+
+	[Fact]
+	public void RunStartsFromTheInGameRootAndTheMainCharacterRunsAfterTheCutScene()
+	{
+		EngineLoop.Reset();
+		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
+		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;
+		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
+		PlayerData.instance.GetUserCharacterList().Add(new PlayerData.UserCharacterItem(new CustomNetwork.ServerItemInfo { u = 1, i = 101, n = 1 }));
+		PlayerData.instance.m_CurCharacterUID = 1;
+		Object.Instantiate(ObjectMgr.instance.GetObject("InGameRoot"));
+		EngineLoop.Step();
+
+		var manager = (TomInGameManager)InGameManager.Instance;
+		manager.StartGame();
+		var runner = manager.GetMainCharacter();
+		Assert.Equal(101, runner.GetID());
+		Assert.Equal(InGameManager.STATE.START_INGAME, manager.GetState());
+		Assert.False(runner.running);
+
+		Assert.True(EngineLoop.RunUntil(() => manager.isPlaying, 10f));
+		float z = runner.GetPosition().z;
+		EngineLoop.Run(1f);
+		Assert.True(runner.GetPosition().z > z + 5f);
+		Assert.Same(runner, TomInGameCamera.Instance.GetTarget());
+	}
 }

@@ -5,7 +5,8 @@ namespace ElsarixFramework
 {
 	/// <summary>
 	/// Loads the game's objects (in-game objects, effects, in-game roots) by name from
-	/// Resources/Objects, once each.
+	/// Resources/Objects, once each. An object with no view there is art that is not shipped (an
+	/// effect, a model): it is a blank placeholder of that name.
 	/// </summary>
 	public class ObjectMgr : MonoSingleton<ObjectMgr>
 	{
@@ -20,7 +21,11 @@ namespace ElsarixFramework
 			{
 				obj = Resources.Load<GameObject>(ObjectPath + name);
 				if (obj == null)
-					CLog.LogError("No object: " + name);
+				{
+					obj = new GameObject(name);
+					obj.transform.SetParent(transform);
+					obj.SetActive(false);
+				}
 				m_objects[name] = obj;
 			}
 			return obj;
