@@ -14,19 +14,22 @@ public class StartTests
 	/// <summary>
 	/// Runs the frames until the popup is on top, then taps its button.
 	/// </summary>
-	static void Answer(string popup, string button)
+	public static void Answer(string popup, string button)
 	{
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == popup, 120f), popup + " did not open");
 		Assert.True(Host.Tap(button), button + " is not on " + popup);
 	}
 
-	static string LobbyText(string name)
+	public static string LobbyText(string name)
 	{
 		return MonoSingleton<StageMgr>.instance.GetStageObj("StageLobby").GetComponent<StageLobby>().GetElement(name).GetComponent<UnityEngine.UI.Text>().text;
 	}
 
-	[Fact]
-	public void StartRunsToTheLobbyShowingThePlayersRecord()
+	/// <summary>
+	/// Starts the game server's stand-in on a free port and runs the start to the lobby, answering
+	/// the terms and age popups. The caller stops the server.
+	/// </summary>
+	public static GameServer StartToLobby()
 	{
 		EngineLoop.Reset();
 		PlayerPrefs.DeleteAll();
@@ -36,17 +39,24 @@ public class StartTests
 		probe.Stop();
 		GameServer server = GameServer.Start(port);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+		Host.BuildScene();
+
+		Answer("StageTermsOfUse", "Button_OK");
+		Answer("StageAgePopup", "Button_AgeUp");
+		Assert.True(Host.Tap("Button_OK"));
+
+		UIBuilderOutGame outGame = (UIBuilderOutGame)UIBuilderMgr.GetUIBuilder("UIBuilderOutGame");
+		Assert.True(EngineLoop.RunUntil(() => outGame.outGameLoadingStep == UIBuilderOutGame.OutGameLoadingStep.Finish
+			&& MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 120f), "stopped at " + outGame.outGameLoadingStep);
+		return server;
+	}
+
+	[Fact]
+	public void StartRunsToTheLobbyShowingThePlayersRecord()
+	{
+		GameServer server = StartToLobby();
 		try
 		{
-			Host.BuildScene();
-
-			Answer("StageTermsOfUse", "Button_OK");
-			Answer("StageAgePopup", "Button_AgeUp");
-			Assert.True(Host.Tap("Button_OK"));
-
-			UIBuilderOutGame outGame = (UIBuilderOutGame)UIBuilderMgr.GetUIBuilder("UIBuilderOutGame");
-			Assert.True(EngineLoop.RunUntil(() => outGame.outGameLoadingStep == UIBuilderOutGame.OutGameLoadingStep.Finish
-				&& MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 120f), "stopped at " + outGame.outGameLoadingStep);
 			Assert.Empty(EngineLoop.Exceptions);
 			// stubs/GameServer/player.json: ci 5000, cs 100, st 5, playerlevel 1.
 			Assert.Equal("5,000", LobbyText("sp_txt_coin"));
