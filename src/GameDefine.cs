@@ -42,7 +42,7 @@ public static class GameDefine
 	public static bool isDebugMode_CultureLand = false;
 	public static bool IsTableEncodedAsJson = true;
 	public static bool DynamicScrollOn = false;
-	public static bool WhetherUseResourceScene = false;
+	public static bool WhetherUseResourceScene = true;
 	public static bool IsLanguageFixed = false;
 	public static int CheckMinAge = 13;
 

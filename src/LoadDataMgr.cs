@@ -101,6 +101,13 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
         Complete(ref Load_Sound);
         Complete(ref Load_Object);
         Complete(ref Load_Sprite);
+        if (Load_ResourceScene == enumLoadData.LoadData_Start && GameDefine.WhetherUseResourceScene)
+        {
+            // The resource scene's objects: the in-game root, which the lobby hides until a run
+            // shows it, and the platform pool that the run's lobby measures the maps with.
+            Instantiate(ObjectMgr.instance.GetObject("InGameRoot"));
+            Instantiate(ObjectMgr.instance.GetObject("PlatformPoolManager"));
+        }
         Complete(ref Load_ResourceScene);
         Complete(ref Load_UI);
     }

@@ -193,11 +193,12 @@ public class TomInGameManager : InGameManager
 	}
 
 	/// <summary>
-	/// The maps of the current episode, in order.
+	/// The maps of the current episode, in order, each stage's between its EpisodeStage marker and
+	/// the end marker that the builder reads.
 	/// </summary>
 	public string[] GetPlatformSequence()
 	{
-		return EpisodeTableMgr.instance.GetEpisodeMapNames(PlayerData.instance.CurEpisodeID, false);
+		return EpisodeTableMgr.instance.GetEpisodeMapNames(PlayerData.instance.CurEpisodeID, true);
 	}
 
 	public string GetCurEpisodeLastMapName()
