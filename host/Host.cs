@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// Builds the scene's root objects that the code finds by name (the cameras, the d10 and d11
 /// canvases, the EventSystem, the UIBuilderMgr object with its builders), lets UIBuilderInit start
 /// as the engine would, and runs the frame loop at real time while no command is pending.
-/// Commands, one a line: tap NAME, show, wait SECONDS, back, quit.
+/// Commands, one a line: tap NAME, show, wait SECONDS, back, key NAME, quit.
 /// </summary>
 public static class Host
 {
@@ -119,10 +119,14 @@ public static class Host
 				Input.TapKey(KeyCode.Escape);
 				EngineLoop.Step();
 				break;
+			case "key":
+				Input.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+				EngineLoop.Step();
+				break;
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("commands: tap NAME, show, wait SECONDS, back, quit");
+				Console.WriteLine("commands: tap NAME, show, wait SECONDS, back, key NAME, quit");
 				break;
 		}
 		return true;
@@ -130,14 +134,22 @@ public static class Host
 
 	/// <summary>
 	/// Taps the active button of that name, the one on the top popup first; false if there is none.
+	/// A name "PARENT/NAME" picks among buttons of the same name the one under an object PARENT.
 	/// </summary>
 	public static bool Tap(string name)
 	{
 		string top = MonoSingleton<StageMgr>.instance.CurPopupName;
+		string parent = name.Contains("/") ? name.Substring(0, name.LastIndexOf('/')) : null;
+		name = name.Substring(name.LastIndexOf('/') + 1);
 		Button found = null;
 		foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
 		{
 			if (button.name != name || !button.IsInteractable())
+				continue;
+			Transform t = button.transform.parent;
+			while (parent != null && t != null && t.name != parent)
+				t = t.parent;
+			if (parent != null && t == null)
 				continue;
 			Stage stage = button.GetComponentInParent<Stage>();
 			if (found == null || (stage != null && stage.stageName == top))

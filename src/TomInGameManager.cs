@@ -59,6 +59,7 @@ public class TomInGameManager : InGameManager
 	public AnimationCurve m_busShiftingCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
 	Vector3 m_inGameCenter;
+	float m_meters;
 
 	ATBattleManager battleManager
 	{
@@ -74,6 +75,7 @@ public class TomInGameManager : InGameManager
 		base.StartGame();
 		battleManager.StartBattle();
 		TomInGameCamera.Instance.SetTarget(GetMainCharacter());
+		m_meters = GetMainCharacter().GetPosition().z;
 	}
 
 	public override void EndGame()
@@ -100,6 +102,26 @@ public class TomInGameManager : InGameManager
 		if (m_state == STATE.START_INGAME && runner.running)
 			SetState(STATE.INGAME_PLAYING);
 		m_inGameCenter = new Vector3(0f, 0f, runner.GetPosition().z);
+		if (isPlaying && runner.running)
+			CountRun(runner);
+	}
+
+	/// <summary>
+	/// The run's record while the main character runs: the time played, and each metre further run
+	/// adds to the distance and one point to the score.
+	/// </summary>
+	void CountRun(TomRunnerController runner)
+	{
+		var data = MonoSingleton<OngoingGameDataMgr>.instance;
+		data.AddPlayTime(TimeManager.deltaTime);
+		int meters = Mathf.FloorToInt(runner.GetPosition().z - m_meters);
+		if (meters > 0)
+		{
+			m_meters += meters;
+			data.AddDistance(meters);
+			data.AddScore(meters);
+		}
+		data.SetNormalizedDistance(GetNormalizedGoalDistance());
 	}
 
 	public TomRunnerController GetMainCharacter()
@@ -269,13 +291,23 @@ public class TomInGameManager : InGameManager
 
 	/// <summary>
 	/// The values of the abilities with the effect: of a character and a companion item, or with a
-	/// character of 0, of the main character and its equipped treasures.
+	/// character of 0, of the main character's skills that the player has (a skill's level is the
+	/// player's enhanced level, else the table's default; at 0 it is not learned) and of its
+	/// equipped treasures.
 	/// </summary>
 	public List<ItemAbilityValueInfo> GetAdditiveAbilityList(int characterId, int subItemId, ItemTableMgr.Ability_Effect effect, long value, ItemTableMgr.Ability_TriggerCondition condition)
 	{
 		if (characterId != 0)
 			return ItemTableMgr.instance.GetAdditiveAbilityList(characterId, subItemId, effect, value, condition);
-		var list = ItemTableMgr.instance.GetAdditiveAbilityList(GetMainCharacterID(), subItemId, effect, value, condition);
+		var list = ItemTableMgr.instance.GetAdditiveAbilityList(0, subItemId, effect, value, condition);
+		foreach (var ability in ItemTableMgr.instance.GetItemAbilityData(GetMainCharacterID()))
+		{
+			var skill = PlayerData.instance.GetUserCharacterSkill(ability.ItemId, ability.ItemAbilityId);
+			int level = skill != null ? skill.EnhanceLevel : ability.DefaultLevel;
+			if (ability.Ability != null && ability.Ability.Effect == effect && ability.Ability.TriggerCondition == condition
+				&& (ability.EnhanceType != ItemTableMgr.ItemAbility_EnhanceType.SkillLevel || level > 0))
+				list.Add(ability.GetAbilityValueInfo());
+		}
 		foreach (var treasure in PlayerData.instance.GetEquipUserTreasureList())
 			list.AddRange(ItemTableMgr.instance.GetAdditiveAbilityList(treasure.ItemId, 0, effect, value, condition));
 		return list;

@@ -175,8 +175,15 @@ public partial class TomRunnerController : ATMainCharacter
 		PlayAnimation("idle", 0.2f);
 	}
 
+	/// <summary>
+	/// Starts the runner, which from now on is one of the run's played characters (the result
+	/// sends them).
+	/// </summary>
 	public void SetStartRun()
 	{
+		string played = PlayerPrefs.GetString("Relay_PlayedItemId");
+		if (System.Array.IndexOf(played.Split(','), GetID().ToString()) < 0)
+			PlayerPrefs.SetString("Relay_PlayedItemId", played.Length == 0 ? GetID().ToString() : played + "," + GetID());
 		running = true;
 		tagging = false;
 		m_skillPaused = false;
@@ -702,6 +709,14 @@ public partial class TomRunnerController : ATMainCharacter
 		}
 
 		var item = obj as TomInGameItem;
+		if (item != null && (item.name.Contains("MagicStone") || item.name.Contains("BMOitem")))
+		{
+			// The episode's ending item: the goal's cut scene, then the results.
+			m_controllable = false;
+			isInvincible = true;
+			battle.FinishGame();
+			return;
+		}
 		if (item != null)
 		{
 			PickUp(item);
@@ -727,6 +742,7 @@ public partial class TomRunnerController : ATMainCharacter
 		if (isInvincible || !GetVulnerable() || IsDead())
 			return;
 		base.GetDamagedBy(attacker);
+		MonoSingleton<OngoingGameDataMgr>.instance.AddCollisionCount();
 		if (!IsDead())
 		{
 			SetInvincible(setting.invincibleTime);
@@ -744,6 +760,7 @@ public partial class TomRunnerController : ATMainCharacter
 	protected override void OnDeath()
 	{
 		base.OnDeath();
+		MonoSingleton<OngoingGameDataMgr>.instance.SubtractSurviveCharacterCount();
 		running = false;
 		m_controllable = false;
 		CancelAbility();

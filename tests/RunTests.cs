@@ -191,7 +191,7 @@ public class RunTests
 		Assert.True(coin.IsDeleting());
 		EngineLoop.Run(0.2f);
 		Assert.True(coin == null);
-		Assert.DoesNotContain(coin, TomInGameItem.m_items);
+		Assert.DoesNotContain(TomInGameItem.m_items, i => ReferenceEquals(i, coin));
 
 		float z = runner.GetPosition().z;
 		NewItem("DoubleCoin", TomInGameObject.TYPE.DoubleCoin, z + 3f);

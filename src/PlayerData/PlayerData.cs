@@ -152,11 +152,12 @@ public partial class PlayerData : MonoSingleton<PlayerData>
     }
 
     /// <summary>
-    /// The revive offer and the interstitial ad both wait until the first episode is cleared.
+    /// The revive offer waits until the episode of the config's EpisodeIdForRevival is cleared (the
+    /// map tells of it as the next one opens); the interstitial ad until the first one is.
     /// </summary>
     public bool IsClearEpisodeForRevival()
     {
-        return IsClearMap(1);
+        return IsClearMap(MonoSingleton<ConfigTableMgr>.instance.GetConfigData("EpisodeIdForRevival"));
     }
 
     public bool IsClearEpisodeForInterstitialAdView()

@@ -55,18 +55,27 @@ public partial class GameServer
             catch (HttpListenerException) { return; }
             catch (ObjectDisposedException) { return; }
 
-            string name = context.Request.Url.AbsolutePath.Trim('/');
-            JsonData request = JsonMapper.ToObject(new StreamReader(context.Request.InputStream).ReadToEnd());
-            JsonData reply;
-            lock (this)
+            // A request that is in as the server stops (its body cut off) goes unanswered.
+            try
             {
-                Func<JsonData, JsonData> handler;
-                reply = m_Handlers.TryGetValue(name, out handler) ? handler(request) : Error(ERROR_UNKNOWN_REQUEST);
+                string name = context.Request.Url.AbsolutePath.Trim('/');
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                if (!m_Listener.IsListening)
+                    return;
+                JsonData request = JsonMapper.ToObject(body);
+                JsonData reply;
+                lock (this)
+                {
+                    Func<JsonData, JsonData> handler;
+                    reply = m_Handlers.TryGetValue(name, out handler) ? handler(request) : Error(ERROR_UNKNOWN_REQUEST);
+                }
+                byte[] answer = Encoding.UTF8.GetBytes(reply.ToJson());
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(answer, 0, answer.Length);
+                context.Response.Close();
             }
-            byte[] body = Encoding.UTF8.GetBytes(reply.ToJson());
-            context.Response.ContentType = "application/json";
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            catch (HttpListenerException) { return; }
+            catch (ObjectDisposedException) { return; }
         }
     }
 

@@ -10,7 +10,8 @@ namespace PathologicalGames
 	}
 
 	/// <summary>
-	/// The spawn pools by name; a pool is made on its first use.
+	/// The spawn pools by name; a pool is made on its first use. A prefab destroyed with its scene
+	/// leaves its pool.
 	/// </summary>
 	public class SpawnPoolsDict
 	{
@@ -23,6 +24,9 @@ namespace PathologicalGames
 				SpawnPool pool;
 				if (!m_pools.TryGetValue(name, out pool))
 					m_pools[name] = pool = new SpawnPool();
+				foreach (string key in new List<string>(pool.prefabs.Keys))
+					if (pool.prefabs[key] == null)
+						pool.prefabs.Remove(key);
 				return pool;
 			}
 		}
