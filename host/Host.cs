@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// Builds the scene's root objects that the code finds by name (the cameras, the d10 and d11
 /// canvases, the EventSystem, the UIBuilderMgr object with its builders), lets UIBuilderInit start
 /// as the engine would, and runs the frame loop at real time while no command is pending.
-/// Commands, one a line: tap NAME, show, wait SECONDS, back, quit.
+/// Commands, one a line: tap NAME, touch, show, wait SECONDS, back, quit.
 /// </summary>
 public static class Host
 {
@@ -115,6 +115,15 @@ public static class Host
 					Thread.Sleep(FrameMilliseconds);
 				}
 				break;
+			case "touch":
+				// A touch on the screen, on no button: the touch's first frame, then its end.
+				Input.SetTouches(new Touch { phase = TouchPhase.Began });
+				Input.SetMouseButton(0, true, Vector3.zero);
+				EngineLoop.Step();
+				Input.SetTouches();
+				Input.SetMouseButton(0, false, Vector3.zero);
+				EngineLoop.Step();
+				break;
 			case "back":
 				Input.TapKey(KeyCode.Escape);
 				EngineLoop.Step();
@@ -122,7 +131,7 @@ public static class Host
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("commands: tap NAME, show, wait SECONDS, back, quit");
+				Console.WriteLine("commands: tap NAME, touch, show, wait SECONDS, back, quit");
 				break;
 		}
 		return true;

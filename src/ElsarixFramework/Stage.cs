@@ -38,6 +38,15 @@ namespace ElsarixFramework
 			setVariable();
 			init();
 		}
+
+		/// <summary>
+		/// A stage destroyed (with its scene, on a scene load) is forgotten, so that it is made
+		/// again when it is next opened.
+		/// </summary>
+		private void OnDestroy()
+		{
+			MonoSingleton<StageMgr>.instance.UnRegStage(stageName);
+		}
 		#endregion
 
 		#region Overridables

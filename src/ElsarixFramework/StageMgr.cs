@@ -69,11 +69,15 @@ namespace ElsarixFramework
 
 		#region Stage
 		/// <summary>
-		/// The stage's object, made (hidden) if it was not made yet; null when it has no view.
+		/// The stage's object, made (hidden) if it was not made yet; null when it has no view, or
+		/// while the canvas it goes on is not made (its UI is not loaded yet).
 		/// </summary>
 		public GameObject GetStageObj(string name)
 		{
 			bool made = IsMade(name);
+			string canvas = UIBUilderInfo.GetCanvasNameOfStage(name);
+			if (!made && canvas != string.Empty && BuildUI.Instance.GetCanvas(canvas) == null)
+				return null;
 			Stage stage = GetStage(name);
 			if (stage == null)
 				return null;

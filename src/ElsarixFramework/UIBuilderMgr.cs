@@ -5,10 +5,23 @@ namespace ElsarixFramework
 	/// <summary>
 	/// The scene's object that holds the builders (UIBuilderInit, UIBuilderOutGame,
 	/// UIBuilderInGame) as its components, and switches them on and off by name. A switched-off
-	/// builder stops updating; what it added to the object goes on.
+	/// builder stops updating; what it added to the object goes on. It is the scene's own: a
+	/// scene load (ReLoginScene) brings a new one, whose builders start the game again.
 	/// </summary>
-	public class UIBuilderMgr : MonoSingleton<UIBuilderMgr>
+	public class UIBuilderMgr : MonoBehaviour
 	{
+		private static UIBuilderMgr m_instance = null;
+
+		private static UIBuilderMgr instance
+		{
+			get
+			{
+				if (m_instance == null)
+					m_instance = FindObjectOfType<UIBuilderMgr>();
+				return m_instance;
+			}
+		}
+
 		/// <summary>
 		/// The low-spec option: 30 frames a second instead of 60.
 		/// </summary>

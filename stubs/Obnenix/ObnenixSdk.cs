@@ -4,7 +4,7 @@ using System.Collections;
 
 public static class ObnenixSdk
 {
-	public static string UserId { get { return null; } }
+	public static string UserId { get { return string.Empty; } }
 	public static string AccessToken { get { return null; } }
 	public static string Nickname { get { return null; } }
 
