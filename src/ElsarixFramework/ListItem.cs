@@ -7,11 +7,13 @@ namespace ElsarixFramework
 	/// A row of a list. Like a Stage it binds its sp_ members and inspector fields to the objects
 	/// of those names in its view and hands each button's click to OnBtnClickEvent; this happens
 	/// once, when the row wakes or when its maker calls PreSetProperty on a row that is not awake
-	/// yet, and init follows. Each time the row is enabled, OnListItemActivated runs.
+	/// yet, and init follows. OnListItemActivated runs when the row starts, once its maker has
+	/// filled it, and each time it is enabled again.
 	/// </summary>
 	public class ListItem : MonoBehaviour
 	{
 		private bool m_bSetProperty = false;
+		private bool m_bStarted = false;
 
 		public void PreSetProperty()
 		{
@@ -44,9 +46,16 @@ namespace ElsarixFramework
 			PreSetProperty();
 		}
 
+		private void Start()
+		{
+			m_bStarted = true;
+			OnListItemActivated();
+		}
+
 		private void OnEnable()
 		{
-			OnListItemActivated();
+			if (m_bStarted)
+				OnListItemActivated();
 		}
 	}
 }

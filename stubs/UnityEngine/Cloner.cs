@@ -93,7 +93,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Serializable(Type t)
+		internal static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
 				return true;
