@@ -17,7 +17,7 @@ public class Active_CharacterController : MonoSingleton<Active_CharacterControll
 	/// <summary>
 	/// The item id of the character on display; 0 until one is chosen, meaning the player's own.
 	/// </summary>
-	private static int m_CharacterIndex = 0;
+	private int m_CharacterIndex = 0;
 
 	public bool ClickCharacterListItem = false;
 
@@ -47,7 +47,7 @@ public class Active_CharacterController : MonoSingleton<Active_CharacterControll
 
 	public static int GetCharacterIndex()
 	{
-		return (m_CharacterIndex != 0) ? m_CharacterIndex : MonoSingleton<PlayerData>.instance.GetCurCharacterID();
+		return (instance.m_CharacterIndex != 0) ? instance.m_CharacterIndex : MonoSingleton<PlayerData>.instance.GetCurCharacterID();
 	}
 
 	/// <summary>
@@ -55,7 +55,7 @@ public class Active_CharacterController : MonoSingleton<Active_CharacterControll
 	/// </summary>
 	public static void SetCharacterIndex(int itemId)
 	{
-		m_CharacterIndex = itemId;
+		instance.m_CharacterIndex = itemId;
 		foreach (KeyValuePair<int, GameObject> kv in instance.dicDisplayedCharacter)
 		{
 			kv.Value.SetActive(false);

@@ -58,8 +58,10 @@ public class ListItemSetMyCharacter : ListItem
 				if (stage is StageSetCharacter)
 				{
 					StageSetCharacter.Instance.characterIndex = m_MyCharIndex;
+					StageSetCharacter.Instance.SetButtonState(null);
 					StageSetCharacter.Instance.ChageCharacter(m_MyCharIndex);
 					StageSetCharacter.Instance.SetCharacterInfo();
+					StageSetCharacter.Instance.RefreshScrollItem_CharSkill();
 				}
 				else
 				{

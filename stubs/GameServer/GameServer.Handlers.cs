@@ -113,7 +113,19 @@ public partial class GameServer
             JsonData character = Find(P["characterlist"], "u", Long(r, "characteruid"));
             if (character == null)
                 return Error(ERROR_NOT_FOUND);
-            character["sk"] = SkillUp((string)character["sk"], Int(r, "skillabilityid"));
+            int abilityId = Int(r, "skillabilityid"), level = SkillLevel((string)character["sk"], abilityId) + 1;
+            JsonData need = null;
+            foreach (JsonData row in Sheet("WhatNeedToSkillEnhance"))
+            {
+                if (Int(row, "ItemAbilityId") == abilityId && Int(row, "Level") == level)
+                    need = row;
+            }
+            if (need == null)
+                return Error(ERROR_NOT_FOUND);
+            string kind = ItemKind(Int(need, "ResourceItemId"));
+            if (!(kind.EndsWith("ist") ? Take(kind, Int(need, "ResourceItemId"), Int(need, "ResourceItemNumber")) : Pay(kind, Int(need, "ResourceItemNumber"))))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            character["sk"] = SkillUp((string)character["sk"], abilityId, level);
             return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"], "materiallist", P["materiallist"]);
         };
         m_Handlers["UseCharacterExpItem"] = r =>

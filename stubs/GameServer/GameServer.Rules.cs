@@ -119,16 +119,28 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Raises one skill's level in a "abilityId:level,..." list.
+    /// A skill's level in a "itemAbilityId:level,..." list; one not listed is at the item ability
+    /// table's DefaultLevel.
     /// </summary>
-    static string SkillUp(string skills, int abilityId)
+    int SkillLevel(string skills, int abilityId)
+    {
+        foreach (string entry in skills.Split(',', StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (entry.StartsWith(abilityId + ":"))
+                return int.Parse(entry.Split(':')[1]);
+        }
+        JsonData row = Row("ItemAbility", "ItemAbilityId", abilityId);
+        return row == null || !row.ContainsKey("DefaultLevel") ? 0 : Int(row, "DefaultLevel");
+    }
+
+    /// <summary>
+    /// Sets one skill's level in a "itemAbilityId:level,..." list.
+    /// </summary>
+    static string SkillUp(string skills, int abilityId, int level)
     {
         List<string> entries = new List<string>(skills.Split(',', StringSplitOptions.RemoveEmptyEntries));
-        int index = entries.FindIndex(e => e.StartsWith(abilityId + ":"));
-        if (index < 0)
-            entries.Add(abilityId + ":1");
-        else
-            entries[index] = abilityId + ":" + (int.Parse(entries[index].Split(':')[1]) + 1);
+        entries.RemoveAll(e => e.StartsWith(abilityId + ":"));
+        entries.Add(abilityId + ":" + level);
         return string.Join(",", entries);
     }
 
@@ -325,8 +337,8 @@ public partial class GameServer
     /// </summary>
     static readonly Dictionary<string, int> SheetIds = new Dictionary<string, int>
     {
-        { "Config", 1 }, { "Item", 4 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
-        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 },
+        { "Config", 1 }, { "Item", 4 }, { "ItemAbility", 6 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
+        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 }, { "WhatNeedToSkillEnhance", 26 },
     };
 
     /// <summary>

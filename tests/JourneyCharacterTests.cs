@@ -1,0 +1,196 @@
+using System;
+using ElsarixFramework;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The character screen from the lobby's character button, against the game server's stand-in
+/// seeded from stubs/GameServer/player.json: Finn (101) owned at grade 0, with the buddy BMO
+/// imprinted; Jake (102) for 50 cash below team level 2; Bubblegum (103) for 300 cash; 5,000 coin,
+/// 100 cash, 10 BMO coin.
+/// </summary>
+public class JourneyCharacterTests
+{
+	static PlayerData Data
+	{
+		get { return MonoSingleton<PlayerData>.instance; }
+	}
+
+	/// <summary>
+	/// Starts to the lobby and opens the character screen with its button.
+	/// </summary>
+	static GameServer OpenCharacterScreen()
+	{
+		GameServer server = StartTests.StartToLobby();
+		Assert.True(Host.Tap("Button_Character"));
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageSetCharacter", 10f));
+		EngineLoop.Step();
+		return server;
+	}
+
+	static string Text(string stage, string name)
+	{
+		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name).GetComponent<Text>().text;
+	}
+
+	static bool Active(string stage, string name)
+	{
+		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name).activeInHierarchy;
+	}
+
+	static ListItemSetMyCharacter Row(int characterId)
+	{
+		return Array.Find(UnityEngine.Object.FindObjectsOfType<ListItemSetMyCharacter>(), row => row.m_MyCharIndex == characterId);
+	}
+
+	/// <summary>
+	/// Taps a button and runs the frames until the popup on top is the one named.
+	/// </summary>
+	static void TapUntil(string button, string popup)
+	{
+		Assert.True(Host.Tap(button), button);
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == popup, 10f), popup + " is not on top");
+	}
+
+	static void ShowCharacter(int characterId)
+	{
+		Row(characterId).transform.Find("Button_Character").GetComponent<Button>().onClick.Invoke();
+		EngineLoop.Step();
+	}
+
+	[Fact]
+	public void BuyingACharacterWithCashThenChoosingItAsTheFirstRunner()
+	{
+		GameServer server = OpenCharacterScreen();
+		try
+		{
+			Assert.Equal("Finn", Text("StageSetCharacter", "sp_txt_charname"));
+			Assert.False(Row(101).sp_obj_Lock.activeSelf);
+			Assert.True(Row(102).sp_obj_Lock.activeSelf);
+
+			// Below Jake's level limit only the cash price is offered.
+			ShowCharacter(102);
+			Assert.Equal(102, Active_CharacterController.GetCharacterIndex());
+			Assert.False(Active("StageSetCharacter", "sp_obj_PriceBtn"));
+			Assert.Equal("50", Text("StageSetCharacter", "sp_txt_BuyNowPriceText"));
+			TapUntil("sp_obj_BuyNowBtn", "StageBasicPopup");
+			Assert.Equal("Buy Jake for 50 Diamond?", Text("StageBasicPopup", "sp_txt_Text"));
+			TapUntil("Button_Yes", "StageGachaAndUnLockResult");
+
+			Assert.Equal("Jake", Text("StageGachaAndUnLockResult", "sp_txt_CharName"));
+			Assert.Equal(50L, Data.Cash);
+			Assert.NotNull(Data.GetUserCharacterInfo(102));
+			TapUntil("Button_CharConfirm", "StageSetCharacter");
+			Assert.False(Active("StageSetCharacter", "sp_obj_BuyNowBtn"));
+			Assert.True(Active("StageSetCharacter", "Button_1st"));
+
+			Assert.True(Host.Tap("Button_1st"));
+			Assert.True(EngineLoop.RunUntil(() => Data.GetCurCharacterID() == 102, 10f));
+			Assert.False(Row(102).sp_obj_Lock.activeSelf);
+			Assert.Equal("1st runner", Text("StageSetCharacter", "sp_txt_RunNumber"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ACharacterDearerThanTheCashShowsTheShortagePopupAndBuysNothing()
+	{
+		GameServer server = OpenCharacterScreen();
+		try
+		{
+			ShowCharacter(103);
+			Assert.Equal("300", Text("StageSetCharacter", "sp_txt_BuyNowPriceText"));
+			TapUntil("sp_obj_BuyNowBtn", "StageBasicPopup");
+
+			Assert.Equal("Not enough Diamond. Go to the shop?", Text("StageBasicPopup", "sp_txt_Text"));
+			Assert.Equal(100L, Data.Cash);
+			Assert.Null(Data.GetUserCharacterInfo(103));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void EnhancingASkillTakesItsCoinPriceAndRaisesItsLevel()
+	{
+		GameServer server = OpenCharacterScreen();
+		try
+		{
+			// Finn's Star Magnet (item ability 10101) starts at its default level 1; level 2
+			// costs 1,000 coin and level 3 1,500.
+			ListItemSetCharacterSkill skill = Array.Find(UnityEngine.Object.FindObjectsOfType<ListItemSetCharacterSkill>(), row => row.AbilityItemID.ItemAbilityId == 10101);
+			Assert.Equal("1,000", skill.sp_txt_PriceText.text);
+			skill.sp_obj_PieceBuy.GetComponent<Button>().onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => Data.Coin == 4000, 10f));
+
+			Assert.Equal(2, Data.GetUserCharacterSkill(101, 10101).EnhanceLevel);
+			Assert.Equal("1,500", skill.sp_txt_PriceText.text);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ClassUpTakesBmoCoinAndTheNextIsRefusedForWantOfIt()
+	{
+		GameServer server = OpenCharacterScreen();
+		try
+		{
+			TapUntil("sp_obj_UpGrade", "StageCharacterClassUpPopup");
+			Assert.Equal("10 / 10", Text("StageCharacterClassUpPopup", "sp_txt_BMOCoin"));
+			TapUntil("Button_OK", "StageGachaAndUnLockResult");
+
+			Assert.Equal("Class up!", Text("StageGachaAndUnLockResult", "sp_txt_CharTitle"));
+			Assert.Equal(1, Data.GetUserCharacterInfo(101).Grade);
+			Assert.Equal(0L, Data.m_bmoCoin);
+			TapUntil("Button_CharConfirm", "StageSetCharacter");
+
+			// Grade 2 costs 20 BMO coin: a notice, and no request.
+			TapUntil("sp_obj_UpGrade", "StageCharacterClassUpPopup");
+			TapUntil("Button_OK", "StageBasicPopup");
+			Assert.Equal("Not enough BMO Coin.", Text("StageBasicPopup", "sp_txt_Text"));
+			Assert.Equal(1, Data.GetUserCharacterInfo(101).Grade);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void EquippingTheBuddyImprintedToTheCharacter()
+	{
+		GameServer server = OpenCharacterScreen();
+		try
+		{
+			Assert.True(Active("StageSetCharacter", "sp_obj_BuddyEquip"));
+			Assert.True(Host.Tap("Btn_Buddy_Equip"));
+			EngineLoop.Step();
+			Assert.True(Active("StageSetCharacter", "sp_obj_BuddyList"));
+			Assert.Equal("BMO", UnityEngine.Object.FindObjectOfType<ListItemSetMyBuddy>().sp_txt_BuddyName.text);
+
+			Assert.True(Host.Tap("Button_Buddy"));
+			Assert.True(EngineLoop.RunUntil(() => Data.GetEquipBuddy(101) != null, 10f));
+			Assert.True(Host.Tap("Button_BuddyListClose"));
+			EngineLoop.Step();
+			Assert.True(Active("StageSetCharacter", "sp_obj_BuddyChange"));
+			Assert.False(Active("StageSetCharacter", "sp_obj_BuddyEquip"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+}
