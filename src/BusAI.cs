@@ -193,7 +193,7 @@ class BusAI : AIAction
 				if ( m_next != null )
 					m_next.SetPrev ( m_prev );
 
-				Pool.Despawn( ((Bus)GetOwner()).gameObject );
+				Pool.Despawn( GetOwner().gameObject );
 			}
 		}
 	}

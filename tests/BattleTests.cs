@@ -1,3 +1,4 @@
+using ElsarixFramework;
 using Tangent.Game;
 using UnityEngine;
 using Xunit;
@@ -56,5 +57,81 @@ public class BattleTests
 		Assert.DoesNotContain(guard, battle.GetAllInGameObjectList());
 		Assert.False(guard.gameObject.activeSelf);
 		Assert.Contains(mob, battle.GetHostileObjects(null));
+	}
+
+	/// <summary>
+	/// The game's own start of a run, with the tables loaded and Finn as the main character; returns
+	/// once the main character runs.
+	/// </summary>
+	static TomRunnerController StartRun()
+	{
+		EngineLoop.Reset();
+		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
+		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;
+		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
+		PlayerData.instance.GetUserCharacterList().Add(new PlayerData.UserCharacterItem(new CustomNetwork.ServerItemInfo { u = 1, i = 101, n = 1 }));
+		PlayerData.instance.m_CurCharacterUID = 1;
+		Object.Instantiate(ObjectMgr.instance.GetObject("InGameRoot"));
+		EngineLoop.Step();
+		var manager = (TomInGameManager)InGameManager.Instance;
+		manager.StartGame();
+		Assert.True(EngineLoop.RunUntil(() => manager.isPlaying, 10f));
+		return manager.GetMainCharacter();
+	}
+
+	static T NewTrackObject<T>(Vector3 pos, float speed) where T : InGameObject
+	{
+		var obj = new GameObject(typeof(T).Name).AddComponent<T>();
+		obj.Initialize(0, (int)InGameObject.TEAM.Enemy, Stats(1f, 0f, 0f, 0f, speed));
+		obj.SetPosition(pos, Vector3.back, Vector3.up);
+		return obj;
+	}
+
+	[Fact]
+	public void BusStartsAheadToReachItsPlaceWithTheRunnerThenGoesBackToThePoolBehindIt()
+	{
+		var runner = StartRun();
+		var place = new Vector3(-1f, 0f, runner.GetPosition().z + 60f);
+		var bus = NewTrackObject<Bus>(place, 6f);
+		// A rolling stone drives by the bus's AI too.
+		var stone = NewTrackObject<RollingStone>(place + Vector3.right * 2f, 6f);
+		EngineLoop.Step();
+
+		// Ahead of its place by its speed times the runner's time to get there (at most 5 s).
+		float eta = ((TomInGameManager)InGameManager.Instance).GetEstimatedArrivalTimeFromPlayer(place);
+		Assert.InRange(bus.GetPosition().z - place.z, 6f * eta - 1f, 6f * eta + 1f);
+		Assert.True(bus.GetPosition().z > stone.GetPosition().z - 1f);
+
+		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z >= place.z, 10f));
+		Assert.InRange(bus.GetPosition().z, place.z - 1f, place.z + 1f);
+		Assert.Equal(-1f, bus.GetPosition().x);
+
+		// Once it is the dump distance behind the runner, each goes back to the pool.
+		Assert.True(EngineLoop.RunUntil(() => bus == null, 10f));
+		Assert.True(stone == null);
+	}
+
+	[Fact]
+	public void RaftDriftsInToItsPlaceWithTheRunnerLaterByItsDelayAndStaysThere()
+	{
+		var runner = StartRun();
+		var place = new Vector3(0f, 0f, runner.GetPosition().z + 60f);
+		var raft = NewTrackObject<ATRaft>(place, 6f);
+		var late = NewTrackObject<ATRaft>(place + Vector3.right, 6f);
+		late.m_arriveDelayTime = 10f;
+		EngineLoop.Step();
+		Assert.True(raft.GetPosition().z > place.z + 5f);
+
+		// It closes in at its speed over the runner's base speed of the gap left.
+		float ratio = 6f / runner.GetBaseSpeed();
+		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z >= place.z, 10f));
+		Assert.InRange(raft.GetPosition().z, place.z, place.z + 1f);
+		// The delay moves its timing 10 further on.
+		Assert.InRange(late.GetPosition().z, place.z + 10f + 10f * ratio - 1f, place.z + 10f + 10f * ratio + 1f);
+
+		// Past its place it stays there.
+		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z > place.z + 10f + 10f / ratio + 5f, 10f));
+		Assert.Equal(place.z, raft.GetPosition().z);
+		Assert.Equal(place.z, late.GetPosition().z);
 	}
 }
