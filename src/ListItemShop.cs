@@ -141,6 +141,8 @@ public class ListItemShop : ListItem
 		if (m_GachaInfo == null)
 			return;
 		GachaInfo gacha = m_GachaInfo;
+		if (!(gacha.FreeCoolTime > 0 && m_bFreeByNow) && !IsEnoughPrice(gacha.PriceType, gacha.Price))
+			return;
 		MonoSingleton<PlayerDataMgr>.instance.Gacha(gacha.GachaId, (int)gacha.PriceType, (p, success) =>
 		{
 			if (!success)
@@ -158,6 +160,8 @@ public class ListItemShop : ListItem
 	private void BuyShopItem()
 	{
 		ShopInfo shop = m_ShopInfo;
+		if (!IsEnoughPrice(shop.PriceType, shop.Price))
+			return;
 		MonoSingleton<PlayerDataMgr>.instance.BuyShopItem(shop.ShopId, (p, success) =>
 		{
 			if (!success)
@@ -181,6 +185,24 @@ public class ListItemShop : ListItem
 			if (success)
 				StageShop.m_UserInfoRefresh(false, m_TabState);
 		});
+	}
+
+	/// <summary>
+	/// True unless a coin or cash price is more than the player holds; then, as the other screens
+	/// do, asks to get more and on Yes opens the shop's tab that sells it.
+	/// </summary>
+	private bool IsEnoughPrice(ItemTableMgr.ItemInfo_ItemType priceType, long price)
+	{
+		PlayerData data = MonoSingleton<PlayerData>.instance;
+		if ((priceType != ItemTableMgr.ItemInfo_ItemType.Coin && priceType != ItemTableMgr.ItemInfo_ItemType.Cash)
+			|| price <= ((priceType == ItemTableMgr.ItemInfo_ItemType.Coin) ? data.Coin : data.Cash))
+			return true;
+		MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, MonoSingleton<ItemTableMgr>.instance.GetItemData((int)priceType + 1).Name)), (str) =>
+		{
+			if (str == "Yes")
+				StageShop.m_SetShopUIOn((priceType == ItemTableMgr.ItemInfo_ItemType.Coin) ? StageShop.TabState.Gold : StageShop.TabState.Diamond);
+		}, false);
+		return false;
 	}
 
 	private Sprite PriceIcon(ItemTableMgr.ItemInfo_ItemType priceType)

@@ -49,8 +49,37 @@ public partial class PlayerData : MonoSingleton<PlayerData>
     #endregion
 
     #region Currencies and level
-    public long Coin;
-    public long Cash;
+    private long m_Coin;
+    private long m_Cash;
+
+    /// <summary>
+    /// A change of coin or cash is sent as the "changeStatus" event, which redraws the lobby's
+    /// top bar.
+    /// </summary>
+    public long Coin
+    {
+        get { return m_Coin; }
+        set
+        {
+            if (m_Coin == value)
+                return;
+            m_Coin = value;
+            MonoSingleton<ListenerManager>.instance.SendDirectEvent("changeStatus_Coin");
+        }
+    }
+
+    public long Cash
+    {
+        get { return m_Cash; }
+        set
+        {
+            if (m_Cash == value)
+                return;
+            m_Cash = value;
+            MonoSingleton<ListenerManager>.instance.SendDirectEvent("changeStatus_Cash");
+        }
+    }
+
     public int m_SocialPoint;
     public int m_TodayReceiveSocialPoint;
     public int rankingReward;

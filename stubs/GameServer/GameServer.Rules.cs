@@ -280,19 +280,26 @@ public partial class GameServer
         return Reply("consumableItemList", P["consumableItemList"], "characterlist", P["characterlist"], "treasurelist", P["treasurelist"], "materiallist", P["materiallist"]);
     }
 
+    /// <summary>
+    /// A gacha with a FreeCoolTime draws free once that many seconds have passed since its last
+    /// free draw (kept in freegachalist), else it costs Price; the reply's GachaCreateTime is the
+    /// last free draw.
+    /// </summary>
     JsonData Gacha(int gachaId, int buyType)
     {
         JsonData gacha = Row("Gacha", "GachaId", gachaId);
         if (gacha == null)
             return Error(ERROR_NOT_FOUND);
-        if (!Pay(Currency(buyType), Int(gacha, "Price")))
+        JsonData free = Find(P["freegachalist"], "i", gachaId);
+        bool isFree = Int(gacha, "FreeCoolTime") > 0 && (free == null || DateTime.Parse((string)free["t"]).AddSeconds(Int(gacha, "FreeCoolTime")) <= DateTime.Now);
+        if (!isFree && !Pay(Currency(buyType), Int(gacha, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
         Give(Int(gacha, "ItemId"), 1);
-        JsonData free = Find(P["freegachalist"], "i", gachaId);
-        if (free == null)
+        if (isFree && free == null)
             P["freegachalist"].Add(free = Object("i", gachaId, "t", ""));
-        free["t"] = DateTime.Now.ToString("s");
-        return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free["t"]);
+        if (isFree)
+            free["t"] = DateTime.Now.ToString("s");
+        return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free == null ? DateTime.MinValue.ToString("s") : (string)free["t"]);
     }
 
     JsonData MedalShop(bool refresh)
