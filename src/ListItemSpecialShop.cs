@@ -53,9 +53,9 @@ public class ListItemSpecialShop : ListItem
 	public override void OnListItemActivated()
 	{
 
-		// Re-applies the stored offer with null info, but Set reads info.Type directly, so this
-		// throws unless a non-null offer is passed.
-		Set(m_SpecialShopInfo, itemIndex);
+		// Re-applies the stored offer; a row enabled before its first Set has none yet.
+		if (m_SpecialShopInfo != null)
+			Set(m_SpecialShopInfo, itemIndex);
 
 	}
 

@@ -340,7 +340,7 @@ public partial class GameServer
             return Reply("materiallist", P["materiallist"], "consumableitemlist", P["consumableItemList"]);
         };
         m_Handlers["MedalStore"] = r => MedalShop(false);
-        m_Handlers["MedalShopItemRefresh"] = r => MedalShop(true);
+        m_Handlers["MedalShopItemRefresh"] = r => Pay("cs", Config("NeedCashForRefreshingMedalShop")) ? MedalShop(true) : Error(ERROR_NOT_ENOUGH_PRICE);
         m_Handlers["BuyMedalShop"] = r => BuyMedalShop(Int(r, "medalshopid"));
         // In-app purchases: the billing stand-in answers unpaid.
         m_Handlers["BuyPurchaseItem"] = r => Error(ERROR_NOT_ENOUGH_PRICE);

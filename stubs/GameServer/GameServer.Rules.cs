@@ -302,25 +302,30 @@ public partial class GameServer
         return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free == null ? DateTime.MinValue.ToString("s") : (string)free["t"]);
     }
 
+    /// <summary>
+    /// The medal shop's stock: every row of the sheet, once each (a: 0 on offer, 1 sold),
+    /// restocked each day and on a refresh; mst is the seconds left until the next day's stock.
+    /// </summary>
     JsonData MedalShop(bool refresh)
     {
-        if (refresh || P["medalshoplist"].Count == 0)
+        if (refresh || P["medalshoplist"].Count == 0 || !P.ContainsKey("medalshopday") || (string)P["medalshopday"] != DateTime.Today.ToString("s"))
         {
+            P["medalshopday"] = DateTime.Today.ToString("s");
             P["medalshoplist"].Clear();
             foreach (JsonData row in Sheet("MedalShop"))
-                P["medalshoplist"].Add(Object("i", Int(row, "MedalShopId"), "a", 1));
+                P["medalshoplist"].Add(Object("i", Int(row, "MedalShopId"), "a", 0));
         }
-        return Reply("medalshoplist", P["medalshoplist"]);
+        return Reply("medalshoplist", P["medalshoplist"], "mst", SecondsToMidnight());
     }
 
     JsonData BuyMedalShop(int medalShopId)
     {
         JsonData row = Row("MedalShop", "MedalShopId", medalShopId), offer = Find(P["medalshoplist"], "i", medalShopId);
-        if (row == null || offer == null || (int)offer["a"] == 0)
+        if (row == null || offer == null || (int)offer["a"] == 1)
             return Error(ERROR_NOT_FOUND);
         if (!Pay("rankingreward", Int(row, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
-        offer["a"] = 0;
+        offer["a"] = 1;
         Give(Int(row, "ItemId"), Int(row, "Count"));
         return Reply("rankingreward", P["rankingreward"], "materiallist", P["materiallist"]);
     }

@@ -23,6 +23,14 @@ public partial class GameServer
     Dictionary<string, JsonData> m_Sheets = new Dictionary<string, JsonData>();
     JsonData P;
 
+    /// <summary>
+    /// The player's record, as the handlers keep it.
+    /// </summary>
+    public JsonData Record
+    {
+        get { return P; }
+    }
+
     public static void Main(string[] args)
     {
         Start(int.Parse(args[0]));
