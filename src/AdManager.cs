@@ -48,13 +48,13 @@ public class AdManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The part of a second not yet counted in PlayerData's AdOpenPrevSec.
+	/// The part of a second not yet taken from PlayerData's AdOpenPrevSec.
 	/// </summary>
 	private float m_SecondFraction = 0f;
 
 	/// <summary>
-	/// PlayerData's AdOpenPrevSec counts the whole seconds since each slot's last ad, from the
-	/// value the login gives; a slot cools down until that reaches its cool-down.
+	/// PlayerData's AdOpenPrevSec holds the whole seconds left before each slot's ad opens again,
+	/// from the value the login gives; a reward sets it to the slot's cool-down.
 	/// </summary>
 	void Update()
 	{
@@ -63,13 +63,13 @@ public class AdManager : MonoBehaviour
 		m_SecondFraction -= seconds;
 
 		PlayerData data = MonoSingleton<PlayerData>.instance;
-		data.AdOpenPrevSec_1 += seconds;
-		data.AdOpenPrevSec_3 += seconds;
-		data.AdOpenPrevSec_4 += seconds;
+		data.AdOpenPrevSec_1 = Math.Max(0, data.AdOpenPrevSec_1 - seconds);
+		data.AdOpenPrevSec_3 = Math.Max(0, data.AdOpenPrevSec_3 - seconds);
+		data.AdOpenPrevSec_4 = Math.Max(0, data.AdOpenPrevSec_4 - seconds);
 
-		adRemainingTimeInSec_1 = Mathf.Max(0f, adCooltimeInSec_1 - data.AdOpenPrevSec_1 - m_SecondFraction);
-		adRemainingTimeInSec_3 = Mathf.Max(0f, adCooltimeInSec_3 - data.AdOpenPrevSec_3 - m_SecondFraction);
-		adRemainingTimeInSec_4 = Mathf.Max(0f, adCooltimeInSec_4 - data.AdOpenPrevSec_4 - m_SecondFraction);
+		adRemainingTimeInSec_1 = Mathf.Max(0f, data.AdOpenPrevSec_1 - m_SecondFraction);
+		adRemainingTimeInSec_3 = Mathf.Max(0f, data.AdOpenPrevSec_3 - m_SecondFraction);
+		adRemainingTimeInSec_4 = Mathf.Max(0f, data.AdOpenPrevSec_4 - m_SecondFraction);
 	}
 
 	/// <summary>
@@ -144,17 +144,17 @@ public class AdManager : MonoBehaviour
 		{
 			case RewardType.LobbySlot1:
 				receivedCountPerDay_1++;
-				data.AdOpenPrevSec_1 = 0;
+				data.AdOpenPrevSec_1 = (int)adCooltimeInSec_1;
 				adRemainingTimeInSec_1 = adCooltimeInSec_1;
 				break;
 			case RewardType.LobbySlot2:
 				receivedCountPerDay_3++;
-				data.AdOpenPrevSec_3 = 0;
+				data.AdOpenPrevSec_3 = (int)adCooltimeInSec_3;
 				adRemainingTimeInSec_3 = adCooltimeInSec_3;
 				break;
 			case RewardType.LobbySlot3:
 				receivedCountPerDay_4++;
-				data.AdOpenPrevSec_4 = 0;
+				data.AdOpenPrevSec_4 = (int)adCooltimeInSec_4;
 				adRemainingTimeInSec_4 = adCooltimeInSec_4;
 				break;
 		}

@@ -113,7 +113,7 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 	}
 
 	/// <summary>
-	/// Takes every quest of the table that the player has progress on.
+	/// Takes every quest of the table, with the player's progress on it (0 before any).
 	/// </summary>
 	private void refreshUserBehaviors()
 	{
@@ -123,8 +123,7 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 			foreach (QuestInfo info in MonoSingleton<QuestTableMgr>.instance.GetQuestListByType(questType))
 			{
 				PlayerData.UserQuest quest = MonoSingleton<PlayerData>.instance.GetQuestData(info.Id);
-				if (quest != null)
-					SetUserBehaviorData(quest);
+				m_DicUserBehavior[info.Id] = new UserBehavior(info.Postcondition.Type, info.Id, info.Postcondition.Id, (quest != null) ? quest.Value : 0);
 			}
 		}
 	}
