@@ -28,7 +28,6 @@ public class TomInGameManager : InGameManager
 		public float gravityScale = 3f;
 		public float jumpHeight = 2.5f;
 		public float jetpackJumpHeight = 8f;
-		public float slideTime = 0.8f;
 		public float pogoTime = 0.3f;
 		public float itemDuration = 10f;
 		public float invincibleTime = 2f;
@@ -68,12 +67,13 @@ public class TomInGameManager : InGameManager
 
 	#region Run
 	/// <summary>
-	/// Starts the battle, which puts the main character on the track.
+	/// Starts the battle, which puts the main character on the track, and the camera follows it.
 	/// </summary>
 	public override void StartGame()
 	{
 		base.StartGame();
 		battleManager.StartBattle();
+		TomInGameCamera.Instance.SetTarget(GetMainCharacter());
 	}
 
 	public override void EndGame()

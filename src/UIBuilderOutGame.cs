@@ -230,9 +230,13 @@ public class UIBuilderOutGame : UIBuilder, IListener
 			if (GameDefine.offlineModeWithoutSelectButton == false)
 				MonoSingleton<TutorialMgr>.instance.CheckNewTutorial(() => {
 					MonoSingleton<StageMgr>.instance.SetCurStage("StageLobby");
+					outGameLoadingStep++;
 				});
 			else
+			{
 				MonoSingleton<StageMgr>.instance.OpenPopup("StageEpisodeMapAdv", null, (argument) => { });
+				outGameLoadingStep++;
+			}
 		}
 	}
 
@@ -742,7 +746,7 @@ public class UIBuilderOutGame : UIBuilder, IListener
 	public string GetPlatformId(GameDefine.eBuildType buildtype)
 	{
 		string platformId = string.Empty;
-		platformId = MonoSingleton<ServerManager>.instance.clientId;
+		platformId = MonoSingleton<CustomNetwork.ServerManager>.instance.clientId;
 
 		switch (buildtype)
 		{
