@@ -75,7 +75,7 @@ public class JourneyCharacterTests
 			Assert.False(Active("StageSetCharacter", "sp_obj_PriceBtn"));
 			Assert.Equal("50", Text("StageSetCharacter", "sp_txt_BuyNowPriceText"));
 			TapUntil("sp_obj_BuyNowBtn", "StageBasicPopup");
-			Assert.Equal("Buy Jake for 50 Diamond?", Text("StageBasicPopup", "sp_txt_Text"));
+			Assert.Equal("Buy Jake for Diamond 50?", Text("StageBasicPopup", "sp_txt_Text"));
 			TapUntil("Button_Yes", "StageGachaAndUnLockResult");
 
 			Assert.Equal("Jake", Text("StageGachaAndUnLockResult", "sp_txt_CharName"));
