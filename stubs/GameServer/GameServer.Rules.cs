@@ -119,16 +119,28 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Raises one skill's level in a "abilityId:level,..." list.
+    /// A skill's level in a "itemAbilityId:level,..." list; one not listed is at the item ability
+    /// table's DefaultLevel.
     /// </summary>
-    static string SkillUp(string skills, int abilityId)
+    int SkillLevel(string skills, int abilityId)
+    {
+        foreach (string entry in skills.Split(',', StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (entry.StartsWith(abilityId + ":"))
+                return int.Parse(entry.Split(':')[1]);
+        }
+        JsonData row = Row("ItemAbility", "ItemAbilityId", abilityId);
+        return row == null || !row.ContainsKey("DefaultLevel") ? 0 : Int(row, "DefaultLevel");
+    }
+
+    /// <summary>
+    /// Sets one skill's level in a "itemAbilityId:level,..." list.
+    /// </summary>
+    static string SkillUp(string skills, int abilityId, int level)
     {
         List<string> entries = new List<string>(skills.Split(',', StringSplitOptions.RemoveEmptyEntries));
-        int index = entries.FindIndex(e => e.StartsWith(abilityId + ":"));
-        if (index < 0)
-            entries.Add(abilityId + ":1");
-        else
-            entries[index] = abilityId + ":" + (int.Parse(entries[index].Split(':')[1]) + 1);
+        entries.RemoveAll(e => e.StartsWith(abilityId + ":"));
+        entries.Add(abilityId + ":" + level);
         return string.Join(",", entries);
     }
 
@@ -280,40 +292,52 @@ public partial class GameServer
         return Reply("consumableItemList", P["consumableItemList"], "characterlist", P["characterlist"], "treasurelist", P["treasurelist"], "materiallist", P["materiallist"]);
     }
 
+    /// <summary>
+    /// A gacha with a FreeCoolTime draws free once that many seconds have passed since its last
+    /// free draw (kept in freegachalist), else it costs Price; the reply's GachaCreateTime is the
+    /// last free draw.
+    /// </summary>
     JsonData Gacha(int gachaId, int buyType)
     {
         JsonData gacha = Row("Gacha", "GachaId", gachaId);
         if (gacha == null)
             return Error(ERROR_NOT_FOUND);
-        if (!Pay(Currency(buyType), Int(gacha, "Price")))
+        JsonData free = Find(P["freegachalist"], "i", gachaId);
+        bool isFree = Int(gacha, "FreeCoolTime") > 0 && (free == null || DateTime.Parse((string)free["t"]).AddSeconds(Int(gacha, "FreeCoolTime")) <= DateTime.Now);
+        if (!isFree && !Pay(Currency(buyType), Int(gacha, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
         Give(Int(gacha, "ItemId"), 1);
-        JsonData free = Find(P["freegachalist"], "i", gachaId);
-        if (free == null)
+        if (isFree && free == null)
             P["freegachalist"].Add(free = Object("i", gachaId, "t", ""));
-        free["t"] = DateTime.Now.ToString("s");
-        return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free["t"]);
+        if (isFree)
+            free["t"] = DateTime.Now.ToString("s");
+        return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free == null ? DateTime.MinValue.ToString("s") : (string)free["t"]);
     }
 
+    /// <summary>
+    /// The medal shop's stock: every row of the sheet, once each (a: 0 on offer, 1 sold),
+    /// restocked each day and on a refresh; mst is the seconds left until the next day's stock.
+    /// </summary>
     JsonData MedalShop(bool refresh)
     {
-        if (refresh || P["medalshoplist"].Count == 0)
+        if (refresh || P["medalshoplist"].Count == 0 || !P.ContainsKey("medalshopday") || (string)P["medalshopday"] != DateTime.Today.ToString("s"))
         {
+            P["medalshopday"] = DateTime.Today.ToString("s");
             P["medalshoplist"].Clear();
             foreach (JsonData row in Sheet("MedalShop"))
-                P["medalshoplist"].Add(Object("i", Int(row, "MedalShopId"), "a", 1));
+                P["medalshoplist"].Add(Object("i", Int(row, "MedalShopId"), "a", 0));
         }
-        return Reply("medalshoplist", P["medalshoplist"]);
+        return Reply("medalshoplist", P["medalshoplist"], "mst", SecondsToMidnight());
     }
 
     JsonData BuyMedalShop(int medalShopId)
     {
         JsonData row = Row("MedalShop", "MedalShopId", medalShopId), offer = Find(P["medalshoplist"], "i", medalShopId);
-        if (row == null || offer == null || (int)offer["a"] == 0)
+        if (row == null || offer == null || (int)offer["a"] == 1)
             return Error(ERROR_NOT_FOUND);
         if (!Pay("rankingreward", Int(row, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
-        offer["a"] = 0;
+        offer["a"] = 1;
         Give(Int(row, "ItemId"), Int(row, "Count"));
         return Reply("rankingreward", P["rankingreward"], "materiallist", P["materiallist"]);
     }
@@ -325,8 +349,8 @@ public partial class GameServer
     /// </summary>
     static readonly Dictionary<string, int> SheetIds = new Dictionary<string, int>
     {
-        { "Config", 1 }, { "Item", 4 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
-        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 },
+        { "Config", 1 }, { "Item", 4 }, { "ItemAbility", 6 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
+        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 }, { "WhatNeedToSkillEnhance", 26 },
     };
 
     /// <summary>
