@@ -60,6 +60,12 @@ public class JourneySocialTests
 		Settle();
 	}
 
+	static void Back()
+	{
+		Host.Command("back");
+		Settle();
+	}
+
 	static string Top
 	{
 		get { return MonoSingleton<StageMgr>.instance.CurPopupName; }
@@ -79,15 +85,15 @@ public class JourneySocialTests
 		try
 		{
 			Tap("Button_Option");
-			Host.Command("back");
+			Back();
 			Assert.Equal(string.Empty, Top);
 
-			Host.Command("back");
+			Back();
 			Assert.Equal("StageBasicPopup", Top);
 			Assert.Equal("Quit the game?", Text("StageBasicPopup", "sp_txt_Text"));
 			Tap("Button_No");
 			Assert.False(Application.QuitRequested);
-			Host.Command("back");
+			Back();
 			Tap("Button_Yes");
 			Assert.True(Application.QuitRequested);
 			Assert.Empty(EngineLoop.Exceptions);
