@@ -13,8 +13,6 @@ public class PlatformNodeLine : PlatformNode
         var l = Vector3.Distance(controls[0], controls[1]);
         controls[1] = controls[0] + transform.InverseTransformVector(worldForward.normalized * l);
 		normals[0] = transform.InverseTransformVector(worldUp);
-
-        Setup();
     }
 
     protected override Vector3 CalculatePosition(float t)

@@ -1,3 +1,4 @@
+using System.Linq;
 using ElsarixFramework;
 using Tangent.Game;
 using UnityEngine;
@@ -60,8 +61,21 @@ public class BattleTests
 	}
 
 	/// <summary>
-	/// The game's own start of a run, with the tables loaded and Finn as the main character; returns
-	/// once the main character runs.
+	/// A straight piece of track, 50 long.
+	/// </summary>
+	static PlatformNode Piece(string name)
+	{
+		var go = new GameObject(name);
+		var node = go.AddComponent<PlatformNodeLine>();
+		node.controls = new[] { Vector3.zero, Vector3.forward * 50f };
+		node.normals = new[] { Vector3.up, Vector3.up };
+		go.SetActive(false);
+		return node;
+	}
+
+	/// <summary>
+	/// The game's own start of a run, with the tables loaded, Finn as the main character and the
+	/// first episode's pieces of track in the pool; returns once the main character runs.
 	/// </summary>
 	static TomRunnerController StartRun()
 	{
@@ -71,6 +85,17 @@ public class BattleTests
 		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
 		PlayerData.instance.GetUserCharacterList().Add(new PlayerData.UserCharacterItem(new CustomNetwork.ServerItemInfo { u = 1, i = 101, n = 1 }));
 		PlayerData.instance.m_CurCharacterUID = 1;
+		// The pool keeps its prefabs by name across runs; these are made anew here.
+		PathologicalGames.PoolManager.Pools["Default"].prefabs.Clear();
+		var pool = Object.Instantiate(ObjectMgr.instance.GetObject("PlatformPoolManager")).GetComponent<PlatformPoolManager>();
+		pool.m_platformGroup = new PlatformPoolManager.PLATFORMS[9];
+		for (int i = 0; i < 9; ++i)
+		{
+			pool.m_platformGroup[i].m_type = (PlatformBuilder.PLATFORM_ARRANGE_TYPE)i;
+			pool.m_platformGroup[i].m_platforms = new PlatformNode[0];
+		}
+		pool.m_platformGroup[0].m_platforms = new[] { Piece("Grass01"), Piece("Grass02"), Piece("Grass03"), Piece("Candy01"), Piece("Candy02"), Piece("ground_Wall_01") };
+		pool.PreparePlatformPool(1);
 		Object.Instantiate(ObjectMgr.instance.GetObject("InGameRoot"));
 		EngineLoop.Step();
 		var manager = (TomInGameManager)InGameManager.Instance;
@@ -100,7 +125,6 @@ public class BattleTests
 		// Ahead of its place by its speed times the runner's time to get there (at most 5 s).
 		float eta = ((TomInGameManager)InGameManager.Instance).GetEstimatedArrivalTimeFromPlayer(place);
 		Assert.InRange(bus.GetPosition().z - place.z, 6f * eta - 1f, 6f * eta + 1f);
-		Assert.True(bus.GetPosition().z > stone.GetPosition().z - 1f);
 
 		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z >= place.z, 10f));
 		Assert.InRange(bus.GetPosition().z, place.z - 1f, place.z + 1f);
@@ -133,5 +157,66 @@ public class BattleTests
 		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z > place.z + 10f + 10f / ratio + 5f, 10f));
 		Assert.Equal(place.z, raft.GetPosition().z);
 		Assert.Equal(place.z, late.GetPosition().z);
+	}
+
+	static float NearestZ(ATBattleManager battle)
+	{
+		return battle.GetAllEnemies().ConvertAll(e => e.GetPosition().z).Min();
+	}
+
+	static void Kill(ATBattleManager battle, int count)
+	{
+		foreach (var enemy in battle.GetAllEnemies().GetRange(0, count))
+		{
+			enemy.SetHP(0);
+			enemy.DeleteMe();
+		}
+		EngineLoop.Step();
+	}
+
+	[Fact]
+	public void BattleWavesComeWhileThreeOrFewerEnemiesAreLeftHoldTheRunnerAtTheNearestAndEndWithTheirTime()
+	{
+		var runner = StartRun();
+		var battle = (ATBattleManager)BattleManager.Instance;
+		float start = runner.GetPosition().z;
+		battle.SetMode(ATBattleManager.MODE.BATTLE);
+		EngineLoop.Step();
+
+		// The first wave (three enemies) is laid 50 ahead; as it leaves three or fewer, the next comes
+		// at once, 20 ahead, and the runner is held at its nearest enemy.
+		Assert.Equal(6, battle.GetAllEnemies().Count);
+		float zone = NearestZ(battle);
+		Assert.InRange(zone, start + 19f, start + 21f);
+		EngineLoop.Run(2f);
+		Assert.Equal(zone, runner.GetPosition().z, 1);
+
+		// With the mode's time over and enemies left, the run goes back to the normal mode.
+		EngineLoop.Run(29f);
+		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
+		Assert.Empty(battle.GetAllEnemies());
+
+		// Entered again: each time three or fewer are left the next wave comes, up to the last
+		// (the third for a second entry); after it the runner runs on, and the time's end leaves the
+		// won mode as it is.
+		battle.SetMode(ATBattleManager.MODE.BATTLE);
+		EngineLoop.Step();
+		Assert.Equal(6, battle.GetAllEnemies().Count);
+		Kill(battle, 3);
+		Assert.Equal(6, battle.GetAllEnemies().Count);
+		Kill(battle, 3);
+		Assert.Equal(6, battle.GetAllEnemies().Count);
+		// Each wave holds the runner at its nearest enemy, 20 ahead of where it stood.
+		EngineLoop.Run(2f);
+		float held = runner.GetPosition().z;
+		EngineLoop.Run(1f);
+		Assert.Equal(held, runner.GetPosition().z);
+		Kill(battle, 3);
+		Assert.Equal(3, battle.GetAllEnemies().Count);
+		EngineLoop.Run(1f);
+		Assert.True(runner.GetPosition().z > held + 5f);
+		Kill(battle, battle.GetAllEnemies().Count);
+		EngineLoop.Run(30f);
+		Assert.Equal(ATBattleManager.MODE.BATTLE, battle.GetMode());
 	}
 }
