@@ -208,4 +208,22 @@ public class JourneyShopTests : IDisposable
 		Assert.Equal("7,000", StartTests.LobbyText("sp_txt_coin"));
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	[Fact]
+	public void FreeAdRewardGoesToTheRecordAndLocksItsSlotForTheCoolTime()
+	{
+		Assert.True(Host.Tap("sp_btn_AdReward"));
+		StageFreeAD_Popup popup = OpenPopup<StageFreeAD_Popup>("StageFreeADPopup");
+		// Slot 1 gives Adreward_Value_Global (10) of Adreward_Item_Global (2, cash).
+		Assert.Equal("X10", popup.sp_txt_Count_01.text);
+
+		Assert.True(Host.Tap("sp_btn_01"));
+		Assert.True(EngineLoop.RunUntil(() => (int)Record["cs"] == 110, 10f));
+		Assert.True(EngineLoop.RunUntil(() => StartTests.LobbyText("sp_txt_cash") == "110", 10f));
+		// Adreward_Time_Global: ten minutes.
+		EngineLoop.Run(1f);
+		Assert.False(popup.sp_btn_01.interactable);
+		Assert.StartsWith("09:5", popup.sp_txt_CoolTime_01.text);
+		Assert.True(popup.sp_btn_02.interactable);
+	}
 }
