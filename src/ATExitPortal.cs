@@ -6,6 +6,15 @@ using UnityEngine;
 /// </summary>
 public class ATExitPortal : TomInGameObject
 {
+	/// <summary>
+	/// It is of the exit portal's type, which its view does not carry.
+	/// </summary>
+	protected override void OnInitialization()
+	{
+		m_type = TYPE.ExitPortal;
+		base.OnInitialization();
+	}
+
 	public void SetGoOverPortalType(PlatformBuilder.PLATFORM_ARRANGE_TYPE type)
 	{
 		foreach (Transform child in transform)

@@ -197,8 +197,8 @@ public class BattleTests
 		Assert.Empty(battle.GetAllEnemies());
 
 		// Entered again: each time three or fewer are left the next wave comes, up to the last
-		// (the third for a second entry); after it the runner runs on, and the time's end leaves the
-		// won mode as it is.
+		// (the third for a second entry); after it the runner runs on, to the exit portal that ends
+		// the last wave, and through it back to the normal mode.
 		battle.SetMode(ATBattleManager.MODE.BATTLE);
 		EngineLoop.Step();
 		Assert.Equal(6, battle.GetAllEnemies().Count);
@@ -216,7 +216,11 @@ public class BattleTests
 		EngineLoop.Run(1f);
 		Assert.True(runner.GetPosition().z > held + 5f);
 		Kill(battle, battle.GetAllEnemies().Count);
-		EngineLoop.Run(30f);
-		Assert.Equal(ATBattleManager.MODE.BATTLE, battle.GetMode());
+		// The portal shows the kingdom that the run goes back over to.
+		var portal = Object.FindObjectOfType<ATExitPortal>();
+		Assert.True(portal.transform.Find("CandyKingdom").gameObject.activeSelf);
+		Assert.False(portal.transform.Find("IceKingdom").gameObject.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 10f));
+		Assert.True(runner.GetPosition().z > portal.GetPosition().z - 1f);
 	}
 }
