@@ -6,10 +6,12 @@ public partial class ItemLocalizationTableMgr
     /// <summary>
     /// Replaces each name in format by that value of the item's ability itemAbilityId (Value1,
     /// Value2, AbilityMaxTime, ...); a percent Value2 shows in percent. Names that are no value
-    /// stay as they are.
+    /// stay as they are. The item is the owned treasure's when only that is given.
     /// </summary>
     public string[] GetFormatsString(string[] format, PlayerData.UserTreasureItem userItem, ItemInfo item, int itemAbilityId, int evolveState)
     {
+        if (item == null && userItem != null)
+            item = ItemTableMgr.instance.GetItemData(userItem.ItemId);
         ItemAbilityInfo ability = item == null ? null : item.ListItemAbility.Find(info => info.ItemAbilityId == itemAbilityId);
         if (ability == null)
         {

@@ -156,6 +156,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
             {
                 MonoSingleton<PlayerData>.instance.m_bmoCoin = (long)fieldinfo.GetValue(p);
             }
+
+            MonoSingleton<ListenerManager>.instance.SendDirectEvent("changeStatus");
         }
 
         // This runs for both success and failure packets. Callers that reach this point only on

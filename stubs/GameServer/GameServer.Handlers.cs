@@ -175,9 +175,13 @@ public partial class GameServer
         m_Handlers["EnhanceTreasure"] = r => Upgrade("treasurelist", r, "treasureuid", "l") ? Reply("list", P["treasurelist"]) : Error(ERROR_NOT_FOUND);
         m_Handlers["EvolveTreasure"] = r =>
         {
-            if (!Pay(Currency(Int(r, "pricetype")), Int(r, "pricevalue")))
+            JsonData treasure = Find(P["treasurelist"], "u", Long(r, "treasureuid"));
+            if (treasure == null)
+                return Error(ERROR_NOT_FOUND);
+            if (!TakeEvolveIngredients(treasure, () => Pay(Currency(Int(r, "pricetype")), Int(r, "pricevalue"))))
                 return Error(ERROR_NOT_ENOUGH_PRICE);
-            return Upgrade("treasurelist", r, "treasureuid", "e") ? Treasures() : Error(ERROR_NOT_FOUND);
+            treasure["e"] = 1;
+            return Treasures();
         };
         m_Handlers["ExtendTreasureInven"] = r => Extend("TreasureInven", "ExtendNumberOfTreasureInven", "treasureinvennumber", r);
         m_Handlers["ExtendTreasureSlot"] = r => Extend("TreasureSlot", "treasureslotnumber", "treasureslotnumber", r);
@@ -190,13 +194,18 @@ public partial class GameServer
         };
         m_Handlers["Extract"] = r =>
         {
+            // Each item id comes with a treasure's UID, or with a stack's count.
             string[] items = ((string)r["itemuids"]).Split(','), counts = ((string)r["itemcounts"]).Split(',');
             for (int i = 0; i < items.Length; i++)
             {
                 JsonData extract = Row("Extract", "SourceItemId", int.Parse(items[i]));
-                if (extract == null || !Take("materiallist", int.Parse(items[i]), int.Parse(counts[i])))
+                JsonData treasure = ItemKind(int.Parse(items[i])) == "treasurelist" ? Find(P["treasurelist"], "u", long.Parse(counts[i])) : null;
+                int count = treasure == null ? int.Parse(counts[i]) : 1;
+                if (extract == null || (treasure == null && !Take("materiallist", int.Parse(items[i]), count)))
                     return Error(ERROR_NOT_FOUND);
-                GiveItems((string)extract["Items_Json"], int.Parse(counts[i]));
+                if (treasure != null)
+                    Remove(P["treasurelist"], treasure);
+                GiveItems((string)extract["Items_Json"], count);
             }
             return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", DateTime.Now.ToString("s"));
         };

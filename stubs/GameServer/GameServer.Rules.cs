@@ -119,6 +119,52 @@ public partial class GameServer
     }
 
     /// <summary>
+    /// Takes the ingredients of evolving the treasure that its item row's WhatNeedToEvolve_Coin
+    /// cell names, as the client shows them: a material from its stack, a treasure in other
+    /// unequipped copies of it, once pay has taken the price. False, with nothing taken, when one
+    /// is short or pay fails.
+    /// </summary>
+    bool TakeEvolveIngredients(JsonData treasure, Func<bool> pay)
+    {
+        JsonData item = Row("Item", "ItemId", (int)treasure["i"]);
+        if (item == null || !item.ContainsKey("WhatNeedToEvolve_Coin"))
+            return pay();
+        JsonData needs = JsonMapper.ToObject((string)item["WhatNeedToEvolve_Coin"])["Items"];
+        List<JsonData> copies = new List<JsonData>();
+        foreach (JsonData need in needs)
+        {
+            if (ItemKind((int)need[0]) != "treasurelist")
+            {
+                JsonData stack = Find(P["materiallist"], "i", (int)need[0]);
+                if (stack == null || (int)stack["n"] < (int)need[1])
+                    return false;
+                continue;
+            }
+            int found = 0;
+            foreach (JsonData copy in P["treasurelist"])
+            {
+                if (found < (int)need[1] && !ReferenceEquals(copy, treasure) && (int)copy["i"] == (int)need[0] && (int)copy["s"] == 0)
+                {
+                    copies.Add(copy);
+                    found++;
+                }
+            }
+            if (found < (int)need[1])
+                return false;
+        }
+        if (!pay())
+            return false;
+        foreach (JsonData need in needs)
+        {
+            if (ItemKind((int)need[0]) != "treasurelist")
+                Take("materiallist", (int)need[0], (int)need[1]);
+        }
+        foreach (JsonData copy in copies)
+            Remove(P["treasurelist"], copy);
+        return true;
+    }
+
+    /// <summary>
     /// Raises one skill's level in a "abilityId:level,..." list.
     /// </summary>
     static string SkillUp(string skills, int abilityId)
