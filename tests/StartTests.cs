@@ -33,6 +33,7 @@ public class StartTests
 	{
 		EngineLoop.Reset();
 		PlayerPrefs.DeleteAll();
+		StageLobby.m_CloseLobbyPopup = null; // a static that the last lobby's popup may have left
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;

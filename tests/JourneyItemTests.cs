@@ -1,0 +1,460 @@
+using System;
+using ElsarixFramework;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Treasures and items, from the lobby's treasure and item buttons, against the game server's
+/// stand-in: wearing treasures in the slots, buying slots, extracting and evolving treasures, and
+/// the item inventory's extraction and use.
+/// </summary>
+public class JourneyItemTests : IDisposable
+{
+	GameServer m_Server = StartTests.StartToLobby();
+
+	/// <summary>
+	/// The player owns the golden swords 10 (worn in slot 1) and 12, the crystal crown 11 at +2,
+	/// the passive hero hat 13 and the runner scarf 14, 5 magic stones and 20 mystery material;
+	/// the client learns them from the server as the evolve screen does.
+	/// </summary>
+	public JourneyItemTests()
+	{
+		Record["treasurelist"] = JsonMapper.ToObject("[{\"u\":10,\"i\":10001,\"n\":1,\"l\":0,\"e\":0,\"s\":1},{\"u\":11,\"i\":10002,\"n\":1,\"l\":2,\"e\":0,\"s\":0},"
+			+ "{\"u\":12,\"i\":10001,\"n\":1,\"l\":0,\"e\":0,\"s\":0},{\"u\":13,\"i\":10003,\"n\":1,\"l\":0,\"e\":0,\"s\":0},{\"u\":14,\"i\":10004,\"n\":1,\"l\":0,\"e\":0,\"s\":0}]");
+		Record["materiallist"] = JsonMapper.ToObject("[{\"i\":100001,\"n\":5},{\"i\":12,\"n\":20}]");
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetTreasureList((p, success) =>
+			MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p2, success2) => synced = success2));
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+	}
+
+	public void Dispose()
+	{
+		m_Server.Stop();
+	}
+
+	JsonData Record
+	{
+		get { return m_Server.Record; }
+	}
+
+	JsonData Treasure(long uid)
+	{
+		foreach (JsonData treasure in Record["treasurelist"])
+		{
+			if (long.Parse(treasure["u"].ToString()) == uid)
+				return treasure;
+		}
+		return null;
+	}
+
+	int Material(int itemId)
+	{
+		foreach (JsonData material in Record["materiallist"])
+		{
+			if ((int)material["i"] == itemId)
+				return (int)material["n"];
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Sets the player's cash or coins in the record and in the client, as a reply would.
+	/// </summary>
+	void Owns(string currency, int value)
+	{
+		Record[currency] = value;
+		if (currency == "cs")
+			MonoSingleton<PlayerData>.instance.Cash = value;
+		else
+			MonoSingleton<PlayerData>.instance.Coin = value;
+	}
+
+	static T OpenPopup<T>(string name) where T : Stage
+	{
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == name, 10f), name + " did not open");
+		return MonoSingleton<StageMgr>.instance.GetStageObj(name).GetComponent<T>();
+	}
+
+	static string Message()
+	{
+		return OpenPopup<StageBasicPopup>("StageBasicPopup").sp_txt_Text.text;
+	}
+
+	static string Text(Stage stage, string name)
+	{
+		return stage.GetElement(name).GetComponent<Text>().text;
+	}
+
+	static bool Shown(Stage stage, string name)
+	{
+		return stage.GetElement(name).activeInHierarchy;
+	}
+
+	static void Tap(GameObject button)
+	{
+		button.GetComponent<Button>().onClick.Invoke();
+	}
+
+	/// <summary>
+	/// The list cell of the owned treasure on the top popup.
+	/// </summary>
+	static ListItemTreasure Cell(long uid)
+	{
+		Stage top = MonoSingleton<StageMgr>.instance.GetStageObj(MonoSingleton<StageMgr>.instance.CurPopupName).GetComponent<Stage>();
+		foreach (ListItemTreasure cell in top.GetComponentsInChildren<ListItemTreasure>())
+		{
+			if (cell.GetTreasureInfo() != null && cell.GetTreasureInfo().UID == uid)
+				return cell;
+		}
+		return null;
+	}
+
+	static void TapCell(long uid)
+	{
+		Tap(Cell(uid).transform.Find("sp_obj_ActiveInven").gameObject);
+	}
+
+	static StageSetTreasure OpenTreasures()
+	{
+		Assert.True(Host.Tap("Button_Treasure"));
+		return OpenPopup<StageSetTreasure>("StageSetTreasure");
+	}
+
+	#region Treasure slots
+	[Fact]
+	public void TreasureScreenShowsTheOwnedTreasuresAndTheWornOne()
+	{
+		StageSetTreasure screen = OpenTreasures();
+
+		Assert.Equal("Golden Sword", Text(screen, "sp_txt_SlotTeasureName1"));
+		Assert.Equal("<size=24>▶</size>Score +10% while running\n\n<size=24>▶</size>Once evolved: score +20%", Text(screen, "sp_txt_SlotTreasureInfo1"));
+		Assert.True(Shown(screen, "sp_obj_EmptySlot2"));
+		Assert.Equal("5/30", screen.sp_txt_OwndesCount.text);
+		// Highest grade first: the crown at +2, its event mark over it.
+		ListItemTreasure first = screen.GetComponentsInChildren<ListItemTreasure>()[0];
+		Assert.Equal(11, first.GetTreasureInfo().UID);
+		Assert.Equal("+2", first.sp_txt_TreasureCount.text);
+		Assert.True(Cell(10).sp_obj_EquipMark.activeSelf);
+		Assert.True(Cell(13).sp_obj_PassiveMark.activeSelf);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TreasurePutOnFromItsDetailFillsTheChosenSlot()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		TapCell(11);
+		StageTreasureDetail detail = OpenPopup<StageTreasureDetail>("StageTreasureDetail");
+		Assert.Equal("Crystal Crown", detail.sp_txt_Name.text);
+		Assert.Equal("<size=35>▶</size>Coins +15% while running\n\n<size=35>▶</size>Once evolved: coins +25%", detail.sp_txt_EquippedEffectInfo.text);
+
+		Assert.True(Host.Tap("sp_btn_Eqip"));
+		Assert.True(screen.sp_obj_SelectArrow2.activeSelf);
+		Assert.True(Host.Tap("sp_obj_SelectArrow2"));
+		Assert.True(EngineLoop.RunUntil(() => Text(screen, "sp_txt_SlotTeasureName2") == "Crystal Crown", 10f));
+		Assert.Equal(2, (int)Treasure(11)["s"]);
+		Assert.Equal("Golden Sword", Text(screen, "sp_txt_SlotTeasureName1"));
+		Assert.True(Cell(11).sp_obj_EquipMark.activeSelf);
+		Assert.False(screen.sp_obj_SelectArrow2.activeSelf);
+	}
+
+	[Fact]
+	public void TreasureTakenOffEmptiesItsSlot()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		Assert.True(Host.Tap("Button_TreasurePutOff1"));
+		Assert.True(EngineLoop.RunUntil(() => Shown(screen, "sp_obj_EmptySlot1"), 10f));
+		Assert.Equal(0, (int)Treasure(10)["s"]);
+		Assert.False(Shown(screen, "sp_obj_TreasureSlot1"));
+		Assert.False(Cell(10).sp_obj_EquipMark.activeSelf);
+	}
+
+	[Fact]
+	public void SlotBoughtWithCashOpensTheThirdSlot()
+	{
+		Record["treasureslotnumber"] = 2;
+		MonoSingleton<PlayerData>.instance.m_TreasureSlotNumber = 2;
+		StageSetTreasure screen = OpenTreasures();
+		// Assets/Tables/23.json: the third slot opens at level 6, or below it for 50 cash.
+		Assert.Equal("Opens at Lv.6", Text(screen, "sp_txt_LockLevel3"));
+		Assert.Equal("50", Text(screen, "sp_txt_LockCashCost3"));
+
+		Assert.True(Host.Tap("sp_btn_SlotOpenBtn"));
+		Assert.Equal("Open a slot for 50 diamonds?", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(EngineLoop.RunUntil(() => Shown(screen, "sp_obj_EmptySlot3"), 10f));
+		Assert.Equal(3, (int)Record["treasureslotnumber"]);
+		Assert.Equal(50, (int)Record["cs"]);
+		Assert.Equal("50", StartTests.LobbyText("sp_txt_cash"));
+		Assert.False(Shown(screen, "sp_obj_LockSlot3"));
+	}
+
+	[Fact]
+	public void SlotWithoutEnoughCashOffersTheDiamondShop()
+	{
+		Record["treasureslotnumber"] = 2;
+		MonoSingleton<PlayerData>.instance.m_TreasureSlotNumber = 2;
+		Owns("cs", 10);
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Cash2"));
+		Message();
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.Equal("Not enough Diamond. Go to the shop?", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(OpenPopup<StageShop>("StageShop").sp_obj_DiamondTap.activeSelf);
+		Assert.Equal(2, (int)Record["treasureslotnumber"]);
+	}
+
+	[Fact]
+	public void RunnerSlotsBoughtTakeTheRunnerTreasure()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		Assert.True(Host.Tap("sp_obj_Image_lockBG"));
+		// Assets/Tables/1.json: the runner slots cost 100 of item 2.
+		Assert.Equal("Open the runner treasure slots for 100 Diamond?", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(EngineLoop.RunUntil(() => screen.sp_obj_Treasureslots_Runner.activeSelf, 10f));
+		Assert.Equal(1, (int)Record["TreasureExclusiveSlot"]);
+		Assert.Equal(0, (int)Record["cs"]);
+		Assert.False(screen.sp_obj_Image_lockBG.activeInHierarchy);
+
+		TapCell(14);
+		OpenPopup<StageTreasureDetail>("StageTreasureDetail");
+		Assert.True(Host.Tap("sp_btn_Eqip"));
+		Assert.True(Host.Tap("sp_obj_SelectArrow4"));
+		Assert.True(EngineLoop.RunUntil(() => Text(screen, "sp_txt_SlotTeasureName4") == "Runner Scarf", 10f));
+		Assert.Equal(4, (int)Treasure(14)["s"]);
+	}
+
+	[Fact]
+	public void TreasuresGoOnlyInTheSlotsMadeForThem()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		// A passive treasure works unworn.
+		Assert.True(Host.Tap("Image_Empty2"));
+		TapCell(13);
+		Assert.Equal(LocalizationMgr.GetMessage(50081), Message());
+		Assert.True(Host.Tap("Button_OK"));
+
+		// A runner treasure does not go in a base slot.
+		Assert.True(Host.Tap("sp_obj_SelectBGClose"));
+		TapCell(14);
+		Assert.True(Host.Tap("sp_btn_Eqip"));
+		Assert.True(Host.Tap("sp_obj_SelectArrow2"));
+		Assert.Equal(LocalizationMgr.GetMessage(70024), Message());
+		Assert.True(Host.Tap("Button_OK"));
+
+		// Nor a base treasure in a runner slot.
+		Assert.True(Host.Tap("sp_obj_btnRunnerTreasure"));
+		TapCell(12);
+		Assert.True(Host.Tap("sp_btn_Eqip"));
+		Assert.True(Host.Tap("sp_obj_SelectArrow4"));
+		Assert.Equal(LocalizationMgr.GetMessage(70020), Message());
+		Assert.True(Host.Tap("Button_OK"));
+
+		EngineLoop.Run(1f);
+		Assert.Equal(0, (int)Treasure(12)["s"]);
+		Assert.Equal(0, (int)Treasure(13)["s"]);
+		Assert.Equal(0, (int)Treasure(14)["s"]);
+		Assert.False(screen.sp_obj_SelectArrow4.activeSelf);
+	}
+	#endregion
+
+	#region Extracting and evolving treasures
+	[Fact]
+	public void ChosenTreasuresAreExtractedIntoMysteryMaterial()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		Assert.True(Host.Tap("Button_MultiExtract"));
+		TapCell(12);
+		TapCell(13);
+		// Assets/Tables/22.json: a golden sword gives 3 mystery material, the hat 5.
+		Assert.Equal("2 selected", screen.sp_txt_MultiSelectedInfo.text);
+		Assert.Equal("8", screen.sp_txt_MultiCost.text);
+		Assert.Equal("Hero Hat", screen.sp_txt_MultiName.text);
+
+		Assert.True(Host.Tap("sp_btn_Extract"));
+		Assert.Equal("Extract the chosen treasures?", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(EngineLoop.RunUntil(() => Message() == "Extracted: 8 Mystery Material received.", 10f));
+		Assert.Null(Treasure(12));
+		Assert.Null(Treasure(13));
+		Assert.Equal(28, Material(12));
+		Assert.Equal("3/30", screen.sp_txt_OwndesCount.text);
+		Assert.Equal("0 selected", screen.sp_txt_MultiSelectedInfo.text);
+	}
+
+	[Fact]
+	public void TreasureEvolvedWithCoinsSpendsItsIngredients()
+	{
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Evolve"));
+		StageEvolveTreasure evolve = OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
+		Assert.True(Host.Tap("Button_EmptyTreasure"));
+		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
+		TapCell(11);
+		// Assets/Tables/4.json: the crown evolves for 5000 coins, a golden sword and 5 magic stones.
+		Assert.Equal("StageEvolveTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Equal("Crystal Crown", evolve.sp_txt_NowName.text);
+		Assert.Equal("+2", evolve.sp_txt_Level1.text);
+		Assert.Equal("5,000", evolve.sp_txt_CoinBtnDigit.text);
+		Assert.False(evolve.sp_obj_NotHaveSlot1.activeSelf);
+		Assert.False(evolve.sp_obj_NotHaveSlot2.activeSelf);
+		Assert.False(evolve.sp_obj_Slot3.activeSelf);
+
+		Assert.True(Host.Tap("sp_btn_CoinBtn"));
+		Assert.True(EngineLoop.RunUntil(() => !evolve.sp_obj_SelectBG.activeSelf, 10f));
+		Assert.Equal(1, (int)Treasure(11)["e"]);
+		Assert.Equal(0, (int)Record["ci"]);
+		Assert.Null(Treasure(12));
+		Assert.Equal(0, Material(100001));
+		Assert.Equal(4, MonoSingleton<PlayerData>.instance.GetUserTreasureList().Count);
+		Assert.Empty(MonoSingleton<PlayerData>.instance.GetUserMaterialList().FindAll(m => m.ItemId == 100001));
+	}
+
+	[Fact]
+	public void EvolveWithoutEnoughCoinsOffersTheCoinShop()
+	{
+		Owns("ci", 100);
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Evolve"));
+		StageEvolveTreasure evolve = OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
+		Assert.True(Host.Tap("Button_EmptyTreasure"));
+		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
+		TapCell(12);
+		Assert.True(Host.Tap("sp_btn_CoinBtn"));
+		Assert.Equal("Not enough Coin. Go to the shop?", Message());
+		Assert.True(Host.Tap("Button_No"));
+		Assert.True(evolve.sp_btn_CoinBtn.interactable);
+		Assert.Equal(0, (int)Treasure(12)["e"]);
+		Assert.Equal(5, Material(100001));
+	}
+	#endregion
+
+	#region Item inventory
+	static StageItemInven OpenItems()
+	{
+		Assert.True(Host.Tap("Button_Item"));
+		return OpenPopup<StageItemInven>("StageItemInven");
+	}
+
+	static void TapItem(StageItemInven inventory, int itemId)
+	{
+		foreach (ListItemItemInvenCell cell in inventory.GetComponentsInChildren<ListItemItemInvenCell>())
+		{
+			if (cell.sp_img_ItemIcon.sprite.name == MonoSingleton<ItemTableMgr>.instance.GetItemData(itemId).Icon)
+			{
+				Tap(cell.transform.Find("Button_Item").gameObject);
+				return;
+			}
+		}
+		Assert.Fail("no cell of item " + itemId);
+	}
+
+	[Fact]
+	public void ItemInventoryShowsTheOwnedItems()
+	{
+		StageItemInven inventory = OpenItems();
+		ListItemItemInvenCell[] cells = inventory.GetComponentsInChildren<ListItemItemInvenCell>();
+		Assert.Equal(new[] { "5", "20" }, Array.ConvertAll(cells, c => c.sp_txt_ItemNumber.text));
+
+		TapItem(inventory, 100001);
+		Assert.Equal("Magic Stone", Text(inventory, "sp_txt_ItemDesc_ItemName"));
+		Assert.Equal("5", Text(inventory, "sp_txt_ItemDesc_ItemNumber"));
+		Assert.Equal("Used to evolve treasures.", Text(inventory, "sp_txt_ItemDesc_ItemDescription"));
+		Assert.True(cells[0].sp_obj_Select.activeSelf);
+		Assert.True(inventory.GetElement("Button_Extract").GetComponent<Button>().interactable);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ItemExtractedByTheChosenAmount()
+	{
+		StageItemInven inventory = OpenItems();
+		TapItem(inventory, 100001);
+		Assert.True(Host.Tap("Button_Extract"));
+		StageItemExtract extract = OpenPopup<StageItemExtract>("StageItemExtract");
+		Assert.Equal("Magic Stone", extract.sp_txt_ItemName.text);
+		Assert.True(Host.Tap("Button_Plus"));
+		// Assets/Tables/22.json: a magic stone gives one mystery material.
+		Assert.Equal("2", extract.sp_txt_AmountDigit.text);
+		Assert.Equal("2", extract.sp_txt_ExtractDigit.text);
+
+		Assert.True(Host.Tap("Button_Extract"));
+		Assert.Equal("Extracted: 2 Mystery Material received.", Message());
+		Assert.Equal(3, Material(100001));
+		Assert.Equal(22, Material(12));
+		Assert.True(Host.Tap("Button_OK"));
+		Assert.Equal("StageItemInven", MonoSingleton<StageMgr>.instance.CurPopupName);
+		ListItemItemInvenCell[] cells = inventory.GetComponentsInChildren<ListItemItemInvenCell>();
+		Assert.Equal(new[] { "3", "22" }, Array.ConvertAll(cells, c => c.sp_txt_ItemNumber.text));
+	}
+
+	[Fact]
+	public void ExtractAmountStaysBetweenOneAndTheNumberOwned()
+	{
+		StageItemInven inventory = OpenItems();
+		TapItem(inventory, 100001);
+		Assert.True(Host.Tap("Button_Extract"));
+		StageItemExtract extract = OpenPopup<StageItemExtract>("StageItemExtract");
+		Assert.True(Host.Tap("Button_Minus"));
+		Assert.Equal("1", extract.sp_txt_AmountDigit.text);
+		Assert.True(Host.Tap("Button_Max"));
+		Assert.True(Host.Tap("Button_Plus"));
+		Assert.Equal("5", extract.sp_txt_AmountDigit.text);
+		Assert.Equal("5", extract.sp_txt_ExtractDigit.text);
+		Assert.True(Host.Tap("Button_One"));
+		Assert.Equal("1", extract.sp_txt_ExtractDigit.text);
+	}
+
+	[Fact]
+	public void ItemsExtractedTogetherLeaveMysteryMaterialOut()
+	{
+		StageItemInven inventory = OpenItems();
+		Assert.True(Host.Tap("Button_ChangeMultiExtract"));
+		// Mystery material is what extraction gives, so it is not offered.
+		Assert.Single(inventory.GetComponentsInChildren<ListItemItemInvenCell>());
+		TapItem(inventory, 100001);
+		Assert.Equal("1/10", Text(inventory, "sp_txt_MultiSeclectedItemDigit"));
+		Assert.Equal("5", Text(inventory, "sp_txt_MultiMysteryMaterialDigit"));
+
+		Assert.True(Host.Tap("Button_MultiExtract"));
+		Assert.Equal("Extract the chosen items?", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(EngineLoop.RunUntil(() => Message() == "Extracted: 5 Mystery Material received.", 10f));
+		Assert.Equal(0, Material(100001));
+		Assert.Equal(25, Material(12));
+		Assert.True(Host.Tap("Button_OK"));
+		Assert.Empty(inventory.GetComponentsInChildren<ListItemItemInvenCell>());
+		Assert.Equal("0/10", Text(inventory, "sp_txt_MultiSeclectedItemDigit"));
+	}
+
+	[Fact]
+	public void MaterialUsedOpensTheTreasureScreen()
+	{
+		StageItemInven inventory = OpenItems();
+		TapItem(inventory, 100001);
+		Assert.True(Host.Tap("sp_btn_UseBtn"));
+		OpenPopup<StageSetTreasure>("StageSetTreasure");
+		Assert.False(inventory.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void RewardToolTipShowsTheItemAndTheNumberOwned()
+	{
+		ListItemManager<ListItemRewardItem> rewards = new ListItemManager<ListItemRewardItem>();
+		rewards.Add(MonoSingleton<StageMgr>.instance.GetStageObj("StageLobby"), "ListItemRewardItem");
+		rewards.GetList()[0].setInfo(MonoSingleton<ItemTableMgr>.instance.GetItemData(100001));
+		rewards.GetList()[0].OnPointerDown(null);
+		StageToolTip tip = OpenPopup<StageToolTip>("StageToolTip");
+		Assert.Equal("Magic Stone", tip.sp_txt_ItemName.text);
+		Assert.Equal("5", tip.sp_txt_HaveCount.text);
+		Assert.Equal("Used to evolve treasures.", tip.sp_txt_ItemInfo.text);
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
+	}
+	#endregion
+}
