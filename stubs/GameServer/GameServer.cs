@@ -72,9 +72,14 @@ public partial class GameServer
                 reply = m_Handlers.TryGetValue(name, out handler) ? handler(request) : Error(ERROR_UNKNOWN_REQUEST);
             }
             byte[] body = Encoding.UTF8.GetBytes(reply.ToJson());
-            context.Response.ContentType = "application/json";
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            try
+            {
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+            catch (HttpListenerException) { return; } // stopped while answering
+            catch (ObjectDisposedException) { return; }
         }
     }
 
