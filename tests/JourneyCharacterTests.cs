@@ -80,6 +80,7 @@ public class JourneyCharacterTests
 
 			Assert.Equal("Jake", Text("StageGachaAndUnLockResult", "sp_txt_CharName"));
 			Assert.Equal(50L, Data.Cash);
+			Assert.Equal("50", server.Record["cs"].ToString());
 			Assert.NotNull(Data.GetUserCharacterInfo(102));
 			TapUntil("Button_CharConfirm", "StageSetCharacter");
 			Assert.False(Active("StageSetCharacter", "sp_obj_BuyNowBtn"));
@@ -87,6 +88,7 @@ public class JourneyCharacterTests
 
 			Assert.True(Host.Tap("Button_1st"));
 			Assert.True(EngineLoop.RunUntil(() => Data.GetCurCharacterID() == 102, 10f));
+			Assert.Equal("102", server.Record["characterid"].ToString());
 			Assert.False(Row(102).sp_obj_Lock.activeSelf);
 			Assert.Equal("1st runner", Text("StageSetCharacter", "sp_txt_RunNumber"));
 			Assert.Empty(EngineLoop.Exceptions);
@@ -131,6 +133,7 @@ public class JourneyCharacterTests
 			Assert.True(EngineLoop.RunUntil(() => Data.Coin == 4000, 10f));
 
 			Assert.Equal(2, Data.GetUserCharacterSkill(101, 10101).EnhanceLevel);
+			Assert.Equal("10101:2", server.Record["characterlist"][0]["sk"].ToString());
 			Assert.Equal("1,500", skill.sp_txt_PriceText.text);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
@@ -153,6 +156,7 @@ public class JourneyCharacterTests
 			Assert.Equal("Class up!", Text("StageGachaAndUnLockResult", "sp_txt_CharTitle"));
 			Assert.Equal(1, Data.GetUserCharacterInfo(101).Grade);
 			Assert.Equal(0L, Data.m_bmoCoin);
+			Assert.Equal("0", server.Record["b_coin"].ToString());
 			TapUntil("Button_CharConfirm", "StageSetCharacter");
 
 			// Grade 2 costs 20 BMO coin: a notice, and no request.
