@@ -64,11 +64,15 @@ public class PlatformTests : IDisposable
 		Assert.Equal(cash, MonoSingleton<PlayerData>.instance.Cash);
 		MonoSingleton<StageMgr>.instance.CloseCurPopup(true, true);
 
+		// Paid, the store's receipt passes the client's check and the server grants the product,
+		// with its first-purchase bonus the first time.
+		long expected = cash + product.ProductItems[0].Number + (product.FirstPurchaseBonus == 1 ? product.FirstPurchaseBonusValue : 0);
 		UnityPurchasing.Paid = true;
 		iap.PurchaseProduct(product.Id.ToString());
-		// The store's receipt passes the client's check and goes to the server, whose verdict shows.
-		Assert.True(EngineLoop.RunUntil(() => MessageShown() != null, 5f));
-		Assert.StartsWith("Error_Code", MessageShown());
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<PlayerData>.instance.Cash != cash, 5f));
+		Assert.Equal(expected, MonoSingleton<PlayerData>.instance.Cash);
+		Assert.Equal(expected, (long)m_Server.Record["cs"]);
+		Assert.Null(MessageShown());
 	}
 
 	[Fact]

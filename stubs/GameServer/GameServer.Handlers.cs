@@ -354,9 +354,18 @@ public partial class GameServer
         m_Handlers["MedalStore"] = r => MedalShop(false);
         m_Handlers["MedalShopItemRefresh"] = r => Pay("cs", Config("NeedCashForRefreshingMedalShop")) ? MedalShop(true) : Error(ERROR_NOT_ENOUGH_PRICE);
         m_Handlers["BuyMedalShop"] = r => BuyMedalShop(Int(r, "medalshopid"));
-        // In-app purchases: the billing stand-in answers unpaid.
-        m_Handlers["BuyPurchaseItem"] = r => Error(ERROR_NOT_ENOUGH_PRICE);
-        m_Handlers["ButDiaPackage"] = r => Error(ERROR_NOT_ENOUGH_PRICE);
+        m_Handlers["BuyPurchaseItem"] = r => BuyPurchaseItem(r);
+        // A dia package is bought with cash at its row's PriceKr, as the client checks it.
+        m_Handlers["ButDiaPackage"] = r =>
+        {
+            JsonData package = Row("InAppPurchase", "Id", Int(r, "packageid"));
+            if (package == null || (string)package["Type"] != "DiaPackage")
+                return Error(ERROR_NOT_FOUND);
+            if (!Pay("cs", Int(package, "PriceKr")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            GiveItems((string)package["Items_Json"], 1);
+            return Reply();
+        };
         m_Handlers["UseCoupon"] = r => Error(ERROR_NOT_FOUND);
         m_Handlers["GetCashCoin"] = r => Reply("coin", P["ci"], "cash", P["cs"], "coin_pay", 0, "cash_pay", 0);
         #endregion

@@ -341,6 +341,54 @@ public partial class GameServer
         Give(Int(row, "ItemId"), Int(row, "Count"));
         return Reply("rankingreward", P["rankingreward"], "materiallist", P["materiallist"]);
     }
+
+    /// <summary>
+    /// Grants a paid in-app product. The receipt is the store's purchase data, as the client sends
+    /// it: it must name the request's order and product, for the app that sells the product, as
+    /// purchased (state 0). A purchase that skipped the store's payment (passbuy 1) or has no
+    /// receipt is refused. The product is the row that sells it under the market's product id
+    /// (1 App Store, 3 gift card, else Google Play); its items are given, and on the first purchase
+    /// of a row with a first-purchase bonus, FirstPurchaseBonusValue more of its first item. The
+    /// record's marketorder keeps each product's bonus flag (f), as the client reads it.
+    /// </summary>
+    JsonData BuyPurchaseItem(JsonData request)
+    {
+        if (Int(request, "passbuy") != 0 || string.IsNullOrEmpty((string)request["receipt"]))
+            return Error(ERROR_NOT_ENOUGH_PRICE);
+        string column = Int(request, "markettype") == 1 ? "iOSProductId" : Int(request, "markettype") == 3 ? "CultureLandProductId" : "AOSProductId";
+        JsonData product = null, receipt = JsonMapper.ToObject((string)request["receipt"]);
+        foreach (JsonData row in Sheet("InAppPurchase"))
+        {
+            if ((string)row[column] == (string)request["productid"])
+                product = row;
+        }
+        if (product == null)
+            return Error(ERROR_NOT_FOUND);
+        if ((string)receipt["orderId"] != (string)request["orderid"] || (string)receipt["productId"] != (string)request["productid"]
+            || (string)receipt["packageName"] != (string)product["BundleIdentifier"] || (string)receipt["purchaseState"] != "0")
+            return Error(ERROR_NOT_ENOUGH_PRICE);
+
+        GiveItems((string)product["Items_Json"], 1);
+        JsonData items = JsonMapper.ToObject((string)product["Items_Json"])["Items"];
+        string ids = "", counts = "";
+        foreach (JsonData item in items)
+        {
+            ids += "," + item[0];
+            counts += "," + item[1];
+        }
+        JsonData order = Find(P["marketorder"], "i", Int(product, "Id"));
+        if (product.ContainsKey("FirstPurchaseBonus") && Int(product, "FirstPurchaseBonus") == 1 && (order == null || (int)order["f"] == 1))
+        {
+            Give((int)items[0][0], Int(product, "FirstPurchaseBonusValue"));
+            ids += "," + items[0][0];
+            counts += "," + Int(product, "FirstPurchaseBonusValue");
+        }
+        if (order == null)
+            P["marketorder"].Add(Object("i", Int(product, "Id"), "f", 0));
+        else
+            order["f"] = 0;
+        return Reply("iappayload", P["iap_payload"], "marketorder", P["marketorder"], "getitems", Object("i", ids.TrimStart(','), "c", counts.TrimStart(','), "g", "", "n", 0));
+    }
     #endregion
 
     #region Design tables
@@ -351,6 +399,7 @@ public partial class GameServer
     {
         { "Config", 1 }, { "Item", 4 }, { "ItemAbility", 6 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
         { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 }, { "WhatNeedToSkillEnhance", 26 },
+        { "InAppPurchase", 412188311 },
     };
 
     /// <summary>
