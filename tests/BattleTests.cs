@@ -80,6 +80,7 @@ public class BattleTests
 	static TomRunnerController StartRun()
 	{
 		EngineLoop.Reset();
+		Random.InitState(7);
 		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
 		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;
 		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
@@ -164,18 +165,8 @@ public class BattleTests
 		return battle.GetAllEnemies().ConvertAll(e => e.GetPosition().z).Min();
 	}
 
-	static void Kill(ATBattleManager battle, int count)
-	{
-		foreach (var enemy in battle.GetAllEnemies().GetRange(0, count))
-		{
-			enemy.SetHP(0);
-			enemy.DeleteMe();
-		}
-		EngineLoop.Step();
-	}
-
 	[Fact]
-	public void BattleWavesComeWhileThreeOrFewerEnemiesAreLeftHoldTheRunnerAtTheNearestAndEndWithTheirTime()
+	public void BattleWavesComeWhileThreeOrFewerEnemiesAreLeftHoldTheRunnerAtTheNearestAndEndAtTheExitOrWithTheTime()
 	{
 		var runner = StartRun();
 		var battle = (ATBattleManager)BattleManager.Instance;
@@ -184,43 +175,42 @@ public class BattleTests
 		EngineLoop.Step();
 
 		// The first wave (three enemies) is laid 50 ahead; as it leaves three or fewer, the next comes
-		// at once, 20 ahead, and the runner is held at its nearest enemy.
-		Assert.Equal(6, battle.GetAllEnemies().Count);
+		// at once, 20 ahead, and the runner is held at its nearest enemy, which it shoots first.
+		var enemies = battle.GetAllEnemies();
+		Assert.Equal(6, enemies.Count);
 		float zone = NearestZ(battle);
 		Assert.InRange(zone, start + 19f, start + 21f);
-		EngineLoop.Run(2f);
+		var nearest = enemies.FindAll(e => e.GetPosition().z == zone);
+		var farthest = enemies.Find(e => e.GetPosition().z > start + 55f);
+		EngineLoop.Run(1.5f);
 		Assert.Equal(zone, runner.GetPosition().z, 1);
+		Assert.Contains(nearest, e => e.GetHP() < e.GetMaxHP());
+		Assert.Equal(farthest.GetMaxHP(), farthest.GetHP());
 
-		// With the mode's time over and enemies left, the run goes back to the normal mode.
-		EngineLoop.Run(29f);
-		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
-		Assert.Empty(battle.GetAllEnemies());
-
-		// Entered again: each time three or fewer are left the next wave comes, up to the last
-		// (the third for a second entry); after it the runner runs on, to the exit portal that ends
-		// the last wave, and through it back to the normal mode.
-		battle.SetMode(ATBattleManager.MODE.BATTLE);
-		EngineLoop.Step();
-		Assert.Equal(6, battle.GetAllEnemies().Count);
-		Kill(battle, 3);
-		Assert.Equal(6, battle.GetAllEnemies().Count);
-		Kill(battle, 3);
-		Assert.Equal(6, battle.GetAllEnemies().Count);
-		// Each wave holds the runner at its nearest enemy, 20 ahead of where it stood.
-		EngineLoop.Run(2f);
-		float held = runner.GetPosition().z;
-		EngineLoop.Run(1f);
-		Assert.Equal(held, runner.GetPosition().z);
-		Kill(battle, 3);
-		Assert.Equal(3, battle.GetAllEnemies().Count);
-		EngineLoop.Run(1f);
-		Assert.True(runner.GetPosition().z > held + 5f);
-		Kill(battle, battle.GetAllEnemies().Count);
-		// The portal shows the kingdom that the run goes back over to.
-		var portal = Object.FindObjectOfType<ATExitPortal>();
+		// It fights its way through the waves, the third being the last of a first entry, to the
+		// exit portal that ends it; the portal shows the kingdom that the run goes back over to, and
+		// takes the runner back to the normal mode within the mode's time.
+		int seen = 6, count = 6;
+		ATExitPortal portal = null;
+		Assert.True(EngineLoop.RunUntil(() =>
+		{
+			int now = battle.GetAllEnemies().Count;
+			seen += Mathf.Max(0, now - count);
+			count = now;
+			portal = portal ?? Object.FindObjectOfType<ATExitPortal>();
+			return battle.GetMode() == ATBattleManager.MODE.NORMAL;
+		}, 28f));
+		Assert.Equal(9, seen);
 		Assert.True(portal.transform.Find("CandyKingdom").gameObject.activeSelf);
 		Assert.False(portal.transform.Find("IceKingdom").gameObject.activeSelf);
-		Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 10f));
-		Assert.True(runner.GetPosition().z > portal.GetPosition().z - 1f);
+
+		// Entered again, with its time over and enemies left, the run goes back to the normal mode
+		// and the enemies are gone.
+		battle.SetMode(ATBattleManager.MODE.BATTLE);
+		EngineLoop.Step();
+		battle.GetModeTimer().SetExecutionTime(1f);
+		EngineLoop.Run(1.5f);
+		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
+		Assert.Empty(battle.GetAllEnemies());
 	}
 }
