@@ -36,5 +36,6 @@ public class ExtendInvenTableMgr : MonoSingleton<ExtendInvenTableMgr>, ILoadData
     public enum Extend_Type
     {
         TreasureSlot,
+        TreasureInven,
     }
 }

@@ -196,6 +196,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.ExtendTreasureSlot(priceType, resultFunc);
     }
 
+    public void ExtendTreasureInven(int priceType, OnResult resultFunc)
+    {
+        m_Stream.ExtendTreasureInven(priceType, resultFunc);
+    }
+
+    public void SellTreasure(Int64 treasureUID, int itemId, OnResult resultFunc)
+    {
+        m_Stream.SellTreasure(treasureUID, itemId, resultFunc);
+    }
+
     public void BuyRunnerTreasureSlot(OnResult resultFunc)
     {
         m_Stream.BuyRunnerTreasureSlot(resultFunc);

@@ -7,8 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Treasures and items, from the lobby's treasure and item buttons, against the game server's
-/// stand-in: wearing treasures in the slots, buying slots, extracting and evolving treasures, and
-/// the item inventory's extraction and use.
+/// stand-in: wearing treasures in the slots, buying slots and room, selling, extracting and
+/// evolving treasures, and the item inventory's extraction and use.
 /// </summary>
 public class JourneyItemTests : IDisposable
 {
@@ -30,9 +30,13 @@ public class JourneyItemTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
 	}
 
+	/// <summary>
+	/// No job leaves a script error behind.
+	/// </summary>
 	public void Dispose()
 	{
 		m_Server.Stop();
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	JsonData Record
@@ -139,7 +143,6 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("+2", first.sp_txt_TreasureCount.text);
 		Assert.True(Cell(10).sp_obj_EquipMark.activeSelf);
 		Assert.True(Cell(13).sp_obj_PassiveMark.activeSelf);
-		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
@@ -261,6 +264,56 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal(0, (int)Treasure(14)["s"]);
 		Assert.False(screen.sp_obj_SelectArrow4.activeSelf);
 	}
+
+	[Fact]
+	public void InventoryExtendedForCoinsHoldsOneMoreTreasure()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		Assert.True(Host.Tap("sp_btn_InvenExpand"));
+		StageTreasureExtendInven extend = OpenPopup<StageTreasureExtendInven>("StageTreasureExtendInven");
+		// Assets/Tables/23.json: the first extension costs 3000 coins from level 1.
+		Assert.Equal("Room for 30 treasures", extend.sp_txt_Info.text);
+		Assert.Equal("3,000", extend.sp_txt_PriceDigit.text);
+
+		Assert.True(Host.Tap("sp_btn_Extend"));
+		Assert.True(EngineLoop.RunUntil(() => screen.sp_txt_OwndesCount.text == "5/31", 10f));
+		Assert.Equal(31, (int)Record["treasureinvennumber"]);
+		Assert.Equal(1, (int)Record["ExtendNumberOfTreasureInven"]);
+		Assert.Equal(2000, (int)Record["ci"]);
+		Assert.Equal("StageSetTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
+	}
+
+	[Fact]
+	public void InventoryExtensionWithoutEnoughCoinsOffersTheCoinShop()
+	{
+		Owns("ci", 100);
+		OpenTreasures();
+		Assert.True(Host.Tap("sp_btn_InvenExpand"));
+		OpenPopup<StageTreasureExtendInven>("StageTreasureExtendInven");
+		Assert.True(Host.Tap("sp_btn_Extend"));
+		Assert.Equal("Not enough Coin. Go to the shop?", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(OpenPopup<StageShop>("StageShop").sp_obj_GoldTap.activeSelf);
+		Assert.Equal(30, (int)Record["treasureinvennumber"]);
+	}
+
+	[Fact]
+	public void TreasureSoldFromItsDetailLeavesTheRecord()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		TapCell(12);
+		OpenPopup<StageTreasureDetail>("StageTreasureDetail");
+		Assert.True(Host.Tap("Button_Sell"));
+		StageTreasureSell sell = OpenPopup<StageTreasureSell>("StageTreasureSell");
+		Assert.Equal("Golden Sword", sell.sp_txt_Name.text);
+		Assert.Equal("<size=35>▶</size>Score +10% while running\n\n<size=35>▶</size>Once evolved: score +20%", sell.sp_txt_Description.text);
+
+		Assert.True(Host.Tap("Button_Sell"));
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageSetTreasure", 10f));
+		Assert.Null(Treasure(12));
+		Assert.Equal("4/30", screen.sp_txt_OwndesCount.text);
+		Assert.Null(Cell(12));
+	}
 	#endregion
 
 	#region Extracting and evolving treasures
@@ -285,6 +338,26 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal(28, Material(12));
 		Assert.Equal("3/30", screen.sp_txt_OwndesCount.text);
 		Assert.Equal("0 selected", screen.sp_txt_MultiSelectedInfo.text);
+	}
+
+	[Fact]
+	public void TreasureExtractedFromItsDetailGivesItsMaterial()
+	{
+		StageSetTreasure screen = OpenTreasures();
+		TapCell(13);
+		OpenPopup<StageTreasureDetail>("StageTreasureDetail");
+		Assert.True(Host.Tap("Button_Extract"));
+		StageTreasureExtract extract = OpenPopup<StageTreasureExtract>("StageTreasureExtract");
+		Assert.Equal("Hero Hat", extract.sp_txt_Name.text);
+		Assert.Equal("5", extract.sp_txt_ExtractDigit.text);
+
+		Assert.True(Host.Tap("Button_Extract"));
+		Assert.Equal("Extracted: 5 Mystery Material received.", Message());
+		Assert.Null(Treasure(13));
+		Assert.Equal(25, Material(12));
+		Assert.True(Host.Tap("Button_OK"));
+		Assert.Equal("StageSetTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Equal("4/30", screen.sp_txt_OwndesCount.text);
 	}
 
 	[Fact]
@@ -367,7 +440,6 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("Used to evolve treasures.", Text(inventory, "sp_txt_ItemDesc_ItemDescription"));
 		Assert.True(cells[0].sp_obj_Select.activeSelf);
 		Assert.True(inventory.GetElement("Button_Extract").GetComponent<Button>().interactable);
-		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
