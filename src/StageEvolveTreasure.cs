@@ -501,11 +501,11 @@ public class StageEvolveTreasure : Stage {
                     UserBehaviorMgr.instance.OnOutGameUserBehavior(QuestTableMgr.PostconditionType.EvolveCount_Treasures, 1,
                         TreasureItemData.ItemId, string.Empty, false);
 
-                    // The effect, and therefore enabling the buttons again, runs only after the
+                    // The effect, and therefore enabling the buttons again, runs once, after an
                     // inventory refresh succeeds.
                     if (_mainReceive != null) {
                         _mainReceive((p2, success2) => {
-                            if (success2) {
+                            if (success2 && !PlayerData.instance.IsAnimationing()) {
                                 PlayerData.instance.ActiveAnimation(true);
                                 SoundMgr.PlaySound2D(ESOUND_TYPE.UI, "TreasureEnhance");
                                 StartCoroutine(OnEvolveEffect());

@@ -379,13 +379,22 @@ public class JourneyItemTests : IDisposable
 		Assert.False(evolve.sp_obj_Slot3.activeSelf);
 
 		Assert.True(Host.Tap("sp_btn_CoinBtn"));
-		Assert.True(EngineLoop.RunUntil(() => !evolve.sp_obj_SelectBG.activeSelf, 10f));
+		StagePopupEvolveSuccess success = OpenPopup<StagePopupEvolveSuccess>("StagePopupEvolveSuccess");
+		Assert.Equal("Crystal Crown+", success.sp_txt_Name.text);
+		Assert.EndsWith("<color=#FF85ECFF>Evolved: coins +25%</color>", success.sp_txt_EffectInfo.text);
+		Assert.False(evolve.sp_obj_SelectBG.activeSelf);
+		Assert.True(Cell(11) == null);
 		Assert.Equal(1, (int)Treasure(11)["e"]);
 		Assert.Equal(0, (int)Record["ci"]);
 		Assert.Null(Treasure(12));
 		Assert.Equal(0, Material(100001));
 		Assert.Equal(4, MonoSingleton<PlayerData>.instance.GetUserTreasureList().Count);
 		Assert.Empty(MonoSingleton<PlayerData>.instance.GetUserMaterialList().FindAll(m => m.ItemId == 100001));
+		Assert.True(Host.Tap("Button_Close"));
+		EngineLoop.Run(1f); // the evolve screen closes once its effect is over
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.True(Cell(11).sp_obj_EvolveMark.activeSelf);
+		Assert.Null(Cell(12));
 	}
 
 	[Fact]
