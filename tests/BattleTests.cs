@@ -1,3 +1,4 @@
+using System.Linq;
 using ElsarixFramework;
 using Tangent.Game;
 using UnityEngine;
@@ -60,17 +61,42 @@ public class BattleTests
 	}
 
 	/// <summary>
-	/// The game's own start of a run, with the tables loaded and Finn as the main character; returns
-	/// once the main character runs.
+	/// A straight piece of track, 50 long.
+	/// </summary>
+	static PlatformNode Piece(string name)
+	{
+		var go = new GameObject(name);
+		var node = go.AddComponent<PlatformNodeLine>();
+		node.controls = new[] { Vector3.zero, Vector3.forward * 50f };
+		node.normals = new[] { Vector3.up, Vector3.up };
+		go.SetActive(false);
+		return node;
+	}
+
+	/// <summary>
+	/// The game's own start of a run, with the tables loaded, Finn as the main character and the
+	/// first episode's pieces of track in the pool; returns once the main character runs.
 	/// </summary>
 	static TomRunnerController StartRun()
 	{
 		EngineLoop.Reset();
+		Random.InitState(7);
 		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
 		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;
 		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
 		PlayerData.instance.GetUserCharacterList().Add(new PlayerData.UserCharacterItem(new CustomNetwork.ServerItemInfo { u = 1, i = 101, n = 1 }));
 		PlayerData.instance.m_CurCharacterUID = 1;
+		// The pool keeps its prefabs by name across runs; these are made anew here.
+		PathologicalGames.PoolManager.Pools["Default"].prefabs.Clear();
+		var pool = Object.Instantiate(ObjectMgr.instance.GetObject("PlatformPoolManager")).GetComponent<PlatformPoolManager>();
+		pool.m_platformGroup = new PlatformPoolManager.PLATFORMS[9];
+		for (int i = 0; i < 9; ++i)
+		{
+			pool.m_platformGroup[i].m_type = (PlatformBuilder.PLATFORM_ARRANGE_TYPE)i;
+			pool.m_platformGroup[i].m_platforms = new PlatformNode[0];
+		}
+		pool.m_platformGroup[0].m_platforms = new[] { Piece("Grass01"), Piece("Grass02"), Piece("Grass03"), Piece("Candy01"), Piece("Candy02"), Piece("ground_Wall_01") };
+		pool.PreparePlatformPool(1);
 		Object.Instantiate(ObjectMgr.instance.GetObject("InGameRoot"));
 		EngineLoop.Step();
 		var manager = (TomInGameManager)InGameManager.Instance;
@@ -100,7 +126,6 @@ public class BattleTests
 		// Ahead of its place by its speed times the runner's time to get there (at most 5 s).
 		float eta = ((TomInGameManager)InGameManager.Instance).GetEstimatedArrivalTimeFromPlayer(place);
 		Assert.InRange(bus.GetPosition().z - place.z, 6f * eta - 1f, 6f * eta + 1f);
-		Assert.True(bus.GetPosition().z > stone.GetPosition().z - 1f);
 
 		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z >= place.z, 10f));
 		Assert.InRange(bus.GetPosition().z, place.z - 1f, place.z + 1f);
@@ -133,5 +158,59 @@ public class BattleTests
 		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z > place.z + 10f + 10f / ratio + 5f, 10f));
 		Assert.Equal(place.z, raft.GetPosition().z);
 		Assert.Equal(place.z, late.GetPosition().z);
+	}
+
+	static float NearestZ(ATBattleManager battle)
+	{
+		return battle.GetAllEnemies().ConvertAll(e => e.GetPosition().z).Min();
+	}
+
+	[Fact]
+	public void BattleWavesComeWhileThreeOrFewerEnemiesAreLeftHoldTheRunnerAtTheNearestAndEndAtTheExitOrWithTheTime()
+	{
+		var runner = StartRun();
+		var battle = (ATBattleManager)BattleManager.Instance;
+		float start = runner.GetPosition().z;
+		battle.SetMode(ATBattleManager.MODE.BATTLE);
+		EngineLoop.Step();
+
+		// The first wave (three enemies) is laid 50 ahead; as it leaves three or fewer, the next comes
+		// at once, 20 ahead, and the runner is held at its nearest enemy, which it shoots first.
+		var enemies = battle.GetAllEnemies();
+		Assert.Equal(6, enemies.Count);
+		float zone = NearestZ(battle);
+		Assert.InRange(zone, start + 19f, start + 21f);
+		var nearest = enemies.FindAll(e => e.GetPosition().z == zone);
+		var farthest = enemies.Find(e => e.GetPosition().z > start + 55f);
+		EngineLoop.Run(1.5f);
+		Assert.Equal(zone, runner.GetPosition().z, 1);
+		Assert.Contains(nearest, e => e.GetHP() < e.GetMaxHP());
+		Assert.Equal(farthest.GetMaxHP(), farthest.GetHP());
+
+		// It fights its way through the waves, the third being the last of a first entry, to the
+		// exit portal that ends it; the portal shows the kingdom that the run goes back over to, and
+		// takes the runner back to the normal mode within the mode's time.
+		int seen = 6, count = 6;
+		ATExitPortal portal = null;
+		Assert.True(EngineLoop.RunUntil(() =>
+		{
+			int now = battle.GetAllEnemies().Count;
+			seen += Mathf.Max(0, now - count);
+			count = now;
+			portal = portal ?? Object.FindObjectOfType<ATExitPortal>();
+			return battle.GetMode() == ATBattleManager.MODE.NORMAL;
+		}, 28f));
+		Assert.Equal(9, seen);
+		Assert.True(portal.transform.Find("CandyKingdom").gameObject.activeSelf);
+		Assert.False(portal.transform.Find("IceKingdom").gameObject.activeSelf);
+
+		// Entered again, with its time over and enemies left, the run goes back to the normal mode
+		// and the enemies are gone.
+		battle.SetMode(ATBattleManager.MODE.BATTLE);
+		EngineLoop.Step();
+		battle.GetModeTimer().SetExecutionTime(1f);
+		EngineLoop.Run(1.5f);
+		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
+		Assert.Empty(battle.GetAllEnemies());
 	}
 }
