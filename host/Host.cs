@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// Builds the scene's root objects that the code finds by name (the cameras, the d10 and d11
 /// canvases, the EventSystem, the UIBuilderMgr object with its builders), lets UIBuilderInit start
 /// as the engine would, and runs the frame loop at real time while no command is pending.
-/// Commands, one a line: tap NAME, touch, show, wait SECONDS, back, quit.
+/// Commands, one a line: tap NAME, type NAME TEXT, touch, show, wait SECONDS, back, quit.
 /// </summary>
 public static class Host
 {
@@ -115,6 +115,12 @@ public static class Host
 					Thread.Sleep(FrameMilliseconds);
 				}
 				break;
+			case "type":
+				string[] field = arg.Split(new[] { ' ' }, 2);
+				if (!Type(field[0], (field.Length > 1) ? field[1] : string.Empty))
+					Console.WriteLine("no active input field " + field[0]);
+				EngineLoop.Step();
+				break;
 			case "touch":
 				// A touch on the screen, on no button: the touch's first frame, then its end.
 				Input.SetTouches(new Touch { phase = TouchPhase.Began });
@@ -131,7 +137,7 @@ public static class Host
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("commands: tap NAME, touch, show, wait SECONDS, back, quit");
+				Console.WriteLine("commands: tap NAME, type NAME TEXT, touch, show, wait SECONDS, back, quit");
 				break;
 		}
 		return true;
@@ -166,6 +172,22 @@ public static class Host
 			Debug.LogException(e);
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// Types the text into the active input field of that name; false if there is none.
+	/// </summary>
+	public static bool Type(string name, string text)
+	{
+		foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+		{
+			if (field.name == name)
+			{
+				field.text = text;
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>

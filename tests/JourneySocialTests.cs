@@ -17,9 +17,9 @@ public class JourneySocialTests
 	/// The start to the lobby, its tutorial step ended by a touch; the login popups left to the
 	/// caller. The caller stops the server.
 	/// </summary>
-	static GameServer Lobby()
+	static GameServer Lobby(Action<GameServer> seed = null)
 	{
-		GameServer server = StartTests.StartToLobby();
+		GameServer server = StartTests.StartToLobby(seed);
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
 		Host.Command("touch");
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
@@ -29,13 +29,12 @@ public class JourneySocialTests
 	/// <summary>
 	/// The lobby with the attendance popups of the login closed.
 	/// </summary>
-	static GameServer QuietLobby()
+	static GameServer QuietLobby(Action<GameServer> seed = null)
 	{
-		GameServer server = Lobby();
+		GameServer server = Lobby(seed);
 		StartTests.Answer("StageNewbieAttendance", "Close");
 		StartTests.Answer("StageAttendance", "Close");
-		Assert.True(EngineLoop.RunUntil(() => !StageLobby.instance.didFinishToCheckOpenPopup, 10f));
-		Settle();
+		Until(() => !StageLobby.instance.didFinishToCheckOpenPopup);
 		return server;
 	}
 
@@ -52,6 +51,12 @@ public class JourneySocialTests
 			Assert.True(EngineLoop.RunUntil(() => !indicator.activeSelf, 10f));
 			System.Threading.Thread.Sleep(10);
 		}
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(EngineLoop.RunUntil(done, 10f));
+		Settle();
 	}
 
 	static void Tap(string button)
@@ -71,9 +76,58 @@ public class JourneySocialTests
 		get { return MonoSingleton<StageMgr>.instance.CurPopupName; }
 	}
 
+	static GameObject Element(string stage, string name)
+	{
+		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name);
+	}
+
 	static string Text(string stage, string name)
 	{
-		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name).GetComponent<Text>().text;
+		return Element(stage, name).GetComponent<Text>().text;
+	}
+
+	static bool Shown(string stage, string name)
+	{
+		return Element(stage, name).activeInHierarchy;
+	}
+
+	/// <summary>
+	/// Runs a test whose game loads ReLoginScene: the host builds the new scene's root objects.
+	/// </summary>
+	static void WithSceneLoads(GameServer server, Action test)
+	{
+		UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (scene, mode) => Host.BuildScene();
+		SceneManager.sceneLoaded += build;
+		try
+		{
+			test();
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			SceneManager.sceneLoaded -= build;
+			LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+			server.Stop();
+		}
+	}
+
+	static void Run(GameServer server, Action test)
+	{
+		try
+		{
+			test();
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	static void LoggedInAgain()
+	{
+		Assert.True(EngineLoop.RunUntil(() => StageLobby.instance != null && MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 60f));
+		Settle();
 	}
 	#endregion
 
@@ -82,7 +136,7 @@ public class JourneySocialTests
 	public void BackKeyClosesTheTopPopupThenAsksToQuit()
 	{
 		GameServer server = QuietLobby();
-		try
+		Run(server, () =>
 		{
 			Tap("Button_Option");
 			Back();
@@ -96,12 +150,7 @@ public class JourneySocialTests
 			Back();
 			Tap("Button_Yes");
 			Assert.True(Application.QuitRequested);
-			Assert.Empty(EngineLoop.Exceptions);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		});
 	}
 
 	[Fact]
@@ -113,9 +162,8 @@ public class JourneySocialTests
 		probe.Start();
 		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		GameServer server = GameServer.Start(port);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
-		try
+		Run(GameServer.Start(port), () =>
 		{
 			Host.BuildScene();
 			Assert.True(EngineLoop.RunUntil(() => Top == "StageTermsOfUse", 30f));
@@ -124,23 +172,86 @@ public class JourneySocialTests
 
 			Assert.Equal("StageTermsOfUse", Top);
 			Assert.Null(GameObject.Find("StageResult"));
-			Assert.Empty(EngineLoop.Exceptions);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		});
 	}
 	#endregion
 
 	#region Options
 	[Fact]
+	public void OptionsKeepThePlayersChoicesAndRefusePushesUnderAge()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Tap("Button_NotificationStamina");
+			Assert.Equal("StageBasicPopup", Top);
+			Tap("Button_OK");
+			Assert.False(Shown("StageOption", "sp_obj_NotificationStaminatglOn"));
+
+			// Of age, given in help, the push turns on.
+			Tap("Button_Help");
+			Tap("Button_Age");
+			for (int i = 0; i < GameDefine.CheckMinAge; i++)
+				Tap("Button_AgeUp");
+			Tap("Button_OK");
+			Tap("Button_Close");
+			Tap("Button_NotificationStamina");
+			Tap("Button_SoundBGM");
+			Tap("Button_Optimization");
+			Tap("Button_Yes");
+			Tap("Button_Close");
+
+			Tap("Button_Option");
+			Assert.True(Shown("StageOption", "sp_obj_NotificationStaminatglOn"));
+			Assert.True(Shown("StageOption", "sp_obj_SoundBGMtglOff"));
+			Assert.True(SoundMgr.IsBGM_Muted());
+			Assert.True(Shown("StageOption", "sp_obj_OptimizationOn"));
+			Assert.Equal(30, Application.targetFrameRate);
+		});
+	}
+
+	[Fact]
+	public void NicknameChangeGoesToTheServer()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Tap("Button_Change");
+			Assert.True(Host.Type("sp_input_Text", "Marceline"));
+			Tap("Button_OK");
+
+			Assert.Equal("Marceline", (string)server.Record["nickname"]);
+			Assert.Equal("Marceline", Text("StageOption", "sp_txt_NickName"));
+		});
+	}
+
+	[Fact]
+	public void CouponGivesItsRewardOnce()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			for (int use = 0; use < 2; use++)
+			{
+				Tap("sp_obj_Button_Coupon");
+				Assert.True(Host.Type("sp_input_Text", "WELCOME100"));
+				Tap("Button_OK");
+			}
+
+			Assert.Equal(200, (int)server.Record["cs"]);
+			Assert.Equal("StageBasicPopup", Top);
+			Assert.Equal("Error_Code : 3", Text("StageBasicPopup", "sp_txt_Text"));
+		});
+	}
+
+	[Fact]
 	public void LanguageChangeLogsInAgainAndShowsTheNewLanguage()
 	{
 		GameServer server = QuietLobby();
-		UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (scene, mode) => Host.BuildScene();
-		SceneManager.sceneLoaded += build;
-		try
+		WithSceneLoads(server, () =>
 		{
 			int logins = (int)server.Record["seqnum"];
 			Tap("Button_Option");
@@ -151,19 +262,54 @@ public class JourneySocialTests
 			Tap("Button_Yes");
 
 			StartTests.Answer("StageAgePopup", "Button_OK");
-			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby" && StageLobby.instance != null, 60f));
-			Settle();
+			LoggedInAgain();
 			Assert.Equal(logins + 1, (int)server.Record["seqnum"]);
-			Host.Command("back");
+			Back();
 			Assert.Equal("게임을 종료할까요?", Text("StageBasicPopup", "sp_txt_Text"));
-			Assert.Empty(EngineLoop.Exceptions);
-		}
-		finally
+		});
+	}
+
+	[Fact]
+	public void LogoutAsksTheTermsAgainAndLogsInWithoutASecondAttendance()
+	{
+		GameServer server = QuietLobby();
+		WithSceneLoads(server, () =>
 		{
-			SceneManager.sceneLoaded -= build;
-			LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
-			server.Stop();
-		}
+			int logins = (int)server.Record["seqnum"];
+			int mails = server.Record["maillist"].Count;
+			Tap("Button_Option");
+			Tap("Button_Logout");
+			Tap("Button_Yes");
+
+			StartTests.Answer("StageTermsOfUse", "Button_OK");
+			StartTests.Answer("StageAgePopup", "Button_AgeUp");
+			Assert.True(Host.Tap("Button_OK"));
+			LoggedInAgain();
+			Assert.Equal(logins + 1, (int)server.Record["seqnum"]);
+			Assert.Equal(1, (int)server.Record["attendancerewards"][0]["r"]);
+			Assert.Equal(mails, server.Record["maillist"].Count);
+		});
+	}
+	#endregion
+
+	#region Attendance and notices
+	[Fact]
+	public void DaysFirstLoginTakesTheNextAttendanceDay()
+	{
+		GameServer server = Lobby(s => { JsonData days = s.Record["attendancerewards"][0]; days["r"] = 3; days["r7"] = 3; days["d"] = "2000-01-01"; });
+		Run(server, () =>
+		{
+			Until(() => Top == "StageNewbieAttendance");
+			Assert.Equal("4", Text("StageNewbieAttendance", "sp_txt_Daycount"));
+			Assert.Equal(4, Array.FindAll(MonoSingleton<StageMgr>.instance.GetStageObj("StageNewbieAttendance").GetComponentsInChildren<ListItemAttendance>(), day => day.sp_obj_Received.activeSelf).Length);
+			Tap("Close");
+			Until(() => Top == "StageAttendance");
+			Assert.Equal("4", Text("StageAttendance", "sp_txt_Daycount"));
+
+			JsonData newbieDay = server.Record["maillist"][2];
+			Assert.Equal("NewbieDay7 4", (string)newbieDay["tx"]);
+			Assert.Equal("2000", (string)newbieDay["c"]);
+		});
 	}
 	#endregion
 
@@ -172,23 +318,78 @@ public class JourneySocialTests
 	public void MailReceivedGivesItsRewardAndLeavesTheList()
 	{
 		GameServer server = QuietLobby();
-		try
+		Run(server, () =>
 		{
 			Tap("Button_Mail");
-			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentInChildren<ListItemMail>() != null, 10f));
-			Assert.Equal("Diamond X 10", Text("StageMail", "sp_txt_RewardName"));
-			Tap("sp_btn_Collect");
+			Until(() => MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentInChildren<ListItemMail>() != null);
+			ListItemMail welcome = MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>()[0];
+			Assert.Equal("Diamond X 10", welcome.sp_txt_RewardName.text);
+			welcome.sp_btn_Collect.onClick.Invoke();
+			Settle();
 
+			Assert.Equal("StagePopupRewardList", Top);
+			Assert.Equal("Diamond X 10", Text("StagePopupRewardList", "sp_txt_RewardList"));
 			Assert.Equal(110, (int)server.Record["cs"]);
+			Assert.Equal(2, server.Record["maillist"].Count);
+			Tap("Button_OK");
+			Assert.Equal(2, MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>().Length);
+		});
+	}
+
+	[Fact]
+	public void AllMailReceivedEmptiesTheMailboxAndItsMark()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Assert.True(StageLobby.instance.sp_obj_MailAlarm.activeSelf);
+			Tap("Button_Mail");
+			Tap("Button_ReceiveAll");
+
 			Assert.Equal(0, server.Record["maillist"].Count);
-			Assert.True(MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponent<StageMail>().sp_obj_Empty.activeSelf);
+			Assert.True(Shown("StageMail", "sp_obj_Empty"));
 			Tap("Button_Close");
 			Assert.Equal("110", StartTests.LobbyText("sp_txt_cash"));
-		}
-		finally
+			Assert.Equal("5,500", StartTests.LobbyText("sp_txt_coin"));
+			Assert.False(StageLobby.instance.sp_obj_MailAlarm.activeSelf);
+		});
+	}
+	#endregion
+
+	#region Quests and rankings
+	[Fact]
+	public void GuideQuestRewardIsTakenOnce()
+	{
+		GameServer server = QuietLobby(s => s.Record["normallist"].Add(JsonMapper.ToObject("{\"q\":1001,\"v\":1,\"r\":0}")));
+		Run(server, () =>
 		{
-			server.Stop();
-		}
+			if (Top != "StageGuideQuest")
+				Tap("sp_img_GuideIcon");
+			Assert.Equal("First run", Text("StageGuideQuest", "sp_txt_QuestName"));
+			Tap("sp_obj_RewardBtn");
+
+			Assert.Equal("Coin X 500", Text("StageQuestGetReward", "sp_txt_RewardList"));
+			Tap("Button_OK");
+			Assert.Equal(string.Empty, Top);
+			Assert.Equal(1, (int)server.Record["normallist"][0]["r"]);
+			Assert.Equal(5500, (long)server.Record["ci"]);
+		});
+	}
+
+	[Fact]
+	public void OlympicPopupListsTheTopTenRewards()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("sp_obj_OlympicIcon");
+
+			ListItemOlympic[] ranks = MonoSingleton<StageMgr>.instance.GetStageObj("StageOlympicPopup").GetComponentsInChildren<ListItemOlympic>();
+			Assert.Equal(10, ranks.Length);
+			Assert.Equal("x100", ranks[0].transform.FindChildIncludingDeactivated("sp_txt_RewardItemNumber").GetComponent<Text>().text);
+			Tap("Button_Close");
+			Assert.Equal(string.Empty, Top);
+		});
 	}
 	#endregion
 }

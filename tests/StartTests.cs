@@ -27,9 +27,10 @@ public class StartTests
 
 	/// <summary>
 	/// Starts the game server's stand-in on a free port and runs the start to the lobby, answering
-	/// the terms and age popups. The caller stops the server.
+	/// the terms and age popups; seed, if given, changes the player's record before the login. The
+	/// caller stops the server.
 	/// </summary>
-	public static GameServer StartToLobby()
+	public static GameServer StartToLobby(Action<GameServer> seed = null)
 	{
 		EngineLoop.Reset();
 		PlayerPrefs.DeleteAll();
@@ -39,6 +40,8 @@ public class StartTests
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		GameServer server = GameServer.Start(port);
+		if (seed != null)
+			seed(server);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
 		Host.BuildScene();
 

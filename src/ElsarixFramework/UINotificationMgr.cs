@@ -38,9 +38,23 @@ namespace ElsarixFramework
 		public delegate void SetNoticeOn(Dictionary<string, GameObject> notices);
 
 		/// <summary>
-		/// Set by whoever draws the lobby's marks (NoticeType names to their objects).
+		/// Draws the lobby's marks (NoticeType names to their objects) when the lobby's record is
+		/// read again.
 		/// </summary>
-		public static SetNoticeOn m_SetNoticeOn_Handler;
+		public static SetNoticeOn m_SetNoticeOn_Handler = SetLobbyNotices;
+
+		/// <summary>
+		/// The mail mark while mail waits, the friends mark while friend requests wait, and the
+		/// right-hand button box's mark while either does; the other marks stay as they are.
+		/// </summary>
+		private static void SetLobbyNotices(Dictionary<string, GameObject> notices)
+		{
+			bool mail = MonoSingleton<PlayerData>.instance.IsMailRequest;
+			bool friends = MonoSingleton<PlayerData>.instance.IsWaitFriendCheck;
+			notices[NoticeType.MailNotice.ToString()].SetActive(mail);
+			notices[NoticeType.FriendsNotice.ToString()].SetActive(friends);
+			notices[NoticeType.ButtonBoxNotice.ToString()].SetActive(mail || friends);
+		}
 
 		public void AddNotive(PopUpNoticeType type, int number)
 		{

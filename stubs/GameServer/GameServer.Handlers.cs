@@ -375,7 +375,18 @@ public partial class GameServer
             GiveItems((string)package["Items_Json"], 1);
             return Reply();
         };
-        m_Handlers["UseCoupon"] = r => Error(ERROR_NOT_FOUND);
+        m_Handlers["UseCoupon"] = r =>
+        {
+            // A coupon of the record's list gives its items once.
+            JsonData coupon = null;
+            foreach (JsonData entry in P["coupons"])
+                coupon = (string)entry["code"] == (string)r["couponcode"] ? entry : coupon;
+            if (coupon == null)
+                return Error(ERROR_NOT_FOUND);
+            Remove(P["coupons"], coupon);
+            Give((int)coupon["i"], (int)coupon["c"]);
+            return Reply();
+        };
         m_Handlers["GetCashCoin"] = r => Reply("coin", P["ci"], "cash", P["cs"], "coin_pay", 0, "cash_pay", 0);
         #endregion
 

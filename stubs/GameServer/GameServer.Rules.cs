@@ -11,10 +11,40 @@ public partial class GameServer
     {
         P["seqnum"] = (int)P["seqnum"] + 1;
         P["pushid"] = request.ContainsKey("pushid") ? request["pushid"] : P["pushid"];
+        Attend();
         JsonData reply = Reply();
         foreach (string key in P.Keys)
             reply[key] = P[key];
         return reply;
+    }
+
+    /// <summary>
+    /// The day's first login takes the next day of the record's attendance calendar (25 days)
+    /// and of the newbie's (7 days), each day's reward sent to the mailbox.
+    /// </summary>
+    void Attend()
+    {
+        JsonData attendance = P["attendancerewards"][0];
+        string today = DateTime.Now.ToString("yyyy-MM-dd");
+        if (attendance.ContainsKey("d") && (string)attendance["d"] == today)
+            return;
+        attendance["d"] = today;
+        AttendDay(attendance, "r", "Day25", (int)attendance["i"]);
+        AttendDay(attendance, "r7", "NewbieDay7", 1);
+    }
+
+    void AttendDay(JsonData attendance, string count, string type, int id)
+    {
+        foreach (JsonData row in Sheet("AttendanceReward"))
+        {
+            if ((string)row["Type"] == type && Int(row, "AttendanceId") == id && Int(row, "Step") == (int)attendance[count] + 1)
+            {
+                attendance[count] = Int(row, "Step");
+                P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", type + " " + row["Step"], "n", "GM", "i", row["ItemId"].ToString(), "c", row["Value"].ToString(),
+                    "l", DateTime.Now.AddDays(30).ToString("s")));
+                return;
+            }
+        }
     }
 
     /// <summary>
@@ -445,7 +475,7 @@ public partial class GameServer
     {
         { "Config", 1 }, { "Item", 4 }, { "ItemAbility", 6 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
         { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 }, { "WhatNeedToSkillEnhance", 26 },
-        { "InAppPurchase", 412188311 },
+        { "AttendanceReward", 16 }, { "InAppPurchase", 412188311 },
     };
 
     /// <summary>
