@@ -96,6 +96,7 @@ public class BattleTests
 			pool.m_platformGroup[i].m_platforms = new PlatformNode[0];
 		}
 		pool.m_platformGroup[0].m_platforms = new[] { Piece("Grass01"), Piece("Grass02"), Piece("Grass03"), Piece("Candy01"), Piece("Candy02"), Piece("ground_Wall_01") };
+		pool.m_platformGroup[7].m_platforms = new[] { Piece("ground_ice_cave_test"), Piece("ground_downhill"), Piece("ground_uphill"), Piece("ground_left"), Piece("ground_right"), Piece("ground_sea_portal_01"), Piece("ground_sea_portal_02"), Piece("ground_sea_portal_03") };
 		pool.PreparePlatformPool(1);
 		Object.Instantiate(ObjectMgr.instance.GetObject("InGameRoot"));
 		EngineLoop.Step();
@@ -212,5 +213,33 @@ public class BattleTests
 		EngineLoop.Run(1.5f);
 		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
 		Assert.Empty(battle.GetAllEnemies());
+	}
+
+	[Fact]
+	public void TimedModesLastTheirTimeWithTheIceKingBehindInTheChaseAndRollingObjectsQuickeningInTheRush()
+	{
+		var runner = StartRun();
+		var battle = (ATBattleManager)BattleManager.Instance;
+		var chase = (ATChaseModeWave)battle.GetModeWave(ATBattleManager.MODE.CHASE);
+		float start = Time.time;
+		battle.SetMode(ATBattleManager.MODE.CHASE);
+		EngineLoop.Run(10f);
+		var iceKing = chase.GetIceKing();
+		// It keeps 8 behind where the runner stood at the frame's start.
+		Assert.InRange(runner.GetPosition().z - iceKing.GetPosition().z, 8f, 9f);
+		Assert.Equal(runner.GetPosition().x, iceKing.GetPosition().x);
+		// The chase's opening stands the run's time still for 2 s.
+		Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 25f));
+		Assert.InRange(Time.time - start, 32f, 33f);
+		Assert.Null(chase.GetIceKing());
+		Assert.False(iceKing.gameObject.activeSelf);
+
+		// A rolling object made halfway through the rush comes at one and a half times its speed.
+		Assert.Equal(6f, NewTrackObject<RollingStone>(runner.GetPosition() + Vector3.forward * 50f, 6f).GetSpeed());
+		battle.SetMode(ATBattleManager.MODE.RUSH);
+		EngineLoop.Run(15f);
+		Assert.InRange(NewTrackObject<RollingStone>(runner.GetPosition() + Vector3.forward * 50f, 6f).GetSpeed(), 8.9f, 9.1f);
+		EngineLoop.Run(15.5f);
+		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
 	}
 }
