@@ -179,6 +179,8 @@ public class BattleTests
 		// at once, 20 ahead, and the runner is held at its nearest enemy, which it shoots first.
 		var enemies = battle.GetAllEnemies();
 		Assert.Equal(6, enemies.Count);
+		// Each enemy of a battle shows its HP, beside the one skill icon.
+		Assert.Equal(7, Object.FindObjectsOfType<InGameObjectUI>().Length);
 		float zone = NearestZ(battle);
 		Assert.InRange(zone, start + 19f, start + 21f);
 		var nearest = enemies.FindAll(e => e.GetPosition().z == zone);
@@ -213,6 +215,7 @@ public class BattleTests
 		EngineLoop.Run(1.5f);
 		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
 		Assert.Empty(battle.GetAllEnemies());
+		Assert.Single(Object.FindObjectsOfType<InGameObjectUI>());
 	}
 
 	[Fact]
