@@ -23,6 +23,7 @@ public class ATChaseModeWave : ATModeWave
 	{
 		base.EnterMode(pos);
 		curWaveName = waveName;
+		DynamicPlatform.Instance.m_builder.Setup(pos);
 		if (m_iceKing == null)
 		{
 			m_iceKing = BattleManager.Instance.UnmanagedNew(iceKingName);

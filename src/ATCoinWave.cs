@@ -16,5 +16,6 @@ public class ATCoinWave : ATModeWave
 	{
 		base.EnterMode(pos);
 		curWaveName = waveName;
+		DynamicPlatform.Instance.m_builder.Setup(pos);
 	}
 }

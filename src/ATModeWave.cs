@@ -5,7 +5,8 @@ using Tangent.Game;
 /// <summary>
 /// A special mode's driver, one for each mode in the battle manager's action pool. Entering the
 /// mode enables and executes it; leaving any mode clears it, which disables it. It names the wave
-/// that the mode's patterns are laid from, and counts the waves.
+/// that the mode's patterns are laid from, and counts the waves. The battle waves lay their own
+/// patterns; the other modes have the builder lay their wave's from where they enter.
 /// </summary>
 public abstract class ATModeWave : Action
 {

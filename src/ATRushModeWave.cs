@@ -18,6 +18,7 @@ public class ATRushModeWave : ATModeWave
 	{
 		base.EnterMode(pos);
 		curWaveName = waveName;
+		DynamicPlatform.Instance.m_builder.Setup(pos);
 		SetMode();
 	}
 

@@ -16,6 +16,7 @@ public class ATWaterLineModeWave : ATModeWave
 	{
 		base.EnterMode(pos);
 		curWaveName = waveName;
+		DynamicPlatform.Instance.m_builder.Setup(pos);
 		SetMode();
 	}
 
