@@ -264,8 +264,8 @@ public class JourneySocialTests
 			StartTests.Answer("StageAgePopup", "Button_OK");
 			LoggedInAgain();
 			Assert.Equal(logins + 1, (int)server.Record["seqnum"]);
-			Back();
-			Assert.Equal("게임을 종료할까요?", Text("StageBasicPopup", "sp_txt_Text"));
+			Tap("Button_Option");
+			Assert.Equal("옵션", Text("StageOption", "sp_txt_Title"));
 		});
 	}
 
@@ -309,6 +309,20 @@ public class JourneySocialTests
 			JsonData newbieDay = server.Record["maillist"][2];
 			Assert.Equal("NewbieDay7 4", (string)newbieDay["tx"]);
 			Assert.Equal("2000", (string)newbieDay["c"]);
+		});
+	}
+
+	[Fact]
+	public void ImageNoticeOpensOnEnteringAndCanStayAwayForTheDay()
+	{
+		GameServer server = Lobby(s => s.Record["imagenotice"].Add(JsonMapper.ToObject("{\"u\":7,\"img\":\"\",\"link\":\"\",\"link_kor\":\"\"}")));
+		Run(server, () =>
+		{
+			Until(() => Top == "StageImgNotice");
+			Tap("Button_CheckBg");
+
+			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), PlayerPrefs.GetString("GetImgView_7"));
+			Until(() => Top == "StageNewbieAttendance");
 		});
 	}
 	#endregion
