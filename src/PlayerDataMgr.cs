@@ -315,6 +315,11 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.GetMyRankingRewardAll(friendusers, resultFunc);
     }
 
+    public void SendRankingRewardAll(OnResult resultFunc)
+    {
+        m_Stream.SendRankingRewardAll(resultFunc);
+    }
+
     public void GetOlympicList(RankingTableMgr.RankingRewardType type, OnResult resultFunc)
     {
         m_Stream.GetOlympicList(type, resultFunc);

@@ -391,6 +391,28 @@ public class JourneySocialTests
 	}
 
 	[Fact]
+	public void PreviousRankingRewardIsCollectedOnce()
+	{
+		GameServer server = QuietLobby(s =>
+		{
+			s.Record["rewardlist"].Add(JsonMapper.ToObject("{\"t\":\"tw\",\"r\":1,\"reward\":[{\"ItemId\":2,\"Value\":30}]}"));
+			s.Record["rankreward"]["tw"] = "N";
+		});
+		Run(server, () =>
+		{
+			Tap("Button_Episode");
+			Tap("sp_obj_RankingReward");
+			Assert.Equal("30", Text("StagePopupRankingReward", "sp_txt_RewardCount1"));
+			Tap("Button_CollectReward");
+
+			Assert.Equal("StageEpisodeMapAdv", Top);
+			Assert.Equal(130, (int)server.Record["cs"]);
+			Assert.Equal(0, server.Record["rewardlist"].Count);
+			Assert.Equal("Y", (string)server.Record["rankreward"]["tw"]);
+		});
+	}
+
+	[Fact]
 	public void OlympicPopupListsTheTopTenRewards()
 	{
 		GameServer server = QuietLobby();
