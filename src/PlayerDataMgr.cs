@@ -196,6 +196,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.ExtendTreasureSlot(priceType, resultFunc);
     }
 
+    public void ExtendTreasureInven(int priceType, OnResult resultFunc)
+    {
+        m_Stream.ExtendTreasureInven(priceType, resultFunc);
+    }
+
+    public void SellTreasure(Int64 treasureUID, int itemId, OnResult resultFunc)
+    {
+        m_Stream.SellTreasure(treasureUID, itemId, resultFunc);
+    }
+
     public void BuyRunnerTreasureSlot(OnResult resultFunc)
     {
         m_Stream.BuyRunnerTreasureSlot(resultFunc);
@@ -303,6 +313,11 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     public void GetMyRankingRewardAll(List<PlayerData.UserFriend> friendusers, OnResult resultFunc)
     {
         m_Stream.GetMyRankingRewardAll(friendusers, resultFunc);
+    }
+
+    public void SendRankingRewardAll(OnResult resultFunc)
+    {
+        m_Stream.SendRankingRewardAll(resultFunc);
     }
 
     public void GetOlympicList(RankingTableMgr.RankingRewardType type, OnResult resultFunc)

@@ -11,10 +11,40 @@ public partial class GameServer
     {
         P["seqnum"] = (int)P["seqnum"] + 1;
         P["pushid"] = request.ContainsKey("pushid") ? request["pushid"] : P["pushid"];
+        Attend();
         JsonData reply = Reply();
         foreach (string key in P.Keys)
             reply[key] = P[key];
         return reply;
+    }
+
+    /// <summary>
+    /// The day's first login takes the next day of the record's attendance calendar (25 days)
+    /// and of the newbie's (7 days), each day's reward sent to the mailbox.
+    /// </summary>
+    void Attend()
+    {
+        JsonData attendance = P["attendancerewards"][0];
+        string today = DateTime.Now.ToString("yyyy-MM-dd");
+        if (attendance.ContainsKey("d") && (string)attendance["d"] == today)
+            return;
+        attendance["d"] = today;
+        AttendDay(attendance, "r", "Day25", (int)attendance["i"]);
+        AttendDay(attendance, "r7", "NewbieDay7", 1);
+    }
+
+    void AttendDay(JsonData attendance, string count, string type, int id)
+    {
+        foreach (JsonData row in Sheet("AttendanceReward"))
+        {
+            if ((string)row["Type"] == type && Int(row, "AttendanceId") == id && Int(row, "Step") == (int)attendance[count] + 1)
+            {
+                attendance[count] = Int(row, "Step");
+                P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", type + " " + row["Step"], "n", "GM", "i", row["ItemId"].ToString(), "c", row["Value"].ToString(),
+                    "l", DateTime.Now.AddDays(30).ToString("s")));
+                return;
+            }
+        }
     }
 
     /// <summary>
@@ -119,16 +149,74 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Raises one skill's level in a "abilityId:level,..." list.
+    /// Takes the ingredients of evolving the treasure that its item row's WhatNeedToEvolve_Coin
+    /// cell names, as the client shows them: a material from its stack, a treasure in other
+    /// unequipped copies of it, once pay has taken the price. False, with nothing taken, when one
+    /// is short or pay fails.
     /// </summary>
-    static string SkillUp(string skills, int abilityId)
+    bool TakeEvolveIngredients(JsonData treasure, Func<bool> pay)
+    {
+        JsonData item = Row("Item", "ItemId", (int)treasure["i"]);
+        if (item == null || !item.ContainsKey("WhatNeedToEvolve_Coin"))
+            return pay();
+        JsonData needs = JsonMapper.ToObject((string)item["WhatNeedToEvolve_Coin"])["Items"];
+        List<JsonData> copies = new List<JsonData>();
+        foreach (JsonData need in needs)
+        {
+            if (ItemKind((int)need[0]) != "treasurelist")
+            {
+                JsonData stack = Find(P["materiallist"], "i", (int)need[0]);
+                if (stack == null || (int)stack["n"] < (int)need[1])
+                    return false;
+                continue;
+            }
+            int found = 0;
+            foreach (JsonData copy in P["treasurelist"])
+            {
+                if (found < (int)need[1] && !ReferenceEquals(copy, treasure) && (int)copy["i"] == (int)need[0] && (int)copy["s"] == 0)
+                {
+                    copies.Add(copy);
+                    found++;
+                }
+            }
+            if (found < (int)need[1])
+                return false;
+        }
+        if (!pay())
+            return false;
+        foreach (JsonData need in needs)
+        {
+            if (ItemKind((int)need[0]) != "treasurelist")
+                Take("materiallist", (int)need[0], (int)need[1]);
+        }
+        foreach (JsonData copy in copies)
+            Remove(P["treasurelist"], copy);
+        return true;
+    }
+
+    /// <summary>
+    /// A skill's level in a "itemAbilityId:level,..." list; one not listed is at the item ability
+    /// table's DefaultLevel.
+    /// </summary>
+    int SkillLevel(string skills, int abilityId)
+    {
+        foreach (string entry in skills.Split(',', StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (entry.StartsWith(abilityId + ":"))
+                return int.Parse(entry.Split(':')[1]);
+        }
+        JsonData row = Row("ItemAbility", "ItemAbilityId", abilityId);
+        return row == null || !row.ContainsKey("DefaultLevel") ? 0 : Int(row, "DefaultLevel");
+    }
+
+    /// <summary>
+    /// Sets one skill's level in a "itemAbilityId:level,..." list.
+    /// </summary>
+    static string SkillUp(string skills, int abilityId, int level)
     {
         List<string> entries = new List<string>(skills.Split(',', StringSplitOptions.RemoveEmptyEntries));
-        int index = entries.FindIndex(e => e.StartsWith(abilityId + ":"));
-        if (index < 0)
-            entries.Add(abilityId + ":1");
-        else
-            entries[index] = abilityId + ":" + (int.Parse(entries[index].Split(':')[1]) + 1);
+        entries.RemoveAll(e => e.StartsWith(abilityId + ":"));
+        entries.Add(abilityId + ":" + level);
         return string.Join(",", entries);
     }
 
@@ -280,42 +368,102 @@ public partial class GameServer
         return Reply("consumableItemList", P["consumableItemList"], "characterlist", P["characterlist"], "treasurelist", P["treasurelist"], "materiallist", P["materiallist"]);
     }
 
+    /// <summary>
+    /// A gacha with a FreeCoolTime draws free once that many seconds have passed since its last
+    /// free draw (kept in freegachalist), else it costs Price; the reply's GachaCreateTime is the
+    /// last free draw.
+    /// </summary>
     JsonData Gacha(int gachaId, int buyType)
     {
         JsonData gacha = Row("Gacha", "GachaId", gachaId);
         if (gacha == null)
             return Error(ERROR_NOT_FOUND);
-        if (!Pay(Currency(buyType), Int(gacha, "Price")))
+        JsonData free = Find(P["freegachalist"], "i", gachaId);
+        bool isFree = Int(gacha, "FreeCoolTime") > 0 && (free == null || DateTime.Parse((string)free["t"]).AddSeconds(Int(gacha, "FreeCoolTime")) <= DateTime.Now);
+        if (!isFree && !Pay(Currency(buyType), Int(gacha, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
         Give(Int(gacha, "ItemId"), 1);
-        JsonData free = Find(P["freegachalist"], "i", gachaId);
-        if (free == null)
+        if (isFree && free == null)
             P["freegachalist"].Add(free = Object("i", gachaId, "t", ""));
-        free["t"] = DateTime.Now.ToString("s");
-        return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free["t"]);
+        if (isFree)
+            free["t"] = DateTime.Now.ToString("s");
+        return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free == null ? DateTime.MinValue.ToString("s") : (string)free["t"]);
     }
 
+    /// <summary>
+    /// The medal shop's stock: every row of the sheet, once each (a: 0 on offer, 1 sold),
+    /// restocked each day and on a refresh; mst is the seconds left until the next day's stock.
+    /// </summary>
     JsonData MedalShop(bool refresh)
     {
-        if (refresh || P["medalshoplist"].Count == 0)
+        if (refresh || P["medalshoplist"].Count == 0 || !P.ContainsKey("medalshopday") || (string)P["medalshopday"] != DateTime.Today.ToString("s"))
         {
+            P["medalshopday"] = DateTime.Today.ToString("s");
             P["medalshoplist"].Clear();
             foreach (JsonData row in Sheet("MedalShop"))
-                P["medalshoplist"].Add(Object("i", Int(row, "MedalShopId"), "a", 1));
+                P["medalshoplist"].Add(Object("i", Int(row, "MedalShopId"), "a", 0));
         }
-        return Reply("medalshoplist", P["medalshoplist"]);
+        return Reply("medalshoplist", P["medalshoplist"], "mst", SecondsToMidnight());
     }
 
     JsonData BuyMedalShop(int medalShopId)
     {
         JsonData row = Row("MedalShop", "MedalShopId", medalShopId), offer = Find(P["medalshoplist"], "i", medalShopId);
-        if (row == null || offer == null || (int)offer["a"] == 0)
+        if (row == null || offer == null || (int)offer["a"] == 1)
             return Error(ERROR_NOT_FOUND);
         if (!Pay("rankingreward", Int(row, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
-        offer["a"] = 0;
+        offer["a"] = 1;
         Give(Int(row, "ItemId"), Int(row, "Count"));
         return Reply("rankingreward", P["rankingreward"], "materiallist", P["materiallist"]);
+    }
+
+    /// <summary>
+    /// Grants a paid in-app product. The receipt is the store's purchase data, as the client sends
+    /// it: it must name the request's order and product, for the app that sells the product, as
+    /// purchased (state 0). A purchase that skipped the store's payment (passbuy 1) or has no
+    /// receipt is refused. The product is the row that sells it under the market's product id
+    /// (1 App Store, 3 gift card, else Google Play); its items are given, and on the first purchase
+    /// of a row with a first-purchase bonus, FirstPurchaseBonusValue more of its first item. The
+    /// record's marketorder keeps each product's bonus flag (f), as the client reads it.
+    /// </summary>
+    JsonData BuyPurchaseItem(JsonData request)
+    {
+        if (Int(request, "passbuy") != 0 || string.IsNullOrEmpty((string)request["receipt"]))
+            return Error(ERROR_NOT_ENOUGH_PRICE);
+        string column = Int(request, "markettype") == 1 ? "iOSProductId" : Int(request, "markettype") == 3 ? "CultureLandProductId" : "AOSProductId";
+        JsonData product = null, receipt = JsonMapper.ToObject((string)request["receipt"]);
+        foreach (JsonData row in Sheet("InAppPurchase"))
+        {
+            if ((string)row[column] == (string)request["productid"])
+                product = row;
+        }
+        if (product == null)
+            return Error(ERROR_NOT_FOUND);
+        if ((string)receipt["orderId"] != (string)request["orderid"] || (string)receipt["productId"] != (string)request["productid"]
+            || (string)receipt["packageName"] != (string)product["BundleIdentifier"] || (string)receipt["purchaseState"] != "0")
+            return Error(ERROR_NOT_ENOUGH_PRICE);
+
+        GiveItems((string)product["Items_Json"], 1);
+        JsonData items = JsonMapper.ToObject((string)product["Items_Json"])["Items"];
+        string ids = "", counts = "";
+        foreach (JsonData item in items)
+        {
+            ids += "," + item[0];
+            counts += "," + item[1];
+        }
+        JsonData order = Find(P["marketorder"], "i", Int(product, "Id"));
+        if (product.ContainsKey("FirstPurchaseBonus") && Int(product, "FirstPurchaseBonus") == 1 && (order == null || (int)order["f"] == 1))
+        {
+            Give((int)items[0][0], Int(product, "FirstPurchaseBonusValue"));
+            ids += "," + items[0][0];
+            counts += "," + Int(product, "FirstPurchaseBonusValue");
+        }
+        if (order == null)
+            P["marketorder"].Add(Object("i", Int(product, "Id"), "f", 0));
+        else
+            order["f"] = 0;
+        return Reply("iappayload", P["iap_payload"], "marketorder", P["marketorder"], "getitems", Object("i", ids.TrimStart(','), "c", counts.TrimStart(','), "g", "", "n", 0));
     }
     #endregion
 
@@ -325,8 +473,9 @@ public partial class GameServer
     /// </summary>
     static readonly Dictionary<string, int> SheetIds = new Dictionary<string, int>
     {
-        { "Config", 1 }, { "Item", 4 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
-        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 },
+        { "Config", 1 }, { "Item", 4 }, { "ItemAbility", 6 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
+        { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 }, { "WhatNeedToSkillEnhance", 26 },
+        { "AttendanceReward", 16 }, { "InAppPurchase", 412188311 },
     };
 
     /// <summary>

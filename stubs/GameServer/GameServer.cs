@@ -23,6 +23,14 @@ public partial class GameServer
     Dictionary<string, JsonData> m_Sheets = new Dictionary<string, JsonData>();
     JsonData P;
 
+    /// <summary>
+    /// The player's record, as the handlers keep it.
+    /// </summary>
+    public JsonData Record
+    {
+        get { return P; }
+    }
+
     public static void Main(string[] args)
     {
         Start(int.Parse(args[0]));
@@ -55,26 +63,29 @@ public partial class GameServer
             catch (HttpListenerException) { return; }
             catch (ObjectDisposedException) { return; }
 
-            // A request that is in as the server stops (its body cut off) goes unanswered.
+            string name = context.Request.Url.AbsolutePath.Trim('/');
+            string text;
+            try { text = new StreamReader(context.Request.InputStream).ReadToEnd(); }
+            catch (HttpListenerException) { return; }
+            catch (ObjectDisposedException) { return; }
+            // A request cut off as the server stops goes unanswered.
+            if (!m_Listener.IsListening)
+                return;
+            JsonData request = JsonMapper.ToObject(text);
+            JsonData reply;
+            lock (this)
+            {
+                Func<JsonData, JsonData> handler;
+                reply = m_Handlers.TryGetValue(name, out handler) ? handler(request) : Error(ERROR_UNKNOWN_REQUEST);
+            }
+            byte[] body = Encoding.UTF8.GetBytes(reply.ToJson());
             try
             {
-                string name = context.Request.Url.AbsolutePath.Trim('/');
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                if (!m_Listener.IsListening)
-                    return;
-                JsonData request = JsonMapper.ToObject(body);
-                JsonData reply;
-                lock (this)
-                {
-                    Func<JsonData, JsonData> handler;
-                    reply = m_Handlers.TryGetValue(name, out handler) ? handler(request) : Error(ERROR_UNKNOWN_REQUEST);
-                }
-                byte[] answer = Encoding.UTF8.GetBytes(reply.ToJson());
                 context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(answer, 0, answer.Length);
+                context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
             }
-            catch (HttpListenerException) { return; }
+            catch (HttpListenerException) { return; } // stopped while answering
             catch (ObjectDisposedException) { return; }
         }
     }

@@ -1,0 +1,431 @@
+using System;
+using ElsarixFramework;
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The lobby's own screens and behaviour, from the lobby through the host: options, language,
+/// the back key, mail, attendance, quests and rankings, against the game server's stand-in.
+/// </summary>
+public class JourneySocialTests
+{
+	#region Helpers
+	/// <summary>
+	/// The start to the lobby, its tutorial step ended by a touch; the login popups left to the
+	/// caller. The caller stops the server.
+	/// </summary>
+	static GameServer Lobby(Action<GameServer> seed = null)
+	{
+		GameServer server = StartTests.StartToLobby(seed);
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
+		Host.Command("touch");
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
+		return server;
+	}
+
+	/// <summary>
+	/// The lobby with the attendance popups of the login closed.
+	/// </summary>
+	static GameServer QuietLobby(Action<GameServer> seed = null)
+	{
+		GameServer server = Lobby(seed);
+		StartTests.Answer("StageNewbieAttendance", "Close");
+		StartTests.Answer("StageAttendance", "Close");
+		Until(() => !StageLobby.instance.didFinishToCheckOpenPopup);
+		return server;
+	}
+
+	/// <summary>
+	/// Runs until no request is pending: the loading indicator off, and still off after a moment
+	/// for a reply that another reply's end hid.
+	/// </summary>
+	static void Settle()
+	{
+		GameObject indicator = MonoSingleton<StageMgr>.instance.GetStageObj(GameDefine.StageLoadingIndicatorName);
+		for (int i = 0; i < 3; i++)
+		{
+			EngineLoop.Step();
+			Assert.True(EngineLoop.RunUntil(() => !indicator.activeSelf, 10f));
+			System.Threading.Thread.Sleep(10);
+		}
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(EngineLoop.RunUntil(done, 10f));
+		Settle();
+	}
+
+	static void Tap(string button)
+	{
+		Assert.True(Host.Tap(button), button + " is not shown");
+		Settle();
+	}
+
+	static void Back()
+	{
+		Host.Command("back");
+		Settle();
+	}
+
+	static string Top
+	{
+		get { return MonoSingleton<StageMgr>.instance.CurPopupName; }
+	}
+
+	static GameObject Element(string stage, string name)
+	{
+		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name);
+	}
+
+	static string Text(string stage, string name)
+	{
+		return Element(stage, name).GetComponent<Text>().text;
+	}
+
+	static bool Shown(string stage, string name)
+	{
+		return Element(stage, name).activeInHierarchy;
+	}
+
+	/// <summary>
+	/// Runs a test whose game loads ReLoginScene: the host builds the new scene's root objects.
+	/// </summary>
+	static void WithSceneLoads(GameServer server, Action test)
+	{
+		UnityEngine.Events.UnityAction<Scene, LoadSceneMode> build = (scene, mode) => Host.BuildScene();
+		SceneManager.sceneLoaded += build;
+		try
+		{
+			test();
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			SceneManager.sceneLoaded -= build;
+			LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
+			server.Stop();
+		}
+	}
+
+	static void Run(GameServer server, Action test)
+	{
+		try
+		{
+			test();
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	static void LoggedInAgain()
+	{
+		Assert.True(EngineLoop.RunUntil(() => StageLobby.instance != null && MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 60f));
+		Settle();
+	}
+	#endregion
+
+	#region Back key
+	[Fact]
+	public void BackKeyClosesTheTopPopupThenAsksToQuit()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Back();
+			Assert.Equal(string.Empty, Top);
+
+			Back();
+			Assert.Equal("StageBasicPopup", Top);
+			Assert.Equal("Quit the game?", Text("StageBasicPopup", "sp_txt_Text"));
+			Tap("Button_No");
+			Assert.False(Application.QuitRequested);
+			Back();
+			Tap("Button_Yes");
+			Assert.True(Application.QuitRequested);
+		});
+	}
+
+	[Fact]
+	public void BackKeyDuringTheStartMakesNoScreenOfTheLobby()
+	{
+		EngineLoop.Reset();
+		PlayerPrefs.DeleteAll();
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+		Run(GameServer.Start(port), () =>
+		{
+			Host.BuildScene();
+			Assert.True(EngineLoop.RunUntil(() => Top == "StageTermsOfUse", 30f));
+			Host.Command("back");
+			EngineLoop.Run(0.5f);
+
+			Assert.Equal("StageTermsOfUse", Top);
+			Assert.Null(GameObject.Find("StageResult"));
+		});
+	}
+	#endregion
+
+	#region Options
+	[Fact]
+	public void OptionsKeepThePlayersChoicesAndRefusePushesUnderAge()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Tap("Button_NotificationStamina");
+			Assert.Equal("StageBasicPopup", Top);
+			Tap("Button_OK");
+			Assert.False(Shown("StageOption", "sp_obj_NotificationStaminatglOn"));
+
+			// Of age, given in help, the push turns on.
+			Tap("Button_Help");
+			Tap("Button_Age");
+			for (int i = 0; i < GameDefine.CheckMinAge; i++)
+				Tap("Button_AgeUp");
+			Tap("Button_OK");
+			Tap("Button_Close");
+			Tap("Button_NotificationStamina");
+			Tap("Button_SoundBGM");
+			Tap("Button_Optimization");
+			Tap("Button_Yes");
+			Tap("Button_Close");
+
+			Tap("Button_Option");
+			Assert.True(Shown("StageOption", "sp_obj_NotificationStaminatglOn"));
+			Assert.True(Shown("StageOption", "sp_obj_SoundBGMtglOff"));
+			Assert.True(SoundMgr.IsBGM_Muted());
+			Assert.True(Shown("StageOption", "sp_obj_OptimizationOn"));
+			Assert.Equal(30, Application.targetFrameRate);
+		});
+	}
+
+	[Fact]
+	public void NicknameChangeGoesToTheServer()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Tap("Button_Change");
+			Assert.True(Host.Type("sp_input_Text", "Marceline"));
+			Tap("Button_OK");
+
+			Assert.Equal("Marceline", (string)server.Record["nickname"]);
+			Assert.Equal("Marceline", Text("StageOption", "sp_txt_NickName"));
+		});
+	}
+
+	[Fact]
+	public void CouponGivesItsRewardOnce()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			for (int use = 0; use < 2; use++)
+			{
+				Tap("sp_obj_Button_Coupon");
+				Assert.True(Host.Type("sp_input_Text", "WELCOME100"));
+				Tap("Button_OK");
+			}
+
+			Assert.Equal(200, (int)server.Record["cs"]);
+			Assert.Equal("StageBasicPopup", Top);
+			Assert.Equal("Error_Code : 3", Text("StageBasicPopup", "sp_txt_Text"));
+		});
+	}
+
+	[Fact]
+	public void LanguageChangeLogsInAgainAndShowsTheNewLanguage()
+	{
+		GameServer server = QuietLobby();
+		WithSceneLoads(server, () =>
+		{
+			int logins = (int)server.Record["seqnum"];
+			Tap("Button_Option");
+			Tap("sp_obj_LanguageBtn");
+			ListItemSelectLanguage korean = Array.Find(MonoSingleton<StageMgr>.instance.GetStageObj("StagePopupSelectLanguage").GetComponentsInChildren<ListItemSelectLanguage>(),
+				row => row.GetLanguage() == LocalizationMgr.ELanguage.Korean);
+			korean.GetComponentInChildren<Button>().onClick.Invoke();
+			Tap("Button_Yes");
+
+			StartTests.Answer("StageAgePopup", "Button_OK");
+			LoggedInAgain();
+			Assert.Equal(logins + 1, (int)server.Record["seqnum"]);
+			Tap("Button_Option");
+			Assert.Equal("옵션", Text("StageOption", "sp_txt_Title"));
+		});
+	}
+
+	[Fact]
+	public void LogoutAsksTheTermsAgainAndLogsInWithoutASecondAttendance()
+	{
+		GameServer server = QuietLobby();
+		WithSceneLoads(server, () =>
+		{
+			int logins = (int)server.Record["seqnum"];
+			int mails = server.Record["maillist"].Count;
+			Tap("Button_Option");
+			Tap("Button_Logout");
+			Tap("Button_Yes");
+
+			StartTests.Answer("StageTermsOfUse", "Button_OK");
+			StartTests.Answer("StageAgePopup", "Button_AgeUp");
+			Assert.True(Host.Tap("Button_OK"));
+			LoggedInAgain();
+			Assert.Equal(logins + 1, (int)server.Record["seqnum"]);
+			Assert.Equal(1, (int)server.Record["attendancerewards"][0]["r"]);
+			Assert.Equal(mails, server.Record["maillist"].Count);
+		});
+	}
+	#endregion
+
+	#region Attendance and notices
+	[Fact]
+	public void DaysFirstLoginTakesTheNextAttendanceDay()
+	{
+		GameServer server = Lobby(s => { JsonData days = s.Record["attendancerewards"][0]; days["r"] = 3; days["r7"] = 3; days["d"] = "2000-01-01"; });
+		Run(server, () =>
+		{
+			Until(() => Top == "StageNewbieAttendance");
+			Assert.Equal("4", Text("StageNewbieAttendance", "sp_txt_Daycount"));
+			Assert.Equal(4, Array.FindAll(MonoSingleton<StageMgr>.instance.GetStageObj("StageNewbieAttendance").GetComponentsInChildren<ListItemAttendance>(), day => day.sp_obj_Received.activeSelf).Length);
+			Tap("Close");
+			Until(() => Top == "StageAttendance");
+			Assert.Equal("4", Text("StageAttendance", "sp_txt_Daycount"));
+
+			JsonData newbieDay = server.Record["maillist"][2];
+			Assert.Equal("NewbieDay7 4", (string)newbieDay["tx"]);
+			Assert.Equal("2000", (string)newbieDay["c"]);
+		});
+	}
+
+	[Fact]
+	public void ImageNoticeOpensOnEnteringAndCanStayAwayForTheDay()
+	{
+		GameServer server = Lobby(s => s.Record["imagenotice"].Add(JsonMapper.ToObject("{\"u\":7,\"img\":\"\",\"link\":\"\",\"link_kor\":\"\"}")));
+		Run(server, () =>
+		{
+			Until(() => Top == "StageImgNotice");
+			Tap("Button_CheckBg");
+
+			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), PlayerPrefs.GetString("GetImgView_7"));
+			Until(() => Top == "StageNewbieAttendance");
+		});
+	}
+	#endregion
+
+	#region Mail
+	[Fact]
+	public void MailReceivedGivesItsRewardAndLeavesTheList()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Mail");
+			Until(() => MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentInChildren<ListItemMail>() != null);
+			ListItemMail welcome = MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>()[0];
+			Assert.Equal("Diamond X 10", welcome.sp_txt_RewardName.text);
+			welcome.sp_btn_Collect.onClick.Invoke();
+			Settle();
+
+			Assert.Equal("StagePopupRewardList", Top);
+			Assert.Equal("Diamond X 10", Text("StagePopupRewardList", "sp_txt_RewardList"));
+			Assert.Equal(110, (int)server.Record["cs"]);
+			Assert.Equal(2, server.Record["maillist"].Count);
+			Tap("Button_OK");
+			Assert.Equal(2, MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>().Length);
+		});
+	}
+
+	[Fact]
+	public void AllMailReceivedEmptiesTheMailboxAndItsMark()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Assert.True(StageLobby.instance.sp_obj_MailAlarm.activeSelf);
+			Tap("Button_Mail");
+			Tap("Button_ReceiveAll");
+
+			Assert.Equal(0, server.Record["maillist"].Count);
+			Assert.True(Shown("StageMail", "sp_obj_Empty"));
+			Tap("Button_Close");
+			Assert.Equal("110", StartTests.LobbyText("sp_txt_cash"));
+			Assert.Equal("5,500", StartTests.LobbyText("sp_txt_coin"));
+			Assert.False(StageLobby.instance.sp_obj_MailAlarm.activeSelf);
+		});
+	}
+	#endregion
+
+	#region Quests and rankings
+	[Fact]
+	public void GuideQuestRewardIsTakenOnce()
+	{
+		GameServer server = QuietLobby(s => s.Record["normallist"].Add(JsonMapper.ToObject("{\"q\":1001,\"v\":1,\"r\":0}")));
+		Run(server, () =>
+		{
+			if (Top != "StageGuideQuest")
+				Tap("sp_img_GuideIcon");
+			Assert.Equal("First run", Text("StageGuideQuest", "sp_txt_QuestName"));
+			Tap("sp_obj_RewardBtn");
+
+			Assert.Equal("Coin X 500", Text("StageQuestGetReward", "sp_txt_RewardList"));
+			Tap("Button_OK");
+			Assert.Equal(string.Empty, Top);
+			Assert.Equal(1, (int)server.Record["normallist"][0]["r"]);
+			Assert.Equal(5500, (long)server.Record["ci"]);
+		});
+	}
+
+	[Fact]
+	public void PreviousRankingRewardIsCollectedOnce()
+	{
+		GameServer server = QuietLobby(s =>
+		{
+			s.Record["rewardlist"].Add(JsonMapper.ToObject("{\"t\":\"tw\",\"r\":1,\"reward\":[{\"ItemId\":2,\"Value\":30}]}"));
+			s.Record["rankreward"]["tw"] = "N";
+		});
+		Run(server, () =>
+		{
+			Tap("Button_Episode");
+			Tap("sp_obj_RankingReward");
+			Assert.Equal("30", Text("StagePopupRankingReward", "sp_txt_RewardCount1"));
+			Tap("Button_CollectReward");
+
+			Assert.Equal("StageEpisodeMapAdv", Top);
+			Assert.Equal(130, (int)server.Record["cs"]);
+			Assert.Equal(0, server.Record["rewardlist"].Count);
+			Assert.Equal("Y", (string)server.Record["rankreward"]["tw"]);
+		});
+	}
+
+	[Fact]
+	public void OlympicPopupListsTheTopTenRewards()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("sp_obj_OlympicIcon");
+
+			ListItemOlympic[] ranks = MonoSingleton<StageMgr>.instance.GetStageObj("StageOlympicPopup").GetComponentsInChildren<ListItemOlympic>();
+			Assert.Equal(10, ranks.Length);
+			Assert.Equal("x100", ranks[0].transform.FindChildIncludingDeactivated("sp_txt_RewardItemNumber").GetComponent<Text>().text);
+			Tap("Button_Close");
+			Assert.Equal(string.Empty, Top);
+		});
+	}
+	#endregion
+}
