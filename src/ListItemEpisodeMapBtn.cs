@@ -284,11 +284,6 @@ public class ListItemEpisodeMapBtn : ListItem, IListener
 	public override void OnListItemActivated()
 	{
 		base.OnListItemActivated();
-		// A button is enabled once as it is made, before SetEpisodeButton gives it its episode.
-		if (this.m_ItemInfo == null)
-		{
-			return;
-		}
 		this.SetLock();
 		if (!GameDefine.offlineModeWithoutSelectButton || this.m_ItemInfo.Id <= MonoSingleton<ConfigTableMgr>.instance.GetConfigData("TrialModeEpisodeoOpenLimit"))
 		{

@@ -17,7 +17,9 @@ public class JourneyRunTests
 	static TomInGameManager StartEpisode1()
 	{
 		Assert.True(Host.Tap("Button_Run"));
+		EngineLoop.Step();
 		Assert.True(Host.Tap("sp_obj_btnEp1/sp_obj_Button_Episode"));
+		EngineLoop.Step();
 		Assert.True(Host.Tap("Button_AdventureRun"));
 		TomInGameManager manager = null;
 		Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "the run did not start");
@@ -70,6 +72,8 @@ public class JourneyRunTests
 			Assert.Equal("4", StartTests.LobbyText("sp_txt_stamina"));
 			Assert.NotEqual("Lv.1", StartTests.LobbyText("sp_txt_playerlevel"));
 			Assert.Equal(run.TotalScore.ToString(), PlayerData.instance.GetMyEpisodeBestScore(1));
+			Assert.Equal((5000 + run.Coin).ToString(), server.Record["ci"].ToString());
+			Assert.Equal(run.TotalScore.ToString(), server.Record["myepisodebestscore"][0]["s"].ToString());
 			Assert.True(PlayerData.instance.IsClearMap(1));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
@@ -82,11 +86,11 @@ public class JourneyRunTests
 	[Fact]
 	public void ContinueIsPaidByAnAdThenWithCashOrDeclined()
 	{
-		GameServer server = StartTests.StartToLobby();
+		// The continue is offered once the episode that the config names (3) is cleared: the record
+		// has the run of its two milestones.
+		GameServer server = StartTests.StartToLobby(s => s.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\": 3, \"s\": 900, \"d\": 2, \"a\": 900}")));
 		try
 		{
-			// The continue is offered once the episode that the config names is cleared.
-			PlayerData.instance.SetMyEpisodeDistance(ConfigTableMgr.instance.GetConfigData("EpisodeIdForRevival"), 2, 2);
 			TomInGameManager manager = StartEpisode1();
 
 			manager.GetMainCharacter().SetHP(0f);
@@ -103,6 +107,7 @@ public class JourneyRunTests
 			Assert.True(Host.Tap("Button_Yes"));
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageInGame") && manager.GetMainCharacter().running, 15f));
 			Assert.Equal(100 - 2 * ConfigTableMgr.instance.GetConfigData("Relay_Dia"), PlayerData.instance.Cash);
+			Assert.Equal(PlayerData.instance.Cash.ToString(), server.Record["cs"].ToString());
 
 			// Declined, the run ends with its result.
 			manager.GetMainCharacter().SetHP(0f);
