@@ -351,6 +351,20 @@ public class JourneySocialTests
 	}
 
 	[Fact]
+	public void MailboxWithTheServerGoneShowsTheNetworkError()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			server.Stop();
+			Tap("Button_Mail");
+
+			Assert.Equal("StageBasicPopup", Top);
+			Assert.Equal(GameDefine.PopupErrorTextWhenTryToConnectServer, Text("StageBasicPopup", "sp_txt_Text"));
+		});
+	}
+
+	[Fact]
 	public void AllMailReceivedEmptiesTheMailboxAndItsMark()
 	{
 		GameServer server = QuietLobby();
