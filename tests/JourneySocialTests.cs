@@ -307,7 +307,7 @@ public class JourneySocialTests
 			Assert.Equal("4", Text("StageAttendance", "sp_txt_Daycount"));
 
 			JsonData newbieDay = server.Record["maillist"][2];
-			Assert.Equal("NewbieDay7 4", (string)newbieDay["tx"]);
+			Assert.Equal("Newcomer attendance day 4", (string)newbieDay["tx"]);
 			Assert.Equal("2000", (string)newbieDay["c"]);
 		});
 	}

@@ -29,18 +29,18 @@ public partial class GameServer
         if (attendance.ContainsKey("d") && (string)attendance["d"] == today)
             return;
         attendance["d"] = today;
-        AttendDay(attendance, "r", "Day25", (int)attendance["i"]);
-        AttendDay(attendance, "r7", "NewbieDay7", 1);
+        AttendDay(attendance, "r", "Day25", (int)attendance["i"], "Attendance day ");
+        AttendDay(attendance, "r7", "NewbieDay7", 1, "Newcomer attendance day ");
     }
 
-    void AttendDay(JsonData attendance, string count, string type, int id)
+    void AttendDay(JsonData attendance, string count, string type, int id, string text)
     {
         foreach (JsonData row in Sheet("AttendanceReward"))
         {
             if ((string)row["Type"] == type && Int(row, "AttendanceId") == id && Int(row, "Step") == (int)attendance[count] + 1)
             {
                 attendance[count] = Int(row, "Step");
-                P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", type + " " + row["Step"], "n", "GM", "i", row["ItemId"].ToString(), "c", row["Value"].ToString(),
+                P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", text + row["Step"], "n", "GM", "i", row["ItemId"].ToString(), "c", row["Value"].ToString(),
                     "l", DateTime.Now.AddDays(30).ToString("s")));
                 return;
             }
