@@ -307,7 +307,7 @@ public class JourneySocialTests
 			Assert.Equal("4", Text("StageAttendance", "sp_txt_Daycount"));
 
 			JsonData newbieDay = server.Record["maillist"][2];
-			Assert.Equal("NewbieDay7 4", (string)newbieDay["tx"]);
+			Assert.Equal("Newcomer attendance day 4", (string)newbieDay["tx"]);
 			Assert.Equal("2000", (string)newbieDay["c"]);
 		});
 	}
@@ -347,6 +347,20 @@ public class JourneySocialTests
 			Assert.Equal(2, server.Record["maillist"].Count);
 			Tap("Button_OK");
 			Assert.Equal(2, MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>().Length);
+		});
+	}
+
+	[Fact]
+	public void MailboxWithTheServerGoneShowsTheNetworkError()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			server.Stop();
+			Tap("Button_Mail");
+
+			Assert.Equal("StageBasicPopup", Top);
+			Assert.Equal(GameDefine.PopupErrorTextWhenTryToConnectServer, Text("StageBasicPopup", "sp_txt_Text"));
 		});
 	}
 
