@@ -14,9 +14,11 @@ public class DynamicPlatform : MonoBehaviour
 	public static int lineCount = 3;
 
 	/// <summary>
-	/// How far ahead of the main character the track is built, and how far behind it is dropped.
+	/// How far ahead of the main character the track is built (as far as it sees, where the builder
+	/// lays its patterns; the builder counts a milestone as the piece after it is laid), and how far
+	/// behind it is dropped.
 	/// </summary>
-	public float m_buildAhead = 150f;
+	public float m_buildAhead = ATMainCharacter.sightRange;
 	public float m_dumpBehind = 30f;
 
 	public PlatformBuilder m_builder;

@@ -53,6 +53,8 @@ public class JourneyRunTests
 			Input.TapKey(KeyCode.UpArrow);
 			EngineLoop.Run(0.3f);
 			Assert.True(runner.GetPosition().y > 1f);
+			// A mystery box in the runner's lane, as the builder lays one.
+			DynamicPlatform.Instance.m_builder.AddItem(runner.GetPosition() + new Vector3(0f, -runner.GetPosition().y, 15f), "MysteryBox", null);
 
 			// The runner reaches the magic stone on the last map, and the result follows.
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageResult"), 60f));
@@ -63,8 +65,17 @@ public class JourneyRunTests
 			Assert.True(EngineLoop.RunUntil(() => StageText("StageResult", "sp_txt_XPcount") == run.playerExp.ToString("#,##0"), 10f));
 			Assert.Equal(run.Coin.ToString("#,##0"), StageText("StageResult", "sp_txt_Coincount"));
 
-			// GameResult: the server adds the coins and the exp and keeps the best score.
+			// GameResult: the server adds the coins and the exp, keeps the best score and opens the
+			// box into one of the episode's best rewards.
 			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StagePopupResultBoxOpen", 10f));
+			Assert.Equal(1, server.Record["treasurelist"].Count);
+			ItemInfo reward = ItemTableMgr.instance.GetItemData((int)server.Record["treasurelist"][0]["i"]);
+			Assert.Contains(reward.ItemId, EpisodeTableMgr.instance.GetEpisodeInfo(1).BestRewardItem);
+			Assert.Equal(reward.Name, StageText("StagePopupResultBoxOpen", "sp_txt_TreName"));
+			// The run's coins are the record's coins, and none of its pick-ups a material.
+			Assert.Equal(0, server.Record["materiallist"].Count);
+			Assert.True(Host.Tap("sp_btn_ConfirmBtn"));
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
 			EngineLoop.Run(1f);
 			Assert.Equal((5000 + run.Coin).ToString("#,##0"), StartTests.LobbyText("sp_txt_coin"));
@@ -115,6 +126,104 @@ public class JourneyRunTests
 			Assert.True(Host.Tap("Button_Cancel"));
 			Assert.True(StageIs("StageResult"));
 			Assert.False(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsIt()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			TomInGameManager manager = StartEpisode1();
+			TomRunnerController runner = manager.GetMainCharacter();
+			Assert.True(Host.Tap("Button_Pause"));
+			EngineLoop.Step();
+			float z = runner.GetPosition().z;
+			EngineLoop.Run(2f);
+			Assert.Equal(z, runner.GetPosition().z);
+
+			// Going on counts 3, 2, 1 before the runner runs again.
+			Assert.True(Host.Tap("Button_Continue"));
+			EngineLoop.Run(2f);
+			Assert.True(StageIs("StageInGameTimeCount"));
+			Assert.Equal(z, runner.GetPosition().z);
+			Assert.True(EngineLoop.RunUntil(() => StageIs("StageInGame"), 2f));
+			EngineLoop.Run(1f);
+			Assert.True(runner.GetPosition().z > z + 5f);
+
+			// Giving up, once asked, ends the run with its result.
+			Assert.True(Host.Tap("Button_Pause"));
+			EngineLoop.Step();
+			Assert.True(Host.Tap("Button_Quit"));
+			Assert.True(Host.Tap("Button_Yes"));
+			Assert.True(StageIs("StageResult"));
+			Assert.Equal(InGameManager.STATE.END_INGAME, manager.GetState());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ALockedEpisodeOrNoHeartStartsNoRun()
+	{
+		// No heart left, the last one spent just now.
+		GameServer server = StartTests.StartToLobby(s =>
+		{
+			s.Record["st"] = 0;
+			s.Record["st_at"] = System.DateTime.Now.ToString("s");
+		});
+		try
+		{
+			Assert.True(Host.Tap("Button_Run"));
+			EngineLoop.Step();
+			// Episode 2 waits for episode 1's quest.
+			Assert.True(Host.Tap("sp_obj_btnEp2/sp_obj_Button_Episode"));
+			EngineLoop.Step();
+			Assert.Equal("StageEpisodeMapAdv", MonoSingleton<StageMgr>.instance.CurPopupName);
+
+			Assert.True(Host.Tap("sp_obj_btnEp1/sp_obj_Button_Episode"));
+			EngineLoop.Step();
+			Assert.True(Host.Tap("Button_AdventureRun"));
+			EngineLoop.Run(1f);
+			// The lobby offers the heart shop instead, and GameStart is never sent.
+			Assert.Equal("StageBasicPopup", MonoSingleton<StageMgr>.instance.CurPopupName);
+			Assert.True(StageIs("StageLobby"));
+			Assert.Equal("0", server.Record["st"].ToString());
+			Assert.False(server.Record.Keys.Contains("playcode"));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void BeforeTheRevivalEpisodeAFallEndsTheRunWithItsResult()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			TomInGameManager manager = StartEpisode1();
+			EngineLoop.Run(3f);
+			manager.GetMainCharacter().SetHP(0f);
+			Assert.True(EngineLoop.RunUntil(() => StageIs("StageResult"), 5f));
+			Assert.False(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+
+			// The result still reaches the server, and the episode stays uncleared.
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
+			Assert.Equal("0", server.Record["playcode"].ToString());
+			Assert.False(PlayerData.instance.IsClearMap(1));
+			Assert.Equal(1, PlayerData.instance.CurEpisodeID);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally

@@ -42,8 +42,7 @@ public partial class GameServer
             P["playcode"] = 0;
             P["ci"] = (long)P["ci"] + Long(r, "coin");
             AddExp(Int(r, "playerexp"));
-            foreach (JsonData item in r["resultitems"])
-                Give((int)item["i"], (int)item["n"]);
+            JsonData boxes = GiveRunItems(r["resultitems"], Int(r, "episodeid"));
             JsonData best = Find(P["myepisodebestscore"], "e", Int(r, "episodeid"));
             if (best == null)
                 P["myepisodebestscore"].Add(best = Object("e", Int(r, "episodeid"), "s", 0L, "d", 0, "a", 0));
@@ -56,7 +55,7 @@ public partial class GameServer
             JsonData bests = Array();
             bests.Add(best);
             return Reply("playerlevel", P["playerlevel"], "playerexp", P["playerexp"], "randombooster", P["randombooster"], "consumableItemList", P["consumableItemList"],
-                "treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "myepisodebestscore", bests, "getrewardrandomboxs", Array(), "hackUser", 0);
+                "treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "myepisodebestscore", bests, "getrewardrandomboxs", boxes, "hackUser", 0);
         };
         // Revival 0 is the one the ad pays for; after it, revival n costs Relay_Dia * 2^n cash.
         m_Handlers["InGameRevival"] = r => Pay("cs", Int(r, "revivecount") == 0 ? 0 : (long)Config("Relay_Dia") << Int(r, "revivecount")) ? Reply("r", 1) : Reply("r", 0);

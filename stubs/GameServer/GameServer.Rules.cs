@@ -328,6 +328,41 @@ public partial class GameServer
     {
         return (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
     }
+
+    static readonly Random s_Random = new Random();
+
+    /// <summary>
+    /// Keeps a run's gains and answers the boxes opened: each mystery box opens into one of the
+    /// episode's best reward items, at random; the run's own pick-ups (coins, score, objects) stay
+    /// in the run, the coins being counted apart; any other item is kept.
+    /// </summary>
+    JsonData GiveRunItems(JsonData items, int episodeId)
+    {
+        JsonData boxes = Array();
+        foreach (JsonData item in items)
+        {
+            int itemId = (int)item["i"], count = (int)item["n"];
+            JsonData row = Row("Item", "ItemId", itemId);
+            string type = row == null ? "" : row["ItemType"].ToString();
+            if (row != null && row.Keys.Contains("InGameItemType") && row["InGameItemType"].ToString() == "MysteryBox")
+            {
+                JsonData episode = Row("Episode", "Id", episodeId);
+                string[] rewards = episode != null && episode.Keys.Contains("BestRewardItem") ? episode["BestRewardItem"].ToString().Split(',') : new string[0];
+                List<string> got = new List<string>(), counts = new List<string>();
+                for (int i = 0; i < count && rewards.Length > 0; i++)
+                {
+                    string reward = rewards[s_Random.Next(rewards.Length)];
+                    Give(int.Parse(reward), 1);
+                    got.Add(reward);
+                    counts.Add("1");
+                }
+                boxes.Add(Object("g", itemId.ToString(), "i", string.Join(",", got), "c", string.Join(",", counts), "n", count));
+            }
+            else if (type != "InGameCoin" && type != "InGameScore" && type != "Object" && type != "Enemy")
+                Give(itemId, count);
+        }
+        return boxes;
+    }
     #endregion
 
     #region Shops
