@@ -212,6 +212,26 @@ public class JourneySocialTests
 	}
 
 	[Fact]
+	public void HelpsRemindersTurnTheirPagesWithinTheTable()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Tap("Button_Help");
+			Tap("sp_btn_Notice");
+			Assert.Equal("1/2", Text("StageReminder", "sp_txt_tutorial_page"));
+			Tap("Button_Prev");
+			Assert.Equal("1/2", Text("StageReminder", "sp_txt_tutorial_page"));
+			Tap("Button_Next");
+			Tap("Button_Next");
+			Assert.Equal("2/2", Text("StageReminder", "sp_txt_tutorial_page"));
+			Assert.Equal(MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ImageTutorialText, 2, 0),
+				Text("StageReminder", "sp_txt_tutorialText"));
+		});
+	}
+
+	[Fact]
 	public void NicknameChangeGoesToTheServer()
 	{
 		GameServer server = QuietLobby();
