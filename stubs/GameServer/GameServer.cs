@@ -64,7 +64,14 @@ public partial class GameServer
             catch (ObjectDisposedException) { return; }
 
             string name = context.Request.Url.AbsolutePath.Trim('/');
-            JsonData request = JsonMapper.ToObject(new StreamReader(context.Request.InputStream).ReadToEnd());
+            string text;
+            try { text = new StreamReader(context.Request.InputStream).ReadToEnd(); }
+            catch (HttpListenerException) { return; }
+            catch (ObjectDisposedException) { return; }
+            // A request cut off as the server stops goes unanswered.
+            if (!m_Listener.IsListening)
+                return;
+            JsonData request = JsonMapper.ToObject(text);
             JsonData reply;
             lock (this)
             {
