@@ -195,6 +195,7 @@ public class JourneySocialTests
 			for (int i = 0; i < GameDefine.CheckMinAge; i++)
 				Tap("Button_AgeUp");
 			Tap("Button_OK");
+			Assert.Equal(GameDefine.CheckMinAge + 1, (int)server.Record["age"]);
 			Tap("Button_Close");
 			Tap("Button_NotificationStamina");
 			Tap("Button_SoundBGM");
