@@ -195,6 +195,7 @@ public class JourneySocialTests
 			for (int i = 0; i < GameDefine.CheckMinAge; i++)
 				Tap("Button_AgeUp");
 			Tap("Button_OK");
+			Assert.Equal(GameDefine.CheckMinAge + 1, (int)server.Record["age"]);
 			Tap("Button_Close");
 			Tap("Button_NotificationStamina");
 			Tap("Button_SoundBGM");
@@ -208,6 +209,26 @@ public class JourneySocialTests
 			Assert.True(SoundMgr.IsBGM_Muted());
 			Assert.True(Shown("StageOption", "sp_obj_OptimizationOn"));
 			Assert.Equal(30, Application.targetFrameRate);
+		});
+	}
+
+	[Fact]
+	public void HelpsRemindersTurnTheirPagesWithinTheTable()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Tap("Button_Option");
+			Tap("Button_Help");
+			Tap("sp_btn_Notice");
+			Assert.Equal("1/2", Text("StageReminder", "sp_txt_tutorial_page"));
+			Tap("Button_Prev");
+			Assert.Equal("1/2", Text("StageReminder", "sp_txt_tutorial_page"));
+			Tap("Button_Next");
+			Tap("Button_Next");
+			Assert.Equal("2/2", Text("StageReminder", "sp_txt_tutorial_page"));
+			Assert.Equal(MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ImageTutorialText, 2, 0),
+				Text("StageReminder", "sp_txt_tutorialText"));
 		});
 	}
 
