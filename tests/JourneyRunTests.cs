@@ -11,8 +11,21 @@ using Xunit;
 public class JourneyRunTests
 {
 	/// <summary>
+	/// The start to the lobby, where a new player's touch ends the tutorial's step; seed, if
+	/// given, changes the player's record first. The caller stops the server.
+	/// </summary>
+	static GameServer Lobby(System.Action<GameServer> seed = null)
+	{
+		GameServer server = StartTests.StartToLobby(seed);
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
+		Host.Command("touch");
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
+		return server;
+	}
+
+	/// <summary>
 	/// From the lobby: Run, episode 1 on the map, the run's lobby and its start button; runs the
-	/// frames until the run plays.
+	/// frames until the run plays, outside the tutorial.
 	/// </summary>
 	static TomInGameManager StartEpisode1()
 	{
@@ -23,6 +36,7 @@ public class JourneyRunTests
 		Assert.True(Host.Tap("Button_AdventureRun"));
 		TomInGameManager manager = null;
 		Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "the run did not start");
+		Assert.False(manager.IsTutorial());
 		return manager;
 	}
 
@@ -39,7 +53,7 @@ public class JourneyRunTests
 	[Fact]
 	public void RunFromTheLobbyToTheGoalShowsTheResultAndTheServerKeepsIt()
 	{
-		GameServer server = StartTests.StartToLobby();
+		GameServer server = Lobby();
 		try
 		{
 			TomInGameManager manager = StartEpisode1();
@@ -51,12 +65,16 @@ public class JourneyRunTests
 			EngineLoop.Run(0.5f);
 			Assert.Equal(DynamicPlatform.widthPerLine, runner.GetPosition().x, 2);
 			Input.TapKey(KeyCode.UpArrow);
-			EngineLoop.Run(0.3f);
-			Assert.True(runner.GetPosition().y > 1f);
-			// A mystery box in the runner's lane, as the builder lays one.
-			DynamicPlatform.Instance.m_builder.AddItem(runner.GetPosition() + new Vector3(0f, -runner.GetPosition().y, 15f), "MysteryBox", null);
+			EngineLoop.Step();
+			Assert.NotEqual(TomRunnerController.JUMPTYPE.NONE, runner.GetJumpType());
+			EngineLoop.Run(1f);
+			// A mystery box just before the runner, as the builder lays one, is picked up.
+			DynamicPlatform.Instance.m_builder.AddItem(runner.GetPosition() + Vector3.forward, "MysteryBox", null);
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<OngoingGameDataMgr>.instance.GetMysteryBoxCount() == 1, 2f));
 
-			// The runner reaches the magic stone on the last map, and the result follows.
+			// Kept from harm (the damage rules have tests of their own), the runner reaches the
+			// magic stone on the last map, and the result follows.
+			runner.isInvincible = true;
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageResult"), 60f));
 			OngoingGameData run = MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData();
 			Assert.True(run.isClearEpisode);
@@ -99,7 +117,7 @@ public class JourneyRunTests
 	{
 		// The continue is offered once the episode that the config names (3) is cleared: the record
 		// has the run of its two milestones.
-		GameServer server = StartTests.StartToLobby(s => s.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\": 3, \"s\": 900, \"d\": 2, \"a\": 900}")));
+		GameServer server = Lobby(s => s.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\": 3, \"s\": 900, \"d\": 2, \"a\": 900}")));
 		try
 		{
 			TomInGameManager manager = StartEpisode1();
@@ -137,7 +155,7 @@ public class JourneyRunTests
 	[Fact]
 	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsIt()
 	{
-		GameServer server = StartTests.StartToLobby();
+		GameServer server = Lobby();
 		try
 		{
 			TomInGameManager manager = StartEpisode1();
@@ -176,7 +194,7 @@ public class JourneyRunTests
 	public void ALockedEpisodeOrNoHeartStartsNoRun()
 	{
 		// No heart left, the last one spent just now.
-		GameServer server = StartTests.StartToLobby(s =>
+		GameServer server = Lobby(s =>
 		{
 			s.Record["st"] = 0;
 			s.Record["st_at"] = System.DateTime.Now.ToString("s");
@@ -209,7 +227,7 @@ public class JourneyRunTests
 	[Fact]
 	public void BeforeTheRevivalEpisodeAFallEndsTheRunWithItsResult()
 	{
-		GameServer server = StartTests.StartToLobby();
+		GameServer server = Lobby();
 		try
 		{
 			TomInGameManager manager = StartEpisode1();

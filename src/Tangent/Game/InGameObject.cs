@@ -23,6 +23,7 @@ namespace Tangent.Game
 		float m_maxHP;
 		float m_speed;
 		bool m_deleting = false;
+		internal bool m_deleted = false;
 		bool m_firstInitialized = false;
 		string m_modelName = string.Empty;
 		GameObject m_model;
@@ -40,7 +41,7 @@ namespace Tangent.Game
 			m_id = id;
 			m_team = team;
 			m_param = param ?? new Parameter();
-			m_deleting = false;
+			m_deleting = m_deleted = false;
 			m_maxHP = m_hp = m_param.GetHP();
 			m_speed = m_param.GetMoveSpeed();
 
@@ -344,10 +345,11 @@ namespace Tangent.Game
 				StartCoroutine(DeleteLater(delay));
 		}
 
+		/// <summary>
+		/// Deletes the object now, a delayed delete under way included.
+		/// </summary>
 		public void DeleteMe()
 		{
-			if (m_deleting)
-				return;
 			m_deleting = true;
 			DeleteNow();
 		}
@@ -360,6 +362,9 @@ namespace Tangent.Game
 
 		void DeleteNow()
 		{
+			if (m_deleted)
+				return;
+			m_deleted = true;
 			DestroyActions();
 			OnDelete();
 			if (BattleManager.Instance != null)

@@ -45,7 +45,7 @@ namespace Tangent.Game
 
 		/// <summary>
 		/// Deactivates the object after the delay and keeps it for reuse; an object that the pool
-		/// did not make is destroyed.
+		/// did not make is destroyed, and an in-game object still alive is deleted.
 		/// </summary>
 		public static void Despawn(GameObject obj, float delay = 0f)
 		{
@@ -54,6 +54,15 @@ namespace Tangent.Game
 			if (delay > 0f)
 			{
 				ObjectMgr.instance.StartCoroutine(DespawnLater(obj, delay));
+				return;
+			}
+
+			// An object that comes back alive is deleted first, so that it leaves the lists it
+			// joined as it was initialized.
+			var inGameObject = obj.GetComponent<InGameObject>();
+			if (inGameObject != null && !inGameObject.m_deleted)
+			{
+				inGameObject.DeleteMe();
 				return;
 			}
 
