@@ -9,10 +9,6 @@ namespace UTNotifications
 		public class Notification
 		{
 			public int Id;
-			public int TriggerInSeconds;
-			public string Title;
-			public string Text;
-			public string Profile;
 		}
 
 		private const string REGISTRATION_ID_KEY = "UTNotifications_RegistrationId";
@@ -49,7 +45,7 @@ namespace UTNotifications
 		public void ScheduleNotification(int triggerInSeconds, string title, string text, int id, string profile)
 		{
 			CancelNotification(id);
-			Scheduled.Add(new Notification { Id = id, TriggerInSeconds = triggerInSeconds, Title = title, Text = text, Profile = profile });
+			Scheduled.Add(new Notification { Id = id });
 		}
 
 		public void CancelNotification(int id)

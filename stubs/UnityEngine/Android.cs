@@ -38,8 +38,6 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(methodName); }
 		public T Get<T>(string fieldName) { Record(fieldName, null); return default(T); }
-		public void Set<T>(string fieldName, T val) { Record(fieldName, new object[] { val }); }
-		public void SetStatic<T>(string fieldName, T val) { Record(fieldName, new object[] { val }); }
 
 		public T GetStatic<T>(string fieldName)
 		{
@@ -47,11 +45,6 @@ namespace UnityEngine
 			if (typeof(T) == typeof(AndroidJavaObject))
 				return (T)(object)new AndroidJavaObject(m_className + "." + fieldName);
 			return default(T);
-		}
-
-		public IntPtr GetRawObject()
-		{
-			return IntPtr.Zero;
 		}
 
 		public void Dispose()
@@ -73,17 +66,11 @@ namespace UnityEngine
 
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
-		CancelOnInput,
 		Hidden,
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None,
-		AspectFit,
-		AspectFill,
 		Fill,
 	}
 
@@ -98,20 +85,6 @@ namespace UnityEngine
 		{
 			PlayedMovies.Add(path);
 			return true;
-		}
-
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
-		{
-			return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit);
-		}
-
-		public static bool PlayFullScreenMovie(string path)
-		{
-			return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full);
-		}
-
-		public static void Vibrate()
-		{
 		}
 	}
 }

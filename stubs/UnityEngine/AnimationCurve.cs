@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 
 		public Keyframe[] keys { get; set; }
-		public int length { get { return keys.Length; } }
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -7,36 +7,21 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork,
 	}
 
 	public enum SystemLanguage
 	{
-		Chinese = 6,
 		English = 10,
-		French = 14,
-		German = 15,
 		Japanese = 22,
 		Korean = 23,
-		Spanish = 34,
-		Thai = 36,
-		ChineseSimplified = 40,
-		ChineseTraditional = 41,
-		Unknown = 42,
 	}
 
 	/// <summary>
@@ -56,16 +41,10 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isFocused { get { return true; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
-		public static string version { get; set; } = "1.0.0";
 		public static string identifier { get; set; } = "com.game.client";
 		public static string bundleIdentifier { get { return identifier; } set { identifier = value; } }
-		public static string productName { get; set; } = "Game";
-		public static string companyName { get; set; } = "Company";
-		public static string unityVersion { get { return "2017.4.0f1"; } }
 
 		public static string dataPath
 		{
@@ -97,9 +76,6 @@ namespace UnityEngine
 				return p;
 			}
 		}
-
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
 
 		public static void OpenURL(string url)
 		{

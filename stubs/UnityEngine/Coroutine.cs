@@ -41,10 +41,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	/// <summary>
 	/// A wait that the coroutine keeps up while keepWaiting is true.
 	/// </summary>
@@ -64,18 +60,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_until;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			m_until = Time.realtimeSinceStartup + time;
-		}
-
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-	}
-
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		Func<bool> m_predicate;
@@ -88,26 +72,11 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !m_predicate(); } }
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> m_predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting { get { return m_predicate(); } }
-	}
-
 	/// <summary>
 	/// A background operation; yielding it waits until isDone.
 	/// </summary>
 	public class AsyncOperation : YieldInstruction
 	{
 		public virtual bool isDone { get; internal set; } = true;
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }

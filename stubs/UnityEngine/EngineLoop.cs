@@ -472,11 +472,6 @@ namespace UnityEngine
 			s_invokes.RemoveAll(i => i.m_target == (object)target && (method == null || i.m_method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return s_invokes.Exists(i => i.m_target == (object)target && (method == null || i.m_method == method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (Invocation i in s_invokes.ToArray())

@@ -51,8 +51,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
-		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
 		public bool activeSelf { get { return m_activeSelf; } }
 
@@ -90,11 +88,6 @@ namespace UnityEngine
 			m_activeSelf = value;
 			if (value && parentActive)
 				EngineLoop.Activated(this);
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
 		}
 
 		internal void Attach(Component c)
@@ -162,11 +155,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return m_components.FindAll(c => type.IsInstanceOfType(c) && !c.m_destroyed).ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return GetComponentInChildren<T>(false);
@@ -176,14 +164,6 @@ namespace UnityEngine
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			foreach (Component c in GetComponentsInChildren<Component>(false))
-				if (type.IsInstanceOfType(c))
-					return c;
-			return null;
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -196,12 +176,6 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			Collect(m_transform, includeInactive, list);
 			return list.ToArray();
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-		{
-			result.Clear();
-			Collect(m_transform, includeInactive, result);
 		}
 
 		static void Collect<T>(Transform t, bool includeInactive, List<T> list)
@@ -223,33 +197,9 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
-		}
 		#endregion
 
 		#region Messages
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		/// <summary>
 		/// Calls the method on every script of the object; an inactive object gets no message.
 		/// </summary>
@@ -263,18 +213,6 @@ namespace UnityEngine
 					received |= Messages.Send(mb, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(false))
-				Messages.Send(mb, methodName, parameter);
 		}
 		#endregion
 
@@ -302,26 +240,6 @@ namespace UnityEngine
 					return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.Objects())
-				if (go.activeInHierarchy && go.tag == tag)
-					list.Add(go);
-			return list.ToArray();
 		}
 		#endregion
 

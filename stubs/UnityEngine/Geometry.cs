@@ -1,6 +1,4 @@
 // Stands in for the Unity engine: rectangles, boxes, planes and rays.
-using System;
-
 namespace UnityEngine
 {
 	public struct Rect
@@ -18,15 +16,7 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-		{
-		}
-
-		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
 		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-		public Vector2 min { get { return new Vector2(xMin, yMin); } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 		public float xMin { get { return Mathf.Min(x, x + width); } }
 		public float xMax { get { return Mathf.Max(x, x + width); } }
 		public float yMin { get { return Mathf.Min(y, y + height); } }
@@ -35,16 +25,6 @@ namespace UnityEngine
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains((Vector2)point);
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
@@ -65,12 +45,6 @@ namespace UnityEngine
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 
-		public bool Contains(Vector3 p)
-		{
-			Vector3 a = min, b = max;
-			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
-		}
-
 		public bool Intersects(Bounds o)
 		{
 			Vector3 a = min, b = max, c = o.min, d = o.max;
@@ -82,12 +56,6 @@ namespace UnityEngine
 			Vector3 a = Vector3.Min(min, p), b = Vector3.Max(max, p);
 			center = (a + b) * 0.5f;
 			extents = (b - a) * 0.5f;
-		}
-
-		public void Encapsulate(Bounds o)
-		{
-			Encapsulate(o.min);
-			Encapsulate(o.max);
 		}
 	}
 
@@ -122,28 +90,9 @@ namespace UnityEngine
 			m_distance = -Vector3.Dot(m_normal, inPoint);
 		}
 
-		public Plane(Vector3 inNormal, float d)
-		{
-			m_normal = inNormal.normalized;
-			m_distance = d;
-		}
-
-		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
-		public float distance { get { return m_distance; } set { m_distance = value; } }
-
 		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
 		{
 			this = new Plane(inNormal, inPoint);
-		}
-
-		public float GetDistanceToPoint(Vector3 point)
-		{
-			return Vector3.Dot(m_normal, point) + m_distance;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return GetDistanceToPoint(point) > 0f;
 		}
 
 		/// <summary>

@@ -1,31 +1,17 @@
 // Stands in for the Unity engine: player input, fed by the host (keys, mouse, touches) between frames.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
 		Space = 32,
-		Alpha0 = 48,
-		Alpha1 = 49,
-		Alpha2 = 50,
-		Alpha3 = 51,
-		A = 97,
-		D = 100,
-		S = 115,
-		W = 119,
 		UpArrow = 273,
 		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276,
 		Mouse0 = 323,
-		Mouse1 = 324,
 	}
 
 	public enum TouchPhase
@@ -39,39 +25,31 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	/// <summary>
-	/// Input as the host gives it. SetKey and SetMouseButton change what is held; the change
-	/// shows as GetKeyDown/GetKeyUp (GetMouseButtonDown/Up) during the next frame only.
+	/// Input as the host gives it. SetKey and SetMouseButton change what is held; a press
+	/// shows as GetKeyDown (GetMouseButtonDown) during the next frame only.
 	/// SetTouches sets the touches until it is called again.
 	/// </summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static Touch[] s_touches = new Touch[0];
 
 		public static Vector3 mousePosition { get; set; }
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
-		public static bool anyKey { get { return s_held.Count > 0; } }
-		public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
 		#region Host side
 		public static void SetKey(KeyCode key, bool held)
 		{
 			if (held && s_held.Add(key))
 				s_down.Add(key);
-			else if (!held && s_held.Remove(key))
-				s_up.Add(key);
+			else if (!held)
+				s_held.Remove(key);
 		}
 
 		/// <summary>
@@ -80,7 +58,6 @@ namespace UnityEngine
 		public static void TapKey(KeyCode key)
 		{
 			s_down.Add(key);
-			s_up.Add(key);
 		}
 
 		public static void SetMouseButton(int button, bool held, Vector3 position)
@@ -97,7 +74,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			s_down.Clear();
-			s_up.Clear();
 		}
 
 		internal static void Reset()
@@ -112,10 +88,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
@@ -123,11 +97,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index)
 		{
 			return s_touches[index];
-		}
-
-		public static float GetAxis(string axisName)
-		{
-			return 0f;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: JSON of an object's public fields.
-using System;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
@@ -30,23 +29,6 @@ namespace UnityEngine
 		public static T FromJson<T>(string json)
 		{
 			return string.IsNullOrEmpty(json) ? default(T) : JsonSerializer.Deserialize<T>(json, s_options);
-		}
-
-		public static object FromJson(string json, Type type)
-		{
-			return string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, s_options);
-		}
-
-		public static string ToJson(object obj)
-		{
-			return ToJson(obj, false);
-		}
-
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			if (obj == null)
-				return string.Empty;
-			return JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(s_options) { WriteIndented = prettyPrint });
 		}
 	}
 }

@@ -34,11 +34,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool Has(MonoBehaviour mb, string name)
-		{
-			return Find(mb.GetType(), name) != null;
-		}
-
 		/// <summary>
 		/// Calls the message if the script has it; a method that returns IEnumerator is started as
 		/// a coroutine. Answers whether the script has it.

@@ -14,13 +14,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_onEnabled;
 		[NonSerialized] internal bool m_started;
 
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		#region Coroutines
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -54,11 +47,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(IEnumerator routine)
 		{
 			EngineLoop.StopCoroutines(this, co => co.m_routine == routine);
@@ -86,29 +74,9 @@ namespace UnityEngine
 			EngineLoop.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			EngineLoop.CancelInvoke(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			EngineLoop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineLoop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
 		}
 		#endregion
 	}

@@ -4,19 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61,
-	}
-
 	/// <summary>
 	/// An engine object. Once destroyed it compares equal to null and converts to false.
 	/// </summary>
@@ -33,8 +20,6 @@ namespace UnityEngine
 			get { return m_name; }
 			set { m_name = value; }
 		}
-
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID()
 		{
@@ -121,11 +106,6 @@ namespace UnityEngine
 				obj.DestroyNow();
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -140,44 +120,9 @@ namespace UnityEngine
 			return (T)Cloner.Clone(original, null, false, null);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, false, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, worldPositionStays, null);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Cloner.Clone(original, null, false, Tuple.Create(position, rotation));
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, false, Tuple.Create(position, rotation));
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null, false, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, null, false, Tuple.Create(position, rotation));
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, Tuple.Create(position, rotation));
 		}
 		#endregion
 
@@ -200,11 +145,6 @@ namespace UnityEngine
 			foreach (Object o in EngineLoop.FindAll(typeof(T), true))
 				list.Add((T)o);
 			return list.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineLoop.FindAll(type, true)).ToArray();
 		}
 		#endregion
 	}

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: physics, reduced to trigger contacts between colliders and bodies moved by velocity.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +7,6 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5,
 	}
 
@@ -33,12 +31,6 @@ namespace UnityEngine
 		{
 			return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
 		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			Bounds b = bounds;
-			return Vector3.Max(b.min, Vector3.Min(b.max, position));
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -47,14 +39,6 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 		internal override Vector3 LocalCenter { get { return center; } }
 		internal override Vector3 LocalSize { get { return size; } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		internal override Vector3 LocalCenter { get { return center; } }
-		internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
 	}
 
 	public class CapsuleCollider : Collider
@@ -79,7 +63,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 		internal override Vector3 LocalCenter { get { return sharedMesh != null && sharedMesh.vertexCount > 0 ? sharedMesh.bounds.center : Vector3.zero; } }
 		internal override Vector3 LocalSize { get { return sharedMesh != null && sharedMesh.vertexCount > 0 ? sharedMesh.bounds.size : Vector3.one; } }
 	}
@@ -94,26 +77,7 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public bool detectCollisions { get; set; } = true;
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-
-		public Vector3 position
-		{
-			get { return transform.position; }
-			set { transform.position = value; }
-		}
-
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -138,9 +102,6 @@ namespace UnityEngine
 			if (distance <= explosionRadius)
 				AddForce(d.normalized * explosionForce * (1f - distance / explosionRadius), ForceMode.Force);
 		}
-
-		public void Sleep() { }
-		public void WakeUp() { }
 	}
 
 	/// <summary>

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: saved preferences, kept in a JSON file in persistentDataPath.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -7,14 +6,13 @@ using System.Text.Json;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Int, float and string preferences by key, written to PlayerPrefs.json on each change.
+	/// Int and string preferences by key, written to PlayerPrefs.json on each change.
 	/// </summary>
 	public static class PlayerPrefs
 	{
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -40,28 +38,19 @@ namespace UnityEngine
 		static void Remove(string key)
 		{
 			Prefs.ints.Remove(key);
-			Prefs.floats.Remove(key);
 			Prefs.strings.Remove(key);
 		}
 
 		public static void SetInt(string key, int value) { Remove(key); Prefs.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); Prefs.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); Prefs.strings[key] = value; Save(); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 
 		public static int GetInt(string key, int defaultValue)
 		{
 			int v;
 			return Prefs.ints.TryGetValue(key, out v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float v;
-			return Prefs.floats.TryGetValue(key, out v) ? v : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue)
@@ -72,7 +61,7 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			return Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key);
+			return Prefs.ints.ContainsKey(key) || Prefs.strings.ContainsKey(key);
 		}
 
 		public static void DeleteKey(string key)

@@ -1,6 +1,4 @@
 // Stands in for the Unity engine: the random number source.
-using System;
-
 namespace UnityEngine
 {
 	/// <summary>
@@ -14,13 +12,6 @@ namespace UnityEngine
 		{
 			s_random = new System.Random(seed);
 		}
-
-		public static int seed
-		{
-			set { InitState(value); }
-		}
-
-		public static float value { get { return (float)s_random.NextDouble(); } }
 
 		public static int Range(int min, int max)
 		{
@@ -55,8 +46,5 @@ namespace UnityEngine
 				return v;
 			}
 		}
-
-		public static Vector3 onUnitSphere { get { return insideUnitSphere.normalized; } }
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 }

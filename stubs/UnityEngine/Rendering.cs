@@ -1,5 +1,4 @@
-// Stands in for the Unity engine: renderers, meshes, particles and lights, kept as plain data; nothing is drawn.
-using System;
+// Stands in for the Unity engine: renderers, meshes and particles, kept as plain data; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,13 +11,6 @@ namespace UnityEngine
 	{
 		Material[] m_shared;
 		bool m_instanced;
-
-		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool receiveShadows { get; set; } = true;
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		public Material[] sharedMaterials
 		{
@@ -81,18 +73,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class LineRenderer : Renderer
-	{
-		public int positionCount { get; set; }
-	}
-
 	/// <summary>
 	/// A mesh: its vertices only.
 	/// </summary>
 	public class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int[] triangles { get; set; } = new int[0];
 		public int vertexCount { get { return vertices.Length; } }
 
 		public Bounds bounds
@@ -108,14 +94,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void RecalculateBounds()
-		{
-		}
-
-		public void RecalculateNormals()
-		{
-		}
-
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
 		{
 			List<Vector3> all = new List<Vector3>();
@@ -125,18 +103,11 @@ namespace UnityEngine
 						all.Add(c.transform.MultiplyPoint3x4(v));
 			vertices = all.ToArray();
 		}
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			triangles = new int[0];
-		}
 	}
 
 	public struct CombineInstance
 	{
 		public Mesh mesh { get; set; }
-		public int subMeshIndex { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
 
@@ -164,54 +135,35 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A particle effect: it only knows whether it plays, and for how long it would.
+	/// A particle effect: it only knows for how long it would play.
 	/// </summary>
 	public class ParticleSystem : Component
 	{
-		float m_started = -1f;
-
 		public float duration { get; set; } = 1f;
-		public bool loop { get; set; }
-		public float startDelay { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public bool isPlaying { get { return m_started >= 0f && (loop || Time.time - m_started < duration); } }
-		public bool isStopped { get { return !isPlaying; } }
 
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { m_started = Time.time; }
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { m_started = -1f; }
-		public void Pause() { }
-		public void Clear() { }
-		public void Simulate(float t) { }
+		public void Play(bool withChildren) { }
 	}
 
 	public struct GradientColorKey
 	{
 		public Color color;
-		public float time;
 
 		public GradientColorKey(Color col, float time)
 		{
 			color = col;
-			this.time = time;
 		}
 	}
 
 	public struct GradientAlphaKey
 	{
-		public float alpha;
-		public float time;
-
 		public GradientAlphaKey(float alpha, float time)
 		{
-			this.alpha = alpha;
-			this.time = time;
 		}
 	}
 
 	/// <summary>
-	/// Color keys over 0..1; Evaluate blends the two keys around the time.
+	/// Color keys over 0..1.
 	/// </summary>
 	public class Gradient
 	{
@@ -223,34 +175,6 @@ namespace UnityEngine
 			this.colorKeys = colorKeys;
 			this.alphaKeys = alphaKeys;
 		}
-
-		public Color Evaluate(float time)
-		{
-			GradientColorKey[] k = colorKeys;
-			if (k.Length == 0)
-				return Color.white;
-			if (time <= k[0].time)
-				return k[0].color;
-			for (int i = 1; i < k.Length; i++)
-				if (time <= k[i].time)
-					return Color.Lerp(k[i - 1].color, k[i].color, (time - k[i - 1].time) / (k[i].time - k[i - 1].time));
-			return k[k.Length - 1].color;
-		}
-	}
-
-	public enum LightType
-	{
-		Spot,
-		Directional,
-		Point,
-	}
-
-	public class Light : Behaviour
-	{
-		public LightType type { get; set; } = LightType.Directional;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 	}
 
 	public enum FogMode
@@ -261,17 +185,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The scene's fog and ambient light: plain data.
+	/// The scene's fog: plain data.
 	/// </summary>
 	public static class RenderSettings
 	{
-		public static bool fog { get; set; }
 		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
 		public static Color fogColor { get; set; } = Color.gray;
-		public static float fogDensity { get; set; } = 0.01f;
-		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
-		public static Color ambientLight { get; set; } = Color.gray;
-		public static Material skybox { get; set; }
 	}
 }

@@ -22,27 +22,14 @@ namespace UnityEngine
 			return Load(path, typeof(T)) as T;
 		}
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			return LoadFrom(Root, path, systemTypeInstance, s_loaded);
-		}
-
-		/// <summary>
-		/// The asset at path under root, of the asked type; shared by Resources and AssetBundle.
-		/// </summary>
-		internal static Object LoadFrom(string root, string path, Type type, Dictionary<string, Object> cache)
+		public static Object Load(string path, Type type)
 		{
 			string key = type.Name + ":" + path;
 			Object found;
-			if (cache.TryGetValue(key, out found) && found != null)
+			if (s_loaded.TryGetValue(key, out found) && found != null)
 				return found;
 			found = null;
-			string file = Path.Combine(root, path);
+			string file = Path.Combine(Root, path);
 			if (type.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
 				found = ViewLoader.Load(file + ".prefab");
 			else if (typeof(Component).IsAssignableFrom(type) && File.Exists(file + ".prefab"))
@@ -64,34 +51,8 @@ namespace UnityEngine
 				found.name = Path.GetFileName(path);
 			}
 			if (found != null)
-				cache[key] = found;
+				s_loaded[key] = found;
 			return found;
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			string dir = Path.Combine(Root, path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string f in Directory.GetFiles(dir))
-				{
-					T t = Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)));
-					if (t != null && !list.Contains(t))
-						list.Add(t);
-				}
-			}
-			return list.ToArray();
-		}
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object
-		{
-			return new ResourceRequest { asset = Load<T>(path) };
-		}
-
-		public static ResourceRequest LoadAsync(string path)
-		{
-			return new ResourceRequest { asset = Load(path) };
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()
@@ -99,18 +60,9 @@ namespace UnityEngine
 			return new AsyncOperation();
 		}
 
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
-
 		internal static void Reset()
 		{
 			s_loaded.Clear();
 		}
-	}
-
-	public class ResourceRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
 	}
 }

@@ -1,6 +1,4 @@
 // Stands in for the Unity engine: simulated time, advanced by the frame loop's fixed step.
-using System;
-
 namespace UnityEngine
 {
 	/// <summary>
@@ -13,14 +11,8 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; } = EngineLoop.FrameSeconds;
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_levelLoadTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-
-		static float s_levelLoadTime;
 
 		internal static void Advance(float step)
 		{
@@ -31,14 +23,9 @@ namespace UnityEngine
 			time += deltaTime;
 		}
 
-		internal static void LevelLoaded()
-		{
-			s_levelLoadTime = time;
-		}
-
 		internal static void Reset()
 		{
-			time = unscaledTime = s_levelLoadTime = 0f;
+			time = unscaledTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			deltaTime = unscaledDeltaTime = EngineLoop.FrameSeconds;

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the transport under WWW and UnityWebRequest, reading file and http(s) addresses for real.
+// Stands in for the Unity engine: the transport under WWW, reading file and http(s) addresses for real.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// One request, run in the background: file:// (or a plain path) is read from disk, http and
-	/// https go over the network. Status, Bytes, Headers and Error are read once Done. Polling
+	/// https go over the network. Bytes and Error are read once Done. Polling
 	/// Done waits up to a millisecond, so that the fixed-step frame loop, which runs faster than
 	/// real time, gives the request real time to finish.
 	/// </summary>
@@ -19,9 +19,7 @@ namespace UnityEngine
 
 		readonly Task m_task;
 		internal bool Done { get { return m_task.Wait(1); } }
-		internal long Status { get; private set; }
 		internal byte[] Bytes { get; private set; } = new byte[0];
-		internal Dictionary<string, string> Headers { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		internal string Error { get; private set; }
 
 		internal WebFetch(string url, string method, byte[] body, IDictionary<string, string> headers)
@@ -38,15 +36,9 @@ namespace UnityEngine
 				{
 					string path = uri != null && uri.IsFile ? uri.LocalPath : url;
 					if (File.Exists(path))
-					{
 						Bytes = File.ReadAllBytes(path);
-						Status = 200;
-					}
 					else
-					{
-						Status = 404;
 						Error = "Cannot open " + path;
-					}
 					return;
 				}
 				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), uri))
@@ -59,12 +51,7 @@ namespace UnityEngine
 								request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 					using (HttpResponseMessage response = await s_client.SendAsync(request))
 					{
-						Status = (long)response.StatusCode;
 						Bytes = await response.Content.ReadAsByteArrayAsync();
-						foreach (var h in response.Headers)
-							Headers[h.Key] = string.Join(",", h.Value);
-						foreach (var h in response.Content.Headers)
-							Headers[h.Key] = string.Join(",", h.Value);
 						if (!response.IsSuccessStatusCode)
 							Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 					}

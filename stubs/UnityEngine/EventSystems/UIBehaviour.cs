@@ -6,14 +6,5 @@ namespace UnityEngine.EventSystems
 	/// </summary>
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		public virtual bool IsActive()
-		{
-			return isActiveAndEnabled;
-		}
-
-		public bool IsDestroyed()
-		{
-			return this == null;
-		}
 	}
 }

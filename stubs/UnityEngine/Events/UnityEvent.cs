@@ -14,22 +14,11 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> m_listeners = new List<Delegate>();
-
-		public int GetPersistentEventCount()
-		{
-			return 0;
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_listeners.Clear();
-		}
 	}
 
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { m_listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
 
 		public void Invoke()
 		{
@@ -41,24 +30,11 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{
 			foreach (Delegate d in m_listeners.ToArray())
 				((UnityAction<T0>)d)(arg0);
-		}
-	}
-
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { m_listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { m_listeners.Remove(call); }
-
-		public void Invoke(T0 arg0, T1 arg1)
-		{
-			foreach (Delegate d in m_listeners.ToArray())
-				((UnityAction<T0, T1>)d)(arg0, arg1);
 		}
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine.Purchasing.Security
 		public string transactionID { get; internal set; }
 		public string productID { get; internal set; }
 		public DateTime purchaseDate { get; internal set; }
-		public string packageName { get; internal set; }
 		public string purchaseToken { get; internal set; }
 		public int purchaseState { get; internal set; }
 	}
@@ -91,7 +90,6 @@ namespace UnityEngine.Purchasing.Security
 					transactionID = data["orderId"],
 					productID = data["productId"],
 					purchaseDate = DateTimeOffset.FromUnixTimeMilliseconds(long.Parse(data["purchaseTime"])).UtcDateTime,
-					packageName = data["packageName"],
 					purchaseToken = data["purchaseToken"],
 					purchaseState = int.Parse(data["purchaseState"]),
 				},

@@ -8,26 +8,18 @@ namespace UnityEngine.Purchasing
 	public enum ProductType
 	{
 		Consumable,
-		NonConsumable,
-		Subscription,
 	}
 
 	public enum PurchaseProcessingResult
 	{
 		Complete,
-		Pending,
 	}
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
 		ProductUnavailable,
-		SignatureInvalid,
 		UserCancelled,
 		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown,
 	}
 
 	public enum InitializationFailureReason
@@ -43,20 +35,16 @@ namespace UnityEngine.Purchasing
 		{
 			this.id = id;
 			this.storeSpecificId = storeSpecificId;
-			this.type = type;
 		}
 
 		public string id { get; private set; }
 		public string storeSpecificId { get; private set; }
-		public ProductType type { get; private set; }
 	}
 
 	public class ProductMetadata
 	{
 		public decimal localizedPrice { get; internal set; }
 		public string localizedPriceString { get; internal set; } = string.Empty;
-		public string localizedTitle { get; internal set; } = string.Empty;
-		public string localizedDescription { get; internal set; } = string.Empty;
 		public string isoCurrencyCode { get; internal set; } = string.Empty;
 	}
 
@@ -72,7 +60,6 @@ namespace UnityEngine.Purchasing
 		public bool availableToPurchase { get; internal set; }
 		public string receipt { get; internal set; }
 		public string transactionID { get; internal set; }
-		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 	}
 
 	public class ProductCollection
@@ -85,7 +72,6 @@ namespace UnityEngine.Purchasing
 		}
 
 		public Product[] all { get { return m_products.ToArray(); } }
-		public HashSet<Product> set { get { return new HashSet<Product>(m_products); } }
 
 		public Product WithID(string id)
 		{
@@ -110,7 +96,6 @@ namespace UnityEngine.Purchasing
 
 	public interface IStoreListener
 	{
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
@@ -119,11 +104,7 @@ namespace UnityEngine.Purchasing
 	public interface IStoreController
 	{
 		ProductCollection products { get; }
-		void InitiatePurchase(Product product, string payload);
 		void InitiatePurchase(string productId, string payload);
-		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	public interface IStoreExtension

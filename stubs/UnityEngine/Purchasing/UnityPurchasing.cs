@@ -7,8 +7,6 @@ namespace UnityEngine.Purchasing
 {
 	public enum FakeStoreUIMode
 	{
-		Default,
-		StandardUser,
 		DeveloperUser,
 	}
 
@@ -34,11 +32,6 @@ namespace UnityEngine.Purchasing
 		public static ConfigurationBuilder Instance(StandardPurchasingModule first, params StandardPurchasingModule[] rest)
 		{
 			return new ConfigurationBuilder();
-		}
-
-		public ConfigurationBuilder AddProduct(string id, ProductType type)
-		{
-			return AddProduct(id, type, null);
 		}
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
@@ -97,9 +90,6 @@ namespace UnityEngine.Purchasing
 
 			public ProductCollection products { get { return m_products; } }
 
-			public void InitiatePurchase(Product product) { InitiatePurchase(product, string.Empty); }
-			public void InitiatePurchase(string productId) { InitiatePurchase(productId, string.Empty); }
-
 			public void InitiatePurchase(string productId, string payload)
 			{
 				Product product = m_products.WithID(productId) ?? m_products.WithStoreSpecificID(productId);
@@ -132,10 +122,6 @@ namespace UnityEngine.Purchasing
 				product.receipt = JsonSerializer.Serialize(new Dictionary<string, string> { { "Store", GooglePlay.Name }, { "TransactionID", order }, { "Payload", receiptPayload } });
 				s_issued.Add(product.receipt);
 				EngineLoop.Later(() => m_listener.ProcessPurchase(new PurchaseEventArgs(product)));
-			}
-
-			public void ConfirmPendingPurchase(Product product)
-			{
 			}
 
 			public T GetExtension<T>() where T : IStoreExtension

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: scenes. Scene files are not written; the host builds a scene's objects on sceneLoaded.
-using System;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -7,15 +6,11 @@ namespace UnityEngine.SceneManagement
 	public enum LoadSceneMode
 	{
 		Single,
-		Additive,
 	}
 
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
-		public bool IsValid() { return name != null; }
 	}
 
 	/// <summary>
@@ -42,19 +37,8 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
-			s_pending = new Scene { name = sceneName, buildIndex = -1 };
+			s_pending = new Scene { name = sceneName };
 			s_pendingMode = mode;
-		}
-
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			LoadScene(sceneBuildIndex.ToString(), LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			LoadScene(sceneName);
-			return new AsyncOperation();
 		}
 
 		internal static void EndFrame()
@@ -68,7 +52,6 @@ namespace UnityEngine.SceneManagement
 			{
 				EngineLoop.UnloadScene();
 				s_active = scene;
-				Time.LevelLoaded();
 			}
 			sceneLoaded?.Invoke(scene, mode);
 		}

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the platform's social service (sign-in, scores, achievements); nobody is signed in.
+// Stands in for the Unity engine: the platform's social service (sign-in, achievements); nobody is signed in.
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -34,7 +34,7 @@ namespace UnityEngine.SocialPlatforms
 namespace UnityEngine
 {
 	/// <summary>
-	/// The social service: sign-in fails, so scores and progress are not reported.
+	/// The social service: sign-in fails, so progress is not reported.
 	/// </summary>
 	public static class Social
 	{
@@ -42,21 +42,12 @@ namespace UnityEngine
 
 		public static SocialPlatforms.ILocalUser localUser { get { return s_localUser; } }
 
-		public static void ReportScore(long score, string board, Action<bool> callback)
-		{
-			callback?.Invoke(false);
-		}
-
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
 			callback?.Invoke(false);
 		}
 
 		public static void ShowAchievementsUI()
-		{
-		}
-
-		public static void ShowLeaderboardUI()
 		{
 		}
 	}

@@ -10,23 +10,11 @@ namespace UnityEngine.UI
 	/// </summary>
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition
-		{
-			None, ColorTint, SpriteSwap, Animation,
-		}
-
 		public bool interactable { get; set; } = true;
-		public Transition transition { get; set; } = Transition.ColorTint;
-		public Graphic targetGraphic { get; set; }
-		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 
 		public virtual bool IsInteractable()
 		{
 			return interactable;
-		}
-
-		public virtual void Select()
-		{
 		}
 	}
 

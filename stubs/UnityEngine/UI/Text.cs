@@ -1,33 +1,10 @@
 // Stands in for the Unity engine: a UI label; plain data.
 using System;
 
-namespace UnityEngine
-{
-	public enum TextAnchor
-	{
-		UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight,
-	}
-
-	public enum FontStyle
-	{
-		Normal, Bold, Italic, BoldAndItalic,
-	}
-
-	public enum HorizontalWrapMode
-	{
-		Wrap, Overflow,
-	}
-
-	public enum VerticalWrapMode
-	{
-		Truncate, Overflow,
-	}
-}
-
 namespace UnityEngine.UI
 {
 	/// <summary>
-	/// A label: the text and how it would be laid out. Its preferred size is estimated from
+	/// A label: the text and how it would be laid out. Its preferred width is estimated from
 	/// the text's length and the font size.
 	/// </summary>
 	public class Text : MaskableGraphic
@@ -35,15 +12,7 @@ namespace UnityEngine.UI
 		public virtual string text { get; set; } = string.Empty;
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
-		public TextAnchor alignment { get; set; }
-		public bool supportRichText { get; set; } = true;
-		public bool resizeTextForBestFit { get; set; }
-		public int resizeTextMinSize { get; set; } = 10;
 		public int resizeTextMaxSize { get; set; } = 40;
-		public float lineSpacing { get; set; } = 1f;
-		public HorizontalWrapMode horizontalOverflow { get; set; }
-		public VerticalWrapMode verticalOverflow { get; set; }
 
 		public virtual float preferredWidth
 		{
@@ -54,11 +23,6 @@ namespace UnityEngine.UI
 					longest = Math.Max(longest, line.Length);
 				return longest * fontSize * 0.5f;
 			}
-		}
-
-		public virtual float preferredHeight
-		{
-			get { return (text ?? string.Empty).Split('\n').Length * fontSize * lineSpacing; }
 		}
 	}
 }
