@@ -10,19 +10,13 @@ public partial class GameServer
     /// </summary>
     void AddHandlers()
     {
-        JsonData seed = JsonMapper.ToObject(P.ToJson());
-
         #region Login and lobby
         m_Handlers["ConnectInit"] = r => Reply("l", 1, "t", 0, "v", "", "eu", "n");
         m_Handlers["CheckLogin"] = r => Login(r);
         m_Handlers["LoginWithObnenix"] = r => Login(r);
-        m_Handlers["SelectPlatformAccount"] = r => Login(r);
         m_Handlers["EnterLobby"] = r => Reply("imagenotice", P["imagenotice"], "freegachalist", P["freegachalist"], "playerexp", P["playerexp"], "playerlevel", P["playerlevel"],
             "friendRequest", P["waitingfriends"].Count > 0, "mailRequest", P["maillist"].Count > 0, "rankingreward", P["rankingreward"], "buddyList", FinishEvolutions(),
             "refreshtime", ChargeStamina(), "membership", P["membership"], "olympic_d", Array());
-        // User codes 3 and above are the admin accounts the client adds its admin helper for.
-        m_Handlers["CheckUserCode"] = r => (int)P["usercode"] >= 3 ? Reply() : Error(ERROR_NOT_FOUND);
-        m_Handlers["DeleteOldAccountForUnitTesting"] = r => { P = JsonMapper.ToObject(seed.ToJson()); return Reply(); };
         #endregion
 
         #region Game
@@ -73,7 +67,6 @@ public partial class GameServer
 
         #region Characters
         m_Handlers["GetCharacterList"] = r => Characters();
-        m_Handlers["GetCharacterSkillList"] = r => Characters();
         m_Handlers["ChoiceCharacter"] = r =>
         {
             JsonData character = Find(P["characterlist"], "u", Long(r, "characteruid"));
@@ -105,7 +98,6 @@ public partial class GameServer
             character["g"] = (int)character["g"] + 1;
             return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"]);
         };
-        m_Handlers["CharacterBreakLimit"] = r => Upgrade("characterlist", r, "characteruid", "b") ? Characters() : Error(ERROR_NOT_FOUND);
         m_Handlers["EvolveCharacter"] = r => Upgrade("characterlist", r, "characteruid", "e") ? Characters() : Error(ERROR_NOT_FOUND);
         m_Handlers["EnhanceCharacterSkill"] = r =>
         {
@@ -127,35 +119,10 @@ public partial class GameServer
             character["sk"] = SkillUp((string)character["sk"], abilityId, level);
             return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"], "materiallist", P["materiallist"]);
         };
-        m_Handlers["UseCharacterExpItem"] = r =>
-        {
-            if (Find(P["characterlist"], "u", Long(r, "characteruid")) == null || !Take("consumableItemList", Int(r, "itemid"), Int(r, "usecount")))
-                return Error(ERROR_NOT_FOUND);
-            return Reply("list", P["characterlist"], "consumableItemList", P["consumableItemList"]);
-        };
-        // Item ids from 150001 up to 200001 are the characters' pieces.
-        m_Handlers["GetAllPieceOfCharacter100"] = r =>
-        {
-            foreach (JsonData item in Sheet("Item"))
-            {
-                if (Int(item, "ItemId") >= 150001 && Int(item, "ItemId") < 200001)
-                    Give(Int(item, "ItemId"), 100);
-            }
-            return Reply();
-        };
         #endregion
 
         #region Treasures, materials and consumables
         m_Handlers["GetTreasureList"] = r => Treasures();
-        m_Handlers["GetAllTreasure"] = r =>
-        {
-            foreach (JsonData item in Sheet("Item"))
-            {
-                if ((string)item["ItemType"] == "Treasure")
-                    Give(Int(item, "ItemId"), 1);
-            }
-            return Reply();
-        };
         m_Handlers["SellTreasure"] = r =>
         {
             JsonData treasure = Find(P["treasurelist"], "u", Long(r, "uid"));
@@ -183,7 +150,6 @@ public partial class GameServer
             treasure["s"] = 0;
             return Treasures();
         };
-        m_Handlers["EnhanceTreasure"] = r => Upgrade("treasurelist", r, "treasureuid", "l") ? Reply("list", P["treasurelist"]) : Error(ERROR_NOT_FOUND);
         m_Handlers["EvolveTreasure"] = r =>
         {
             JsonData treasure = Find(P["treasurelist"], "u", Long(r, "treasureuid"));
@@ -222,30 +188,18 @@ public partial class GameServer
         };
         m_Handlers["Gacha"] = r => Gacha(Int(r, "gachaid"), Int(r, "buytype"));
         m_Handlers["GetMaterialList"] = r => Reply("materiallist", P["materiallist"]);
-        m_Handlers["SellMaterial"] = r =>
-        {
-            if (!Take("materiallist", Int(r, "itemid"), Int(r, "number")))
-                return Error(ERROR_NOT_FOUND);
-            return Reply("materiallist", P["materiallist"]);
-        };
         m_Handlers["GetConsumableItemList"] = r => Reply("consumableItemList", P["consumableItemList"]);
         #endregion
 
         #region Buddies
         m_Handlers["GetBuddyList"] = r => Reply("buddyList", P["buddyList"]);
-        m_Handlers["GetEvolveCompleteBuddy"] = r => Reply("buddyList", FinishEvolutions());
         m_Handlers["EquipBuddy"] = r => Buddy(r, b => b["eq"] = 1);
         m_Handlers["UnEquipBuddy"] = r => Buddy(r, b => b["eq"] = 0);
         m_Handlers["SetImPrinting"] = r => Buddy(r, b => { b["cu"] = r["characteruid"]; b["ci"] = r["characterid"]; b["sm"] = 1; });
         m_Handlers["UnSetImPrinting"] = r => Buddy(r, b => { b["cu"] = 0; b["ci"] = 0; b["eq"] = 0; b["sm"] = 0; });
-        m_Handlers["EvolveBuddy"] = r => Buddy(r, b => { b["ev"] = 1; b["et"] = DateTime.Now.AddMinutes(Int(Row("BuddyEvolve", "BuddyEvolveStep", (int)b["el"]) ?? Object("EvolveTime", 0), "EvolveTime")).ToString("s"); });
-        m_Handlers["DirectEvolveBuddy"] = r => Buddy(r, b => { b["ev"] = 0; b["el"] = (int)b["el"] + 1; });
-        m_Handlers["CancelEvolveBuddy"] = r => Buddy(r, b => b["ev"] = 0);
-        m_Handlers["DownEvolveBuddy"] = r => Buddy(r, b => b["el"] = Math.Max(0, (int)b["el"] - 1));
         #endregion
 
         #region Quests
-        m_Handlers["GetQuestList"] = r => Quests();
         m_Handlers["UpdateQuest"] = r =>
         {
             foreach (JsonData update in r["quests"])
@@ -268,25 +222,6 @@ public partial class GameServer
             QuestReward(Int(r, "questid"));
             return Quests();
         };
-        m_Handlers["UpdateEventQuest"] = r =>
-        {
-            foreach (JsonData update in r["quests"] ?? Array())
-            {
-                JsonData quest = EventQuest(Long(update, "EventUID"));
-                if (quest != null)
-                    quest["v"] = update["Value"];
-            }
-            return Reply();
-        };
-        m_Handlers["CompleteEventQuest"] = r =>
-        {
-            JsonData quest = EventQuest(long.Parse((string)r["eventuid"]));
-            if (quest == null || (int)quest["r"] == 1)
-                return Error(ERROR_NOT_FOUND);
-            quest["r"] = 1;
-            QuestReward((int)quest["q"]);
-            return Reply();
-        };
         #endregion
 
         #region Mail
@@ -305,60 +240,16 @@ public partial class GameServer
                 given = ReceiveMail(P["maillist"][0]);
             return Mails(given);
         };
-        m_Handlers["UserSendMail"] = r =>
-        {
-            P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", "", "n", (string)P["nickname"], "i", Int(r, "itemid").ToString(), "c", Int(r, "value").ToString(), "l", DateTime.Now.AddDays(30).ToString("s")));
-            return Reply();
-        };
-        m_Handlers["setMailPlatformID"] = r => Keep("mailplatformid", r["mainplatformid"]);
         #endregion
 
         #region Friends
         m_Handlers["GetFriendList"] = r => Friends();
         m_Handlers["LogoutFaceBook"] = r => { P["facebookid"] = ""; return Reply(); };
-        m_Handlers["FacebookIdIsChanged"] = r => { P["facebookid"] = r["facebookid"]; return Reply(); };
-        m_Handlers["ApplyGameFriend"] = r => { MoveFriends("recommendfriends", null, r); return Reply("recommendfriends", P["recommendfriends"]); };
-        m_Handlers["AcceptGameFriend"] = r => { MoveFriends("waitingfriends", "friendlist", r); return Recommended(); };
-        m_Handlers["DenyGameFriend"] = r => { MoveFriends("waitingfriends", null, r); return Recommended(); };
-        m_Handlers["DeleteGameFriend"] = r =>
-        {
-            JsonData friend = Find(P["friendlist"], "u", Long(r, "friendid"));
-            if (friend == null)
-                return Error(ERROR_NOT_FOUND);
-            Remove(P["friendlist"], friend);
-            return Friends();
-        };
-        m_Handlers["GetRecommendFriendRefresh"] = r => Reply("recommendfriends", P["recommendfriends"]);
-        m_Handlers["GetRecommendFriend"] = r => Recommended();
-        m_Handlers["SendSocialPoint"] = r => Friends();
-        m_Handlers["InviteFriend"] = r => { P["allinvitefriends"].Add((string)r["platformid"]); return Friends(); };
-        m_Handlers["SendplatformFriends"] = r => Keep("platformfriends", r["platformids"]);
-        m_Handlers["SendObneNixGameMessage"] = r =>
-        {
-            P["totalsendcount"] = (int)P["totalsendcount"] + ((string)r["platformids"]).Split(',').Length;
-            return Reply("totalsendcount", P["totalsendcount"], "rankingreward", P["rankingreward"]);
-        };
-        m_Handlers["SetReceiveObneNixMsg"] = r => Keep("allowtoreceivekakaomsg", r["isallowtoreceive"], "allowtoreceivekakaomsg", r["isallowtoreceive"]);
         #endregion
 
         #region Shops
         m_Handlers["BuyShopItem"] = r => Shop(r, "consumableItemList");
         m_Handlers["BuySpecialShopItem"] = r => Shop(r, null);
-        m_Handlers["BuyConsumableItem"] = r =>
-        {
-            int count = Math.Max(1, Int(r, "count"));
-            if (!PayItem(Int(r, "itemid"), -1, count))
-                return Error(ERROR_NOT_ENOUGH_PRICE);
-            Give(Int(r, "itemid"), count);
-            return Reply("consumableitemlist", P["consumableItemList"]);
-        };
-        m_Handlers["BuyMaterial"] = r =>
-        {
-            if (!PayItem(Int(r, "itemid"), Int(r, "pricetype"), Int(r, "number")))
-                return Error(ERROR_NOT_ENOUGH_PRICE);
-            Give(Int(r, "itemid"), Int(r, "number"));
-            return Reply("materiallist", P["materiallist"], "consumableitemlist", P["consumableItemList"]);
-        };
         m_Handlers["MedalStore"] = r => MedalShop(false);
         m_Handlers["MedalShopItemRefresh"] = r => Pay("cs", Config("NeedCashForRefreshingMedalShop")) ? MedalShop(true) : Error(ERROR_NOT_ENOUGH_PRICE);
         m_Handlers["BuyMedalShop"] = r => BuyMedalShop(Int(r, "medalshopid"));
@@ -398,11 +289,6 @@ public partial class GameServer
             return Reply("ranklist", Ranks(Int(r, "episodeid")), "my_rank", MyRank(Int(r, "episodeid")), "totalpagecount", 1, "rankreward", rewards,
                 "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToMidnight() + 86400 * ((7 - (int)DateTime.Now.DayOfWeek) % 7), "before_rankData", Array());
         };
-        m_Handlers["GetMyRanking"] = r =>
-        {
-            JsonData mine = MyRank(Int(r, "episodeid"));
-            return Reply("rank", mine["rank"], "score", mine["score"], "page", 1);
-        };
         m_Handlers["GetRankRewardCheck"] = r => Reply("rankreward", P["rankreward"]);
         m_Handlers["GetMyRankingRewardAll"] = r => Reply("rewardlist", P["rewardlist"]);
         m_Handlers["SendRankingRewardAll"] = r =>
@@ -415,13 +301,6 @@ public partial class GameServer
             }
             P["rewardlist"].Clear();
             return Reply();
-        };
-        m_Handlers["RankingReward"] = r =>
-        {
-            if (!P["rankreward"].ContainsKey((string)r["rewardtype"]) || (string)P["rankreward"][(string)r["rewardtype"]] == "Y")
-                return Error(ERROR_NOT_FOUND);
-            P["rankreward"][(string)r["rewardtype"]] = "Y";
-            return Reply("rankingreward", P["rankingreward"]);
         };
         m_Handlers["GetOlympicList"] = r => Reply("rank", Array(), "mvp", Array(), "time_d", SecondsToMidnight(), "time_w", SecondsToMidnight());
         #endregion
@@ -437,13 +316,6 @@ public partial class GameServer
         };
         m_Handlers["AgeChange"] = r => Keep("age", r["age"]);
         m_Handlers["UserSecession"] = r => Keep("secession", r["issecession"]);
-        m_Handlers["UpdateUserData"] = r =>
-        {
-            P["ci"] = Long(r, "coin");
-            P["cs"] = Long(r, "cash");
-            P["st"] = Int(r, "stamina");
-            return Reply();
-        };
         m_Handlers["AdStart"] = r => { P["aduid"] = (int)NextUid(); return Reply("uid", P["aduid"]); };
         m_Handlers["AdEnd"] = r =>
         {

@@ -88,15 +88,6 @@ public partial class GameServer
         return Reply(fields);
     }
 
-    /// <summary>
-    /// The progress of the event quest that an event offer (by its uid) is tied to.
-    /// </summary>
-    JsonData EventQuest(long eventUid)
-    {
-        JsonData offer = Find(P["questEventInfo"], "UID", eventUid);
-        return offer == null ? null : Find(P["eventquestlist"], "q", (int)offer["QuestId"]);
-    }
-
     JsonData Characters()
     {
         return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"]);
@@ -273,28 +264,6 @@ public partial class GameServer
     JsonData Friends()
     {
         return Reply("friendlist", P["friendlist"], "allinvitefriends", P["allinvitefriends"], "platformfriendlist", Array(), "totalfbcount", 0, "socialofday", 0);
-    }
-
-    JsonData Recommended()
-    {
-        return Reply("recommendfriends", P["recommendfriends"], "waitingfriends", P["waitingfriends"]);
-    }
-
-    /// <summary>
-    /// Moves the friends the request names (a comma list of user ids) from one list to another,
-    /// or drops them when to is null.
-    /// </summary>
-    void MoveFriends(string from, string to, JsonData request)
-    {
-        foreach (string id in ((string)request["friends"]).Split(',', StringSplitOptions.RemoveEmptyEntries))
-        {
-            JsonData friend = Find(P[from], "u", long.Parse(id));
-            if (friend == null)
-                continue;
-            Remove(P[from], friend);
-            if (to != null)
-                P[to].Add(friend);
-        }
     }
 
     /// <summary>
