@@ -12,10 +12,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] byte[] m_bytes = new byte[0];
 
-		public TextAsset()
-		{
-		}
-
 		internal TextAsset(string name, byte[] bytes)
 		{
 			this.name = name;
