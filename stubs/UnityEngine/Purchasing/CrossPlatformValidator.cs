@@ -7,10 +7,6 @@ namespace UnityEngine.Purchasing.Security
 {
 	public class IAPSecurityException : Exception
 	{
-		public IAPSecurityException()
-		{
-		}
-
 		public IAPSecurityException(string message) : base(message)
 		{
 		}
@@ -28,7 +24,6 @@ namespace UnityEngine.Purchasing.Security
 		public string transactionID { get; internal set; }
 		public string productID { get; internal set; }
 		public DateTime purchaseDate { get; internal set; }
-		public string packageName { get; internal set; }
 		public string purchaseToken { get; internal set; }
 		public int purchaseState { get; internal set; }
 	}
@@ -91,7 +86,6 @@ namespace UnityEngine.Purchasing.Security
 					transactionID = data["orderId"],
 					productID = data["productId"],
 					purchaseDate = DateTimeOffset.FromUnixTimeMilliseconds(long.Parse(data["purchaseTime"])).UtcDateTime,
-					packageName = data["packageName"],
 					purchaseToken = data["purchaseToken"],
 					purchaseState = int.Parse(data["purchaseState"]),
 				},
