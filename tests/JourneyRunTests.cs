@@ -104,6 +104,21 @@ public class JourneyRunTests
 			Assert.Equal((5000 + run.Coin).ToString(), server.Record["ci"].ToString());
 			Assert.Equal(run.TotalScore.ToString(), server.Record["myepisodebestscore"][0]["s"].ToString());
 			Assert.True(PlayerData.instance.IsClearMap(1));
+
+			// The goal met episode 1's open condition, so its end made episode 2 the player's and the
+			// map opens it, past the level-up; the map shown again keeps it open, and it runs.
+			Assert.Equal(2, PlayerData.instance.CurEpisodeID);
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageEpisodeMapAdv" && !PlayerData.instance.IsAnimationing(), 10f));
+			Assert.True(Host.Tap("Button_Back"));
+			Assert.True(Host.Tap("Button_Close"));
+			Assert.True(Host.Tap("Button_Back"));
+			Assert.True(Host.Tap("Button_Run"));
+			EngineLoop.Step();
+			Assert.True(Host.Tap("sp_obj_btnEp2/sp_obj_Button_Episode"));
+			Assert.Equal("StageAdventureRunLobbyWithoutRanking", MonoSingleton<StageMgr>.instance.CurPopupName);
+			Assert.True(Host.Tap("Button_AdventureRun"));
+			Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode 2 did not start");
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally

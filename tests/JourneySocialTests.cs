@@ -420,7 +420,7 @@ public class JourneySocialTests
 			Assert.Equal("Coin X 500", Text("StageQuestGetReward", "sp_txt_RewardList"));
 			Tap("Button_OK");
 			Assert.Equal(string.Empty, Top);
-			Assert.Equal(1, (int)server.Record["normallist"][0]["r"]);
+			Assert.Equal(1, (int)server.Record["normallist"][1]["r"]);
 			Assert.Equal(5500, (long)server.Record["ci"]);
 		});
 	}
