@@ -750,6 +750,8 @@ public class ATBattleManager : BattleManager
         }
         else
         {
+            m_runner.SetStartRun();
+            m_runner.StartNormalRunning();
             m_runner.SetAbilityStat(false);
             ((ATBattleManager)ATBattleManager.Instance).ShowChangeDayAndNightText();
             MonoSingleton<ListenerManager>.instance.SendDirectEvent("StartToRun");

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using ElsarixFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The track of each episode that the episode table lists, from the run's lobby: the pieces of the
+/// pool groups that PlatformPoolManager loads for it, laid in the order of its stages' maps.
+/// </summary>
+public class JourneyTrackTests
+{
+	/// <summary>
+	/// From the lobby, where a new player's touch ends the tutorial's step: the run's lobby of the
+	/// episode and its start button; runs the frames until the run plays.
+	/// </summary>
+	static TomInGameManager StartEpisode(int episodeId)
+	{
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
+		Host.Command("touch");
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
+		PlayerData.instance.CurEpisodeID = episodeId;
+		MonoSingleton<StageMgr>.instance.OpenPopup("StageAdventureRunLobbyWithoutRanking", null, s => { }, false);
+		Assert.True(Host.Tap("Button_AdventureRun"));
+		TomInGameManager manager = null;
+		Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode " + episodeId + " did not start");
+		return manager;
+	}
+
+	[Fact]
+	public void EachEpisodeRunsOnItsOwnPiecesAndAStoryEpisodeEndsAtItsMagicStone()
+	{
+		List<int> episodes = null;
+		for (int i = 0; episodes == null || i < episodes.Count; ++i)
+		{
+			GameServer server = StartTests.StartToLobby();
+			try
+			{
+				episodes = episodes ?? new List<int>(EpisodeTableMgr.instance.GetEpisodeList().Keys);
+				int id = episodes[i];
+				if (EpisodeTableMgr.instance.CheckBMOMap(id))
+					continue;
+				TomRunnerController runner = StartEpisode(id).GetMainCharacter();
+				runner.isInvincible = true;
+				var maps = new List<string>(EpisodeTableMgr.instance.GetEpisodeMapNames(id, false));
+				var seen = new HashSet<string>();
+				bool cleared = EngineLoop.RunUntil(() =>
+				{
+					PlatformNode under = DynamicPlatform.Instance.GetNode(runner.GetPosition());
+					Assert.NotNull(under);
+					seen.Add(under.GetPlatformName());
+					return MonoSingleton<StageMgr>.instance.CurStageName == "StageResult";
+				}, EpisodeTableMgr.instance.CheckBonusMap(id) ? 10f : 40f);
+				Assert.Subset(new HashSet<string>(maps), seen);
+				Assert.True(runner.GetPosition().z > 200f);
+				// A story episode's last map holds the magic stone that clears it.
+				Assert.Equal(!EpisodeTableMgr.instance.CheckBonusMap(id), cleared);
+				Assert.Equal(cleared, MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	}
+}
