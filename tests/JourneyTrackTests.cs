@@ -37,23 +37,27 @@ public class JourneyTrackTests
 			{
 				episodes = episodes ?? new List<int>(EpisodeTableMgr.instance.GetEpisodeList().Keys);
 				int id = episodes[i];
+				// The BMO map's lobby reads its Jake as item 104, which the items sheet lacks.
 				if (EpisodeTableMgr.instance.CheckBMOMap(id))
 					continue;
 				TomRunnerController runner = StartEpisode(id).GetMainCharacter();
 				runner.isInvincible = true;
+				var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
 				var maps = new List<string>(EpisodeTableMgr.instance.GetEpisodeMapNames(id, false));
 				var seen = new HashSet<string>();
 				bool cleared = EngineLoop.RunUntil(() =>
 				{
 					PlatformNode under = DynamicPlatform.Instance.GetNode(runner.GetPosition());
-					Assert.NotNull(under);
-					seen.Add(under.GetPlatformName());
+					if (under != null && battle.GetMode() != ATBattleManager.MODE.BATTLE)
+						seen.Add(under.GetPlatformName());
 					return MonoSingleton<StageMgr>.instance.CurStageName == "StageResult";
-				}, EpisodeTableMgr.instance.CheckBonusMap(id) ? 10f : 40f);
+				}, EpisodeTableMgr.instance.CheckBonusMap(id) ? 10f : 60f);
+				// Out of a battle it runs on the episode's maps alone; a story episode's last map holds
+				// the magic stone that clears it.
 				Assert.Subset(new HashSet<string>(maps), seen);
 				Assert.True(runner.GetPosition().z > 200f);
-				// A story episode's last map holds the magic stone that clears it.
-				Assert.Equal(!EpisodeTableMgr.instance.CheckBonusMap(id), cleared);
+				Assert.True(EpisodeTableMgr.instance.CheckBonusMap(id) != cleared, "episode " + id);
+				Assert.True(!cleared || seen.Contains(maps[maps.Count - 1]), "episode " + id);
 				Assert.Equal(cleared, MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
 				Assert.Empty(EngineLoop.Exceptions);
 			}
@@ -61,6 +65,34 @@ public class JourneyTrackTests
 			{
 				server.Stop();
 			}
+		}
+	}
+
+	[Fact]
+	public void ABattlePortalOnTheTrackLeadsIntoTheBattleWhoseExitPortalLeadsBackToTheRun()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			// Episode 2 opens on the ice kingdom's portal piece, whose pattern holds a battle portal.
+			TomRunnerController runner = StartEpisode(2).GetMainCharacter();
+			runner.isInvincible = true;
+			var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
+			Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.BATTLE, 10f));
+			Assert.Equal(1, battle.GetEnterModeNumber());
+			Assert.True(EngineLoop.RunUntil(() => battle.GetAllEnemies().Count > 0, 2f));
+
+			// The runner fights the waves to the exit portal, which leads back to the episode's
+			// track, and runs on to its magic stone.
+			Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 40f));
+			Assert.Empty(battle.GetAllEnemies());
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 30f));
+			Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
 		}
 	}
 }
