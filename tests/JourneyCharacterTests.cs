@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// The character screen from the lobby's character button, against the game server's stand-in
 /// seeded from stubs/GameServer/player.json: Finn (101) owned at grade 0, with the buddy BMO
-/// imprinted; Jake (102) for 50 cash below team level 2; Bubblegum (103) for 300 cash; 5,000 coin,
+/// imprinted; Jake (104) for 50 cash below team level 2; Bubblegum (103) for 300 cash; 5,000 coin,
 /// 100 cash, 10 BMO coin.
 /// </summary>
 public class JourneyCharacterTests
@@ -67,11 +67,11 @@ public class JourneyCharacterTests
 		{
 			Assert.Equal("Finn", Text("StageSetCharacter", "sp_txt_charname"));
 			Assert.False(Row(101).sp_obj_Lock.activeSelf);
-			Assert.True(Row(102).sp_obj_Lock.activeSelf);
+			Assert.True(Row(104).sp_obj_Lock.activeSelf);
 
 			// Below Jake's level limit only the cash price is offered.
-			ShowCharacter(102);
-			Assert.Equal(102, Active_CharacterController.GetCharacterIndex());
+			ShowCharacter(104);
+			Assert.Equal(104, Active_CharacterController.GetCharacterIndex());
 			Assert.False(Active("StageSetCharacter", "sp_obj_PriceBtn"));
 			Assert.Equal("50", Text("StageSetCharacter", "sp_txt_BuyNowPriceText"));
 			TapUntil("sp_obj_BuyNowBtn", "StageBasicPopup");
@@ -81,15 +81,15 @@ public class JourneyCharacterTests
 			Assert.Equal("Jake", Text("StageGachaAndUnLockResult", "sp_txt_CharName"));
 			Assert.Equal(50L, Data.Cash);
 			Assert.Equal("50", server.Record["cs"].ToString());
-			Assert.NotNull(Data.GetUserCharacterInfo(102));
+			Assert.NotNull(Data.GetUserCharacterInfo(104));
 			TapUntil("Button_CharConfirm", "StageSetCharacter");
 			Assert.False(Active("StageSetCharacter", "sp_obj_BuyNowBtn"));
 			Assert.True(Active("StageSetCharacter", "Button_1st"));
 
 			Assert.True(Host.Tap("Button_1st"));
-			Assert.True(EngineLoop.RunUntil(() => Data.GetCurCharacterID() == 102, 10f));
-			Assert.Equal("102", server.Record["characterid"].ToString());
-			Assert.False(Row(102).sp_obj_Lock.activeSelf);
+			Assert.True(EngineLoop.RunUntil(() => Data.GetCurCharacterID() == 104, 10f));
+			Assert.Equal("104", server.Record["characterid"].ToString());
+			Assert.False(Row(104).sp_obj_Lock.activeSelf);
 			Assert.Equal("1st runner", Text("StageSetCharacter", "sp_txt_RunNumber"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}

@@ -66,9 +66,9 @@ public class PlayerDataTests : IDisposable
         PlayerData data = MonoSingleton<PlayerData>.instance;
         long coin = data.Coin;
 
-        Assert.True(Send(cb => MonoSingleton<PlayerDataMgr>.instance.BuyCharacter(102, 0, cb)));
+        Assert.True(Send(cb => MonoSingleton<PlayerDataMgr>.instance.BuyCharacter(104, 0, cb)));
 
-        Assert.NotNull(data.GetUserCharacterInfo(102));
+        Assert.NotNull(data.GetUserCharacterInfo(104));
         Assert.True(data.Coin < coin);
     }
 

@@ -60,7 +60,7 @@ public class TablesTests
         Assert.Equal(new[] { 1, 2 }, MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeInfo(1).StageIds);
         Assert.Equal(8, MonoSingleton<ConfigTableMgr>.instance.GetConfigData("StaminaChargingTime"));
         Assert.Equal(2, MonoSingleton<InAppPurchaseTableMgr>.instance.GetInAppPurchaseInfobyProductId("dia_550", (int)DeviceModel.MarketClientType.GooglePlay).Id);
-        Assert.Equal(new[] { 101, 102 }, MonoSingleton<TrialModeInGameSettingTableMgr>.instance.GetSettingInfos(1)[0].ItemId);
+        Assert.Equal(new[] { 101, 104 }, MonoSingleton<TrialModeInGameSettingTableMgr>.instance.GetSettingInfos(1)[0].ItemId);
         Assert.Equal(700001, MonoSingleton<CharacterEquipmentInfoTableMgr>.instance.GetCharacterEquipData(101).EquipmentItemInfo.ItemId);
 
         // The next step's caller hears its own step only.
