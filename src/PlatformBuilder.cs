@@ -1529,7 +1529,7 @@ public class PlatformBuilder : MonoBehaviour
 					string[] nextItem = splitObjectDataToArray(nextitemRow[x]);
 
 	                
-					if (string.IsNullOrEmpty(curItem[i]))
+					if (string.IsNullOrEmpty(curItem[i]) || mainObj == null)
 					{
 						continue;
 					}

@@ -11,7 +11,8 @@ public class JourneyTrackTests
 {
 	/// <summary>
 	/// From the lobby, where a new player's touch ends the tutorial's step: the run's lobby of the
-	/// episode and its start button; runs the frames until the run plays.
+	/// episode (on the BMO map: its help popup closed and Finn picked) and its start button; runs
+	/// the frames until the run plays.
 	/// </summary>
 	static TomInGameManager StartEpisode(int episodeId)
 	{
@@ -20,6 +21,11 @@ public class JourneyTrackTests
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
 		PlayerData.instance.CurEpisodeID = episodeId;
 		MonoSingleton<StageMgr>.instance.OpenPopup("StageAdventureRunLobbyWithoutRanking", null, s => { }, false);
+		if (EpisodeTableMgr.instance.CheckBMOMap(episodeId))
+		{
+			StartTests.Answer("StageBMOPopup", "sp_obj_Confirm");
+			Assert.True(Host.Tap("sp_obj_FinnBtn"));
+		}
 		Assert.True(Host.Tap("Button_AdventureRun"));
 		TomInGameManager manager = null;
 		Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode " + episodeId + " did not start");
@@ -37,9 +43,6 @@ public class JourneyTrackTests
 			{
 				episodes = episodes ?? new List<int>(EpisodeTableMgr.instance.GetEpisodeList().Keys);
 				int id = episodes[i];
-				// The BMO map's lobby reads its Jake as item 104, which the items sheet lacks.
-				if (EpisodeTableMgr.instance.CheckBMOMap(id))
-					continue;
 				TomRunnerController runner = StartEpisode(id).GetMainCharacter();
 				runner.isInvincible = true;
 				var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
@@ -51,12 +54,12 @@ public class JourneyTrackTests
 					if (under != null && battle.GetMode() != ATBattleManager.MODE.BATTLE)
 						seen.Add(under.GetPlatformName());
 					return MonoSingleton<StageMgr>.instance.CurStageName == "StageResult";
-				}, EpisodeTableMgr.instance.CheckBonusMap(id) ? 10f : 60f);
+				}, EpisodeTableMgr.instance.CheckGoldMap(id) ? 10f : 60f);
 				// Out of a battle it runs on the episode's maps alone; a story episode's last map holds
-				// the magic stone that clears it.
+				// the magic stone that clears it, the BMO map's its BMO.
 				Assert.Subset(new HashSet<string>(maps), seen);
 				Assert.True(runner.GetPosition().z > 200f);
-				Assert.True(EpisodeTableMgr.instance.CheckBonusMap(id) != cleared, "episode " + id);
+				Assert.True(EpisodeTableMgr.instance.CheckGoldMap(id) != cleared, "episode " + id);
 				Assert.True(!cleared || seen.Contains(maps[maps.Count - 1]), "episode " + id);
 				Assert.Equal(cleared, MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
 				Assert.Empty(EngineLoop.Exceptions);
@@ -88,6 +91,37 @@ public class JourneyTrackTests
 			Assert.Empty(battle.GetAllEnemies());
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 30f));
 			Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheBMOMapsRunTurnsItsCoinsIntoBMOCoinsThatTheResultShowsAndTheRecordKeeps()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			// On Finn, picked in the map's lobby, the runner gathers BMO coins where the patterns
+			// lay coins and stars, up to the BMO at the end of the last map.
+			TomRunnerController runner = StartEpisode(EpisodeTableMgr.BMOMapID).GetMainCharacter();
+			runner.isInvincible = true;
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 60f));
+			OngoingGameData run = MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData();
+			Assert.True(run.isClearEpisode);
+			Assert.True(run.bmoCoin > 0);
+			Assert.Equal(0, run.Coin);
+			Assert.Equal(0L, run.Score);
+			Assert.Equal(run.bmoCoin.ToString("#,##0"), MonoSingleton<StageMgr>.instance.GetStageObj("StageResult").GetComponent<StageResult>().sp_txt_Coincount.text);
+
+			// GameResult adds them to the player's BMO coins.
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => PlayerData.instance.m_bmoCoin == 10 + run.bmoCoin, 10f));
+			Assert.Equal((10 + run.bmoCoin).ToString(), server.Record["b_coin"].ToString());
+			Assert.Equal("5000", server.Record["ci"].ToString());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally

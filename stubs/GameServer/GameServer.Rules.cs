@@ -302,8 +302,9 @@ public partial class GameServer
 
     /// <summary>
     /// Keeps a run's gains and answers the boxes opened: each mystery box opens into one of the
-    /// episode's best reward items, at random; the run's own pick-ups (coins, score, objects) stay
-    /// in the run, the coins being counted apart; any other item is kept.
+    /// episode's best reward items, at random; the BMO coins picked up on the BMO map add to the
+    /// record's b_coin; the run's other pick-ups (coins, score, objects) stay in the run, the coins
+    /// being counted apart; any other item is kept.
     /// </summary>
     JsonData GiveRunItems(JsonData items, int episodeId)
     {
@@ -327,6 +328,8 @@ public partial class GameServer
                 }
                 boxes.Add(Object("g", itemId.ToString(), "i", string.Join(",", got), "c", string.Join(",", counts), "n", count));
             }
+            else if (row != null && row.Keys.Contains("InGameItemType") && row["InGameItemType"].ToString() == "BMOCoin")
+                P["b_coin"] = Convert.ToInt64(Value(P["b_coin"])) + count;
             else if (type != "InGameCoin" && type != "InGameScore" && type != "Object" && type != "Enemy")
                 Give(itemId, count);
         }
