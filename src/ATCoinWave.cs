@@ -1,6 +1,6 @@
 /// <summary>
-/// The gold episode's driver: the whole run is in the coin mode, laid from the gold map's pattern,
-/// with no time limit.
+/// The gold episode's driver: the whole run is in the coin mode, laid once from the gold map's
+/// pattern (its coins, then the magic stone that ends the run), with no time limit.
 /// </summary>
 public class ATCoinWave : ATModeWave
 {

@@ -33,7 +33,7 @@ public class JourneyTrackTests
 	}
 
 	[Fact]
-	public void EachEpisodeRunsOnItsOwnPiecesAndAStoryEpisodeEndsAtItsMagicStone()
+	public void EachEpisodeRunsOnItsOwnPiecesAndEndsOnItsLastMap()
 	{
 		List<int> episodes = null;
 		for (int i = 0; episodes == null || i < episodes.Count; ++i)
@@ -54,14 +54,14 @@ public class JourneyTrackTests
 					if (under != null && battle.GetMode() != ATBattleManager.MODE.BATTLE)
 						seen.Add(under.GetPlatformName());
 					return MonoSingleton<StageMgr>.instance.CurStageName == "StageResult";
-				}, EpisodeTableMgr.instance.CheckGoldMap(id) ? 10f : 60f);
+				}, 60f);
 				// Out of a battle it runs on the episode's maps alone; a story episode's last map holds
-				// the magic stone that clears it, the BMO map's its BMO.
+				// the magic stone that clears it, the BMO map's its BMO, the gold map's the magic stone
+				// that its pattern lays last.
 				Assert.Subset(new HashSet<string>(maps), seen);
 				Assert.True(runner.GetPosition().z > 200f);
-				Assert.True(EpisodeTableMgr.instance.CheckGoldMap(id) != cleared, "episode " + id);
-				Assert.True(!cleared || seen.Contains(maps[maps.Count - 1]), "episode " + id);
-				Assert.Equal(cleared, MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+				Assert.True(cleared && seen.Contains(maps[maps.Count - 1]), "episode " + id);
+				Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
 				Assert.Empty(EngineLoop.Exceptions);
 			}
 			finally
@@ -122,6 +122,40 @@ public class JourneyTrackTests
 			Assert.True(EngineLoop.RunUntil(() => PlayerData.instance.m_bmoCoin == 10 + run.bmoCoin, 10f));
 			Assert.Equal((10 + run.bmoCoin).ToString(), server.Record["b_coin"].ToString());
 			Assert.Equal("5000", server.Record["ci"].ToString());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheGoldMapsRunCollectsItsPatternsCoinsUpToItsMagicStoneAndTheRecordKeepsThemWithTheClearBonus()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			// The whole run is in the coin mode: the gold map's pattern lays rows of coins, then the
+			// magic stone on the episode's last map, which clears it.
+			StartEpisode(EpisodeTableMgr.GoldMapID).GetMainCharacter().isInvincible = true;
+			Assert.Equal(ATBattleManager.MODE.COIN, ((ATBattleManager)Tangent.Game.BattleManager.Instance).GetMode());
+			OngoingGameData run = MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData();
+			Assert.True(EngineLoop.RunUntil(() => run.isClearEpisode, 30f));
+			int collected = run.Coin;
+			Assert.True(collected > 0);
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 10f));
+
+			// The result adds the GoldMap setting's clear bonus (50 percent) and shows the gold clear.
+			StageResult result = MonoSingleton<StageMgr>.instance.GetStageObj("StageResult").GetComponent<StageResult>();
+			Assert.Equal(collected + collected / 2, run.Coin);
+			Assert.Equal(0L, run.Score);
+			Assert.True(result.sp_obj_GoldClear.activeSelf);
+			Assert.Equal(run.Coin.ToString("#,##0"), result.sp_txt_Coincount.text);
+
+			// GameResult adds them to the player's coins.
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => server.Record["ci"].ToString() == (5000 + run.Coin).ToString(), 10f));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally
