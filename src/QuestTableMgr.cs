@@ -64,15 +64,20 @@ public partial class QuestTableMgr : MonoSingleton<QuestTableMgr>, ILoadData
     }
 
     /// <summary>
-    /// The goal types of the quests that count this item, or every item (id 0); null when none
-    /// does.
+    /// The goal types of gaining items that a run's pick-up gives.
+    /// </summary>
+    private static readonly PostconditionType[] m_GainItemTypes = { PostconditionType.AllItemId, PostconditionType.AllGainItem, PostconditionType.OnlyGainItem };
+
+    /// <summary>
+    /// The item-gaining goal types of the quests that count this item, or every item (id 0); null
+    /// when none does.
     /// </summary>
     public List<PostconditionType> GetPostConditionTypeList(int itemId)
     {
         List<PostconditionType> list = new List<PostconditionType>();
         foreach (QuestInfo quest in m_QuestTable.Values)
         {
-            if ((quest.Postcondition.Id == itemId || quest.Postcondition.Id == 0) && !list.Contains(quest.Postcondition.Type))
+            if ((quest.Postcondition.Id == itemId || quest.Postcondition.Id == 0) && System.Array.IndexOf(m_GainItemTypes, quest.Postcondition.Type) >= 0 && !list.Contains(quest.Postcondition.Type))
             {
                 list.Add(quest.Postcondition.Type);
             }

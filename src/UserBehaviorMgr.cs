@@ -55,10 +55,13 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 		return behavior;
 	}
 
+	/// <summary>
+	/// The behaviours that a run's action moves on (the run's quest popups ask).
+	/// </summary>
 	public List<UserBehavior> GetListUserBehaviorByType(QuestTableMgr.PostconditionType type, int itemId)
 	{
 		refreshUserBehaviors();
-		return findUserBehaviors(type, itemId);
+		return findInGameUserBehaviors(type, itemId);
 	}
 
 	/// <summary>
@@ -86,7 +89,7 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 		List<UserBehavior> updateList = new List<UserBehavior>();
 		foreach (UserBehavior gained in gainedList)
 		{
-			foreach (UserBehavior behavior in findUserBehaviors(gained.m_BehaviorType, gained.m_ItemId))
+			foreach (UserBehavior behavior in findInGameUserBehaviors(gained.m_BehaviorType, gained.m_ItemId))
 			{
 				if (applyBehavior(behavior, gained.m_ItemId, gained.m_Number, false, string.Empty) && !updateList.Contains(behavior))
 					updateList.Add(behavior);
@@ -137,6 +140,19 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 				list.Add(behavior);
 		}
 		return list;
+	}
+
+	/// <summary>
+	/// A run counts toward the quests of no episode and of the episode being run only, so that
+	/// reaching one episode's goal (Achieve_Episode) does not meet another's.
+	/// </summary>
+	private List<UserBehavior> findInGameUserBehaviors(QuestTableMgr.PostconditionType type, int itemId)
+	{
+		return findUserBehaviors(type, itemId).FindAll(behavior =>
+		{
+			int episodeId = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(behavior.m_QuestId).EpisodeId;
+			return episodeId == 0 || episodeId == MonoSingleton<PlayerData>.instance.CurEpisodeID;
+		});
 	}
 
 	/// <summary>

@@ -105,8 +105,15 @@ public class JourneyRunTests
 			Assert.Equal(run.TotalScore.ToString(), server.Record["myepisodebestscore"][0]["s"].ToString());
 			Assert.True(PlayerData.instance.IsClearMap(1));
 
+			// The goal counted toward episode 1's goal quest alone, and the pick-ups toward no
+			// purchase.
+			Assert.Equal(1, PlayerData.instance.GetQuestData(20115).Value);
+			Assert.Equal(0, PlayerData.instance.GetQuestData(20215).Value);
+			Assert.Null(PlayerData.instance.GetQuestData(1003));
+
 			// The goal met episode 1's open condition, so its end made episode 2 the player's and the
-			// map opens it, past the level-up; the map shown again keeps it open, and it runs.
+			// map opens it, past the level-up; the map shown again keeps it open (episode 3 locked),
+			// and it runs.
 			Assert.Equal(2, PlayerData.instance.CurEpisodeID);
 			Assert.True(Host.Tap("Button_OK"));
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageEpisodeMapAdv" && !PlayerData.instance.IsAnimationing(), 10f));
@@ -115,10 +122,25 @@ public class JourneyRunTests
 			Assert.True(Host.Tap("Button_Back"));
 			Assert.True(Host.Tap("Button_Run"));
 			EngineLoop.Step();
+			Assert.True(Host.Tap("sp_obj_btnEp3/sp_obj_Button_Episode"));
+			EngineLoop.Step();
+			Assert.Equal("StageEpisodeMapAdv", MonoSingleton<StageMgr>.instance.CurPopupName);
 			Assert.True(Host.Tap("sp_obj_btnEp2/sp_obj_Button_Episode"));
 			Assert.Equal("StageAdventureRunLobbyWithoutRanking", MonoSingleton<StageMgr>.instance.CurPopupName);
 			Assert.True(Host.Tap("Button_AdventureRun"));
 			Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode 2 did not start");
+
+			// Episode 2's goal meets its own open condition: the map then opens episode 3.
+			manager.GetMainCharacter().isInvincible = true;
+			Assert.True(EngineLoop.RunUntil(() => StageIs("StageResult"), 90f));
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StagePlayerLevelUp", 10f));
+			Assert.Equal(3, PlayerData.instance.CurEpisodeID);
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageEpisodeMapAdv" && !PlayerData.instance.IsAnimationing(), 10f));
+			Assert.Equal(1, PlayerData.instance.GetQuestData(20215).Value);
+			Assert.True(Host.Tap("sp_obj_btnEp3/sp_obj_Button_Episode"));
+			Assert.Equal("StageAdventureRunLobbyWithoutRanking", MonoSingleton<StageMgr>.instance.CurPopupName);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally

@@ -409,7 +409,7 @@ public class JourneySocialTests
 	[Fact]
 	public void GuideQuestRewardIsTakenOnce()
 	{
-		GameServer server = QuietLobby(s => s.Record["normallist"].Add(JsonMapper.ToObject("{\"q\":1001,\"v\":1,\"r\":0}")));
+		GameServer server = QuietLobby(s => ((System.Collections.IList)s.Record["normallist"]).Insert(0, JsonMapper.ToObject("{\"q\":1001,\"v\":1,\"r\":0}")));
 		Run(server, () =>
 		{
 			if (Top != "StageGuideQuest")
@@ -420,7 +420,7 @@ public class JourneySocialTests
 			Assert.Equal("Coin X 500", Text("StageQuestGetReward", "sp_txt_RewardList"));
 			Tap("Button_OK");
 			Assert.Equal(string.Empty, Top);
-			Assert.Equal(1, (int)server.Record["normallist"][1]["r"]);
+			Assert.Equal(1, (int)server.Record["normallist"][0]["r"]);
 			Assert.Equal(5500, (long)server.Record["ci"]);
 		});
 	}
