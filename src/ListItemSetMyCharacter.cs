@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ElsarixFramework;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,13 +64,38 @@ public class ListItemSetMyCharacter : ListItem
 					StageSetCharacter.Instance.SetCharacterInfo();
 					StageSetCharacter.Instance.RefreshScrollItem_CharSkill();
 				}
-				else
+				else if (!SelectRunner((int)StageLobby.instance.m_NowSelectTagCharacter))
 				{
-					Active_CharacterController.SetCharacterIndex(m_MyCharIndex);
+					break;
 				}
 				foreach (ListItemSetMyCharacter row in transform.parent.GetComponentsInChildren<ListItemSetMyCharacter>())
 					row.sp_obj_Select.SetActive(row.m_MyCharIndex == m_MyCharIndex);
 				break;
 		}
+	}
+
+	/// <summary>
+	/// The lobby's relay choice puts the character in the slot opened (0 the 1st runner shown, 1
+	/// and 2 the relay slots), as the character screen's runner buttons do: out of any other relay
+	/// slot, and a relay runner never the 1st runner. True when the 1st runner shown changed.
+	/// </summary>
+	bool SelectRunner(int runner)
+	{
+		List<PlayerData.UserCharacterItem> relays = MonoSingleton<PlayerData>.instance.m_RelayCharacterList;
+		if (runner > 0 && m_MyCharIndex == Active_CharacterController.GetCharacterIndex())
+		{
+			MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50079)), str => { });
+			return false;
+		}
+		int searchindex = relays.FindIndex(item => item != null && item.ItemId == m_MyCharIndex);
+		if (searchindex > -1)
+			relays[searchindex] = null;
+		if (runner > 0)
+		{
+			relays[runner - 1] = MonoSingleton<PlayerData>.instance.GetUserCharacterInfo(m_MyCharIndex);
+			return false;
+		}
+		Active_CharacterController.SetCharacterIndex(m_MyCharIndex);
+		return true;
 	}
 }

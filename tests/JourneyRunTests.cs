@@ -14,7 +14,7 @@ public class JourneyRunTests
 	/// The start to the lobby, where a new player's touch ends the tutorial's step; seed, if
 	/// given, changes the player's record first. The caller stops the server.
 	/// </summary>
-	static GameServer Lobby(System.Action<GameServer> seed = null)
+	internal static GameServer Lobby(System.Action<GameServer> seed = null)
 	{
 		GameServer server = StartTests.StartToLobby(seed);
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
@@ -27,7 +27,7 @@ public class JourneyRunTests
 	/// From the lobby: Run, episode 1 on the map, the run's lobby and its start button; runs the
 	/// frames until the run plays, outside the tutorial.
 	/// </summary>
-	static TomInGameManager StartEpisode1()
+	internal static TomInGameManager StartEpisode1()
 	{
 		Assert.True(Host.Tap("Button_Run"));
 		EngineLoop.Step();
