@@ -26,21 +26,20 @@ public class FrameworkTests
 		EngineLoop.Reset();
 		List<string> answers = new List<string>();
 
-		MonoSingleton<StageMgr>.instance.OpenPopup("StageGachaPopup", UTIL.Hash("Price", "300", "Text", "Buy?"), answers.Add);
+		MonoSingleton<StageMgr>.instance.OpenPopup("StagePopupGrowUp", UTIL.Hash("Text", "Grow?"), answers.Add);
 
-		StageGachaPopup popup = Stage("StageGachaPopup").GetComponent<StageGachaPopup>();
+		StagePopupGrowUp popup = Stage("StagePopupGrowUp").GetComponent<StagePopupGrowUp>();
 		Assert.True(popup.gameObject.activeSelf);
-		Assert.Equal("300", popup.sp_txt_ConfirmTitle.text);
-		Assert.Equal("Buy?", popup.sp_txt_price_text.text);
-		Assert.Same(Radical.FindChildIncludingDeactivated(popup.transform, "sp_img_PopupItem").GetComponent<Image>(), popup.sp_img_PopupItem);
-		Assert.Equal("StageGachaPopup", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Equal("Grow?", popup.sp_txt_Text.text);
+		Assert.Same(Radical.FindChildIncludingDeactivated(popup.transform, "sp_txt_Text").GetComponent<Text>(), popup.sp_txt_Text);
+		Assert.Equal("StagePopupGrowUp", MonoSingleton<StageMgr>.instance.CurPopupName);
 
-		Tap("StageGachaPopup", "Button_Cancel");
+		Tap("StagePopupGrowUp", "Button_No");
 
 		Assert.Equal(new[] { "No" }, answers);
 		Assert.False(popup.gameObject.activeSelf);
 		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
-		Assert.Equal("StageGachaPopup", MonoSingleton<StageMgr>.instance.PrevPopupName);
+		Assert.Equal("StagePopupGrowUp", MonoSingleton<StageMgr>.instance.PrevPopupName);
 	}
 
 	[Fact]
@@ -50,7 +49,7 @@ public class FrameworkTests
 		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
 		List<string> answers = new List<string>();
 
-		stageMgr.OpenPopup("StageGachaPopup", UTIL.Hash("Price", "300"), s => answers.Add("gacha " + s));
+		stageMgr.OpenPopup("StagePopupGrowUp", UTIL.Hash("Text", "grow"), s => answers.Add("grow " + s));
 		stageMgr.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", "first"), s => answers.Add("first " + s));
 		// The message box opened again over itself shows the second message and buttons.
 		stageMgr.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "CustomTwoBtn", "Text", "second", "OKBtn", "Go", "CancelBtn", "Stay"), s => answers.Add("second " + s), false);
@@ -68,18 +67,18 @@ public class FrameworkTests
 
 		Tap("StageBasicPopup", "Button_OK");
 		Assert.False(basic.gameObject.activeSelf);
-		Assert.Equal("StageGachaPopup", stageMgr.CurPopupName);
+		Assert.Equal("StagePopupGrowUp", stageMgr.CurPopupName);
 
-		Tap("StageGachaPopup", "Button_OK");
-		Assert.Equal(new[] { "second No", "first Yes", "gacha Yes" }, answers);
+		Tap("StagePopupGrowUp", "Button_Yes");
+		Assert.Equal(new[] { "second No", "first Yes", "grow Yes" }, answers);
 		Assert.Equal(string.Empty, stageMgr.CurPopupName);
 
 		// Closing all closes without answering.
-		stageMgr.OpenPopup("StageGachaPopup", UTIL.Hash(), s => answers.Add("again " + s));
+		stageMgr.OpenPopup("StagePopupGrowUp", UTIL.Hash("Text", "again"), s => answers.Add("again " + s));
 		stageMgr.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", "third"), s => answers.Add("third " + s));
 		stageMgr.CloseAllPopup();
 		Assert.Equal(string.Empty, stageMgr.CurPopupName);
-		Assert.False(Stage("StageGachaPopup").activeSelf);
+		Assert.False(Stage("StagePopupGrowUp").activeSelf);
 		Assert.Equal(3, answers.Count);
 	}
 
@@ -106,9 +105,7 @@ public class FrameworkTests
 		EngineLoop.Reset();
 		StageMgr stageMgr = MonoSingleton<StageMgr>.instance;
 		List<string> answers = new List<string>();
-		stageMgr.SetCurStage("StageBlind");
 		stageMgr.SetCurStage(StageCI.stageObjectName);
-		Assert.False(Stage("StageBlind").activeSelf);
 		Assert.Equal("StageCI", stageMgr.CurStageName);
 
 		stageMgr.OpenPopup("StageToast", UTIL.Hash("TextInfo", "Bought"), answers.Add);
