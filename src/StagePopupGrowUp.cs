@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Advice after a run on how to grow the team ("Text"); Yes goes to the screen it advises and
-/// answers "Yes", No answers "No".
+/// Advice after a run on how to grow the team ("Text"); Yes answers "Yes", on which the caller
+/// opens the screen it advises, and No answers "No".
 /// </summary>
 public class StagePopupGrowUp : Stage
 {

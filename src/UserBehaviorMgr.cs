@@ -26,12 +26,6 @@ public class UserBehaviorMgr : MonoSingleton<UserBehaviorMgr>
 	/// </summary>
 	private Dictionary<int, UserBehavior> m_DicUserBehavior = new Dictionary<int, UserBehavior>();
 
-	#region ElsarixFrameworkFunction
-	public override void Init()
-	{
-	}
-	#endregion
-
 	/// <summary>
 	/// Sets a quest's behaviour from the player's progress on it.
 	/// </summary>
