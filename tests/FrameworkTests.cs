@@ -154,12 +154,16 @@ public class FrameworkTests
 
 		korean.GetComponentInChildren<Button>().onClick.Invoke();
 		Assert.Equal(LocalizationMgr.ELanguage.English, GameDefine.SelectedLanguage);
+		string loaded = null;
+		UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> seen = (scene, mode) => loaded = scene.name;
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += seen;
 		Tap("StageBasicPopup", "Button_Yes");
 		EngineLoop.Step();
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= seen;
 
 		Assert.Equal(LocalizationMgr.ELanguage.Korean, GameDefine.SelectedLanguage);
 		Assert.Equal("Korean", PlayerPrefs.GetString(LocalizationMgr.LanguageKey));
-		Assert.Equal("ReLoginScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal("ReLoginScene", loaded);
 		LocalizationMgr.SetselectedLanguage(LocalizationMgr.ELanguage.English);
 	}
 

@@ -2,11 +2,11 @@
 namespace UnityEngine
 {
 	/// <summary>
-	/// A clip: a blank placeholder lasting one second unless told otherwise.
+	/// A clip: a blank placeholder lasting one second.
 	/// </summary>
 	public class AnimationClip : Object
 	{
-		public float length { get; set; } = 1f;
+		public float length { get { return 1f; } }
 	}
 
 	public struct AnimatorClipInfo
@@ -30,8 +30,6 @@ namespace UnityEngine
 	{
 		string m_state;
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
 		public static int StringToHash(string name)
 		{
 			int h = 23;
@@ -49,9 +47,12 @@ namespace UnityEngine
 
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
 
+		/// <summary>
+		/// The stand-in holds no controller, so it has no states.
+		/// </summary>
 		public bool HasState(int layerIndex, int stateID)
 		{
-			return runtimeAnimatorController != null;
+			return false;
 		}
 
 		public void SetInteger(string name, int value) { }

@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string identifier { get; set; } = "com.game.client";
-		public static string bundleIdentifier { get { return identifier; } set { identifier = value; } }
+		public static string bundleIdentifier { get { return identifier; } }
 
 		public static string dataPath
 		{

@@ -26,17 +26,10 @@ namespace UnityEngine
 	/// <summary>
 	/// A texture; no pixels, only its size.
 	/// </summary>
-	public class Texture : Object
+	public class Texture2D : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D()
-		{
-		}
+		public int width { get; set; }
+		public int height { get; set; }
 
 		public Texture2D(int width, int height)
 		{
@@ -64,19 +57,10 @@ namespace UnityEngine
 	{
 		public Rect rect { get; internal set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			return new Sprite { rect = rect, name = texture != null ? texture.name : string.Empty };
 		}
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-		{
-			return Create(texture, rect, pivot);
-		}
-	}
-
-	public class Shader : Object
-	{
 	}
 
 	/// <summary>
@@ -93,11 +77,9 @@ namespace UnityEngine
 		public Material(Material source)
 		{
 			name = source.name;
-			shader = source.shader;
 			m_values = new Dictionary<string, object>(source.m_values);
 		}
 
-		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		T Get<T>(string name, T fallback) { object v; return m_values.TryGetValue(name, out v) && v is T t ? t : fallback; }
@@ -113,10 +95,6 @@ namespace UnityEngine
 	}
 
 	public class AudioClip : Object
-	{
-	}
-
-	public class RuntimeAnimatorController : Object
 	{
 	}
 }

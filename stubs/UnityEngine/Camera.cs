@@ -8,8 +8,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 		public int pixelWidth { get { return Screen.width; } }
@@ -31,7 +29,7 @@ namespace UnityEngine
 		/// </summary>
 		float HalfHeight(float distance)
 		{
-			return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
+			return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)

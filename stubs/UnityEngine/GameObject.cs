@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions
-	{
-		RequireReceiver,
-		DontRequireReceiver,
-	}
-
 	/// <summary>
 	/// A scene object. Created active at the root of the scene; an asset (a loaded view) lives
 	/// outside the scene and gets no messages until it is instantiated.
@@ -203,16 +197,13 @@ namespace UnityEngine
 		/// <summary>
 		/// Calls the method on every script of the object; an inactive object gets no message.
 		/// </summary>
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName, object value)
 		{
 			if (!activeInHierarchy)
 				return;
-			bool received = false;
 			foreach (Component c in m_components.ToArray())
 				if (c is MonoBehaviour mb && !c.m_destroyed)
-					received |= Messages.Send(mb, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+					Messages.Send(mb, methodName, value);
 		}
 		#endregion
 

@@ -3,19 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		Acceleration = 5,
-	}
-
 	/// <summary>
 	/// A collider: its world box is the box of its shape, scaled and placed by its transform.
 	/// </summary>
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
@@ -35,29 +27,16 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-		internal override Vector3 LocalCenter { get { return center; } }
 		internal override Vector3 LocalSize { get { return size; } }
 	}
 
+	/// <summary>
+	/// A capsule of Unity's default shape: radius 0.5, height 2, upright.
+	/// </summary>
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
-		internal override Vector3 LocalCenter { get { return center; } }
-
-		internal override Vector3 LocalSize
-		{
-			get
-			{
-				Vector3 s = Vector3.one * radius * 2f;
-				s[direction] = Mathf.Max(height, radius * 2f);
-				return s;
-			}
-		}
+		internal override Vector3 LocalSize { get { return new Vector3(1f, 2f, 1f); } }
 	}
 
 	public class MeshCollider : Collider
@@ -69,38 +48,23 @@ namespace UnityEngine
 
 	/// <summary>
 	/// A body. A kinematic one is moved by its transform; another one moves by its velocity
-	/// (and gravity if it uses it) each frame.
+	/// and gravity each frame.
 	/// </summary>
 	public class Rigidbody : Component
 	{
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public bool detectCollisions { get; set; } = true;
-		public float mass { get; set; } = 1f;
 		public Vector3 velocity { get; set; }
 
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			if (isKinematic)
-				return;
-			switch (mode)
-			{
-			case ForceMode.Force: velocity += force / mass * Time.deltaTime; break;
-			case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-			case ForceMode.Impulse: velocity += force / mass; break;
-			default: velocity += force; break;
-			}
-		}
-
 		/// <summary>
-		/// A push away from position, weaker with distance, none beyond radius.
+		/// A push away from position, weaker with distance, none beyond radius, on a body of mass 1
+		/// for one frame.
 		/// </summary>
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
 			Vector3 d = transform.position - explosionPosition;
 			float distance = d.magnitude;
-			if (distance <= explosionRadius)
-				AddForce(d.normalized * explosionForce * (1f - distance / explosionRadius), ForceMode.Force);
+			if (!isKinematic && distance <= explosionRadius)
+				velocity += d.normalized * explosionForce * (1f - distance / explosionRadius) * Time.deltaTime;
 		}
 	}
 
@@ -113,21 +77,19 @@ namespace UnityEngine
 	{
 		static HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
 
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+		static readonly Vector3 s_gravity = new Vector3(0f, -9.81f, 0f);
 
 		internal static void Step()
 		{
 			List<Collider> all = new List<Collider>();
 			foreach (Object o in EngineLoop.FindAll(typeof(Collider), true))
-				if (((Collider)o).enabled)
-					all.Add((Collider)o);
+				all.Add((Collider)o);
 			foreach (Object o in EngineLoop.FindAll(typeof(Rigidbody), true))
 			{
 				Rigidbody body = (Rigidbody)o;
 				if (body.isKinematic)
 					continue;
-				if (body.useGravity)
-					body.velocity += gravity * Time.deltaTime;
+				body.velocity += s_gravity * Time.deltaTime;
 				body.transform.position += body.velocity * Time.deltaTime;
 			}
 
@@ -135,7 +97,7 @@ namespace UnityEngine
 			foreach (Collider a in all)
 			{
 				Rigidbody ra = a.attachedRigidbody;
-				if (ra == null || !ra.detectCollisions)
+				if (ra == null)
 					continue;
 				Bounds ba = a.bounds;
 				foreach (Collider b in all)
@@ -165,16 +127,15 @@ namespace UnityEngine
 		{
 			if (to == null || other == null)
 				return;
-			to.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			to.gameObject.SendMessage(message, other);
 			Rigidbody body = to.attachedRigidbody;
 			if (body != null && body.gameObject != to.gameObject)
-				body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+				body.gameObject.SendMessage(message, other);
 		}
 
 		internal static void Reset()
 		{
 			s_touching.Clear();
-			gravity = new Vector3(0f, -9.81f, 0f);
 		}
 	}
 }

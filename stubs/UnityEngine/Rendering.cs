@@ -190,6 +190,6 @@ namespace UnityEngine
 	public static class RenderSettings
 	{
 		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-		public static Color fogColor { get; set; } = Color.gray;
+		public static Color fogColor { get; set; } = Color.grey;
 	}
 }

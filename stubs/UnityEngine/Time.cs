@@ -2,32 +2,28 @@
 namespace UnityEngine
 {
 	/// <summary>
-	/// Simulated time: each frame adds a fixed step, scaled by timeScale for the scaled clocks.
+	/// Simulated time: each frame adds a fixed step.
 	/// </summary>
 	public static class Time
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; } = EngineLoop.FrameSeconds;
-		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; } = EngineLoop.FrameSeconds;
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step)
 		{
 			frameCount++;
 			unscaledDeltaTime = step;
-			unscaledTime += step;
-			deltaTime = step * timeScale;
+			deltaTime = step;
 			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			time = unscaledTime = 0f;
+			time = 0f;
 			frameCount = 0;
-			timeScale = 1f;
 			deltaTime = unscaledDeltaTime = EngineLoop.FrameSeconds;
 		}
 	}

@@ -9,11 +9,7 @@ namespace UnityEngine.EventSystems
 		public int pixelDragThreshold { get; set; } = 10;
 	}
 
-	public abstract class AbstractEventData
-	{
-	}
-
-	public class BaseEventData : AbstractEventData
+	public class BaseEventData
 	{
 	}
 

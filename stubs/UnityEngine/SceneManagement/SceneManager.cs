@@ -19,16 +19,10 @@ namespace UnityEngine.SceneManagement
 	/// </summary>
 	public static class SceneManager
 	{
-		static Scene s_active = new Scene { name = "Main" };
 		static Scene? s_pending;
 		static LoadSceneMode s_pendingMode;
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static Scene GetActiveScene()
-		{
-			return s_active;
-		}
 
 		public static void LoadScene(string sceneName)
 		{
@@ -49,16 +43,12 @@ namespace UnityEngine.SceneManagement
 			LoadSceneMode mode = s_pendingMode;
 			s_pending = null;
 			if (mode == LoadSceneMode.Single)
-			{
 				EngineLoop.UnloadScene();
-				s_active = scene;
-			}
 			sceneLoaded?.Invoke(scene, mode);
 		}
 
 		internal static void Reset()
 		{
-			s_active = new Scene { name = "Main" };
 			s_pending = null;
 		}
 	}

@@ -3,14 +3,10 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
+	public interface ILocalUser
 	{
 		string userName { get; }
 		string id { get; }
-	}
-
-	public interface ILocalUser : IUserProfile
-	{
 		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
 	}

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: UI elements that draw (Graphic, MaskableGraphic); plain data, no drawing.
+// Stands in for the Unity engine: UI elements that draw (Graphic); plain data, no drawing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -21,9 +21,5 @@ namespace UnityEngine.UI
 		public virtual void SetNativeSize()
 		{
 		}
-	}
-
-	public abstract class MaskableGraphic : Graphic
-	{
 	}
 }

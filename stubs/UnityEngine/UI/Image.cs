@@ -4,7 +4,7 @@ namespace UnityEngine.UI
 	/// <summary>
 	/// An image: the sprite it shows and how it fills.
 	/// </summary>
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
 		public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = Mathf.Clamp01(value); } }

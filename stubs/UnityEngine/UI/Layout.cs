@@ -8,27 +8,15 @@ namespace UnityEngine.UI
 		public int left { get; set; }
 	}
 
-	public abstract class LayoutGroup : UIBehaviour
+	public class GridLayoutGroup : UIBehaviour
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
-	}
-
-	public class GridLayoutGroup : LayoutGroup
-	{
 		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
 		public Vector2 spacing { get; set; }
 	}
 
-	public abstract class BaseMeshEffect : UIBehaviour
-	{
-	}
-
-	public class Shadow : BaseMeshEffect
+	public class Outline : UIBehaviour
 	{
 		public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-	}
-
-	public class Outline : Shadow
-	{
 	}
 }

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 	/// A label: the text and how it would be laid out. Its preferred width is estimated from
 	/// the text's length and the font size.
 	/// </summary>
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public virtual string text { get; set; } = string.Empty;
 		public Font font { get; set; }
