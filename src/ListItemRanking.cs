@@ -8,6 +8,5 @@ public class ListItemRanking : ListItem
 	public enum RankingType
 	{
 		Total,
-		Friend,
 	}
 }
