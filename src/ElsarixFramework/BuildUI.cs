@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -91,8 +90,7 @@ namespace ElsarixFramework
 		#region View
 		/// <summary>
 		/// The view, from the list or read from Resources; scriptName is the component its root
-		/// carries, added if the view lacks it. With addToList false a view not yet read is not
-		/// kept.
+		/// carries. With addToList false a view not yet read is not kept.
 		/// </summary>
 		public GameObject LoadPrefabFromListOrAB(string prefabName, string scriptName = null, bool addToList = true)
 		{
@@ -105,12 +103,6 @@ namespace ElsarixFramework
 			{
 				CLog.LogError("Invalid prefab: " + prefabName);
 				return null;
-			}
-			if (!string.IsNullOrEmpty(scriptName) && prefab.GetComponent(scriptName) == null)
-			{
-				Type script = typeof(BuildUI).Assembly.GetType(scriptName);
-				if (script != null)
-					prefab.AddComponent(script);
 			}
 			if (addToList)
 				m_dicPrefab[prefabName] = prefab;
