@@ -51,11 +51,9 @@ namespace Tangent.Game
 			public void SetAttackRange(float v) { m_attackRange = v; }
 			public float GetAttackRange() { return m_attackRange; }
 			public void SetCriticalChance(float v) { m_criticalChance = v; }
-			public float GetCriticalChance() { return m_criticalChance; }
 			public void SetRadius(float v) { m_radius = v; }
 			public float GetRadius() { return m_radius; }
 			public void SetScore(float v) { m_score = v; }
-			public float GetScore() { return m_score; }
 			public void SetWeapon(string name) { m_weapon = name; }
 			public string GetWeapon() { return m_weapon; }
 			public void SetMissile(string name) { m_missile = name; }
