@@ -164,7 +164,7 @@ public class TomInGameManager : InGameManager
 
 	public static void ShowHUDText(string text, ColorType color)
 	{
-		StageInGame.ShowHUDText(text, color == ColorType.Red ? Color.red : Color.white);
+		StageInGame.ShowHUDText(text, Color.red);
 	}
 
 	public static string GetStartPattern()

@@ -5,7 +5,6 @@ namespace Tangent.Game.Buff
 	/// </summary>
 	public enum ColorType
 	{
-		White,
 		Red,
 	}
 }
