@@ -1,6 +1,5 @@
 /// <summary>
-/// One day of a login reward calendar: on day Step of TotalStep, Value of item ItemId (a gacha
-/// when IsGacha).
+/// One day of a login reward calendar: on day Step of TotalStep, Value of item ItemId.
 /// </summary>
 public class AttendanceRewardInfo
 {
@@ -10,7 +9,6 @@ public class AttendanceRewardInfo
     public int Step;
     public int ItemId;
     public int Value;
-    public bool IsGacha;
 
     public AttendanceRewardInfo(AttendanceRewardCSV csvinfo)
     {
@@ -20,6 +18,5 @@ public class AttendanceRewardInfo
         Step = csvinfo.Step;
         ItemId = csvinfo.ItemId;
         Value = csvinfo.Value;
-        IsGacha = csvinfo.IsGacha == 1;
     }
 }

@@ -25,7 +25,6 @@ public partial class ItemInfo
     public int ColliderSize;
     public int PriceItemId;
     public int Price;
-    public int CoinPrices;
     public int CoinPricesApplyEventFactor;
     public int CashPrices;
     public int ExtractsPrices;
@@ -71,7 +70,6 @@ public partial class ItemInfo
         ColliderSize = csvinfo.ColliderSize;
         PriceItemId = csvinfo.PriceItemId;
         Price = csvinfo.Price;
-        CoinPrices = csvinfo.CoinPrices;
         CoinPricesApplyEventFactor = csvinfo.CoinPrices;
         CashPrices = csvinfo.CashPrices;
         ExtractsPrices = csvinfo.ExtractsPrices;

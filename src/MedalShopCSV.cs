@@ -1,12 +1,12 @@
 /// <summary>
-/// One row of the medal shop sheet: Count of item ItemId for Price medals.
+/// One row of the medal shop sheet: item ItemId for Price medals (the sheet's Count, how many
+/// the server gives, is not read here).
 /// </summary>
 [System.Serializable]
 public class MedalShopCSV
 {
     public int MedalShopId;
     public int ItemId;
-    public int Count;
     public int Price;
     public string Description;
 }

@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The rewards of ranks MinValue to MaxValue of one ranking and period.
+/// The rewards of rank MinValue of one ranking and period.
 /// </summary>
 public class RankingInfo
 {
     public RankingTableMgr.RankingType Type;
     public RankingTableMgr.RankingRewardType RewardType;
     public int MinValue;
-    public int MaxValue;
     public List<RankingRewawrdInfo> ListRankingReward = new List<RankingRewawrdInfo>();
 
     public RankingInfo(RankingCSV csvinfo)
@@ -16,7 +15,6 @@ public class RankingInfo
         Type = ItemTableMgr.ParseEnum(csvinfo.Type, RankingTableMgr.RankingType.None);
         RewardType = ItemTableMgr.ParseEnum(csvinfo.RewardType, RankingTableMgr.RankingRewardType.None);
         MinValue = csvinfo.MinValue;
-        MaxValue = csvinfo.MaxValue;
         if (csvinfo.Reward_Json != null)
         {
             foreach (var reward in TangentFramework.Utils.ConvertJsonToStringList("Items", csvinfo.Reward_Json))
