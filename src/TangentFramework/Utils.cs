@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using LitJson;
-using UnityEngine;
 
 namespace TangentFramework
 {
     /// <summary>
-    /// Helpers for reading design-table cells and rows, and for the encrypted save slots.
+    /// Helpers for reading design-table cells and rows, and for the encoded save slots.
     /// </summary>
     public static class Utils
     {
@@ -125,35 +122,26 @@ namespace TangentFramework
         }
 
         /// <summary>
-        /// Saves data in PlayerPrefs under key, as AES-encrypted JSON of every field.
+        /// Saves data in PlayerPrefs under key, as JSON of every field in UTIL's encoded form.
         /// </summary>
         public static void SaveWithEncrypt(object data, string key)
         {
-            byte[] plain = Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(data, data.GetType(), s_SaveOptions));
-            using (Aes aes = CreateAes(key))
-            {
-                PlayerPrefs.SetString(key, Convert.ToBase64String(aes.EncryptCbc(plain, new byte[16])));
-            }
-            PlayerPrefs.Save();
+            ElsarixFramework.UTIL.PreSetStringWithEncrypt(key, System.Text.Json.JsonSerializer.Serialize(data, data.GetType(), s_SaveOptions));
         }
 
         /// <summary>
         /// Fills data with what SaveWithEncrypt stored under key; nothing changes when the key is
-        /// absent, and a slot that fails to decrypt throws.
+        /// absent, and a slot that fails to decode throws.
         /// </summary>
         public static void LoadWithDecrypt(string key, object data)
         {
-            if (!PlayerPrefs.HasKey(key))
+            string json = ElsarixFramework.UTIL.PreGetStringWithDecrypt(key, null);
+            if (json == null)
             {
                 return;
             }
 
-            byte[] plain;
-            using (Aes aes = CreateAes(key))
-            {
-                plain = aes.DecryptCbc(Convert.FromBase64String(PlayerPrefs.GetString(key)), new byte[16]);
-            }
-            object loaded = System.Text.Json.JsonSerializer.Deserialize(plain, data.GetType(), s_SaveOptions);
+            object loaded = System.Text.Json.JsonSerializer.Deserialize(json, data.GetType(), s_SaveOptions);
             foreach (FieldInfo field in data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 field.SetValue(data, field.GetValue(loaded));
@@ -162,12 +150,5 @@ namespace TangentFramework
 
         // LitJson cannot read back dictionaries with int keys, which the saved game data holds.
         static readonly System.Text.Json.JsonSerializerOptions s_SaveOptions = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
-
-        static Aes CreateAes(string key)
-        {
-            Aes aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(key));
-            return aes;
-        }
     }
 }
