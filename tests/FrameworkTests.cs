@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The stage framework through the first commit's stages: stages made from their views, popups
+/// The stage framework through the game's stages: stages made from their views, popups
 /// stacking and closing in order with their callbacks, the loading indicator's layers.
 /// </summary>
 public class FrameworkTests
