@@ -315,7 +315,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The host sends the app to the background (true) or back (false): OnApplicationPause.
+		/// Sends the app to the background (true) or back (false): OnApplicationPause.
 		/// </summary>
 		public static void Pause(bool paused)
 		{

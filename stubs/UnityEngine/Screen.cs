@@ -1,16 +1,16 @@
-// Stands in for the Unity engine: the device's screen and its description, set by the host.
+// Stands in for the Unity engine: the device's screen and its description.
 using System;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// A phone-sized portrait screen unless the host says otherwise.
+	/// A phone-sized portrait screen.
 	/// </summary>
 	public static class Screen
 	{
-		public static int width { get; set; } = 720;
-		public static int height { get; set; } = 1280;
-		public static float dpi { get; set; } = 320f;
+		public static int width { get; } = 720;
+		public static int height { get; } = 1280;
+		public static float dpi { get; } = 320f;
 	}
 
 	public static class SystemInfo
