@@ -108,7 +108,7 @@ public class PlayerDataTests : IDisposable
         Assert.Equal(9L, data.m_bmoCoin);
 
         // A failed reply copies nothing, and still reports the failure.
-        stream.CommonPacketHandler(new CommonPacket { ERROR = GameErrorCode.ERROR_NOT_FOUND, ci = 99 }, (p, s) => success = s);
+        stream.CommonPacketHandler(new CommonPacket { ERROR = GameErrorCode.ERROR_NETWORK, ci = 99 }, (p, s) => success = s);
         Assert.False(success);
         Assert.Equal(11L, data.Coin);
 
