@@ -8,15 +8,9 @@ public partial class PlayerData
     /// </summary>
     public class EpisodeBestScore
     {
-        public int EpisodeId;
         public long BestScore;
         public int AccumulatedScore;
         public int LongestDistance;
         public int LastDistance;
-
-        public EpisodeBestScore(int episodeId)
-        {
-            EpisodeId = episodeId;
-        }
     }
 }

@@ -158,7 +158,7 @@ public partial class PlayerData
         EpisodeBestScore record;
         if (!m_EpisodeBestScores.TryGetValue(episodeId, out record))
         {
-            record = new EpisodeBestScore(episodeId);
+            record = new EpisodeBestScore();
             m_EpisodeBestScores[episodeId] = record;
         }
         return record;
