@@ -98,7 +98,16 @@ public partial class GameServer
             character["g"] = (int)character["g"] + 1;
             return Reply("list", P["characterlist"], "RelayCharacterId", P["RelayCharacterId"]);
         };
-        m_Handlers["EvolveCharacter"] = r => Upgrade("characterlist", r, "characteruid", "e") ? Characters() : Error(ERROR_NOT_FOUND);
+        m_Handlers["EvolveCharacter"] = r =>
+        {
+            JsonData character = Find(P["characterlist"], "u", Long(r, "characteruid"));
+            if (character == null)
+                return Error(ERROR_NOT_FOUND);
+            if (!TakeEvolvePrice((int)character["i"], Int(r, "pricetype")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            character["e"] = 1;
+            return Characters();
+        };
         m_Handlers["EnhanceCharacterSkill"] = r =>
         {
             JsonData character = Find(P["characterlist"], "u", Long(r, "characteruid"));
@@ -287,7 +296,7 @@ public partial class GameServer
             JsonData rewards = Array();
             rewards.Add(P["rankreward"]);
             return Reply("ranklist", Ranks(Int(r, "episodeid")), "my_rank", MyRank(Int(r, "episodeid")), "totalpagecount", 1, "rankreward", rewards,
-                "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToMidnight() + 86400 * ((7 - (int)DateTime.Now.DayOfWeek) % 7), "before_rankData", Array());
+                "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToWeekEnd(), "before_rankData", Array());
         };
         m_Handlers["GetRankRewardCheck"] = r => Reply("rankreward", P["rankreward"]);
         m_Handlers["GetMyRankingRewardAll"] = r => Reply("rewardlist", P["rewardlist"]);
@@ -302,7 +311,7 @@ public partial class GameServer
             P["rewardlist"].Clear();
             return Reply();
         };
-        m_Handlers["GetOlympicList"] = r => Reply("rank", Array(), "mvp", Array(), "time_d", SecondsToMidnight(), "time_w", SecondsToMidnight());
+        m_Handlers["GetOlympicList"] = r => Reply("rank", Array(), "mvp", Array(), "time_d", SecondsToMidnight(), "time_w", SecondsToWeekEnd());
         #endregion
 
         #region Player

@@ -80,12 +80,12 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Stores a setting the request sends, and answers with the given fields.
+    /// Stores a setting the request sends.
     /// </summary>
-    JsonData Keep(string field, JsonData value, params object[] fields)
+    JsonData Keep(string field, JsonData value)
     {
         P[field] = value;
-        return Reply(fields);
+        return Reply();
     }
 
     JsonData Characters()
@@ -128,14 +128,32 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Raises field (level or evolve) of the owned character or treasure the request names.
+    /// Takes the price of evolving a character that its item row names, as the client shows it:
+    /// WhatNeedToEvolve_Coin for price type 0, else WhatNeedToEvolve_Cash, each currency from its
+    /// field and each piece from its stack. False, with nothing taken, when one is short.
     /// </summary>
-    bool Upgrade(string list, JsonData request, string uidField, string field)
+    bool TakeEvolvePrice(int itemId, int priceType)
     {
-        JsonData item = Find(P[list], "u", Long(request, uidField));
-        if (item == null)
-            return false;
-        item[field] = field == "e" ? 1 : (int)item[field] + 1;
+        JsonData item = Row("Item", "ItemId", itemId);
+        string cell = priceType == 0 ? "WhatNeedToEvolve_Coin" : "WhatNeedToEvolve_Cash";
+        if (item == null || !item.ContainsKey(cell))
+            return true;
+        JsonData needs = JsonMapper.ToObject((string)item[cell])["Items"];
+        foreach (JsonData need in needs)
+        {
+            string kind = ItemKind((int)need[0]);
+            JsonData stack = kind.EndsWith("ist") ? Find(P[kind], "i", (int)need[0]) : null;
+            if (kind.EndsWith("ist") ? stack == null || (int)stack["n"] < (int)need[1] : Convert.ToInt64(Value(P[kind])) < (int)need[1])
+                return false;
+        }
+        foreach (JsonData need in needs)
+        {
+            string kind = ItemKind((int)need[0]);
+            if (kind.EndsWith("ist"))
+                Take(kind, (int)need[0], (int)need[1]);
+            else
+                Pay(kind, (int)need[1]);
+        }
         return true;
     }
 
@@ -230,7 +248,7 @@ public partial class GameServer
     JsonData Quests()
     {
         return Reply("normallist", P["normallist"], "dailyllist", P["dailyllist"], "weeklyllist", P["weeklyllist"], "eventquestlist", P["eventquestlist"],
-            "complaterefresh", 0, "dailyquestids", P["dailyquestids"], "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToMidnight(), "playerexp", P["playerexp"], "playerlevel", P["playerlevel"]);
+            "complaterefresh", 0, "dailyquestids", P["dailyquestids"], "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToWeekEnd(), "playerexp", P["playerexp"], "playerlevel", P["playerlevel"]);
     }
 
     /// <summary>
@@ -296,6 +314,14 @@ public partial class GameServer
     static int SecondsToMidnight()
     {
         return (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
+    }
+
+    /// <summary>
+    /// The seconds left until the week ends, at the midnight that starts Monday.
+    /// </summary>
+    static int SecondsToWeekEnd()
+    {
+        return SecondsToMidnight() + 86400 * ((7 - (int)DateTime.Now.DayOfWeek) % 7);
     }
 
     static readonly Random s_Random = new Random();
