@@ -216,6 +216,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.EvolveTreasure(treasureUID, priceType, priceValue, resultFunc);
     }
 
+    public void EnhanceTreasure(Int64 treasureUID, int priceType, OnResult resultFunc)
+    {
+        m_Stream.EnhanceTreasure(treasureUID, priceType, resultFunc);
+    }
+
+    public void BuyMaterial(int buyItemId, int buyNumber, int priceType, OnResult resultFunc)
+    {
+        m_Stream.BuyMaterial(buyItemId, buyNumber, priceType, resultFunc);
+    }
+
     public void Extract(List<PlayerData.UserItem> items, OnResult resultFunc)
     {
         m_Stream.Extract(items, resultFunc);

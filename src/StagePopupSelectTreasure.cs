@@ -5,13 +5,15 @@ using UnityEngine;
 
 /// <summary>
 /// Lists the player's treasures to pick one for the screen that opened it ("Type" Evolve: the
-/// evolution screen). A picked treasure closes the popup and goes to that screen's selection.
+/// evolution screen, Enhance: the enhancement screen). A picked treasure closes the popup and goes
+/// to that screen's selection.
 /// </summary>
 public class StagePopupSelectTreasure : Stage
 {
 	public enum TreasureType
 	{
 		Evolve,
+		Enhance,
 	}
 
 	/// <summary>
@@ -23,10 +25,13 @@ public class StagePopupSelectTreasure : Stage
 
 	private ListItemManager<ListItemTreasure> m_TreasureList = new ListItemManager<ListItemTreasure>();
 
+	private TreasureType m_Type;
+
 	public override void OnPopupOpened(Hashtable hash, Action<string> callback)
 	{
 		PopupCallback = callback;
 		selecttreasure = Select;
+		m_Type = (TreasureType)hash["Type"];
 
 		var treasures = MonoSingleton<PlayerData>.instance.GetUserTreasureList();
 		for (int i = 0; i < treasures.Count; i++)
@@ -57,8 +62,9 @@ public class StagePopupSelectTreasure : Stage
 	private void Select(ListItemTreasure treasure, bool tabEvolve)
 	{
 		Close("Yes");
-		if (StageEvolveTreasure.selecttreasure != null)
-			StageEvolveTreasure.selecttreasure(treasure, true);
+		StageEvolveTreasure.SelectTreasure screen = m_Type == TreasureType.Enhance ? StageEnhanceTreasure.selecttreasure : StageEvolveTreasure.selecttreasure;
+		if (screen != null)
+			screen(treasure, true);
 	}
 
 	private void Close(string answer)

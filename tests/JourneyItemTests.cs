@@ -223,6 +223,12 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal(1, (int)Record["TreasureExclusiveSlot"]);
 		Assert.Equal(0, (int)Record["cs"]);
 		Assert.False(screen.sp_obj_Image_lockBG.activeInHierarchy);
+		// The runner slots' tip shows the first time only.
+		Assert.Equal(LocalizationMgr.GetMessage(15602), OpenPopup<StageTreasureTipPopup>("StageTreasureTipPopup").sp_txt_Text.text);
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.True(Host.Tap("sp_obj_btnBaseTreasure"));
+		Assert.True(Host.Tap("sp_obj_btnRunnerTreasure"));
+		Assert.Equal("StageSetTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
 
 		TapCell(14);
 		OpenPopup<StageTreasureDetail>("StageTreasureDetail");
@@ -252,6 +258,7 @@ public class JourneyItemTests : IDisposable
 
 		// Nor a base treasure in a runner slot.
 		Assert.True(Host.Tap("sp_obj_btnRunnerTreasure"));
+		Assert.True(Host.Tap("Button_Close")); // the runner slots' tip
 		TapCell(12);
 		Assert.True(Host.Tap("sp_btn_Eqip"));
 		Assert.True(Host.Tap("sp_obj_SelectArrow4"));
@@ -413,6 +420,136 @@ public class JourneyItemTests : IDisposable
 		Assert.True(evolve.sp_btn_CoinBtn.interactable);
 		Assert.Equal(0, (int)Treasure(12)["e"]);
 		Assert.Equal(5, Material(100001));
+	}
+	#endregion
+
+	#region Treasure book, enhancement and materials
+	[Fact]
+	public void TreasureBookListsOwnedAndMissingTreasuresWithTheirDetail()
+	{
+		OpenTreasures();
+		Assert.True(Host.Tap("sp_btn_Book"));
+		StageSetTreasureBook book = OpenPopup<StageSetTreasureBook>("StageSetTreasureBook");
+		// Assets/Tables/4.json: the sword, the crown, each evolved, the hat and the scarf; none owned evolved.
+		ListItemTreasure[] entries = book.GetComponentsInChildren<ListItemTreasure>();
+		Assert.Equal(new[] { false, true, false, true, false, false }, Array.ConvertAll(entries, e => e.sp_obj_NotHave.activeSelf));
+
+		Tap(entries[3].transform.Find("sp_obj_ActiveInven").gameObject);
+		StagePopupTreasureBookDetail detail = OpenPopup<StagePopupTreasureBookDetail>("StagePopupTreasureBookDetail");
+		Assert.Equal("Crystal Crown+", detail.sp_txt_Name.text);
+		Assert.Equal("Not owned yet", detail.sp_txt_Owned.text);
+		Assert.Equal("<size=35>▶</size>Coins +15% while running\n\n<size=35>▶</size>Once evolved: coins +25%\n\n<size=35>▶</size>Evolved: coins +25%",
+			detail.sp_txt_EquippedEffectInfo.text);
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.Equal("StageSetTreasureBook", MonoSingleton<StageMgr>.instance.CurPopupName);
+	}
+
+	static StageEnhanceTreasure OpenEnhance(long uid)
+	{
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Upgrade"));
+		StageEnhanceTreasure enhance = OpenPopup<StageEnhanceTreasure>("StageEnhanceTreasure");
+		Assert.True(Host.Tap("Button_EmptyTreasure"));
+		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
+		TapCell(uid);
+		return enhance;
+	}
+
+	[Fact]
+	public void TreasureEnhancedWithCoinsGoesUpALevel()
+	{
+		StageEnhanceTreasure enhance = OpenEnhance(11);
+		// Assets/Tables/4.json: the crown's third level costs 3000 coins or 30 diamonds.
+		Assert.Equal("+2", enhance.sp_txt_Level.text);
+		Assert.Equal("Lv.3", enhance.sp_txt_NextLevel.text);
+		Assert.Equal("3,000", enhance.sp_txt_CoinBtnDigit.text);
+		Assert.Equal("30", enhance.sp_txt_CashBtnDigit.text);
+
+		Assert.True(Host.Tap("sp_btn_CoinBtn"));
+		StageEnhanceTreasureResult result = OpenPopup<StageEnhanceTreasureResult>("StageEnhanceTreasureResult");
+		Assert.True(result.sp_obj_Success.activeSelf);
+		Assert.Equal("<color=#00f0ff>Lv.2</color>", result.sp_txt_Default.text);
+		Assert.Equal("<color=#00f0ff>Lv.3</color>", result.sp_txt_Enhance.text);
+		Assert.Equal("<color=#003248>Coins +15% while running</color>\n<color=#003248>Once evolved: coins +25%</color>", result.sp_txt_EnhanceInfo.text);
+		Assert.Equal(3, (int)Treasure(11)["l"]);
+		Assert.Equal(2000, (int)Record["ci"]);
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.Equal("4,000", enhance.sp_txt_CoinBtnDigit.text);
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.Equal("+3", Cell(11).sp_txt_TreasureCount.text);
+	}
+
+	[Fact]
+	public void EnhanceWithoutEnoughCashOffersTheDiamondShop()
+	{
+		Owns("cs", 10);
+		StageEnhanceTreasure enhance = OpenEnhance(11);
+		Assert.True(Host.Tap("sp_btn_CashBtn"));
+		Assert.Equal("Not enough Diamond. Go to the shop?", Message());
+		Assert.True(Host.Tap("Button_No"));
+		Assert.True(enhance.sp_btn_CashBtn.interactable);
+		Assert.Equal(2, (int)Treasure(11)["l"]);
+	}
+
+	[Fact]
+	public void TreasureAtTheTopLevelIsEnhancedNoMore()
+	{
+		// Assets/Tables/1.json: MaxTreasureEnhanceStep 5.
+		Treasure(11)["l"] = 5;
+		bool synced = false, answered = true;
+		MonoSingleton<PlayerDataMgr>.instance.GetTreasureList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		StageEnhanceTreasure enhance = OpenEnhance(11);
+		Assert.Equal("Max", enhance.sp_txt_NextLevel.text);
+		Assert.False(enhance.sp_btn_CoinBtn.interactable);
+
+		MonoSingleton<PlayerDataMgr>.instance.EnhanceTreasure(11, 0, (p, success) => answered = success);
+		Assert.True(EngineLoop.RunUntil(() => !answered, 10f));
+		Assert.Equal(5, (int)Treasure(11)["l"]);
+		Assert.Equal(5000, (int)Record["ci"]);
+	}
+
+	[Fact]
+	public void MaterialBoughtFromTheEvolveScreenFillsItsSlot()
+	{
+		Record["materiallist"][0]["n"] = 1;
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Evolve"));
+		StageEvolveTreasure evolve = OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
+		Assert.True(Host.Tap("Button_EmptyTreasure"));
+		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
+		TapCell(12);
+		Assert.True(evolve.sp_obj_NotHaveSlot1.activeSelf);
+
+		Assert.True(Host.Tap("Button_PlusSlot1"));
+		StagePopupBuyMaterials buy = OpenPopup<StagePopupBuyMaterials>("StagePopupBuyMaterials");
+		// Assets/Tables/4.json: the sword takes 3 magic stones, at 200 coins each.
+		Assert.Equal("1/3", buy.sp_txt_HaveCount.text);
+		Assert.Equal("x2", buy.GetComponentInChildren<ListItemTreasureMaterial>().sp_txt_MeterialNnmber.text);
+		Assert.Equal("400", buy.sp_txt_PriceDigit.text);
+
+		Assert.True(Host.Tap("sp_btn_Buy"));
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageEvolveTreasure", 10f));
+		Assert.Equal(3, Material(100001));
+		Assert.Equal(4600, (int)Record["ci"]);
+		Assert.False(evolve.sp_obj_NotHaveSlot1.activeSelf);
+		Assert.True(evolve.sp_btn_CoinBtn.interactable);
+	}
+
+	[Fact]
+	public void EvolveFailureSaysSoAndCloses()
+	{
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Evolve"));
+		OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
+		// As the evolve screen opens it when the treasure comes back unevolved.
+		MonoSingleton<StageMgr>.instance.OpenPopup("StagePopupEvolveFail", null, str => { });
+		Assert.Equal("The evolution failed.", OpenPopup<StagePopupEvolveFail>("StagePopupEvolveFail").sp_txt_Text.text);
+		Assert.True(Host.Tap("Button_Close"));
+		Assert.Equal("StageEvolveTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
 	}
 	#endregion
 

@@ -337,5 +337,34 @@ public partial class GameServer
             return Reply();
         };
         #endregion
+
+        #region Treasure enhancement and materials
+        // The treasure's next level, up to config MaxTreasureEnhanceStep, at its item row's
+        // WhatNeedToEnhance price for that level: coins for price type 0, else cash.
+        m_Handlers["EnhanceTreasure"] = r =>
+        {
+            JsonData treasure = Find(P["treasurelist"], "u", Long(r, "treasureuid"));
+            JsonData price = treasure == null ? null : EnhancePrice((int)treasure["i"], (int)treasure["l"] + 1);
+            if (price == null)
+                return Error(ERROR_NOT_FOUND);
+            if (!Pay(Currency(Int(r, "pricetype")), (int)price[Int(r, "pricetype") == 0 ? 2 : 3]))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            treasure["l"] = (int)treasure["l"] + 1;
+            return Treasures();
+        };
+        // A material at its item row's price in the price type's currency (CoinPrices or
+        // CashPrices); one the row gives no such price is not sold.
+        m_Handlers["BuyMaterial"] = r =>
+        {
+            JsonData item = Row("Item", "ItemId", Int(r, "itemid"));
+            string currency = Currency(Int(r, "pricetype")), column = currency == "cs" ? "CashPrices" : "CoinPrices";
+            if (item == null || Kind((string)item["ItemType"]) != "materiallist" || !item.ContainsKey(column))
+                return Error(ERROR_NOT_FOUND);
+            if (!Pay(currency, (long)Int(item, column) * Int(r, "number")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            Give(Int(r, "itemid"), Int(r, "number"));
+            return Reply("materiallist", P["materiallist"], "consumableitemlist", P["consumableItemList"]);
+        };
+        #endregion
     }
 }

@@ -596,4 +596,23 @@ public partial class GameServer
         }
     }
     #endregion
+
+    #region Treasure enhancement
+    /// <summary>
+    /// The item row's WhatNeedToEnhance entry [level, "Treasure", coin price, cash price] of an
+    /// enhancement level up to config MaxTreasureEnhanceStep; null past it or where the row has none.
+    /// </summary>
+    JsonData EnhancePrice(int itemId, int level)
+    {
+        JsonData item = Row("Item", "ItemId", itemId);
+        if (item == null || !item.ContainsKey("WhatNeedToEnhance") || level > Config("MaxTreasureEnhanceStep"))
+            return null;
+        foreach (JsonData entry in JsonMapper.ToObject((string)item["WhatNeedToEnhance"])["Items"])
+        {
+            if ((int)entry[0] == level && (string)entry[1] == "Treasure")
+                return entry;
+        }
+        return null;
+    }
+    #endregion
 }
