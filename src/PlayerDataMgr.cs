@@ -255,6 +255,26 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     {
         m_Stream.UnSetImPrinting(charUID, CharID, buddyUID, resultFunc);
     }
+
+    public void EvolveBuddy(Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.EvolveBuddy(buddyUID, resultFunc);
+    }
+
+    public void DirectEvolveBuddy(Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.DirectEvolveBuddy(buddyUID, resultFunc);
+    }
+
+    public void CancelEvolveBuddy(Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.CancelEvolveBuddy(buddyUID, resultFunc);
+    }
+
+    public void DownEvolveBuddy(Int64 buddyUID, OnResult resultFunc)
+    {
+        m_Stream.DownEvolveBuddy(buddyUID, resultFunc);
+    }
     #endregion
 
     #region Quests and mail
@@ -340,6 +360,11 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     public void BuySpecialShopItem(int specialShopId, OnResult resultFunc)
     {
         m_Stream.BuySpecialShopItem(specialShopId, resultFunc);
+    }
+
+    public void BuyConsumableItem(int itemId, int randombuycount, OnResult resultFunc, int count)
+    {
+        m_Stream.BuyConsumableItem(itemId, randombuycount, resultFunc, count);
     }
 
     public void MedalStore(OnResult resultFunc)

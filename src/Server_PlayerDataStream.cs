@@ -2319,7 +2319,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 	
 
 	/// <summary>
-	/// Buys consumables. randombuycount and count are passed through as given.
+	/// Buys consumables, or with randombuycount the random booster, whose effect the reply gives.
 	/// </summary>
 	public override void BuyConsumableItem(int itemId, int randombuycount, OnResult resultFunc, int count)
 	{
@@ -2333,6 +2333,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
             {
                 BuyItemInfo iteminfo = p as BuyItemInfo;
                 SyncToConsumable(iteminfo.consumableitemlist);
+                MonoSingleton<PlayerData>.instance.m_RandomBooster = iteminfo.randombooster;
 
                 CommonPacketHandler(p, resultFunc);
             }

@@ -11,7 +11,7 @@ public partial class GameServer
     void AddHandlers()
     {
         #region Login and lobby
-        m_Handlers["ConnectInit"] = r => Reply("l", 1, "t", 0, "v", "", "eu", "n");
+        m_Handlers["ConnectInit"] = r => Reply("l", 1, "t", 0, "v", "", "eu", P["eu"]);
         m_Handlers["CheckLogin"] = r => Login(r);
         m_Handlers["LoginWithObnenix"] = r => Login(r);
         m_Handlers["EnterLobby"] = r => Reply("imagenotice", P["imagenotice"], "freegachalist", P["freegachalist"], "playerexp", P["playerexp"], "playerlevel", P["playerlevel"],
@@ -34,6 +34,9 @@ public partial class GameServer
             if (Long(r, "playcode") != Convert.ToInt64(Value(P["playcode"])))
                 return Error(ERROR_NOT_FOUND);
             P["playcode"] = 0;
+            // The run used the random booster bought for it.
+            if (Int(r, "userandomitem") != 0)
+                P["randombooster"] = 0;
             P["ci"] = (long)P["ci"] + Long(r, "coin");
             AddExp(Int(r, "playerexp"));
             JsonData boxes = GiveRunItems(r["resultitems"], Int(r, "episodeid"));
@@ -286,7 +289,7 @@ public partial class GameServer
             Give((int)coupon["i"], (int)coupon["c"]);
             return Reply();
         };
-        m_Handlers["GetCashCoin"] = r => Reply("coin", P["ci"], "cash", P["cs"], "coin_pay", 0, "cash_pay", 0);
+        m_Handlers["GetCashCoin"] = r => Reply("coin", P["ci"], "cash", P["cs"], "coin_pay", P["coin_pay"], "cash_pay", P["cash_pay"]);
         #endregion
 
         #region Rankings
@@ -335,6 +338,63 @@ public partial class GameServer
             string slot = Int(r, "type") == 1 ? "" : "_" + (Int(r, "type") - 1);
             Give(Config("Adreward_Item_Global" + slot), Config("Adreward_Value_Global" + slot));
             return Reply();
+        };
+        #endregion
+
+        #region Buddy evolution and boosters
+        m_Handlers["EvolveBuddy"] = r =>
+        {
+            JsonData buddy = Find(P["buddyList"], "u", Long(r, "buddyuid"));
+            JsonData step = buddy == null ? null : EvolveStep(buddy);
+            if (step == null || (int)buddy["ev"] == 1)
+                return Error(ERROR_NOT_FOUND);
+            if (!PayEvolvePrice(Int(step, "EvolvePriceItemId"), Int(step, "EvolvePriceValue")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            return Buddy(r, b =>
+            {
+                b["a" + ((int)b["el"] + 1)] = GainedAbility(step);
+                b["ev"] = 1;
+                b["et"] = DateTime.Now.AddMinutes(Int(step, "EvolveTime")).ToString("s");
+            });
+        };
+        // Finishing at once costs the step's TimePrice in cash while any time is left.
+        m_Handlers["DirectEvolveBuddy"] = r =>
+        {
+            JsonData buddy = Evolving(r);
+            if (buddy == null)
+                return Error(ERROR_NOT_FOUND);
+            if (DateTime.Parse((string)buddy["et"]) > DateTime.Now && !Pay("cs", Int(EvolveStep(buddy), "TimePrice")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            return Buddy(r, b => { b["ev"] = 0; b["el"] = (int)b["el"] + 1; b["et"] = DateTime.Now.ToString("s"); });
+        };
+        m_Handlers["CancelEvolveBuddy"] = r => Evolving(r) == null ? Error(ERROR_NOT_FOUND) : Buddy(r, b => { b["a" + ((int)b["el"] + 1)] = 0; b["ev"] = 0; b["et"] = DateTime.Now.ToString("s"); });
+        // Going a level back takes one item 1001001, which the client takes off its own count.
+        m_Handlers["DownEvolveBuddy"] = r =>
+        {
+            JsonData buddy = Find(P["buddyList"], "u", Long(r, "buddyuid"));
+            if (buddy == null || (int)buddy["el"] == 0 || (int)buddy["ev"] == 1)
+                return Error(ERROR_NOT_FOUND);
+            if (!Take("materiallist", 1001001, 1))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            buddy["a" + (int)buddy["el"]] = 0;
+            buddy["el"] = (int)buddy["el"] - 1;
+            JsonData changed = Array();
+            changed.Add(buddy);
+            return Reply("bd_tf", 1, "buddy_info", changed, "material_info", Array());
+        };
+        // A booster costs its item row's CoinPrices; a random one draws the effect of the next run.
+        m_Handlers["BuyConsumableItem"] = r =>
+        {
+            JsonData item = Row("Item", "ItemId", Int(r, "itemid"));
+            if (item == null)
+                return Error(ERROR_NOT_FOUND);
+            if (!Pay("ci", (long)Int(item, "CoinPrices") * Int(r, "count")))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            if (Int(r, "randombuycount") > 0)
+                P["randombooster"] = RandomBooster();
+            else
+                Give(Int(r, "itemid"), Int(r, "count"));
+            return Reply("consumableitemlist", P["consumableItemList"], "randombooster", P["randombooster"]);
         };
         #endregion
     }

@@ -484,6 +484,7 @@ public partial class GameServer
         {
             ids += "," + item[0];
             counts += "," + item[1];
+            CountPaid((int)item[0], (int)item[1]);
         }
         JsonData order = Find(P["marketorder"], "i", Int(product, "Id"));
         if (product.ContainsKey("FirstPurchaseBonus") && Int(product, "FirstPurchaseBonus") == 1 && (order == null || (int)order["f"] == 1))
@@ -508,7 +509,7 @@ public partial class GameServer
     {
         { "Config", 1 }, { "Item", 4 }, { "ItemAbility", 6 }, { "Episode", 8 }, { "Quest", 10 }, { "Shop", 12 }, { "SpecialShop", 13 }, { "Gacha", 14 },
         { "MedalShop", 15 }, { "BuddyEvolve", 18 }, { "PlayerLevelUp", 21 }, { "Extract", 22 }, { "ExtendInven", 23 }, { "WhatNeedToSkillEnhance", 26 },
-        { "AttendanceReward", 16 }, { "InAppPurchase", 412188311 },
+        { "AttendanceReward", 16 }, { "InAppPurchase", 412188311 }, { "InGameRandomItem", 1781555716 },
     };
 
     /// <summary>
@@ -594,6 +595,86 @@ public partial class GameServer
             case "ExpPotion": return "consumableItemList";
             default: return "materiallist";
         }
+    }
+    #endregion
+
+    #region Buddy evolution, boosters and purchase information
+    /// <summary>
+    /// Adds the coins and cash that a purchase gives to the totals bought (coin_pay, cash_pay),
+    /// which GetCashCoin answers beside those held.
+    /// </summary>
+    void CountPaid(int itemId, int count)
+    {
+        string kind = ItemKind(itemId), field = kind == "ci" ? "coin_pay" : "cash_pay";
+        if (kind == "ci" || kind == "cs")
+            P[field] = Convert.ToInt64(Value(P[field])) + count;
+    }
+
+    /// <summary>
+    /// The evolve sheet's row of the buddy's level: the step it takes next, or the one under way.
+    /// </summary>
+    JsonData EvolveStep(JsonData buddy)
+    {
+        return Row("BuddyEvolve", "BuddyEvolveStep", (int)buddy["el"]);
+    }
+
+    /// <summary>
+    /// The request's buddy while it evolves, else null.
+    /// </summary>
+    JsonData Evolving(JsonData request)
+    {
+        JsonData buddy = Find(P["buddyList"], "u", Long(request, "buddyuid"));
+        return buddy != null && (int)buddy["ev"] == 1 ? buddy : null;
+    }
+
+    /// <summary>
+    /// Takes an evolution's price: item 18 is the event coin that the special shop also takes
+    /// (evt_it), as the client counts it; any other item from where it is kept.
+    /// </summary>
+    bool PayEvolvePrice(int itemId, int count)
+    {
+        string kind = itemId == 18 ? "evt_it" : ItemKind(itemId);
+        return kind.EndsWith("ist") ? Take(kind, itemId, count) : Pay(kind, count);
+    }
+
+    /// <summary>
+    /// The ability item that an evolve step gives, drawn by the weights of its Chance cell; the
+    /// step's Items entries that name a buddy too (a bought buddy's first skill) are not drawn.
+    /// </summary>
+    static int GainedAbility(JsonData step)
+    {
+        JsonData items = JsonMapper.ToObject((string)step["GainAbilityItemId"])["Items"], chances = JsonMapper.ToObject((string)step["Chance"])["Chances"];
+        int[] weights = new int[items.Count];
+        int total = 0;
+        for (int i = 0; i < items.Count && i < chances.Count; i++)
+            total += weights[i] = items[i].Count == 1 ? int.Parse((string)chances[i][0]) : 0;
+        int roll = s_Random.Next(total);
+        for (int i = 0; i < items.Count; i++)
+        {
+            roll -= weights[i];
+            if (roll < 0)
+                return int.Parse((string)items[i][0]);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// A random booster's effect: one of the random item sheet's rows, drawn by its Chance.
+    /// </summary>
+    int RandomBooster()
+    {
+        JsonData rows = Sheet("InGameRandomItem");
+        int total = 0;
+        foreach (JsonData row in rows)
+            total += Int(row, "Chance");
+        int roll = s_Random.Next(total);
+        foreach (JsonData row in rows)
+        {
+            roll -= Int(row, "Chance");
+            if (roll < 0)
+                return Int(row, "InGameRandomItemId");
+        }
+        return 0;
     }
     #endregion
 }
