@@ -56,6 +56,7 @@ public class JourneyRunTests
 		GameServer server = Lobby();
 		try
 		{
+			string materials = server.Record["materiallist"].ToJson();
 			TomInGameManager manager = StartEpisode1();
 			TomRunnerController runner = manager.GetMainCharacter();
 			Assert.Equal(0f, runner.GetPosition().x);
@@ -92,7 +93,7 @@ public class JourneyRunTests
 			Assert.Contains(reward.ItemId, EpisodeTableMgr.instance.GetEpisodeInfo(1).BestRewardItem);
 			Assert.Equal(reward.Name, StageText("StagePopupResultBoxOpen", "sp_txt_TreName"));
 			// The run's coins are the record's coins, and none of its pick-ups a material.
-			Assert.Equal(0, server.Record["materiallist"].Count);
+			Assert.Equal(materials, server.Record["materiallist"].ToJson());
 			Assert.True(Host.Tap("sp_btn_ConfirmBtn"));
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
 			EngineLoop.Run(1f);

@@ -152,6 +152,18 @@ public class JourneyShopTests : IDisposable
 	}
 
 	[Fact]
+	public void PackagesTabOffersTheRunningEventQuestsPackage()
+	{
+		// stubs/GameServer/player.json: the event of quest 5001, whose goal is buying package 3.
+		Assert.True(Host.Tap("Button_Shop"));
+		StageShop shop = OpenPopup<StageShop>("StageShop");
+		Assert.True(Host.Tap("Btn_PromotionTab"));
+		ListItemShop[] rows = Rows<ListItemShop>(shop, "sp_obj_PromotionHolder");
+		Assert.Equal(new[] { "Starter Package" }, Array.ConvertAll(rows, r => r.sp_txt_ItemName.text));
+		Assert.Equal("3,300", rows[0].sp_txt_CostDigit.text);
+	}
+
+	[Fact]
 	public void MedalShopSellsEachOfferOnceUntilARefreshForCash()
 	{
 		// The player holds 25 medals from earlier ranking rewards.
@@ -170,8 +182,9 @@ public class JourneyShopTests : IDisposable
 		Assert.True(Host.Tap("Button_Yes"));
 		Assert.True(EngineLoop.RunUntil(() => rows[0].sp_obj_SoldOut_Shop.activeSelf, 10f));
 		Assert.Equal(5, (int)Record["rankingreward"]);
-		Assert.Equal(150002, (int)Record["materiallist"][0]["i"]);
-		Assert.Equal(5, (int)Record["materiallist"][0]["n"]);
+		JsonData pieces = Record["materiallist"][Record["materiallist"].Count - 1];
+		Assert.Equal(150002, (int)pieces["i"]);
+		Assert.Equal(5, (int)pieces["n"]);
 		Assert.Equal("5", shop.sp_txt_MedalpointDigit.text);
 
 		// Too few medals: a notice, and no request.

@@ -27,11 +27,22 @@ public class JourneySocialTests
 	}
 
 	/// <summary>
-	/// The lobby with the attendance popups of the login closed.
+	/// Closes the login's first popups, the record's image notice and event offer
+	/// (stubs/GameServer/player.json).
+	/// </summary>
+	static void CloseNoticeAndOffer()
+	{
+		StartTests.Answer("StageImgNotice", "Button_Close");
+		StartTests.Answer("StageBM", "Button_Close");
+	}
+
+	/// <summary>
+	/// The lobby with the notice, offer and attendance popups of the login closed.
 	/// </summary>
 	static GameServer QuietLobby(Action<GameServer> seed = null)
 	{
 		GameServer server = Lobby(seed);
+		CloseNoticeAndOffer();
 		StartTests.Answer("StageNewbieAttendance", "Close");
 		StartTests.Answer("StageAttendance", "Close");
 		Until(() => !StageLobby.instance.didFinishToCheckOpenPopup);
@@ -320,6 +331,7 @@ public class JourneySocialTests
 		GameServer server = Lobby(s => { JsonData days = s.Record["attendancerewards"][0]; days["r"] = 3; days["r7"] = 3; days["d"] = "2000-01-01"; });
 		Run(server, () =>
 		{
+			CloseNoticeAndOffer();
 			Until(() => Top == "StageNewbieAttendance");
 			Assert.Equal("4", Text("StageNewbieAttendance", "sp_txt_Daycount"));
 			Assert.Equal(4, Array.FindAll(MonoSingleton<StageMgr>.instance.GetStageObj("StageNewbieAttendance").GetComponentsInChildren<ListItemAttendance>(), day => day.sp_obj_Received.activeSelf).Length);
@@ -334,16 +346,19 @@ public class JourneySocialTests
 	}
 
 	[Fact]
-	public void ImageNoticeOpensOnEnteringAndCanStayAwayForTheDay()
+	public void ImageNoticeAndEventOfferOpenOnEnteringAndTheNoticeCanStayAwayForTheDay()
 	{
-		GameServer server = Lobby(s => s.Record["imagenotice"].Add(JsonMapper.ToObject("{\"u\":7,\"img\":\"\",\"link\":\"\",\"link_kor\":\"\"}")));
+		// stubs/GameServer/player.json: image notice 1, then the event offer of quest 5001.
+		GameServer server = Lobby();
 		Run(server, () =>
 		{
 			Until(() => Top == "StageImgNotice");
 			Tap("Button_CheckBg");
 
-			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), PlayerPrefs.GetString("GetImgView_7"));
-			Until(() => Top == "StageNewbieAttendance");
+			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), PlayerPrefs.GetString("GetImgView_1"));
+			Until(() => Top == "StageBM");
+			Until(() => MonoSingleton<StageMgr>.instance.GetStageObj("StageBM").GetComponent<StageBM>().sp_obj_Root.activeSelf);
+			Assert.Equal("Starter Package", Text("StageBM", "sp_txt_BMName"));
 		});
 	}
 	#endregion
@@ -428,20 +443,19 @@ public class JourneySocialTests
 	[Fact]
 	public void PreviousRankingRewardIsCollectedOnce()
 	{
-		GameServer server = QuietLobby(s =>
-		{
-			s.Record["rewardlist"].Add(JsonMapper.ToObject("{\"t\":\"tw\",\"r\":1,\"reward\":[{\"ItemId\":2,\"Value\":30}]}"));
-			s.Record["rankreward"]["tw"] = "N";
-		});
+		// stubs/GameServer/player.json: last week's total ranking gave 30 medals and 10 diamonds.
+		GameServer server = QuietLobby();
 		Run(server, () =>
 		{
 			Tap("Button_Episode");
 			Tap("sp_obj_RankingReward");
 			Assert.Equal("30", Text("StagePopupRankingReward", "sp_txt_RewardCount1"));
+			Assert.Equal("10", Text("StagePopupRankingReward", "sp_txt_RewardCount2"));
 			Tap("Button_CollectReward");
 
 			Assert.Equal("StageEpisodeMapAdv", Top);
-			Assert.Equal(130, (int)server.Record["cs"]);
+			Assert.Equal(30, (int)server.Record["rankingreward"]);
+			Assert.Equal(110, (int)server.Record["cs"]);
 			Assert.Equal(0, server.Record["rewardlist"].Count);
 			Assert.Equal("Y", (string)server.Record["rankreward"]["tw"]);
 		});
