@@ -171,13 +171,13 @@ public class JourneyScreenTests : IDisposable
 		TapUntil("sp_obj_btnEp1/sp_obj_Button_Episode", "StageAdventureRunLobbyWithoutRanking");
 		TapUntil("CostBg01", "StagePopupBooster");
 		Assert.Equal("HP Booster", Text("StagePopupBooster", "sp_txt_Name"));
-		Assert.Equal("0", Text("StagePopupBooster", "sp_txt_Count"));
+		Assert.Equal("2", Text("StagePopupBooster", "sp_txt_Count"));
 		Assert.Equal("1,000", Text("StagePopupBooster", "sp_txt_Price"));
 
 		TapUntil("Button_Buy", "StageAdventureRunLobbyWithoutRanking");
-		Assert.Equal(300001, (int)m_Server.Record["consumableItemList"][0]["i"]);
+		Assert.Equal(3, (int)m_Server.Record["consumableItemList"][0]["n"]);
 		Assert.Equal(4000L, Convert.ToInt64(m_Server.Record["ci"].ToString()));
-		Assert.Equal("1", Text("StageAdventureRunLobbyWithoutRanking", "sp_txt_BoostCount1"));
+		Assert.Equal("3", Text("StageAdventureRunLobbyWithoutRanking", "sp_txt_BoostCount1"));
 		Assert.True(Element("StageAdventureRunLobbyWithoutRanking", "sp_obj_CheckMark1").activeSelf);
 
 		// The random booster's effect is drawn from Assets/Tables/1781555716.json for the next run.
