@@ -114,11 +114,12 @@ public class PatternsTableMgr : MonoSingleton<PatternsTableMgr>, ILoadData
     }
 
     /// <summary>
-    /// A normal-mode pattern picked at random; null when there is none.
+    /// A pattern that ground with none of its own may hold (Start, Mid or a platform group's),
+    /// picked at random; null when there is none.
     /// </summary>
     public PatternRowInfo[] GetRandomNormalPattern()
     {
-        List<PlatformPatternInfo> normal = m_PatternList.FindAll(info => !info.IsBattle);
+        List<PlatformPatternInfo> normal = m_PatternList.FindAll(info => !info.IsBattle && (info.Name == "Start" || info.Name == "Mid" || System.Enum.IsDefined(typeof(PlatformBuilder.PLATFORM_ARRANGE_TYPE), info.Name)));
         return normal.Count > 0 ? normal[UnityEngine.Random.Range(0, normal.Count)].rows : null;
     }
 

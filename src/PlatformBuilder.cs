@@ -1631,6 +1631,7 @@ public class PlatformBuilder : MonoBehaviour
 			// Episode-ending items are moved to 10 units past the start of the newest platform,
 			// whatever row z was asked for.
 			pos.z = DynamicPlatform.Instance.TheLatest().GetMin().z + 10;
+			platformNode = DynamicPlatform.Instance.TheLatest();
         }
 		else if (curItem.Contains("ExitPortal"))
 		{
@@ -1640,6 +1641,7 @@ public class PlatformBuilder : MonoBehaviour
 		{
 			finishEpisode = true;
 			pos.z = DynamicPlatform.Instance.TheLatest().GetMin().z + 10;
+			platformNode = DynamicPlatform.Instance.TheLatest();
 		}
         
 		Vector3 curPos = new Vector3(pos.x, existitemo ? pos.y : 0, pos.z);

@@ -102,6 +102,7 @@ public abstract class PlatformNode : Tangent.Game.InGameObject
 
     protected override void OnInitialization()
     {
+        platformName = name;
     }
 
     bool lastNode = false;

@@ -184,7 +184,8 @@ public class TomInGameManager : InGameManager
 	/// </summary>
 	public Vector3 GetPlatformCenter()
 	{
-		return m_inGameCenter;
+		var runner = GetMainCharacter();
+		return runner == null ? m_inGameCenter : new Vector3(0f, 0f, runner.GetPosition().z);
 	}
 
 	public Vector3 GetInGameCenter()

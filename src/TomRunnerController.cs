@@ -704,7 +704,12 @@ public partial class TomRunnerController : ATMainCharacter
 				battle.ShowInverseText();
 			}
 			else
-				battle.SetMode(ATBattleManager.GetTargetMode(obj.m_type), obj);
+			{
+				// A big portal's mode runs the waves of the big portal.
+				var mode = ATBattleManager.GetTargetMode(obj.m_type);
+				battle.SetBattleModePortalSize(mode, obj.m_type.ToString().EndsWith("_Big"));
+				battle.SetMode(mode, obj);
+			}
 			return;
 		}
 

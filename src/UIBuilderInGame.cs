@@ -23,6 +23,11 @@ public class UIBuilderInGame : UIBuilder, IListener
 		{
 			StartCoroutine(popupOpenEpisodeFinish());
 		}
+		else if (eventName == "OpenUI_StageGameResult")
+		{
+			// The result ends the run, as the pause's give-up does.
+			InGameManager.Instance.EndGame();
+		}
 		return true;
 	}
 

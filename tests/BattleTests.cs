@@ -219,6 +219,40 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AnEnemyThatRunsIntoTheRunnerHurtsItByItsAttackLessTheRunnersDefense()
+	{
+		var runner = StartRun();
+		var battle = (ATBattleManager)BattleManager.Instance;
+		battle.SetMode(ATBattleManager.MODE.BATTLE);
+		EngineLoop.Step();
+		float hp = runner.GetHP();
+		Assert.True(EngineLoop.RunUntil(() => runner.GetHP() < hp, 10f));
+		Assert.Contains(battle.GetAllEnemies(), e => e.GetAttack() - runner.GetDefense() == hp - runner.GetHP());
+		Assert.True(runner.isInvincible);
+	}
+
+	[Fact]
+	public void ABigBattlePortalRunsTheBigPortalsWavesBeforeItsExitPortal()
+	{
+		var runner = StartRun();
+		var battle = (ATBattleManager)BattleManager.Instance;
+		DynamicPlatform.Instance.m_builder.AddItem(runner.GetPosition() + Vector3.forward * 15f, "BattlePortal_Big", null);
+		Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.BATTLE, 3f));
+
+		// Five waves of three (the small portal's are three) come before the exit portal.
+		int seen = 0, count = 0;
+		Assert.True(EngineLoop.RunUntil(() =>
+		{
+			runner.isInvincible = true;
+			int now = battle.GetAllEnemies().Count;
+			seen += Mathf.Max(0, now - count);
+			count = now;
+			return Object.FindObjectOfType<ATExitPortal>() != null;
+		}, 30f));
+		Assert.Equal(15, seen);
+	}
+
+	[Fact]
 	public void TimedModesLastTheirTimeWithTheIceKingBehindInTheChaseAndRollingObjectsQuickeningInTheRush()
 	{
 		var runner = StartRun();

@@ -131,8 +131,11 @@ public class JourneyRunTests
 			Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode 2 did not start");
 
 			// Episode 2's goal meets its own open condition: the map then opens episode 3.
-			manager.GetMainCharacter().isInvincible = true;
-			Assert.True(EngineLoop.RunUntil(() => StageIs("StageResult"), 90f));
+			Assert.True(EngineLoop.RunUntil(() =>
+			{
+				manager.GetMainCharacter().isInvincible = true;
+				return StageIs("StageResult");
+			}, 90f));
 			Assert.True(Host.Tap("Button_OK"));
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StagePlayerLevelUp", 10f));
 			Assert.Equal(3, PlayerData.instance.CurEpisodeID);

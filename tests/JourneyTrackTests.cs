@@ -10,15 +10,18 @@ using Xunit;
 public class JourneyTrackTests
 {
 	/// <summary>
-	/// From the lobby, where a new player's touch ends the tutorial's step: the run's lobby of the
-	/// episode (on the BMO map: its help popup closed and Finn picked) and its start button; runs
+	/// From the lobby, where a new player's touch ends the tutorial's step on the first run: the run's
+	/// lobby of the episode (on the BMO map: its help popup closed and Finn picked) and its start button; runs
 	/// the frames until the run plays.
 	/// </summary>
-	static TomInGameManager StartEpisode(int episodeId)
+	static TomInGameManager StartEpisode(int episodeId, bool firstRun = true)
 	{
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
-		Host.Command("touch");
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
+		if (firstRun)
+		{
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
+			Host.Command("touch");
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
+		}
 		PlayerData.instance.CurEpisodeID = episodeId;
 		MonoSingleton<StageMgr>.instance.OpenPopup("StageAdventureRunLobbyWithoutRanking", null, s => { }, false);
 		if (EpisodeTableMgr.instance.CheckBMOMap(episodeId))
@@ -48,20 +51,30 @@ public class JourneyTrackTests
 				var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
 				var maps = new List<string>(EpisodeTableMgr.instance.GetEpisodeMapNames(id, false));
 				var seen = new HashSet<string>();
+				var groups = new HashSet<PlatformBuilder.PLATFORM_ARRANGE_TYPE>();
+				OngoingGameData run = MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData();
+				string clearedOn = null;
 				bool cleared = EngineLoop.RunUntil(() =>
 				{
+					runner.isInvincible = true;
 					PlatformNode under = DynamicPlatform.Instance.GetNode(runner.GetPosition());
-					if (under != null && battle.GetMode() != ATBattleManager.MODE.BATTLE)
+					if (under != null && battle.GetMode() != ATBattleManager.MODE.BATTLE && battle.GetMode() != ATBattleManager.MODE.BOSS)
+					{
 						seen.Add(under.GetPlatformName());
+						groups.Add(under.GetGroupType());
+						clearedOn = clearedOn ?? (run.isClearEpisode ? under.GetPlatformName() : null);
+					}
 					return MonoSingleton<StageMgr>.instance.CurStageName == "StageResult";
-				}, 60f);
-				// Out of a battle it runs on the episode's maps alone; a story episode's last map holds
-				// the magic stone that clears it, the BMO map's its BMO, the gold map's the magic stone
-				// that its pattern lays last.
+				}, 90f);
+				// Out of a battle it runs on the episode's maps alone, each of its kingdom's group; a
+				// story episode's last map holds the magic stone that clears it, the BMO map's its
+				// BMO, the gold map's the magic stone that its pattern lays last.
 				Assert.Subset(new HashSet<string>(maps), seen);
+				Assert.DoesNotContain(PlatformBuilder.PLATFORM_ARRANGE_TYPE.Max, groups);
 				Assert.True(runner.GetPosition().z > 200f);
-				Assert.True(cleared && seen.Contains(maps[maps.Count - 1]), "episode " + id);
-				Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+				Assert.True(cleared, "episode " + id);
+				Assert.Equal(maps[maps.Count - 1], clearedOn);
+				Assert.True(run.isClearEpisode);
 				Assert.Empty(EngineLoop.Exceptions);
 			}
 			finally
@@ -86,11 +99,94 @@ public class JourneyTrackTests
 			Assert.True(EngineLoop.RunUntil(() => battle.GetAllEnemies().Count > 0, 2f));
 
 			// The runner fights the waves to the exit portal, which leads back to the episode's
-			// track, and runs on to its magic stone.
-			Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 40f));
+			// track, on which it runs on to its magic stone.
+			Assert.True(EngineLoop.RunUntil(() =>
+			{
+				runner.isInvincible = true;
+				return battle.GetMode() == ATBattleManager.MODE.NORMAL;
+			}, 40f));
 			Assert.Empty(battle.GetAllEnemies());
+			Assert.NotNull(DynamicPlatform.Instance.GetNode(runner.GetPosition()));
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 30f));
 			Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheDesertsBossPortalLeadsToTheBossWhoseHPGoesDownAsItIsHitUntilItIsBeaten()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			// Episode 11 opens on the desert's portal piece, whose pattern holds the boss portal.
+			TomRunnerController runner = StartEpisode(11).GetMainCharacter();
+			var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
+			Tangent.Game.InGameObject boss = null;
+			Assert.True(EngineLoop.RunUntil(() =>
+			{
+				runner.isInvincible = true;
+				boss = battle.GetAllEnemies().Find(e => e.name == "DesertBoss");
+				return boss != null;
+			}, 15f));
+			Assert.Equal(ATBattleManager.MODE.BOSS, battle.GetMode());
+			Assert.True(EngineLoop.RunUntil(() => boss.GetHP() < boss.GetMaxHP(), 10f));
+			Assert.True(EngineLoop.RunUntil(() =>
+			{
+				runner.isInvincible = true;
+				return boss.IsDead();
+			}, 25f));
+
+			// Then the run goes back over the exit portal, or at the mode's time, to the desert, and
+			// clears at its end.
+			Assert.True(EngineLoop.RunUntil(() =>
+			{
+				runner.isInvincible = true;
+				return MonoSingleton<StageMgr>.instance.CurStageName == "StageResult";
+			}, 60f));
+			Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ARunnerKilledInABattleEndsTheRunWithItsResultAndTheNextRunHasAFreshRunner()
+	{
+		GameServer server = StartTests.StartToLobby();
+		try
+		{
+			TomInGameManager manager = StartEpisode(2);
+			TomRunnerController runner = manager.GetMainCharacter();
+			var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
+			Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.BATTLE, 10f));
+			runner.SetHP(1f);
+			Assert.True(EngineLoop.RunUntil(() => runner.IsDead(), 20f));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 5f));
+			Assert.False(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+
+			// The result ended the run: its time stands still in the lobby.
+			Assert.Equal(InGameManager.STATE.END_INGAME, manager.GetState());
+			Assert.False(battle.IsBattling());
+			float played = manager.GetElapsedInGameTime();
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 10f));
+			EngineLoop.Run(2f);
+			Assert.Equal(played, manager.GetElapsedInGameTime());
+
+			// The next run starts with a runner of its own, alive and whole, and plays.
+			TomRunnerController next = StartEpisode(2, false).GetMainCharacter();
+			Assert.NotSame(runner, next);
+			Assert.InRange(next.GetHP(), next.GetMaxHP() - 1f, next.GetMaxHP());
+			EngineLoop.Run(1f);
+			Assert.True(next.running);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally

@@ -147,6 +147,20 @@ public class TablesTests
     }
 
     [Fact]
+    public void GroundWithNoPatternFallsBackOnlyToAStartMidOrGroupPatternNeverToAMapsOwn()
+    {
+        EngineLoop.Reset();
+        LoadFrom(new Dictionary<string, string> { { "27", "[{\"Name\":\"Candy02\",\"path1\":\"MagicStone\"}," +
+            "{\"Name\":\"Ice01:Portal\",\"path1\":\"BattlePortal\"},{\"Name\":\"A\",\"IsBattle\":1,\"path1\":\"Cactus\"}," +
+            "{\"Name\":\"IceKingdom\",\"path1\":\"Coin1\"}]" }, { "28", "[]" } }, MonoSingleton<PatternsTableMgr>.instance);
+
+        for (int i = 0; i < 20; ++i)
+        {
+            Assert.Equal("Coin1", MonoSingleton<PatternsTableMgr>.instance.GetRandomNormalPattern()[0].path1);
+        }
+    }
+
+    [Fact]
     public void EpisodeRowParsesItsListsAndSkipsDropEntriesThatAreNoId()
     {
         EpisodeInfo episode = new EpisodeInfo(new EpisodeCSV
