@@ -10,9 +10,9 @@ using Xunit;
 public class JourneyTrackTests
 {
 	/// <summary>
-	/// From the lobby, where a new player's touch ends the tutorial's step on the first run: the run's
-	/// lobby of the episode (on the BMO map: its help popup closed and Finn picked) and its start button; runs
-	/// the frames until the run plays.
+	/// From the lobby, where a new player's touch ends the tutorial's step on the first run: the
+	/// run's lobby of the episode (on the BMO map: its help popup closed and Finn picked) and its
+	/// start button; runs the frames until the run plays.
 	/// </summary>
 	static TomInGameManager StartEpisode(int episodeId, bool firstRun = true)
 	{
@@ -47,7 +47,6 @@ public class JourneyTrackTests
 				episodes = episodes ?? new List<int>(EpisodeTableMgr.instance.GetEpisodeList().Keys);
 				int id = episodes[i];
 				TomRunnerController runner = StartEpisode(id).GetMainCharacter();
-				runner.isInvincible = true;
 				var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
 				var maps = new List<string>(EpisodeTableMgr.instance.GetEpisodeMapNames(id, false));
 				var seen = new HashSet<string>();
