@@ -22,6 +22,8 @@ public static class Host
 
 	public static void Main(string[] args)
 	{
+		if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_NO_NETWORK")))
+			Application.internetReachability = NetworkReachability.NotReachable;
 		SceneManager.sceneLoaded += (scene, mode) => BuildScene();
 		BuildScene();
 

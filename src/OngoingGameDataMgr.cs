@@ -755,7 +755,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
                                                                                                                 saveData();
                                                                                                                 StageMgr.instance.SetCurStage("StageBI");
 
-                                                                                                                StageMgr.instance.OpenPopup("StageEpisodeMapAdv", UTIL.Hash("ClearEpisode", clearEpisode, "TrialModeLastEpisodeFirstClear", PlayerPrefs.GetInt("TrialModeLastEpisodeFirstClear"), "Wait", null), (string str) =>
+                                                                                                                StageMgr.instance.OpenPopup("StageEpisodeMapAdv_TrialMode", UTIL.Hash("ClearEpisode", clearEpisode, "TrialModeLastEpisodeFirstClear", PlayerPrefs.GetInt("TrialModeLastEpisodeFirstClear"), "Wait", null), (string str) =>
                                                                                                                 {
                                                                                                                 }, false);
 
@@ -767,7 +767,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         {
             StageMgr.instance.SetCurStage("StageBI");
 
-            StageMgr.instance.OpenPopup("StageEpisodeMapAdv", null, (string str) =>
+            StageMgr.instance.OpenPopup("StageEpisodeMapAdv_TrialMode", null, (string str) =>
             {
             }, false);
         }
@@ -1207,7 +1207,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
     {
         if (GameDefine.offlineModeWithoutSelectButton)
         {
-            StageMgr.instance.OpenPopup("StageEpisodeMapAdv", UTIL.Hash("ClearEpisode", clearEpisode), (string str) =>
+            StageMgr.instance.OpenPopup("StageEpisodeMapAdv_TrialMode", UTIL.Hash("ClearEpisode", clearEpisode), (string str) =>
             {
             }, false);
             return;

@@ -8,7 +8,7 @@ using OnResult = AbstractPlayerDataStream.OnResult;
 /// <summary>
 /// The one door for every request about the player's data: the stages and managers call it, and
 /// it hands each request to the stream made by CreatePlayerDataSteam (Server_PlayerDataStream when
-/// online), which writes the reply into PlayerData.
+/// online, Local_PlayerDataStream offline), which writes the reply into PlayerData.
 /// </summary>
 public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
 {
@@ -21,13 +21,13 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     }
 
     /// <summary>
-    /// Online play talks to the game server. The offline stream is not part of this client, so
-    /// offline play has no stream.
+    /// Online play talks to the game server; offline play (trial mode) keeps the player's record on
+    /// the device.
     /// </summary>
     public void CreatePlayerDataSteam(bool online)
     {
         m_OnlineMode = online;
-        m_Stream = online ? new Server_PlayerDataStream() : null;
+        m_Stream = online ? (AbstractPlayerDataStream)new Server_PlayerDataStream() : new Local_PlayerDataStream();
     }
 
     /// <summary>

@@ -70,7 +70,7 @@ public class StageInGamePause : Stage, IListener
 						// opens, so listeners still see the in-game state.
 						ListenerManager.instance.SendDirectEvent("InGamePause_SelectGiveUp");
 						MonoSingleton<StageMgr>.instance.CloseAllPopup(true);
-						MonoSingleton<StageMgr>.instance.SetCurStage("StageResult");
+						MonoSingleton<StageMgr>.instance.SetCurStage(GameDefine.offlineModeWithoutSelectButton ? "StageResult_TrialMode" : "StageResult");
 					}
 				}, false);
 

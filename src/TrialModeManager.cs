@@ -75,6 +75,9 @@ public class TrialModeManager : ElsarixFramework.MonoSingleton<TrialModeManager>
                 {
                     StageEpisodeMapAdv_TrialMode.setUserHeartHandler();
                     Input.multiTouchEnabled = true;
+                    // The map closes for the run, so that the result shows it anew with each
+                    // episode's lock as the run left it.
+                    ElsarixFramework.StageMgr.instance.CloseAllPopup(false);
                     ElsarixFramework.StageMgr.instance.SetCurStage("StageInGameLoading");
                 }
             });

@@ -116,7 +116,7 @@ public class UIBuilderInGame : UIBuilder, IListener
 
 	void OpenResult()
 	{
-		StageMgr.instance.SetCurStage(StageResult.stageObjectName);
+		StageMgr.instance.SetCurStage(GameDefine.offlineModeWithoutSelectButton ? "StageResult_TrialMode" : StageResult.stageObjectName);
 		ListenerManager.instance.SendDirectEvent("OpenUI_StageGameResult");
 	}
 

@@ -234,7 +234,7 @@ public class UIBuilderOutGame : UIBuilder, IListener
 				});
 			else
 			{
-				MonoSingleton<StageMgr>.instance.OpenPopup("StageEpisodeMapAdv", null, (argument) => { });
+				MonoSingleton<StageMgr>.instance.OpenPopup("StageEpisodeMapAdv_TrialMode", null, (argument) => { });
 				outGameLoadingStep++;
 			}
 		}
