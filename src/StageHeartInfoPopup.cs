@@ -25,8 +25,8 @@ public class StageHeartInfoPopup : Stage, IPointerDownHandler
 	}
 
 	/// <summary>
-	/// Takes no callback, so PopupCallback keeps whatever value it already had, and the "No" sent
-	/// on close goes there.
+	/// The "No" sent on close goes to the callback of this opening, which StageMgr.OpenPopup has
+	/// handed over as PopupCallback.
 	/// </summary>
 	public override void OnPopupOpened(Hashtable hash, System.Action<string> callback)
 	{

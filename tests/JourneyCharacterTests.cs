@@ -22,7 +22,7 @@ public class JourneyCharacterTests
 	/// </summary>
 	static GameServer OpenCharacterScreen()
 	{
-		GameServer server = StartTests.StartToLobby();
+		GameServer server = JourneySocialTests.QuietLobby();
 		Assert.True(Host.Tap("Button_Character"));
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageSetCharacter", 10f));
 		EngineLoop.Step();
@@ -53,6 +53,17 @@ public class JourneyCharacterTests
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == popup, 10f), popup + " is not on top");
 	}
 
+	/// <summary>
+	/// The skill's level gauges shown: the view's own and those cloned into its holder.
+	/// </summary>
+	static int Gauges(ListItemSetCharacterSkill skill)
+	{
+		int shown = 1;
+		foreach (Transform gauge in skill.sp_obj_SkillGageHolder.transform)
+			shown += gauge.gameObject.activeSelf ? 1 : 0;
+		return shown;
+	}
+
 	static void ShowCharacter(int characterId)
 	{
 		Row(characterId).transform.Find("Button_Character").GetComponent<Button>().onClick.Invoke();
@@ -69,9 +80,11 @@ public class JourneyCharacterTests
 			Assert.False(Row(101).sp_obj_Lock.activeSelf);
 			Assert.True(Row(104).sp_obj_Lock.activeSelf);
 
-			// Below Jake's level limit only the cash price is offered.
-			ShowCharacter(104);
+			// A swipe to the left shows the next runner, Jake; below his level limit only the cash
+			// price is offered, and the limit's notice shows over the screen.
+			Assert.True(Host.Drag("sp_img_TouchScreen", -200f, 0f));
 			Assert.Equal(104, Active_CharacterController.GetCharacterIndex());
+			Assert.Equal("Reach team level 2 to buy it with coins.", GameObject.Find("Text_Description").GetComponent<Text>().text);
 			Assert.False(Active("StageSetCharacter", "sp_obj_PriceBtn"));
 			Assert.Equal("50", Text("StageSetCharacter", "sp_txt_BuyNowPriceText"));
 			TapUntil("sp_obj_BuyNowBtn", "StageBasicPopup");
@@ -149,6 +162,10 @@ public class JourneyCharacterTests
 		GameServer server = OpenCharacterScreen();
 		try
 		{
+			// Grade 0 caps Finn's Star Magnet (10101) at level 5, grade 1 at 7: the screen shows the
+			// new cap as soon as the class-up's result is confirmed.
+			ListItemSetCharacterSkill skill = Array.Find(UnityEngine.Object.FindObjectsOfType<ListItemSetCharacterSkill>(), row => row.AbilityItemID.ItemAbilityId == 10101);
+			Assert.Equal(5, Gauges(skill));
 			TapUntil("sp_obj_UpGrade", "StageCharacterClassUpPopup");
 			Assert.Equal("10 / 10", Text("StageCharacterClassUpPopup", "sp_txt_BMOCoin"));
 			TapUntil("Button_OK", "StageGachaAndUnLockResult");
@@ -158,6 +175,7 @@ public class JourneyCharacterTests
 			Assert.Equal(0L, Data.m_bmoCoin);
 			Assert.Equal("0", server.Record["b_coin"].ToString());
 			TapUntil("Button_CharConfirm", "StageSetCharacter");
+			Assert.Equal(7, Gauges(skill));
 
 			// Grade 2 costs 20 BMO coin: a notice, and no request.
 			TapUntil("sp_obj_UpGrade", "StageCharacterClassUpPopup");

@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class JourneyItemTests : IDisposable
 {
-	GameServer m_Server = StartTests.StartToLobby();
+	GameServer m_Server = JourneySocialTests.QuietLobby();
 
 	/// <summary>
 	/// The player owns the golden swords 10 (worn in slot 1) and 12, the crystal crown 11 at +2,

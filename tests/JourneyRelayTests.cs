@@ -59,7 +59,7 @@ public class JourneyRelayTests
 	[Fact]
 	public void BelowItsLevelTheRelaySlotStaysLockedAndTellsTheLevel()
 	{
-		GameServer server = StartTests.StartToLobby(OwnJake);
+		GameServer server = JourneyRunTests.Lobby(OwnJake);
 		try
 		{
 			Stage lobby = MonoSingleton<StageMgr>.instance.GetStageObj("StageLobby").GetComponent<Stage>();

@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public class JourneyShopTests : IDisposable
 {
-	GameServer m_Server = StartTests.StartToLobby();
+	GameServer m_Server = JourneySocialTests.QuietLobby();
 
 	public void Dispose()
 	{

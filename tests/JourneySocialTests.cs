@@ -29,7 +29,7 @@ public class JourneySocialTests
 	/// <summary>
 	/// The lobby with the attendance popups of the login closed.
 	/// </summary>
-	static GameServer QuietLobby(Action<GameServer> seed = null)
+	internal static GameServer QuietLobby(Action<GameServer> seed = null)
 	{
 		GameServer server = Lobby(seed);
 		StartTests.Answer("StageNewbieAttendance", "Close");

@@ -67,6 +67,11 @@ public class StartTests
 			Assert.Equal("100", LobbyText("sp_txt_cash"));
 			Assert.Equal("5", LobbyText("sp_txt_stamina"));
 			Assert.Equal("Lv.1", LobbyText("sp_txt_playerlevel"));
+
+			// The new player's tutorial waits for a touch of the screen: a tap on a button is one.
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
+			Assert.True(Host.Tap("Button_Lobby"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
 		}
 		finally
 		{

@@ -23,9 +23,10 @@ namespace ElsarixFramework
 		public string stageName = string.Empty;
 
 		/// <summary>
-		/// The callback of the popup's opening; the popup answers through it.
+		/// The callback of the popup's opening, which StageMgr.OpenPopup hands it; the popup answers
+		/// through it.
 		/// </summary>
-		protected Action<string> PopupCallback;
+		protected internal Action<string> PopupCallback;
 
 		#region StageMgr
 		/// <summary>

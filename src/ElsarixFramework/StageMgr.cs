@@ -165,6 +165,7 @@ namespace ElsarixFramework
 			stage.gameObject.SetActive(true);
 			if (toFront)
 				stage.transform.SetAsLastSibling();
+			stage.PopupCallback = callback;
 			try
 			{
 				stage.OnPopupOpened(hash, callback);
