@@ -536,6 +536,18 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("Used to evolve treasures.", tip.sp_txt_ItemInfo.text);
 		Assert.True(Host.Tap("Button_Close"));
 		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
+
+		// The run's lobby of episode 1 shows its two best rewards (Assets/Tables/8.json) in its
+		// reward slots: a press on the second shows its tooltip, a press beside the slots closes it.
+		Assert.True(Host.Tap("Button_Run"));
+		EngineLoop.Step();
+		Assert.True(Host.Tap("sp_obj_btnEp1/sp_obj_Button_Episode"));
+		Stage runLobby = OpenPopup<Stage>("StageAdventureRunLobbyWithoutRanking");
+		Assert.Equal(2, runLobby.GetElement("sp_obj_ItemList").GetComponentsInChildren<ListItemRewardItem>().Length);
+		Assert.True(Host.Press("ListItemRewardItem", 2));
+		Assert.Equal("Crystal Crown", OpenPopup<StageToolTip>("StageToolTip").sp_txt_ItemName.text);
+		Assert.True(Host.Press("StageAdventureRunLobbyWithoutRanking"));
+		Assert.Equal("StageAdventureRunLobbyWithoutRanking", MonoSingleton<StageMgr>.instance.CurPopupName);
 	}
 	#endregion
 }
