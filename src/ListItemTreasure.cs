@@ -85,8 +85,8 @@ public class ListItemTreasure : ListItem
 			});
 			break;
 			case "sp_obj_ActiveInven":
-			// None slots ignore clicks.
-			if(InvenType == InvenTreaureType.None)
+			// None slots ignore clicks, and so do empty ones, which hold no treasure to show.
+			if(InvenType == InvenTreaureType.None || InvenType == InvenTreaureType.Empty)
 				return;
 
 			if(InvenType == InvenTreaureType.Treasure_Book)

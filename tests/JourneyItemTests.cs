@@ -143,6 +143,13 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("+2", first.sp_txt_TreasureCount.text);
 		Assert.True(Cell(10).sp_obj_EquipMark.activeSelf);
 		Assert.True(Cell(13).sp_obj_PassiveMark.activeSelf);
+
+		// The sixth cell is the first empty one of the 30: a tap on it shows nothing.
+		Assert.True(Host.Tap("sp_obj_ActiveInven", 6));
+		Assert.True(screen.GetComponentsInChildren<ListItemTreasure>()[5].sp_obj_EmptyInven.activeSelf);
+		EngineLoop.Step();
+		Assert.Equal("StageSetTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
