@@ -57,6 +57,8 @@ public class PlatformTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => iap.initialized, 5f));
 		InAppPurchaseInfo product = MonoSingleton<InAppPurchaseTableMgr>.instance.GetAllInAppPurchaseList()[0];
 		long cash = MonoSingleton<PlayerData>.instance.Cash;
+		// The store lists the product at its price (Assets/Tables/412188311.json: 0.99 US dollars).
+		Assert.Equal("$0.99", product.priceString);
 
 		iap.PurchaseProduct(product.Id.ToString());
 		Assert.True(EngineLoop.RunUntil(() => MessageShown() != null, 5f));

@@ -1,6 +1,7 @@
-// Stands in for the Unity engine's purchasing (Unity IAP): the store, which answers unpaid; every purchase fails unless a test sets Paid.
+// Stands in for the Unity engine's purchasing (Unity IAP): the store, which lists the game's products with their prices and answers unpaid; every purchase fails unless a test sets Paid.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
@@ -44,8 +45,8 @@ namespace UnityEngine.Purchasing
 	}
 
 	/// <summary>
-	/// The store's stand-in. Initialize always succeeds, with the products but no store prices
-	/// (none is available to purchase, so the game keeps its own). A purchase fails with
+	/// The store's stand-in. Initialize always succeeds, with each product that the store's price
+	/// list holds available to purchase at its price in US dollars. A purchase fails with
 	/// PaymentDeclined, unless a test has set Paid: then the store issues a Google Play style
 	/// receipt, which CrossPlatformValidator accepts because this store issued it. Callbacks come
 	/// on the next frame, as a store's do.
@@ -62,8 +63,38 @@ namespace UnityEngine.Purchasing
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
+			Dictionary<string, decimal> prices = Prices();
+			foreach (Product product in builder.m_products)
+			{
+				decimal price;
+				product.availableToPurchase = prices.TryGetValue(product.definition.storeSpecificId, out price);
+				product.metadata.localizedPrice = price;
+				product.metadata.localizedPriceString = product.availableToPurchase ? "$" + price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
+				product.metadata.isoCurrencyCode = product.availableToPurchase ? "USD" : string.Empty;
+			}
 			Store store = new Store(listener, builder.m_products);
 			EngineLoop.Later(() => listener.OnInitialized(store, store));
+		}
+
+		/// <summary>
+		/// The store's price list, as its console would hold it for this app: each store id of the
+		/// game's in-app purchase sheet (Tables/412188311.json under Assets, or GAME_TABLES) with
+		/// its US price.
+		/// </summary>
+		static Dictionary<string, decimal> Prices()
+		{
+			Dictionary<string, decimal> prices = new Dictionary<string, decimal>();
+			string tables = Environment.GetEnvironmentVariable("GAME_TABLES") ?? Path.Combine(Application.dataPath, "Tables");
+			using (JsonDocument sheet = JsonDocument.Parse(File.ReadAllText(Path.Combine(tables, "412188311.json"))))
+			{
+				foreach (JsonElement row in sheet.RootElement.EnumerateArray())
+				{
+					decimal price = row.GetProperty("PriceUs").GetDecimal();
+					prices[row.GetProperty("AOSProductId").GetString()] = price;
+					prices[row.GetProperty("iOSProductId").GetString()] = price;
+				}
+			}
+			return prices;
 		}
 
 		internal static bool Issued(string receipt)
