@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// One offer of the shop. A draw (gacha) shows its name, description and cost, and is free once
 /// its cool time has passed; a draw goes to the server and its result opens with a callback that
 /// draws again. Shop goods are bought with the currency their row names, store products through
-/// the store helper, and diamond packages with cash.
+/// the store helper, and diamond packages with cash; a buddy is bought from its preview.
 /// </summary>
 public class ListItemShop : ListItem
 {
@@ -128,7 +128,11 @@ public class ListItemShop : ListItem
 				Draw();
 				break;
 			case "sp_obj_ShopItem":
-				if (m_ShopInfo != null)
+				// A buddy is first shown in the result popup's buddy preview (its skill and price),
+				// whose buy button buys it.
+				if (m_ShopInfo != null && m_ShopInfo.Type == ShopTableMgr.ShopType.Buddy)
+					MonoSingleton<StageMgr>.instance.OpenPopup("StageGachaAndUnLockResult", UTIL.Hash("Type", MonoSingleton<ItemTableMgr>.instance.GetItemData(m_ShopInfo.ItemId), "Count", 1, "ResultType", "BuddyBuyPopup", "BuddyAbility", 0, "BuyCallback", new CallBack(BuyShopItem)), (str) => { });
+				else if (m_ShopInfo != null)
 					BuyShopItem();
 				else if (m_InAppInfo != null)
 					BuyInApp();

@@ -93,6 +93,26 @@ public class JourneyShopTests : IDisposable
 	}
 
 	[Fact]
+	public void BuddyRowShowsItsPreviewWhoseBuyButtonBuysIt()
+	{
+		Assert.True(Host.Tap("Button_Shop"));
+		StageShop shop = OpenPopup<StageShop>("StageShop");
+		Assert.True(Host.Tap("Btn_BuddyTab"));
+		Tap(Rows<ListItemShop>(shop, "sp_obj_BuddyHolder")[0].sp_obj_ShopItem);
+		// Assets/Tables/12.json: BMO for 30 cash; 18.json and 6.json: its skill, Extra Heart.
+		StageGachaAndUnLockResult preview = OpenPopup<StageGachaAndUnLockResult>("StageGachaAndUnLockResult");
+		Assert.Equal("Skill: Extra Heart 15", preview.sp_txt_BuddyTitleInfo.text);
+		Assert.Equal("Buy for 30 Diamond?", preview.sp_txt_GoldText.text);
+		Assert.Equal(100, (int)Record["cs"]);
+
+		Assert.True(Host.Tap("Button_OK"));
+		Assert.Equal(LocalizationMgr.GetMessage(70036), Message());
+		Assert.Equal(70, (int)Record["cs"]);
+		Assert.Equal(2, Record["buddyList"].Count);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void FreeDrawGivesItsTreasureAndTheNextDrawCostsItsPrice()
 	{
 		Assert.True(Host.Tap("Button_Shop"));
