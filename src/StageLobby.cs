@@ -271,7 +271,8 @@ public class StageLobby : Stage, IListener
 		SetAdvertisementIcon(false);
 
 		// Beginner is 0 (no icon) once the player has reached the activation level and the package
-		// button flag is not set. Otherwise it is 1.
+		// button flag is not set. Otherwise it is 1, and a new player's offer, never set before,
+		// begins at this first entry and runs for BeginnerPackageDays.
 		if ((PlayerData.instance.PlayerLevel >= ConfigTableMgr.instance.GetConfigData("BeginnerPackageActiveTeamLevel"))
 			&& (UTIL.PreGetIntWithDecrypt("BeginnerPackageBtn", 0) <= 0))
 		{
@@ -280,6 +281,11 @@ public class StageLobby : Stage, IListener
 		else
 		{
 			UTIL.PreSetIntWithEncrypt("Beginner", 1);
+			if (!PlayerPrefs.HasKey("BeginnerPackageBtn"))
+			{
+				UTIL.PreSetIntWithEncrypt("BeginnerPackageBtn", 1);
+				UTIL.PreSetStringWithEncrypt("BeginnerStartTime", DateTime.UtcNow.ToString());
+			}
 		}
 
 		//@ attendacne

@@ -113,6 +113,21 @@ public class JourneyShopTests : IDisposable
 	}
 
 	[Fact]
+	public void NewPlayersBeginnerPackageShowsAtItsStorePriceAndIsDeclinedUnpaid()
+	{
+		// Below team level 3 (Assets/Tables/1.json) a new player's offer runs 7 days from the
+		// first entry to the lobby.
+		Assert.Equal("6 days left", StartTests.LobbyText("sp_txt_BeginnerPeriod"));
+		Assert.True(Host.Tap("sp_obj_BeginnerIcon"));
+		StageBeginnerPackagePopup offer = OpenPopup<StageBeginnerPackagePopup>("StageBeginnerPackagePopup");
+		Assert.Equal("$0.99", offer.sp_txt_BeginnerPrice.text);
+
+		Assert.True(Host.Tap("ButtonBuy"));
+		Assert.Equal(LocalizationMgr.GetMessage(-303), Message());
+		Assert.Equal(100, (int)Record["cs"]);
+	}
+
+	[Fact]
 	public void FreeDrawGivesItsTreasureAndTheNextDrawCostsItsPrice()
 	{
 		Assert.True(Host.Tap("Button_Shop"));
