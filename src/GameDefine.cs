@@ -41,7 +41,7 @@ public static class GameDefine
 	public static bool isAbleToPay = true;
 	public static bool isDebugMode_CultureLand = false;
 	public static bool IsTableEncodedAsJson = true;
-	public static bool DynamicScrollOn = false;
+	public static bool DynamicScrollOn = true;
 	public static bool WhetherUseResourceScene = true;
 	public static bool IsLanguageFixed = false;
 	public static int CheckMinAge = 13;

@@ -82,6 +82,8 @@ public class JourneyRunTests
 			Assert.True(EngineLoop.RunUntil(() => StageText("StageResult", "sp_txt_ScoreDigit") == run.Score.ToString("#,##0"), 10f));
 			Assert.True(EngineLoop.RunUntil(() => StageText("StageResult", "sp_txt_XPcount") == run.playerExp.ToString("#,##0"), 10f));
 			Assert.Equal(run.Coin.ToString("#,##0"), StageText("StageResult", "sp_txt_Coincount"));
+			// The run's score quests are listed, finishing the course among them (Assets/Tables/11.json).
+			Assert.True(EngineLoop.RunUntil(() => System.Array.Exists(MonoSingleton<StageMgr>.instance.GetStageObj("StageResult").GetComponentsInChildren<ListItemScoreQuest>(), quest => quest.sp_txt_questName.text == "Finish 100% of the course"), 10f));
 
 			// GameResult: the server adds the coins and the exp, keeps the best score and opens the
 			// box into one of the episode's best rewards.
