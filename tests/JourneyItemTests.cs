@@ -459,6 +459,22 @@ public class JourneyItemTests : IDisposable
 	}
 
 	[Fact]
+	public void BuddysImprintCancelAsksForItsRemoverAndWithoutOneCancelsNothing()
+	{
+		StageItemInven inventory = OpenItems();
+		Assert.True(Host.Tap("BuddyTab_Off"));
+		Assert.True(EngineLoop.RunUntil(() => inventory.GetComponentInChildren<ListItemBuddy>() != null, 10f));
+		Assert.True(Host.Tap("Button_Buddy"));
+		Assert.True(Host.Tap("sp_btn_CarvCancel"));
+		// Assets/Tables/4.json: item 1001002 removes an imprint; the new player has none.
+		Assert.Equal("Remove BMO's imprint with 1 Imprint Remover? (You have 0, it takes 1.)", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.Equal("Not enough Imprint Remover.", Message());
+		Assert.Equal(101, (int)m_Server.Record["buddyList"][0]["ci"]);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ItemExtractedByTheChosenAmount()
 	{
 		StageItemInven inventory = OpenItems();
