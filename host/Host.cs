@@ -175,9 +175,10 @@ public static class Host
 	}
 
 	/// <summary>
-	/// The active object of that name that the test accepts, in the order show lists them: those on
-	/// the top popup if there are any, else all. A name "PARENT/NAME" takes only those under an
-	/// object PARENT. The row-th (from 1) of them; with no row the top popup's last, else the first.
+	/// The active object of that name that the test accepts, in the order the objects were made (a
+	/// list's rows from the top, as show lists them): those on the top popup if there are any, else
+	/// all. A name "PARENT/NAME" takes only those under an object PARENT. The row-th (from 1) of
+	/// them; with no row the top popup's last, else the first.
 	/// </summary>
 	static GameObject Find(string name, int row, Predicate<GameObject> accepts)
 	{

@@ -238,6 +238,7 @@ namespace ElsarixFramework
 			Popup again = m_listPopup.FindLast(p => p.m_stage == stage);
 			if (again != null)
 			{
+				stage.PopupCallback = again.m_callback;
 				stage.OnPopupOpened(again.m_hash, again.m_callback);
 				return;
 			}
