@@ -19,6 +19,7 @@ public class PlatformTests : IDisposable
 	public PlatformTests()
 	{
 		EngineLoop.Reset();
+		StageBeginnerPackagePopup.m_SuccessPucharse_Handler = null; // left by an earlier test's declined purchase
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
