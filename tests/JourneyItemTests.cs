@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class JourneyItemTests : IDisposable
 {
-	GameServer m_Server = StartTests.StartToLobby();
+	GameServer m_Server = JourneySocialTests.QuietLobby();
 
 	/// <summary>
 	/// The player owns the golden swords 10 (worn in slot 1) and 12, the crystal crown 11 at +2,
@@ -143,6 +143,13 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("+2", first.sp_txt_TreasureCount.text);
 		Assert.True(Cell(10).sp_obj_EquipMark.activeSelf);
 		Assert.True(Cell(13).sp_obj_PassiveMark.activeSelf);
+
+		// The sixth cell is the first empty one of the 30: a tap on it shows nothing.
+		Assert.True(Host.Tap("sp_obj_ActiveInven", 6));
+		Assert.True(screen.GetComponentsInChildren<ListItemTreasure>()[5].sp_obj_EmptyInven.activeSelf);
+		EngineLoop.Step();
+		Assert.Equal("StageSetTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Empty(EngineLoop.Exceptions);
 	}
 
 	[Fact]
@@ -589,6 +596,22 @@ public class JourneyItemTests : IDisposable
 	}
 
 	[Fact]
+	public void BuddysImprintCancelAsksForItsRemoverAndWithoutOneCancelsNothing()
+	{
+		StageItemInven inventory = OpenItems();
+		Assert.True(Host.Tap("BuddyTab_Off"));
+		Assert.True(EngineLoop.RunUntil(() => inventory.GetComponentInChildren<ListItemBuddy>() != null, 10f));
+		Assert.True(Host.Tap("Button_Buddy"));
+		Assert.True(Host.Tap("sp_btn_CarvCancel"));
+		// Assets/Tables/4.json: item 1001002 removes an imprint; the new player has none.
+		Assert.Equal("Remove the imprint of BMO? It uses Imprint Remover x1. (You have 0, need 1)", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.Equal("Not enough Imprint Remover.", Message());
+		Assert.Equal(101, (int)m_Server.Record["buddyList"][0]["ci"]);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ItemExtractedByTheChosenAmount()
 	{
 		StageItemInven inventory = OpenItems();
@@ -673,6 +696,18 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("Used to evolve treasures.", tip.sp_txt_ItemInfo.text);
 		Assert.True(Host.Tap("Button_Close"));
 		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
+
+		// The run's lobby of episode 1 shows its two best rewards (Assets/Tables/8.json) in its
+		// reward slots: a press on the second shows its tooltip, a press beside the slots closes it.
+		Assert.True(Host.Tap("Button_Run"));
+		EngineLoop.Step();
+		Assert.True(Host.Tap("sp_obj_btnEp1/sp_obj_Button_Episode"));
+		Stage runLobby = OpenPopup<Stage>("StageAdventureRunLobbyWithoutRanking");
+		Assert.Equal(2, runLobby.GetElement("sp_obj_ItemList").GetComponentsInChildren<ListItemRewardItem>().Length);
+		Assert.True(Host.Press("ListItemRewardItem", 2));
+		Assert.Equal("Crystal Crown", OpenPopup<StageToolTip>("StageToolTip").sp_txt_ItemName.text);
+		Assert.True(Host.Press("StageAdventureRunLobbyWithoutRanking"));
+		Assert.Equal("StageAdventureRunLobbyWithoutRanking", MonoSingleton<StageMgr>.instance.CurPopupName);
 	}
 	#endregion
 }

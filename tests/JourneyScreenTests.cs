@@ -18,7 +18,7 @@ public class JourneyScreenTests : IDisposable
 
 	void Start(Action<GameServer> seed = null)
 	{
-		m_Server = StartTests.StartToLobby(seed);
+		m_Server = JourneySocialTests.QuietLobby(seed);
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public class JourneyShopTests : IDisposable
 {
-	GameServer m_Server = StartTests.StartToLobby();
+	GameServer m_Server = JourneySocialTests.QuietLobby();
 
 	public void Dispose()
 	{
@@ -93,6 +93,41 @@ public class JourneyShopTests : IDisposable
 	}
 
 	[Fact]
+	public void BuddyRowShowsItsPreviewWhoseBuyButtonBuysIt()
+	{
+		Assert.True(Host.Tap("Button_Shop"));
+		StageShop shop = OpenPopup<StageShop>("StageShop");
+		Assert.True(Host.Tap("Btn_BuddyTab"));
+		Tap(Rows<ListItemShop>(shop, "sp_obj_BuddyHolder")[0].sp_obj_ShopItem);
+		// Assets/Tables/12.json: BMO for 30 cash; 18.json and 6.json: its skill, Extra Heart.
+		StageGachaAndUnLockResult preview = OpenPopup<StageGachaAndUnLockResult>("StageGachaAndUnLockResult");
+		Assert.Equal("Base effect: Extra Heart 15", preview.sp_txt_BuddyTitleInfo.text);
+		Assert.Equal("Buy for 30 Diamond", preview.sp_txt_GoldText.text);
+		Assert.Equal(100, (int)Record["cs"]);
+
+		Assert.True(Host.Tap("Button_OK"));
+		Assert.Equal(LocalizationMgr.GetMessage(70036), Message());
+		Assert.Equal(70, (int)Record["cs"]);
+		Assert.Equal(2, Record["buddyList"].Count);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void NewPlayersBeginnerPackageShowsAtItsStorePriceAndIsDeclinedUnpaid()
+	{
+		// Below team level 3 (Assets/Tables/1.json) a new player's offer runs 7 days from the
+		// first entry to the lobby.
+		Assert.Equal("6 days left", StartTests.LobbyText("sp_txt_BeginnerPeriod"));
+		Assert.True(Host.Tap("sp_obj_BeginnerIcon"));
+		StageBeginnerPackagePopup offer = OpenPopup<StageBeginnerPackagePopup>("StageBeginnerPackagePopup");
+		Assert.Equal("$0.99", offer.sp_txt_BeginnerPrice.text);
+
+		Assert.True(Host.Tap("ButtonBuy"));
+		Assert.Equal(LocalizationMgr.GetMessage(-303), Message());
+		Assert.Equal(100, (int)Record["cs"]);
+	}
+
+	[Fact]
 	public void FreeDrawGivesItsTreasureAndTheNextDrawCostsItsPrice()
 	{
 		Assert.True(Host.Tap("Button_Shop"));
@@ -160,7 +195,7 @@ public class JourneyShopTests : IDisposable
 		Assert.True(Host.Tap("Btn_PromotionTab"));
 		ListItemShop[] rows = Rows<ListItemShop>(shop, "sp_obj_PromotionHolder");
 		Assert.Equal(new[] { "Starter Package" }, Array.ConvertAll(rows, r => r.sp_txt_ItemName.text));
-		Assert.Equal("3,300", rows[0].sp_txt_CostDigit.text);
+		Assert.Equal("$2.99", rows[0].sp_txt_CostDigit.text);
 	}
 
 	[Fact]

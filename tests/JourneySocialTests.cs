@@ -39,7 +39,7 @@ public class JourneySocialTests
 	/// <summary>
 	/// The lobby with the notice, offer and attendance popups of the login closed.
 	/// </summary>
-	static GameServer QuietLobby(Action<GameServer> seed = null)
+	internal static GameServer QuietLobby(Action<GameServer> seed = null)
 	{
 		GameServer server = Lobby(seed);
 		CloseNoticeAndOffer();

@@ -19,6 +19,7 @@ public class PlatformTests : IDisposable
 	public PlatformTests()
 	{
 		EngineLoop.Reset();
+		StageBeginnerPackagePopup.m_SuccessPucharse_Handler = null; // left by an earlier test's declined purchase
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -57,6 +58,8 @@ public class PlatformTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => iap.initialized, 5f));
 		InAppPurchaseInfo product = MonoSingleton<InAppPurchaseTableMgr>.instance.GetAllInAppPurchaseList()[0];
 		long cash = MonoSingleton<PlayerData>.instance.Cash;
+		// The store lists the product at its price (Assets/Tables/412188311.json: 0.99 US dollars).
+		Assert.Equal("$0.99", product.priceString);
 
 		iap.PurchaseProduct(product.Id.ToString());
 		Assert.True(EngineLoop.RunUntil(() => MessageShown() != null, 5f));
