@@ -258,6 +258,11 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     #endregion
 
     #region Quests and mail
+    public void GetQuestList(OnResult resultFunc)
+    {
+        m_Stream.GetQuestList(resultFunc);
+    }
+
     public void UpdateQuest(List<UserBehavior> updatequestList, OnResult resultFunc, bool IsActiveLoading = true)
     {
         m_Stream.UpdateQuest(updatequestList, resultFunc, IsActiveLoading);
@@ -266,6 +271,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     public void CompleteQuest(string questType, int questId, OnResult resultFunc)
     {
         m_Stream.CompleteQuest(questType, questId, resultFunc);
+    }
+
+    public void UpdateEventQuest(List<UserBehavior> updatequestList, OnResult resultFunc)
+    {
+        m_Stream.UpdateEventQuest(updatequestList, resultFunc);
+    }
+
+    public void CompleteEventQuest(string eventUID, OnResult resultFunc)
+    {
+        m_Stream.CompleteEventQuest(eventUID, resultFunc);
     }
 
     public void ReceiveMail(Int64 messageUID, OnResult resultFunc)
@@ -290,6 +305,51 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
         m_Stream.GetFriendList(page, resultFunc);
     }
 
+    public void ApplyGameFriend(List<PlayerData.UserFriend> applyFriendlist, OnResult resultFunc)
+    {
+        m_Stream.ApplyGameFriend(applyFriendlist, resultFunc);
+    }
+
+    public void AcceptGameFriend(List<PlayerData.UserFriend> acceptFriendlist, OnResult resultFunc)
+    {
+        m_Stream.AcceptGameFriend(acceptFriendlist, resultFunc);
+    }
+
+    public void DenyGameFriend(List<PlayerData.UserFriend> denyfriendlist, OnResult resultFunc)
+    {
+        m_Stream.DenyGameFriend(denyfriendlist, resultFunc);
+    }
+
+    public void DeleteGameFriend(Int64 deleteFriendId, OnResult resultFunc)
+    {
+        m_Stream.DeleteGameFriend(deleteFriendId, resultFunc);
+    }
+
+    public void GetRecommendFriend(OnResult resultFunc)
+    {
+        m_Stream.GetRecommendFriend(resultFunc);
+    }
+
+    public void GetRecommendFriendListRefresh(OnResult resultFunc)
+    {
+        m_Stream.GetRecommendFriendListRefresh(resultFunc);
+    }
+
+    public void SendSocialPoint(int page, List<PlayerData.UserFriend> sendfrienduserid, OnResult resultFunc)
+    {
+        m_Stream.SendSocialPoint(page, sendfrienduserid, resultFunc);
+    }
+
+    public void InviteFriend(Int64 frienduserplatformid, OnResult resultFunc)
+    {
+        m_Stream.InviteFriend(frienduserplatformid, resultFunc);
+    }
+
+    public void SendplatformFriends(List<string> frienduserplatformlist, OnResult resultFunc)
+    {
+        m_Stream.SendplatformFriends(frienduserplatformlist, resultFunc);
+    }
+
     public void GetRankingList(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc, int page = 1)
     {
         m_Stream.GetRankingList(page, episodeId, type, resultFunc);
@@ -298,6 +358,16 @@ public class PlayerDataMgr : MonoSingleton<PlayerDataMgr>
     public void GetFriendRanking(int episodeId, RankingTableMgr.RankingRewardType type, OnResult resultFunc, bool useLoadingIndicator = true, int page = 1)
     {
         m_Stream.GetFriendRanking(page, episodeId, type, resultFunc, useLoadingIndicator);
+    }
+
+    public void GetMyRanking(int episodeId, int weekly, string frienduserIds, OnResult resultFunc)
+    {
+        m_Stream.GetMyRanking(episodeId, weekly, frienduserIds, resultFunc);
+    }
+
+    public void RankingReward(string rank, int episodeId, string rewardtype, RankingTableMgr.RankingRewardType type, OnResult resultFunc)
+    {
+        m_Stream.RankingReward(rank, episodeId, rewardtype, type, resultFunc);
     }
 
     public void GetViewEpisodeRank(int episodeId, OnResult resultFunc)

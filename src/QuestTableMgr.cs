@@ -90,6 +90,7 @@ public partial class QuestTableMgr : MonoSingleton<QuestTableMgr>, ILoadData
         None = 0,
         Guide,
         Daily,
+        Weekly,
         Event,
         EventBM,
         FaceBookLogin,

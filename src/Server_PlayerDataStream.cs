@@ -1884,7 +1884,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
             sendupdate.Add(info);
         }
 
-        ServerManager.Network.UpdateEventQuest(null, (Packet p) =>
+        ServerManager.Network.UpdateEventQuest(sendupdate, (Packet p) =>
         {
             MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
 

@@ -50,6 +50,16 @@ public partial class PlayerData
         m_AllInviteFriendList = platformIds == null ? new List<string>() : new List<string>(platformIds);
     }
 
+    public List<UserFriend> GetRecommendFriendList()
+    {
+        return m_RecommendFriendList;
+    }
+
+    public List<UserFriend> GetWaitingFriendList()
+    {
+        return m_WaitingFriendList;
+    }
+
     public List<UserFriend> GetPlatformFriendList()
     {
         return m_PlatformFriendList;

@@ -3,8 +3,8 @@ using CustomNetwork;
 public partial class PlayerData
 {
     /// <summary>
-    /// A friend, or an entry of a ranking: who it is, its best score and rank, and the runners,
-    /// buddies and treasures it played with.
+    /// A friend, or an entry of a ranking: who it is, its best score and rank, the runners, buddies
+    /// and treasures it played with, and whether the player sent the friend a heart today.
     /// </summary>
     public class UserFriend
     {
@@ -20,6 +20,7 @@ public partial class PlayerData
         public int[] EquipItems_Level;
         public int[] EquipItems_Evolve;
         public int[] EquipItems_SlotNum;
+        public bool IsSendSocialPoint;
 
         public UserFriend(FriendInfo info)
         {
@@ -35,6 +36,7 @@ public partial class PlayerData
             EquipItems_Level = TangentFramework.Utils.ConvertToIntList(info.el);
             EquipItems_Evolve = TangentFramework.Utils.ConvertToIntList(info.ee);
             EquipItems_SlotNum = TangentFramework.Utils.ConvertToIntList(info.es);
+            IsSendSocialPoint = info.gs == 1;
         }
     }
 }

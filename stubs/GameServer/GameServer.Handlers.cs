@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the handler of each request, by its name.
 using System;
+using System.Collections.Generic;
 using LitJson;
 
 public partial class GameServer
@@ -290,12 +291,17 @@ public partial class GameServer
         #endregion
 
         #region Rankings
-        m_Handlers["GetViewEpisodeRank"] = r => Reply("ranklist", Ranks(Int(r, "episodeid")), "my_rank", MyRank(Int(r, "episodeid")), "refreshtime_d", SecondsToMidnight());
+        m_Handlers["GetViewEpisodeRank"] = r =>
+        {
+            List<JsonData> board = Board(Int(r, "episodeid"), 1, null);
+            return Reply("ranklist", Page(board, 1), "my_rank", MyRank(board), "refreshtime_d", SecondsToMidnight());
+        };
         m_Handlers["GetRankingList"] = r =>
         {
+            List<JsonData> board = Board(Int(r, "episodeid"), Int(r, "type"), (bool)r["friend"] ? FriendIds() : null);
             JsonData rewards = Array();
             rewards.Add(P["rankreward"]);
-            return Reply("ranklist", Ranks(Int(r, "episodeid")), "my_rank", MyRank(Int(r, "episodeid")), "totalpagecount", 1, "rankreward", rewards,
+            return Reply("ranklist", Page(board, Int(r, "page")), "my_rank", MyRank(board), "totalpagecount", PageCount(board), "rankreward", rewards,
                 "refreshtime_d", SecondsToMidnight(), "refreshtime_w", SecondsToWeekEnd(), "before_rankData", Array());
         };
         m_Handlers["GetRankRewardCheck"] = r => Reply("rankreward", P["rankreward"]);
@@ -335,6 +341,115 @@ public partial class GameServer
             string slot = Int(r, "type") == 1 ? "" : "_" + (Int(r, "type") - 1);
             Give(Config("Adreward_Item_Global" + slot), Config("Adreward_Value_Global" + slot));
             return Reply();
+        };
+        #endregion
+
+        #region The quest list, the friends screen and the episode ranking
+        m_Handlers["GetQuestList"] = r =>
+        {
+            RefreshQuests();
+            return Quests();
+        };
+        // An event quest's progress comes by its event's UID; its reward is taken once it is done.
+        m_Handlers["UpdateEventQuest"] = r =>
+        {
+            foreach (JsonData update in r["quests"])
+            {
+                JsonData quest = Find(P["questEventInfo"], "UID", Long(update, "EventUID"));
+                JsonData progress = quest == null ? null : Find(P["eventquestlist"], "q", (int)quest["QuestId"]);
+                if (quest != null && progress == null)
+                    P["eventquestlist"].Add(progress = Object("q", (int)quest["QuestId"], "v", 0, "r", 0));
+                if (progress != null)
+                    progress["v"] = Math.Max((int)progress["v"], Int(update, "Value"));
+            }
+            return Reply();
+        };
+        m_Handlers["CompleteEventQuest"] = r =>
+        {
+            JsonData quest = Find(P["questEventInfo"], "UID", long.Parse((string)r["eventuid"]));
+            JsonData progress = quest == null ? null : Find(P["eventquestlist"], "q", (int)quest["QuestId"]);
+            JsonData row = quest == null ? null : Row("Quest", "Id", (int)quest["QuestId"]);
+            if (progress == null || row == null || (int)progress["r"] == 1 || (int)progress["v"] < Int(row, "PostconditionValue"))
+                return Error(ERROR_NOT_FOUND);
+            progress["r"] = 1;
+            QuestReward((int)quest["QuestId"]);
+            return Reply();
+        };
+        m_Handlers["SendSocialPoint"] = r =>
+        {
+            SendHearts(Listed(r, "friends", P["friendlist"]));
+            return Friends();
+        };
+        m_Handlers["DeleteGameFriend"] = r =>
+        {
+            if (!Has(P["friendlist"], Int(r, "friendid")))
+                return Error(ERROR_NOT_FOUND);
+            RemoveId(P["friendlist"], Int(r, "friendid"));
+            return Friends();
+        };
+        m_Handlers["GetRecommendFriend"] = r => Requests();
+        m_Handlers["GetRecommendFriendRefresh"] = r => Reply("recommendfriends", Recommended(true));
+        // A request goes to the players recommended, who are not players of this stand-in: it waits.
+        m_Handlers["ApplyGameFriend"] = r =>
+        {
+            foreach (int id in Listed(r, "friends", P["recommendfriends"]))
+            {
+                P["appliedfriends"].Add(id);
+                RemoveId(P["recommendfriends"], id);
+            }
+            return Reply("recommendfriends", Recommended(false));
+        };
+        m_Handlers["AcceptGameFriend"] = r =>
+        {
+            foreach (int id in Listed(r, "friends", P["waitingfriends"]))
+            {
+                RemoveId(P["waitingfriends"], id);
+                P["friendlist"].Add(id);
+            }
+            return Requests();
+        };
+        m_Handlers["DenyGameFriend"] = r =>
+        {
+            foreach (int id in Listed(r, "friends", P["waitingfriends"]))
+                RemoveId(P["waitingfriends"], id);
+            return Requests();
+        };
+        m_Handlers["InviteFriend"] = r =>
+        {
+            P["allinvitefriends"].Add((string)r["platformid"]);
+            return Friends();
+        };
+        m_Handlers["SendplatformFriends"] = r =>
+        {
+            foreach (string id in ((string)r["platformids"]).Split(',', StringSplitOptions.RemoveEmptyEntries))
+                P["allinvitefriends"].Add(id);
+            return Reply();
+        };
+        // weekly 1 asks the weekly board, else the daily; friends, the board of those friends.
+        m_Handlers["GetMyRanking"] = r =>
+        {
+            List<int> friends = Listed(r, "friends", P["friendlist"]);
+            JsonData mine = MyRank(Board(Int(r, "episodeid"), Int(r, "weekly") == 1 ? 2 : 1, ((string)r["friends"]).Length > 0 ? friends : null));
+            return Reply("rank", mine["rank"], "score", mine["score"], "page", mine["page"]);
+        };
+        // The reward of a board (rewardtype Total or Friend, type daily 1 or weekly 2) waiting in
+        // the record's rewardlist is given once, while its flag says "N".
+        m_Handlers["RankingReward"] = r =>
+        {
+            string flag = ((string)r["rewardtype"] == "Friend" ? "f" : "t") + (Int(r, "type") == 1 ? "d" : "w");
+            if ((string)P["rankreward"][flag] != "N")
+                return Error(ERROR_NOT_FOUND);
+            JsonData waiting = null;
+            foreach (JsonData ranking in P["rewardlist"])
+                waiting = (string)ranking["t"] == flag ? ranking : waiting;
+            if (waiting != null)
+            {
+                foreach (JsonData reward in waiting["reward"])
+                    Give((int)reward["ItemId"], (int)reward["Value"]);
+                Remove(P["rewardlist"], waiting);
+            }
+            P["rankreward"][flag] = "Y";
+            return Reply("rankingreward", P["rankingreward"]);
         };
         #endregion
     }

@@ -279,38 +279,6 @@ public partial class GameServer
             "playerexp", P["playerexp"], "playerlevel", P["playerlevel"], "getitemlist", given ?? Object("i", "", "c", "", "g", "", "n", 0));
     }
 
-    JsonData Friends()
-    {
-        return Reply("friendlist", P["friendlist"], "allinvitefriends", P["allinvitefriends"], "platformfriendlist", Array(), "totalfbcount", 0, "socialofday", 0);
-    }
-
-    /// <summary>
-    /// The episode's best scores of the player and friends, ranked.
-    /// </summary>
-    JsonData Ranks(int episodeId)
-    {
-        List<JsonData> rows = new List<JsonData>();
-        foreach (JsonData friend in P["friendlist"])
-            rows.Add(friend);
-        JsonData best = Find(P["myepisodebestscore"], "e", episodeId);
-        rows.Add(Object("u", (int)P["userid"], "p", "", "n", (string)P["nickname"], "cc", (string)P["cc"], "i", (int)P["characterid"], "r", 0, "bs", best == null ? 0L : (long)best["s"],
-            "rc", (string)P["RelayCharacterId"], "rb", "", "ei", "", "es", "", "el", "", "ee", ""));
-        rows.Sort((a, b) => Convert.ToInt64(Value(b["bs"])).CompareTo(Convert.ToInt64(Value(a["bs"]))));
-        JsonData ranks = Array();
-        for (int i = 0; i < rows.Count; i++)
-        {
-            rows[i]["r"] = i + 1;
-            ranks.Add(rows[i]);
-        }
-        return ranks;
-    }
-
-    JsonData MyRank(int episodeId)
-    {
-        JsonData me = Find(Ranks(episodeId), "u", (int)P["userid"]);
-        return Object("rank", ((int)me["r"]).ToString(), "score", Convert.ToInt64(Value(me["bs"])), "page", 1);
-    }
-
     static int SecondsToMidnight()
     {
         return (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;

@@ -3,7 +3,7 @@ namespace CustomNetwork
     /// <summary>
     /// A friend or ranking row: user id, platform id, nickname, country, character, rank, best
     /// score, and comma lists of the relay characters and buddies and the equipped treasures' ids,
-    /// slots, levels and evolve flags.
+    /// slots, levels and evolve flags; gs is 1 once the player sent the friend a heart today.
     /// </summary>
     public class FriendInfo
     {
@@ -20,5 +20,6 @@ namespace CustomNetwork
         public string es;
         public string el;
         public string ee;
+        public int gs;
     }
 }
