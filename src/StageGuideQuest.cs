@@ -35,7 +35,6 @@ public class StageGuideQuest : Stage, IListener
 	List<QuestInfo> 				m_QuestList;
 
 	bool	PopupOpen;
-	Hashtable	PopupHash;
 	/// <summary>
 	/// Cached in init from sp_obj_RewardBtn.
 	/// </summary>
@@ -191,41 +190,6 @@ public class StageGuideQuest : Stage, IListener
 				}
 				else
 				{
-					// Reset each press so a hash from an earlier link is not reused; links not
-					// listed below open with a null hash.
-					PopupHash = null;
-
-					switch(NowQuestInfo.LinkedPopup_LobbyIcon)
-					{
-						case "StageShop":
-							if(!string.IsNullOrEmpty(NowQuestInfo.SubLinked))
-								PopupHash = UTIL.Hash("Type", NowQuestInfo.SubLinked);
-							break;
-
-						case "StageFriend":
-							PopupHash = UTIL.Hash("Type", StageFriend.FriendsItemType.Nomal);
-							break;
-
-						case "StageEpisodeMapAdv":
-							if(NowQuestInfo.Postcondition.Type == QuestTableMgr.PostconditionType.ShowObtainableItems)
-								PopupHash = UTIL.Hash("Type", "RewardPopup");
-							break;
-
-						case "StageSetCharacter":
-							if(NowQuestInfo.Postcondition.Type == QuestTableMgr.PostconditionType.BuyCharacter)
-								PopupHash = UTIL.Hash("Type", "BuyGuide", "Id", NowQuestInfo.Postcondition.Id);
-							break;
-
-						case "StageOption":
-							if(NowQuestInfo.Postcondition.Type == QuestTableMgr.PostconditionType.ChangeNickName)
-								PopupHash = UTIL.Hash("Type", "ChangeNickName");
-							break;
-						case "StageItemInven":
-							if(!string.IsNullOrEmpty(NowQuestInfo.SubLinked))
-								PopupHash = UTIL.Hash("Type", NowQuestInfo.SubLinked);
-							break;
-					}
-
 					// The actual close and open are deferred to Update instead of being done
 					// inside the click handler.
 					PopupOpen = true;
@@ -251,38 +215,7 @@ public class StageGuideQuest : Stage, IListener
 			// StageLobby.
 			MonoSingleton<StageMgr>.instance.CloseCurPopup();
 
-			// OpenPopup후에 bg팝업이 사라지지 않아 생기는 문제로 예외처리
-			if(NowQuestInfo.LinkedPopup_LobbyIcon != "StageLobby")
-			{
-				// The three treasure screens are reached through StageSetTreasure, which is opened
-				// only if it is not already current.
-				if(NowQuestInfo.LinkedPopup_LobbyIcon == "StageSetTreasureBook" || NowQuestInfo.LinkedPopup_LobbyIcon == "StageEnhanceTreasure" || NowQuestInfo.LinkedPopup_LobbyIcon == "StageEvolveTreasure")
-				{
-					if(MonoSingleton<StageMgr>.instance.CurPopupName != "StageSetTreasure")
-					{
-						MonoSingleton<StageMgr>.instance.OpenPopup("StageSetTreasure", null, delegate(string str) {
-						});
-					}
-				}
-				// 유저 행동재촉 특정 팝업 오픈 처리 추가
-				else
-				{
-					/* Quest 개선 - 행동재촉 시 pre에 따라 체크 */
-					MonoSingleton<UserBehaviorMgr>.instance.OnOutGameUserBehavior(QuestTableMgr.PostconditionType.StageOpen, 1, 0, NowQuestInfo.LinkedPopup_LobbyIcon);
-					/* Quest 개선 - 행동재촉 시 pre에 따라 체크 */
-				}
-
-				// Bg팝업이 닫히지 않아 특정 팝업에서 stackTime이 정지되는 문제를 막기 위해 QuestStage만 Bg에서 팝업 오픈 형태로 처리
-				if(NowQuestInfo.LinkedPopup_LobbyIcon == "StageQuest")
-				{
-					// StageQuest is switched to as a stage, not opened as a popup.
-					MonoSingleton<StageMgr>.instance.SetCurStage(NowQuestInfo.LinkedPopup_LobbyIcon);
-				}
-				else
-				{
-					MonoSingleton<StageMgr>.instance.OpenPopup(NowQuestInfo.LinkedPopup_LobbyIcon, PopupHash, delegate (string str) {});
-				}
-			}
+			OpenLinkedPopup(NowQuestInfo);
 
 			// Cleared after one pass, so each move press triggers at most one open.
 			PopupOpen = false;
@@ -471,5 +404,80 @@ public class StageGuideQuest : Stage, IListener
 		}
 
 		return false;
+	}
+
+	/// <summary>
+	/// Opens the screen a quest links to (this panel's move button, and the quest list's): the
+	/// three treasure screens through StageSetTreasure, StageQuest as a stage, the others as popups
+	/// opened on what the quest asks of them.
+	/// </summary>
+	public static void OpenLinkedPopup(QuestInfo info)
+	{
+		// Links not listed below open with a null hash.
+		Hashtable PopupHash = null;
+
+		switch(info.LinkedPopup_LobbyIcon)
+		{
+			case "StageShop":
+				if(!string.IsNullOrEmpty(info.SubLinked))
+					PopupHash = UTIL.Hash("Type", info.SubLinked);
+				break;
+
+			case "StageFriend":
+				PopupHash = UTIL.Hash("Type", StageFriend.FriendsItemType.Nomal);
+				break;
+
+			case "StageEpisodeMapAdv":
+				if(info.Postcondition.Type == QuestTableMgr.PostconditionType.ShowObtainableItems)
+					PopupHash = UTIL.Hash("Type", "RewardPopup");
+				break;
+
+			case "StageSetCharacter":
+				if(info.Postcondition.Type == QuestTableMgr.PostconditionType.BuyCharacter)
+					PopupHash = UTIL.Hash("Type", "BuyGuide", "Id", info.Postcondition.Id);
+				break;
+
+			case "StageOption":
+				if(info.Postcondition.Type == QuestTableMgr.PostconditionType.ChangeNickName)
+					PopupHash = UTIL.Hash("Type", "ChangeNickName");
+				break;
+			case "StageItemInven":
+				if(!string.IsNullOrEmpty(info.SubLinked))
+					PopupHash = UTIL.Hash("Type", info.SubLinked);
+				break;
+		}
+
+		// OpenPopup후에 bg팝업이 사라지지 않아 생기는 문제로 예외처리
+		if(info.LinkedPopup_LobbyIcon != "StageLobby")
+		{
+			// The three treasure screens are reached through StageSetTreasure, which is opened
+			// only if it is not already current.
+			if(info.LinkedPopup_LobbyIcon == "StageSetTreasureBook" || info.LinkedPopup_LobbyIcon == "StageEnhanceTreasure" || info.LinkedPopup_LobbyIcon == "StageEvolveTreasure")
+			{
+				if(MonoSingleton<StageMgr>.instance.CurPopupName != "StageSetTreasure")
+				{
+					MonoSingleton<StageMgr>.instance.OpenPopup("StageSetTreasure", null, delegate(string str) {
+					});
+				}
+			}
+			// 유저 행동재촉 특정 팝업 오픈 처리 추가
+			else
+			{
+				/* Quest 개선 - 행동재촉 시 pre에 따라 체크 */
+				MonoSingleton<UserBehaviorMgr>.instance.OnOutGameUserBehavior(QuestTableMgr.PostconditionType.StageOpen, 1, 0, info.LinkedPopup_LobbyIcon);
+				/* Quest 개선 - 행동재촉 시 pre에 따라 체크 */
+			}
+
+			// Bg팝업이 닫히지 않아 특정 팝업에서 stackTime이 정지되는 문제를 막기 위해 QuestStage만 Bg에서 팝업 오픈 형태로 처리
+			if(info.LinkedPopup_LobbyIcon == "StageQuest")
+			{
+				// StageQuest is switched to as a stage, not opened as a popup.
+				MonoSingleton<StageMgr>.instance.SetCurStage(info.LinkedPopup_LobbyIcon);
+			}
+			else
+			{
+				MonoSingleton<StageMgr>.instance.OpenPopup(info.LinkedPopup_LobbyIcon, PopupHash, delegate (string str) {});
+			}
+		}
 	}
 }

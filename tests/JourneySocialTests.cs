@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// The lobby's own screens and behaviour, from the lobby through the host: options, language,
-/// the back key, mail, attendance, quests and rankings, against the game server's stand-in.
+/// the back key, mail, attendance, quests, rankings and friends, against the game server's stand-in.
 /// </summary>
 public class JourneySocialTests
 {
@@ -62,6 +62,19 @@ public class JourneySocialTests
 	static void Tap(string button)
 	{
 		Assert.True(Host.Tap(button), button + " is not shown");
+		Settle();
+	}
+
+	/// <summary>
+	/// Taps a button of the list row that shows the text, as a player picks one of rows alike.
+	/// </summary>
+	static void TapRow(string stage, string text, string button)
+	{
+		ListItem row = Array.Find(MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponentsInChildren<ListItem>(), item => Array.Exists(item.GetComponentsInChildren<Text>(), t => t.text == text));
+		Assert.True(row != null, text + " is not listed");
+		GameObject found = row.transform.FindChildIncludingDeactivated(button).gameObject;
+		Assert.True(found.activeInHierarchy, button + " is not shown");
+		found.GetComponent<Button>().onClick.Invoke();
 		Settle();
 	}
 
@@ -448,6 +461,80 @@ public class JourneySocialTests
 	}
 
 	[Fact]
+	public void QuestListGivesAFinishedQuestsRewardOnceAndNoneForAnUnfinishedOne()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			// Opening the friends screen is the weekly quest "Visit your friends".
+			Tap("Button_AddFriend");
+			Tap("Button_Close");
+			Tap("Button_Quest");
+			Tap("Button_WeeklyTab");
+			Until(() => MonoSingleton<StageMgr>.instance.GetStageObj("StageQuest").GetComponentsInChildren<ListItemQuest>().Length > 0);
+			ListItemQuest[] rows = MonoSingleton<StageMgr>.instance.GetStageObj("StageQuest").GetComponentsInChildren<ListItemQuest>();
+			Assert.Equal(new[] { "Ten runs", "0/10", "Visit your friends", "1/1" }, new[] { rows[0].sp_txt_QuestName.text, rows[0].sp_txt_Progress.text, rows[1].sp_txt_QuestName.text, rows[1].sp_txt_Progress.text });
+			Assert.False(rows[0].sp_btn_Reward.gameObject.activeSelf);
+
+			Tap("sp_btn_Reward");
+			Assert.Equal("Coin X 1000", Text("StageQuestGetReward", "sp_txt_RewardList"));
+			Tap("Button_OK");
+			Assert.True(rows[1].sp_obj_Complete.activeSelf);
+			Assert.False(Host.Tap("sp_btn_Reward"));
+			Tap("Button_Close");
+			Assert.Equal("6,000", StartTests.LobbyText("sp_txt_coin"));
+			Assert.Equal(6000, (long)server.Record["ci"]);
+		});
+	}
+
+	[Fact]
+	public void EpisodeRankingPagesBothBoardsAndOpensARunnersDetail()
+	{
+		GameServer server = QuietLobby(s =>
+		{
+			s.Record["myepisodebestscore"].Add(JsonMapper.ToObject("{\"e\":1,\"s\":2000,\"d\":0,\"a\":0}"));
+			s.Record["rewardlist"].Add(JsonMapper.ToObject("{\"t\":\"td\",\"r\":3,\"reward\":[{\"ItemId\":11,\"Value\":5}]}"));
+			s.Record["rankreward"]["td"] = "N";
+		});
+		Run(server, () =>
+		{
+			Tap("Button_Run");
+			Tap("sp_obj_btnEp1/sp_obj_Button_Episode");
+			Tap("sp_obj_ButtonRanking");
+			Func<string[]> names = () => Array.ConvertAll(MonoSingleton<StageMgr>.instance.GetStageObj("StageAdventureRunLobby").GetComponentsInChildren<ListItemRanking>(), row => row.sp_txt_NickName.text);
+			// The daily board: the player's 2,000 fourth among the others' scores of the day. The run
+			// lobby's own ranking requests may still be answered as the board opens.
+			Until(() => names().Length > 0);
+			Assert.Equal(new[] { "Ice King", "Flame", "Lumpy", "Guest", "Marceline" }, names());
+			Assert.Equal("1/2", Text("StageAdventureRunLobby", "sp_txt_Page"));
+			Assert.Equal("#4", Text("StageAdventureRunLobby", "sp_txt_MyRank"));
+			Tap("sp_btn_NextPage");
+			Assert.Equal(new[] { "Tree Trunks", "Gunter" }, names());
+			Tap("Button_WeeklyTab");
+			Assert.Equal(new[] { "Ice King", "Flame", "Marceline", "Tree Trunks", "Lumpy" }, names());
+			Assert.Equal("#6", Text("StageAdventureRunLobby", "sp_txt_MyRank"));
+
+			Tap("Button_FriendTab");
+			Assert.Equal(new[] { "Marceline", "Guest", "Bubblegum" }, names());
+			TapRow("StageAdventureRunLobby", "Bubblegum", "Button_Detail");
+			Assert.Equal("StageRankingRunnerDetailInfo", Top);
+			Assert.Equal("Bubblegum", Text("StageRankingRunnerDetailInfo", "sp_txt_NickName"));
+			Assert.Equal("900", Text("StageRankingRunnerDetailInfo", "sp_txt_Score"));
+			Assert.True(Shown("StageRankingRunnerDetailInfo", "sp_obj_Treasure02"));
+			Tap("Button_Close");
+
+			// The daily board's reward waits, once.
+			Tap("Button_DailyTab");
+			Tap("Button_TotalTab");
+			Tap("sp_btn_Reward");
+			Tap("Button_OK");
+			Assert.Equal("5", Text("StageAdventureRunLobby", "sp_txt_Medal"));
+			Assert.False(Shown("StageAdventureRunLobby", "sp_btn_Reward"));
+			Assert.Equal("Y", (string)server.Record["rankreward"]["td"]);
+		});
+	}
+
+	[Fact]
 	public void OlympicPopupListsTheTopTenRewards()
 	{
 		GameServer server = QuietLobby();
@@ -460,6 +547,42 @@ public class JourneySocialTests
 			Assert.Equal("x100", ranks[0].transform.FindChildIncludingDeactivated("sp_txt_RewardItemNumber").GetComponent<Text>().text);
 			Tap("Button_Close");
 			Assert.Equal(string.Empty, Top);
+		});
+	}
+	#endregion
+
+	#region Friends
+	[Fact]
+	public void FriendsScreenSendsAHeartAndItsListsChangeAsAskedAcceptedAndRemoved()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			Assert.True(StageLobby.instance.sp_obj_FriendsAlarm.activeSelf);
+			Tap("Button_AddFriend");
+			Func<string[]> names = () => Array.ConvertAll(MonoSingleton<StageMgr>.instance.GetStageObj("StageFriend").GetComponentsInChildren<ListItemFriend>(), row => row.sp_txt_NickName.text);
+			Until(() => names().Length > 0);
+			Assert.Equal(new[] { "Marceline", "Bubblegum" }, names());
+			TapRow("StageFriend", "Marceline", "sp_btn_SendHeart");
+			Assert.Equal("10/1000", Text("StageFriend", "sp_txt_SocialPoint"));
+			Assert.Equal(10, (int)server.Record["sp"]);
+
+			Tap("Button_WaitingTab");
+			Tap("sp_btn_Accept");
+			Assert.Empty(names());
+			Tap("Button_RecommendTab");
+			Assert.Equal(new[] { "Flame", "Gunter", "Tree Trunks" }, names());
+			TapRow("StageFriend", "Tree Trunks", "sp_btn_Apply");
+			Assert.Equal(new[] { "Flame", "Gunter" }, names());
+			Assert.Equal(16, (int)server.Record["appliedfriends"][0]);
+
+			Tap("Button_FriendTab");
+			Assert.Equal(new[] { "Marceline", "Bubblegum", "Lumpy" }, names());
+			TapRow("StageFriend", "Lumpy", "sp_btn_Delete");
+			Tap("Button_Yes");
+			Assert.Equal(new[] { "Marceline", "Bubblegum" }, names());
+			Tap("Button_Close");
+			Assert.False(StageLobby.instance.sp_obj_FriendsAlarm.activeSelf);
 		});
 	}
 	#endregion

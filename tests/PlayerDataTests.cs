@@ -115,4 +115,146 @@ public class PlayerDataTests : IDisposable
         // The coin field must be a long.
         Assert.Throws<InvalidCastException>(() => stream.CommonPacketHandler(new WrongTypedPacket(), null));
     }
+
+    #region Quests, friends and rankings
+    static PlayerDataMgr Mgr
+    {
+        get { return MonoSingleton<PlayerDataMgr>.instance; }
+    }
+
+    static int[] Ids(System.Collections.Generic.List<PlayerData.UserFriend> friends)
+    {
+        return friends.ConvertAll(item => item.UserId).ToArray();
+    }
+
+    [Fact]
+    public void HeartsGoOnceADayToEachFriendAndTheirPointsStopAtTheDaysMaximum()
+    {
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        PlayerData data = MonoSingleton<PlayerData>.instance;
+        Assert.True(Send(cb => Mgr.GetFriendList(cb, 1)));
+        Assert.True(Send(cb => Mgr.SendSocialPoint(1, data.GetAllFriendList(), cb)));
+        Assert.Equal(20, data.m_SocialPoint);
+        Assert.Equal(20, data.m_TodayReceiveSocialPoint);
+        Assert.True(data.GetAllFriendList().TrueForAll(item => item.IsSendSocialPoint));
+        Assert.True(Send(cb => Mgr.SendSocialPoint(1, data.GetAllFriendList(), cb)));
+        Assert.Equal(20, data.m_SocialPoint);
+
+        // A new day: hearts go again, the day's points up to MaxSocialpointDaily (100).
+        m_Server.Record["socialday"] = "2000-01-01T00:00:00";
+        Assert.True(Send(cb => Mgr.GetFriendList(cb, 1)));
+        Assert.True(data.GetAllFriendList().TrueForAll(item => !item.IsSendSocialPoint));
+        m_Server.Record["socialofday"] = 95;
+        Assert.True(Send(cb => Mgr.SendSocialPoint(1, data.GetAllFriendList(), cb)));
+        Assert.Equal(25, data.m_SocialPoint);
+        Assert.Equal(100, data.m_TodayReceiveSocialPoint);
+    }
+
+    [Fact]
+    public void FriendRequestsMovePlayersBetweenTheListsAndWaitingOnesMarkTheLobby()
+    {
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        PlayerData data = MonoSingleton<PlayerData>.instance;
+        Assert.True(Send(cb => Mgr.GetRecommendFriend(cb)));
+        Assert.Equal(new[] { 14, 15, 16 }, Ids(data.GetRecommendFriendList()));
+        Assert.Equal(new[] { 13 }, Ids(data.GetWaitingFriendList()));
+        Assert.True(data.IsWaitFriendCheck);
+
+        // A new set puts the ones not recommended yet first.
+        Assert.True(Send(cb => Mgr.GetRecommendFriendListRefresh(cb)));
+        Assert.Equal(new[] { 17, 14, 15 }, Ids(data.GetRecommendFriendList()));
+        Assert.True(Send(cb => Mgr.ApplyGameFriend(data.GetRecommendFriendList().GetRange(0, 1), cb)));
+        Assert.Equal(new[] { 14, 15 }, Ids(data.GetRecommendFriendList()));
+        Assert.True(Send(cb => Mgr.AcceptGameFriend(data.GetWaitingFriendList(), cb)));
+        Assert.Empty(data.GetWaitingFriendList());
+        Assert.False(data.IsWaitFriendCheck);
+
+        Assert.True(Send(cb => Mgr.DeleteGameFriend(12, cb)));
+        Assert.Equal(new[] { 11, 13 }, Ids(data.GetAllFriendList()));
+        // The friend removed can be recommended again, the friend accepted and the player asked not.
+        Assert.True(Send(cb => Mgr.GetRecommendFriendListRefresh(cb)));
+        Assert.Equal(new[] { 12, 16, 14 }, Ids(data.GetRecommendFriendList()));
+    }
+
+    [Fact]
+    public void RankingBoardsRankThePeriodsScoresAPageOfFiveAtATime()
+    {
+        m_Server.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\":1,\"s\":2000,\"d\":0,\"a\":0}"));
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        PlayerData data = MonoSingleton<PlayerData>.instance;
+        Assert.True(Send(cb => Mgr.GetRankingList(1, RankingTableMgr.RankingRewardType.Daily, cb, 2)));
+        Assert.Equal(new[] { 16, 15 }, Ids(data.GetTotalRankList()));
+        Assert.Equal(new[] { 6, 7 }, data.GetTotalRankList().ConvertAll(item => item.Rank).ToArray());
+        Assert.Equal(2, data.totalPageCount);
+        Assert.Equal("4", data.m_MyTotalRank);
+        Assert.Equal(1, data.m_MyRankPage);
+
+        // The friends' weekly board: each friend, with a score or not, and the player.
+        Assert.True(Send(cb => Mgr.GetFriendRanking(1, RankingTableMgr.RankingRewardType.Weekly, cb, true, 1)));
+        Assert.Equal(new[] { 11, 1, 12 }, Ids(data.GetFriendRankList()));
+        Assert.Equal("2", data.m_MyTotalRank);
+        Assert.True(Send(cb => Mgr.GetMyRanking(1, 0, string.Empty, cb)));
+        Assert.Equal("4", data.m_MyTotalRank);
+    }
+
+    [Fact]
+    public void ABoardsRankingRewardIsGivenOnceWhileItsFlagAllowsIt()
+    {
+        m_Server.Record["rewardlist"].Add(LitJson.JsonMapper.ToObject("{\"t\":\"fd\",\"r\":2,\"reward\":[{\"ItemId\":11,\"Value\":5}]}"));
+        m_Server.Record["rankreward"]["fd"] = "N";
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        Assert.False(Send(cb => Mgr.RankingReward("2", 1, "Total", RankingTableMgr.RankingRewardType.Daily, cb)));
+        Assert.True(Send(cb => Mgr.RankingReward("2", 1, "Friend", RankingTableMgr.RankingRewardType.Daily, cb)));
+        Assert.Equal(5, MonoSingleton<PlayerData>.instance.rankingReward);
+        Assert.Equal("Y", (string)m_Server.Record["rankreward"]["fd"]);
+        Assert.False(Send(cb => Mgr.RankingReward("2", 1, "Friend", RankingTableMgr.RankingRewardType.Daily, cb)));
+        Assert.Equal(5, MonoSingleton<PlayerData>.instance.rankingReward);
+    }
+
+    [Fact]
+    public void DailyQuestsStartAgainOnANewDayAndWeeklyOnesOnANewWeek()
+    {
+        m_Server.Record["dailyllist"].Add(LitJson.JsonMapper.ToObject("{\"q\":4001,\"v\":1,\"r\":1}"));
+        m_Server.Record["weeklyllist"].Add(LitJson.JsonMapper.ToObject("{\"q\":4101,\"v\":3,\"r\":0}"));
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        PlayerData data = MonoSingleton<PlayerData>.instance;
+        // The first time asked, the day and week are only noted.
+        Assert.True(Send(cb => Mgr.GetQuestList(cb)));
+        Assert.Equal(1, data.GetQuestData(4001).IsTakeReward);
+
+        m_Server.Record["questday"] = "2000-01-01T00:00:00";
+        Assert.True(Send(cb => Mgr.GetQuestList(cb)));
+        Assert.Equal(new[] { 0, 0, 3 }, new[] { data.GetQuestData(4001).Value, data.GetQuestData(4001).IsTakeReward, data.GetQuestData(4101).Value });
+        m_Server.Record["questweek"] = "2000-01-03T00:00:00";
+        Assert.True(Send(cb => Mgr.GetQuestList(cb)));
+        Assert.Equal(0, data.GetQuestData(4101).Value);
+    }
+
+    [Fact]
+    public void QuestsRewardIsTakenOnceAndOnlyWhenItsGoalIsReached()
+    {
+        m_Server.Record["weeklyllist"].Add(LitJson.JsonMapper.ToObject("{\"q\":4101,\"v\":9,\"r\":0}"));
+        m_Server.Record["weeklyllist"].Add(LitJson.JsonMapper.ToObject("{\"q\":4102,\"v\":1,\"r\":0}"));
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        Assert.False(Send(cb => Mgr.CompleteQuest("Weekly", 4101, cb)));
+        Assert.True(Send(cb => Mgr.CompleteQuest("Weekly", 4102, cb)));
+        Assert.Equal(6000L, MonoSingleton<PlayerData>.instance.Coin);
+        Assert.False(Send(cb => Mgr.CompleteQuest("Weekly", 4102, cb)));
+        Assert.Equal(6000L, MonoSingleton<PlayerData>.instance.Coin);
+    }
+
+    [Fact]
+    public void EventQuestIsDoneByTheProgressSentAndRewardedOnce()
+    {
+        m_Server.Record["questEventInfo"].Add(LitJson.JsonMapper.ToObject("{\"UID\":7,\"QuestId\":6001,\"LinkURL\":\"\",\"LinkURL_JP\":\"\"}"));
+        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
+        Assert.False(Send(cb => Mgr.CompleteEventQuest("7", cb)));
+        UserBehavior review = new UserBehavior(QuestTableMgr.PostconditionType.None, 6001, 0, 1);
+        review.m_eventUID = 7;
+        Assert.True(Send(cb => Mgr.UpdateEventQuest(new System.Collections.Generic.List<UserBehavior> { review }, cb)));
+        Assert.True(Send(cb => Mgr.CompleteEventQuest("7", cb)));
+        Assert.Equal(120L, MonoSingleton<PlayerData>.instance.Cash);
+        Assert.False(Send(cb => Mgr.CompleteEventQuest("7", cb)));
+    }
+    #endregion
 }

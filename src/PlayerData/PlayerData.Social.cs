@@ -40,9 +40,13 @@ public partial class PlayerData
         m_RecommendFriendList = ToFriendList(friends);
     }
 
+    /// <summary>
+    /// The requests waiting for an answer; while there are any, the lobby's friends mark is on.
+    /// </summary>
     public void AddWaitingFriends(FriendInfo[] friends)
     {
         m_WaitingFriendList = ToFriendList(friends);
+        IsWaitFriendCheck = m_WaitingFriendList.Count > 0;
     }
 
     public void AddAllInvitePlatformFriends(string[] platformIds)

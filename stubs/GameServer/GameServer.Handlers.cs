@@ -225,8 +225,9 @@ public partial class GameServer
         };
         m_Handlers["CompleteQuest"] = r =>
         {
-            JsonData quest = Find(P[QuestList((string)r["questtype"])], "q", Int(r, "questid"));
-            if (quest == null || (int)quest["r"] == 1)
+            // A quest's reward is taken once, when its progress reached the quest sheet's goal.
+            JsonData quest = Find(P[QuestList((string)r["questtype"])], "q", Int(r, "questid")), row = Row("Quest", "Id", Int(r, "questid"));
+            if (quest == null || (int)quest["r"] == 1 || (row != null && (int)quest["v"] < Int(row, "PostconditionValue")))
                 return Error(ERROR_NOT_FOUND);
             quest["r"] = 1;
             QuestReward(Int(r, "questid"));
@@ -293,8 +294,12 @@ public partial class GameServer
         #region Rankings
         m_Handlers["GetViewEpisodeRank"] = r =>
         {
+            // The run lobby shows the daily board's first three.
             List<JsonData> board = Board(Int(r, "episodeid"), 1, null);
-            return Reply("ranklist", Page(board, 1), "my_rank", MyRank(board), "refreshtime_d", SecondsToMidnight());
+            JsonData top = Array();
+            foreach (JsonData row in board.GetRange(0, Math.Min(3, board.Count)))
+                top.Add(row);
+            return Reply("ranklist", top, "my_rank", MyRank(board), "refreshtime_d", SecondsToMidnight());
         };
         m_Handlers["GetRankingList"] = r =>
         {

@@ -132,8 +132,9 @@ public partial class GameServer
     /// <summary>
     /// An episode's board of the period (1 daily, 2 weekly), ranked by score: the players with a
     /// score on it, each player's record giving [daily, weekly] best scores by episode, and the
-    /// player, whose one best score of the episode the record keeps stands on both. A friends'
-    /// board holds the given friends, with a score or not, and the player.
+    /// player (the runner chosen, then the relay runners), whose one best score of the episode the
+    /// record keeps stands on both. A friends' board holds the given friends, with a score or not,
+    /// and the player.
     /// </summary>
     List<JsonData> Board(int episodeId, int type, List<int> friends)
     {
@@ -146,8 +147,9 @@ public partial class GameServer
                 rows.Add(Entry(player, score));
         }
         JsonData mine = Find(P["myepisodebestscore"], "e", episodeId);
+        string runners = string.Join(",", new[] { P["characterid"].ToString() }.Concat(((string)P["RelayCharacterId"]).Split(',').Where(id => id != "0")));
         rows.Add(Object("u", (int)P["userid"], "p", "", "n", (string)P["nickname"], "cc", (string)P["cc"], "i", (int)P["characterid"], "r", 0, "bs", mine == null ? 0L : Convert.ToInt64(Value(mine["s"])),
-            "rc", (string)P["RelayCharacterId"], "rb", "", "ei", "", "es", "", "el", "", "ee", "", "gs", 0));
+            "rc", runners, "rb", "", "ei", "", "es", "", "el", "", "ee", "", "gs", 0));
         rows = rows.OrderByDescending(row => Convert.ToInt64(Value(row["bs"]))).ToList();
         for (int i = 0; i < rows.Count; i++)
             rows[i]["r"] = i + 1;
