@@ -40,14 +40,28 @@ public partial class PlayerData
         m_RecommendFriendList = ToFriendList(friends);
     }
 
+    /// <summary>
+    /// The requests waiting for an answer; while there are any, the lobby's friends mark is on.
+    /// </summary>
     public void AddWaitingFriends(FriendInfo[] friends)
     {
         m_WaitingFriendList = ToFriendList(friends);
+        IsWaitFriendCheck = m_WaitingFriendList.Count > 0;
     }
 
     public void AddAllInvitePlatformFriends(string[] platformIds)
     {
         m_AllInviteFriendList = platformIds == null ? new List<string>() : new List<string>(platformIds);
+    }
+
+    public List<UserFriend> GetRecommendFriendList()
+    {
+        return m_RecommendFriendList;
+    }
+
+    public List<UserFriend> GetWaitingFriendList()
+    {
+        return m_WaitingFriendList;
     }
 
     public List<UserFriend> GetPlatformFriendList()
