@@ -37,6 +37,20 @@ public class TablesTests
     }
 
     [Fact]
+    public void ASheetReachesItsReaderOnALaterFrameThanItsRequestAsAServersReplyDoes()
+    {
+        EngineLoop.Reset();
+        // However quickly the read is done on this machine, each time.
+        for (int i = 0; i < 10; i++)
+        {
+            string sheet = null;
+            WWWData.RequestReadFromGoogleDrive(string.Empty, (int)DataGID.GameDataGID.Tutorial, d => sheet = d.dataString);
+            Assert.Null(sheet);
+            Assert.True(EngineLoop.RunUntil(() => sheet != null, 10f));
+        }
+    }
+
+    [Fact]
     public void DocsStepLoadsEverySheetThenNotifiesOnceAndOnlyItsOwnCaller()
     {
         EngineLoop.Reset();

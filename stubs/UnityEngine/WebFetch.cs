@@ -9,16 +9,18 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// One request, run in the background: file:// (or a plain path) is read from disk, http and
-	/// https go over the network. Bytes and Error are read once Done. Polling
-	/// Done waits up to a millisecond, so that the fixed-step frame loop, which runs faster than
-	/// real time, gives the request real time to finish.
+	/// https go over the network. Bytes and Error are read once Done, which is never in the frame
+	/// that started the request, as in the engine. Polling Done waits up to a millisecond, so that
+	/// the fixed-step frame loop, which runs faster than real time, gives the request real time to
+	/// finish.
 	/// </summary>
 	internal sealed class WebFetch
 	{
 		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
 		readonly Task m_task;
-		internal bool Done { get { return m_task.Wait(1); } }
+		readonly int m_frame = Time.frameCount;
+		internal bool Done { get { return Time.frameCount > m_frame && m_task.Wait(1); } }
 		internal byte[] Bytes { get; private set; } = new byte[0];
 		internal string Error { get; private set; }
 
