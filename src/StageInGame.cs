@@ -107,7 +107,9 @@ public class StageInGame : Stage, IListener
 		}
 		else if (eventName == "InGamePause_SelectGiveUp")
 		{
+			// The pause ends with the run, as the time count ends it, so that the next run plays.
 			TimeManager.PauseAndResumeTime(0f);
+			ListenerManager.instance.SendDirectEvent("InGame_UnPause");
 			InGameManager.Instance.EndGame();
 		}
 		return true;

@@ -190,7 +190,7 @@ public class JourneyRunTests
 	}
 
 	[Fact]
-	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsIt()
+	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsItBeforeANextRunThatPlays()
 	{
 		GameServer server = Lobby();
 		try
@@ -219,6 +219,14 @@ public class JourneyRunTests
 			Assert.True(Host.Tap("Button_Yes"));
 			Assert.True(StageIs("StageResult"));
 			Assert.Equal(InGameManager.STATE.END_INGAME, manager.GetState());
+
+			// The next run plays.
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
+			runner = StartEpisode1().GetMainCharacter();
+			z = runner.GetPosition().z;
+			EngineLoop.Run(1f);
+			Assert.True(runner.GetPosition().z > z + 5f);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally
