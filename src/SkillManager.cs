@@ -65,6 +65,7 @@ public class InGameSkill : MonoBehaviour {
         {
             m_runner.PlayAnimation("run", 0.2f, float.NegativeInfinity, -1);
             ShowEffect();
+            m_runner.UseSkill();
         }
         // The cooldown does not restart here; it restarts only when the effect expires, so it runs
         // from expiry.

@@ -1036,12 +1036,23 @@ public partial class TomRunnerController : ATMainCharacter
 			return;
 		if (now < m_nextSkillTime)
 			return;
-		ScheduleSkill();
 		if (Util.CheckProbability(m_param.GetExecutionChance()))
-		{
-			m_skillActive = true;
-			m_skill.StartSkill();
-		}
+			UseSkill();
+		else
+			ScheduleSkill();
+	}
+
+	/// <summary>
+	/// Uses the skill now (the skill key), unless it is running, paused or the runner is not
+	/// controlled; its cool time starts again.
+	/// </summary>
+	public void UseSkill()
+	{
+		if (m_skill == null || m_skillPaused || !m_controllable || m_skill.IsInSkill())
+			return;
+		ScheduleSkill();
+		m_skillActive = true;
+		m_skill.StartSkill();
 	}
 
 	/// <summary>

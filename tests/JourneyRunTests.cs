@@ -150,6 +150,36 @@ public class JourneyRunTests
 	}
 
 	[Fact]
+	public void TheSkillKeyUsesTheRunnersSkillAsBubblegumsBananaGuards()
+	{
+		GameServer server = Lobby(s =>
+		{
+			s.Record["characterlist"].Add(LitJson.JsonMapper.ToObject("{\"u\": 4, \"i\": 103, \"n\": 1, \"l\": 1, \"e\": 0, \"s\": 0, \"g\": 0, \"b\": 0, \"sk\": \"\"}"));
+			s.Record["characterid"] = 103;
+		});
+		try
+		{
+			TomRunnerController runner = StartEpisode1().GetMainCharacter();
+			Assert.Equal(103, runner.GetID());
+			// As after a battle, the skill stops and its cool time starts again.
+			runner.OnPauseAbility(true);
+			runner.OnPauseAbility(false);
+			int guards = Object.FindObjectsOfType<ATRushNCrusher>().Length;
+
+			// Space uses the runner's skill before its cool time is over: Bubblegum's (grade 2)
+			// puts two rows of three banana guards around her.
+			Input.TapKey(KeyCode.Space);
+			EngineLoop.Step();
+			Assert.Equal(guards + 6, Object.FindObjectsOfType<ATRushNCrusher>().Length);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
 	public void ContinueIsPaidByAnAdThenWithCashOrDeclined()
 	{
 		// The continue is offered once the episode that the config names (3) is cleared: the record
