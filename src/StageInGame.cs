@@ -25,6 +25,7 @@ public class StageInGame : Stage, IListener
 	public ListItemManager<ListItemInGameSwitch> m_Characterlist = new ListItemManager<ListItemInGameSwitch>();
 
 	public GameObject sp_obj_Tutorial { get; set; }
+	public Text sp_txt_Tutorial { get; set; }
 	public GameObject sp_obj_CharacterList { get; set; }
 	public GameObject sp_obj_Quest { get; set; }
 	public Slider sp_sld_hp { get; set; }

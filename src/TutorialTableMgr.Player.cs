@@ -6,11 +6,13 @@ using ElsarixFramework;
 public partial class TutorialTableMgr
 {
     /// <summary>
-    /// The first tutorial, in sheet order, whose quest the player has not cleared; 0 when all are.
+    /// The first tutorial, in sheet order, whose quest the player has neither cleared nor completed
+    /// (as the tutorial's end completes it); 0 when all are.
     /// </summary>
     public int GetInProgressTutorialId()
     {
-        TutorialInfo info = m_TutorialList.Find(item => !MonoSingleton<PlayerData>.instance.IsClearQuest(item.QuestId));
+        PlayerData data = MonoSingleton<PlayerData>.instance;
+        TutorialInfo info = m_TutorialList.Find(item => !data.IsClearQuest(item.QuestId) && !data.IsCompleteAbleQuest(item.QuestId));
         return info == null ? 0 : info.QuestId;
     }
 }

@@ -22,8 +22,17 @@ public partial class TutorialTableMgr : MonoSingleton<TutorialTableMgr>, ILoadDa
         });
     }
 
+    /// <summary>
+    /// A step's text is the number of its message, read in the language chosen.
+    /// </summary>
     public void BeforehandTranslate()
-    { }
+    {
+        foreach (TutorialInfo info in m_TutorialList)
+        {
+            if (!string.IsNullOrEmpty(info.Text))
+                info.Text = LocalizationMgr.GetMessage(int.Parse(info.Text));
+        }
+    }
 
     public void SetInCludeData()
     { }

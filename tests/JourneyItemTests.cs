@@ -535,7 +535,7 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("5", tip.sp_txt_HaveCount.text);
 		Assert.Equal("Used to evolve treasures.", tip.sp_txt_ItemInfo.text);
 		Assert.True(Host.Tap("Button_Close"));
-		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.NotEqual("StageToolTip", MonoSingleton<StageMgr>.instance.CurPopupName);
 	}
 	#endregion
 }

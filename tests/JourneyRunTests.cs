@@ -11,16 +11,12 @@ using Xunit;
 public class JourneyRunTests
 {
 	/// <summary>
-	/// The start to the lobby, where a new player's touch ends the tutorial's step; seed, if
-	/// given, changes the player's record first. The caller stops the server.
+	/// The start to the lobby; seed, if given, changes the player's record first. The caller stops
+	/// the server.
 	/// </summary>
 	internal static GameServer Lobby(System.Action<GameServer> seed = null)
 	{
-		GameServer server = StartTests.StartToLobby(seed);
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
-		Host.Command("touch");
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
-		return server;
+		return StartTests.StartToLobby(seed);
 	}
 
 	/// <summary>

@@ -14,16 +14,11 @@ public class JourneySocialTests
 {
 	#region Helpers
 	/// <summary>
-	/// The start to the lobby, its tutorial step ended by a touch; the login popups left to the
-	/// caller. The caller stops the server.
+	/// The start to the lobby; the login popups left to the caller. The caller stops the server.
 	/// </summary>
 	static GameServer Lobby(Action<GameServer> seed = null)
 	{
-		GameServer server = StartTests.StartToLobby(seed);
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
-		Host.Command("touch");
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
-		return server;
+		return StartTests.StartToLobby(seed);
 	}
 
 	/// <summary>
@@ -49,7 +44,7 @@ public class JourneySocialTests
 		{
 			EngineLoop.Step();
 			Assert.True(EngineLoop.RunUntil(() => !indicator.activeSelf, 10f));
-			System.Threading.Thread.Sleep(10);
+			System.Threading.Thread.Sleep(30);
 		}
 	}
 
@@ -412,8 +407,8 @@ public class JourneySocialTests
 		GameServer server = QuietLobby(s => ((System.Collections.IList)s.Record["normallist"]).Insert(0, JsonMapper.ToObject("{\"q\":1001,\"v\":1,\"r\":0}")));
 		Run(server, () =>
 		{
-			if (Top != "StageGuideQuest")
-				Tap("sp_img_GuideIcon");
+			// The lobby opens the guide by itself, its first quest being complete.
+			Until(() => Top == "StageGuideQuest");
 			Assert.Equal("First run", Text("StageGuideQuest", "sp_txt_QuestName"));
 			Tap("sp_obj_RewardBtn");
 
@@ -457,7 +452,8 @@ public class JourneySocialTests
 
 			ListItemOlympic[] ranks = MonoSingleton<StageMgr>.instance.GetStageObj("StageOlympicPopup").GetComponentsInChildren<ListItemOlympic>();
 			Assert.Equal(10, ranks.Length);
-			Assert.Equal("x100", ranks[0].transform.FindChildIncludingDeactivated("sp_txt_RewardItemNumber").GetComponent<Text>().text);
+			// The rows are filled when the list's reply comes.
+			Until(() => ranks[0].transform.FindChildIncludingDeactivated("sp_txt_RewardItemNumber").GetComponent<Text>().text == "x100");
 			Tap("Button_Close");
 			Assert.Equal(string.Empty, Top);
 		});

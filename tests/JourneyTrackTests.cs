@@ -10,15 +10,11 @@ using Xunit;
 public class JourneyTrackTests
 {
 	/// <summary>
-	/// From the lobby, where a new player's touch ends the tutorial's step: the run's lobby of the
-	/// episode (on the BMO map: its help popup closed and Finn picked) and its start button; runs
-	/// the frames until the run plays.
+	/// From the lobby: the run's lobby of the episode (on the BMO map: its help popup closed and
+	/// Finn picked) and its start button; runs the frames until the run plays.
 	/// </summary>
 	static TomInGameManager StartEpisode(int episodeId)
 	{
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
-		Host.Command("touch");
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
 		PlayerData.instance.CurEpisodeID = episodeId;
 		MonoSingleton<StageMgr>.instance.OpenPopup("StageAdventureRunLobbyWithoutRanking", null, s => { }, false);
 		if (EpisodeTableMgr.instance.CheckBMOMap(episodeId))

@@ -26,15 +26,12 @@ public class StartTests
 	}
 
 	/// <summary>
-	/// Starts the game server's stand-in on a free port and runs the start to the lobby, answering
-	/// the terms and age popups; seed, if given, changes the player's record before the login. The
-	/// caller stops the server.
+	/// Starts the game server's stand-in on a free port and the game, answering the terms and age
+	/// popups; seed, if given, changes the player's record before the login. The caller stops the
+	/// server.
 	/// </summary>
-	public static GameServer StartToLobby(Action<GameServer> seed = null)
+	public static GameServer Start(Action<GameServer> seed = null)
 	{
-		EngineLoop.Reset();
-		PlayerPrefs.DeleteAll();
-		StageLobby.m_CloseLobbyPopup = null; // a static that the last lobby's popup may have left
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -43,15 +40,49 @@ public class StartTests
 		if (seed != null)
 			seed(server);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+		StartGame();
+		return server;
+	}
+
+	/// <summary>
+	/// Starts the game afresh, as on a new device, against the server started before, and answers
+	/// the terms and age popups.
+	/// </summary>
+	public static void StartGame()
+	{
+		EngineLoop.Reset();
+		PlayerPrefs.DeleteAll();
+		StageLobby.m_CloseLobbyPopup = null; // a static that the last lobby's popup may have left
 		Host.BuildScene();
 
 		Answer("StageTermsOfUse", "Button_OK");
 		Answer("StageAgePopup", "Button_AgeUp");
 		Assert.True(Host.Tap("Button_OK"));
+	}
 
+	/// <summary>
+	/// Runs the frames until the start has reached the lobby.
+	/// </summary>
+	public static void WaitForLobby()
+	{
 		UIBuilderOutGame outGame = (UIBuilderOutGame)UIBuilderMgr.GetUIBuilder("UIBuilderOutGame");
 		Assert.True(EngineLoop.RunUntil(() => outGame.outGameLoadingStep == UIBuilderOutGame.OutGameLoadingStep.Finish
 			&& MonoSingleton<StageMgr>.instance.CurStageName == "StageLobby", 120f), "stopped at " + outGame.outGameLoadingStep);
+	}
+
+	/// <summary>
+	/// The start to the lobby of a player past the first tutorial (its quest completed); seed, if
+	/// given, changes the player's record first. The caller stops the server.
+	/// </summary>
+	public static GameServer StartToLobby(Action<GameServer> seed = null)
+	{
+		GameServer server = Start(s =>
+		{
+			s.Record["normallist"].Add(LitJson.JsonMapper.ToObject("{\"q\": 9001, \"v\": 1, \"r\": 1}"));
+			if (seed != null)
+				seed(s);
+		});
+		WaitForLobby();
 		return server;
 	}
 
