@@ -25,6 +25,7 @@ public class StageInGame : Stage, IListener
 	public ListItemManager<ListItemInGameSwitch> m_Characterlist = new ListItemManager<ListItemInGameSwitch>();
 
 	public GameObject sp_obj_Tutorial { get; set; }
+	public Text sp_txt_Tutorial { get; set; }
 	public GameObject sp_obj_CharacterList { get; set; }
 	public GameObject sp_obj_Quest { get; set; }
 	public Slider sp_sld_hp { get; set; }
@@ -107,7 +108,9 @@ public class StageInGame : Stage, IListener
 		}
 		else if (eventName == "InGamePause_SelectGiveUp")
 		{
+			// The pause ends with the run, as the time count ends it, so that the next run plays.
 			TimeManager.PauseAndResumeTime(0f);
+			ListenerManager.instance.SendDirectEvent("InGame_UnPause");
 			InGameManager.Instance.EndGame();
 		}
 		return true;

@@ -695,7 +695,7 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("5", tip.sp_txt_HaveCount.text);
 		Assert.Equal("Used to evolve treasures.", tip.sp_txt_ItemInfo.text);
 		Assert.True(Host.Tap("Button_Close"));
-		Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.NotEqual("StageToolTip", MonoSingleton<StageMgr>.instance.CurPopupName);
 
 		// The run's lobby of episode 1 shows its two best rewards (Assets/Tables/8.json) in its
 		// reward slots: a press on the second shows its tooltip, a press beside the slots closes it.

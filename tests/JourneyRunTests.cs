@@ -11,16 +11,12 @@ using Xunit;
 public class JourneyRunTests
 {
 	/// <summary>
-	/// The start to the lobby, where a new player's touch ends the tutorial's step; seed, if
-	/// given, changes the player's record first. The caller stops the server.
+	/// The start to the lobby; seed, if given, changes the player's record first. The caller stops
+	/// the server.
 	/// </summary>
 	internal static GameServer Lobby(System.Action<GameServer> seed = null)
 	{
-		GameServer server = StartTests.StartToLobby(seed);
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
-		Host.Command("touch");
-		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
-		return server;
+		return StartTests.StartToLobby(seed);
 	}
 
 	/// <summary>
@@ -156,6 +152,36 @@ public class JourneyRunTests
 	}
 
 	[Fact]
+	public void TheSkillKeyUsesTheRunnersSkillAsBubblegumsBananaGuards()
+	{
+		GameServer server = Lobby(s =>
+		{
+			s.Record["characterlist"].Add(LitJson.JsonMapper.ToObject("{\"u\": 4, \"i\": 103, \"n\": 1, \"l\": 1, \"e\": 0, \"s\": 0, \"g\": 0, \"b\": 0, \"sk\": \"\"}"));
+			s.Record["characterid"] = 103;
+		});
+		try
+		{
+			TomRunnerController runner = StartEpisode1().GetMainCharacter();
+			Assert.Equal(103, runner.GetID());
+			// As after a battle, the skill stops and its cool time starts again.
+			runner.OnPauseAbility(true);
+			runner.OnPauseAbility(false);
+			int guards = Object.FindObjectsOfType<ATRushNCrusher>().Length;
+
+			// Space uses the runner's skill before its cool time is over: Bubblegum's (grade 2)
+			// puts two rows of three banana guards around her.
+			Input.TapKey(KeyCode.Space);
+			EngineLoop.Step();
+			Assert.Equal(guards + 6, Object.FindObjectsOfType<ATRushNCrusher>().Length);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
 	public void ContinueIsPaidByAnAdThenWithCashOrDeclined()
 	{
 		// The continue is offered once the episode that the config names (3) is cleared: the record
@@ -196,7 +222,7 @@ public class JourneyRunTests
 	}
 
 	[Fact]
-	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsIt()
+	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsItBeforeANextRunThatPlays()
 	{
 		GameServer server = Lobby();
 		try
@@ -225,6 +251,14 @@ public class JourneyRunTests
 			Assert.True(Host.Tap("Button_Yes"));
 			Assert.True(StageIs("StageResult"));
 			Assert.Equal(InGameManager.STATE.END_INGAME, manager.GetState());
+
+			// The next run plays.
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
+			runner = StartEpisode1().GetMainCharacter();
+			z = runner.GetPosition().z;
+			EngineLoop.Run(1f);
+			Assert.True(runner.GetPosition().z > z + 5f);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally

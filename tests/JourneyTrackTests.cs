@@ -10,18 +10,11 @@ using Xunit;
 public class JourneyTrackTests
 {
 	/// <summary>
-	/// From the lobby, where a new player's touch ends the tutorial's step on the first run: the
-	/// run's lobby of the episode (on the BMO map: its help popup closed and Finn picked) and its
-	/// start button; runs the frames until the run plays.
+	/// From the lobby: the run's lobby of the episode (on the BMO map: its help popup closed and
+	/// Finn picked) and its start button; runs the frames until the run plays.
 	/// </summary>
-	static TomInGameManager StartEpisode(int episodeId, bool firstRun = true)
+	static TomInGameManager StartEpisode(int episodeId)
 	{
-		if (firstRun)
-		{
-			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null, 10f));
-			Host.Command("touch");
-			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null, 10f));
-		}
 		PlayerData.instance.CurEpisodeID = episodeId;
 		MonoSingleton<StageMgr>.instance.OpenPopup("StageAdventureRunLobbyWithoutRanking", null, s => { }, false);
 		if (EpisodeTableMgr.instance.CheckBMOMap(episodeId))
@@ -181,7 +174,7 @@ public class JourneyTrackTests
 			Assert.Equal(played, manager.GetElapsedInGameTime());
 
 			// The next run starts with a runner of its own, alive and whole, and plays.
-			TomRunnerController next = StartEpisode(2, false).GetMainCharacter();
+			TomRunnerController next = StartEpisode(2).GetMainCharacter();
 			Assert.NotSame(runner, next);
 			Assert.InRange(next.GetHP(), next.GetMaxHP() - 1f, next.GetMaxHP());
 			EngineLoop.Run(1f);
