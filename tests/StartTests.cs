@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using ElsarixFramework;
@@ -37,6 +38,13 @@ public class StartTests
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		GameServer server = GameServer.Start(port);
+		// The record's image notice and event banner are addresses under cdn.example, which no one
+		// serves; a busy machine's name server can hold their look-up for seconds, and the banner's
+		// popup waits for it. A file that is not there loads as the same blank placeholder at once.
+		string noImage = new Uri(Path.Combine(AppContext.BaseDirectory, "no-image.png")).AbsoluteUri;
+		server.Record["imagenotice"][0]["img"] = noImage;
+		server.Record["questEventInfo"][0]["LinkURL"] = noImage;
+		server.Record["questEventInfo"][0]["LinkURL_JP"] = noImage;
 		if (seed != null)
 			seed(server);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
