@@ -80,6 +80,9 @@ public class BattleTests
 	static TomRunnerController StartRun()
 	{
 		EngineLoop.Reset();
+		// The game's pause is a static that only the game's start clears; a run that an earlier test
+		// left paused would hold this runner.
+		MonoSingleton<Timer>.instance.Reset();
 		Random.InitState(7);
 		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
 		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;

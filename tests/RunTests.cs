@@ -98,6 +98,9 @@ public class RunTests
 	static TomRunnerController NewRunner(float hp, bool tables = false)
 	{
 		EngineLoop.Reset();
+		// The game's pause is a static that only the game's start clears; a run that an earlier test
+		// left paused would hold this runner.
+		MonoSingleton<Timer>.instance.Reset();
 		if (tables)
 		{
 			LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
@@ -210,6 +213,7 @@ public class RunTests
 	public void RunStartsFromTheInGameRootAndTheMainCharacterRunsAfterTheCutScene()
 	{
 		EngineLoop.Reset();
+		MonoSingleton<Timer>.instance.Reset();
 		LoadDataMgr loader = MonoSingleton<LoadDataMgr>.instance;
 		loader.Load_GoogleDocs = LoadDataMgr.enumLoadData.LoadData_Start;
 		Assert.True(EngineLoop.RunUntil(() => loader.Load_GoogleDocs == LoadDataMgr.enumLoadData.LoadData_Complete, 10f));
