@@ -19,6 +19,7 @@ public partial class GameServer
     const int ERROR_NONE = 0, ERROR_UNKNOWN_REQUEST = 2, ERROR_NOT_FOUND = 3, ERROR_NOT_ENOUGH_PRICE = 4;
 
     HttpListener m_Listener = new HttpListener();
+    volatile bool m_Stopped;
     Dictionary<string, Func<JsonData, JsonData>> m_Handlers = new Dictionary<string, Func<JsonData, JsonData>>();
     Dictionary<string, JsonData> m_Sheets = new Dictionary<string, JsonData>();
     JsonData P;
@@ -51,6 +52,7 @@ public partial class GameServer
 
     public void Stop()
     {
+        m_Stopped = true; // before the listener cuts the connections, which it does while still listening
         m_Listener.Close();
     }
 
@@ -68,8 +70,9 @@ public partial class GameServer
             try { text = new StreamReader(context.Request.InputStream).ReadToEnd(); }
             catch (HttpListenerException) { return; }
             catch (ObjectDisposedException) { return; }
+            catch (IOException) { return; }
             // A request cut off as the server stops goes unanswered.
-            if (!m_Listener.IsListening)
+            if (m_Stopped)
                 return;
             JsonData request = JsonMapper.ToObject(text);
             JsonData reply;
