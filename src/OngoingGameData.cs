@@ -40,8 +40,7 @@ public class OngoingGameData
     {
         get
         {
-            // A never-written slot holds 0, which unmasks to Securekey, so it reads as 0. A score
-            // that really equals Securekey also reads back as 0.
+            // A never-written slot holds 0, which unmasks to Securekey, so it reads as 0.
             if(SecureData(scorebuffer[SecureBufferKey]) ==Securekey)
             {
                 return 0;
@@ -242,8 +241,9 @@ public class OngoingGameData
     void MakeSecureKey()
     {
         System.Random rand = new System.Random();
-        // Securekey falls in 0..998, so only the low bits of each stored value are masked.
-        Securekey = rand.Next(0 , 999);
+        // Securekey falls in -999..-1, below any count or score that a run keeps, so that only a
+        // never-written slot unmasks to it.
+        Securekey = -1 - rand.Next(0 , 999);
     }
 
     void MakeSecureBufferKey()
