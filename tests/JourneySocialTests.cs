@@ -519,6 +519,8 @@ public class JourneySocialTests
 			Assert.Equal("#4", Text("StageAdventureRunLobby", "sp_txt_MyRank"));
 			Tap("sp_btn_NextPage");
 			Assert.Equal(new[] { "Tree Trunks", "Gunter" }, names());
+			Tap("Button_MyRank");
+			Assert.Equal("1/2", Text("StageAdventureRunLobby", "sp_txt_Page"));
 			Tap("Button_WeeklyTab");
 			Assert.Equal(new[] { "Ice King", "Flame", "Marceline", "Tree Trunks", "Lumpy" }, names());
 			Assert.Equal("#6", Text("StageAdventureRunLobby", "sp_txt_MyRank"));

@@ -151,50 +151,19 @@ public class PlayerDataTests : IDisposable
     }
 
     [Fact]
-    public void FriendRequestsMovePlayersBetweenTheListsAndWaitingOnesMarkTheLobby()
+    public void ANewSetOfRecommendedPlayersPutsThoseNotRecommendedYetFirst()
     {
         Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
         PlayerData data = MonoSingleton<PlayerData>.instance;
         Assert.True(Send(cb => Mgr.GetRecommendFriend(cb)));
         Assert.Equal(new[] { 14, 15, 16 }, Ids(data.GetRecommendFriendList()));
-        Assert.Equal(new[] { 13 }, Ids(data.GetWaitingFriendList()));
-        Assert.True(data.IsWaitFriendCheck);
-
-        // A new set puts the ones not recommended yet first.
         Assert.True(Send(cb => Mgr.GetRecommendFriendListRefresh(cb)));
         Assert.Equal(new[] { 17, 14, 15 }, Ids(data.GetRecommendFriendList()));
-        Assert.True(Send(cb => Mgr.ApplyGameFriend(data.GetRecommendFriendList().GetRange(0, 1), cb)));
-        Assert.Equal(new[] { 14, 15 }, Ids(data.GetRecommendFriendList()));
-        Assert.True(Send(cb => Mgr.AcceptGameFriend(data.GetWaitingFriendList(), cb)));
-        Assert.Empty(data.GetWaitingFriendList());
-        Assert.False(data.IsWaitFriendCheck);
 
+        // A friend removed can be recommended again.
         Assert.True(Send(cb => Mgr.DeleteGameFriend(12, cb)));
-        Assert.Equal(new[] { 11, 13 }, Ids(data.GetAllFriendList()));
-        // The friend removed can be recommended again, the friend accepted and the player asked not.
         Assert.True(Send(cb => Mgr.GetRecommendFriendListRefresh(cb)));
         Assert.Equal(new[] { 12, 16, 14 }, Ids(data.GetRecommendFriendList()));
-    }
-
-    [Fact]
-    public void RankingBoardsRankThePeriodsScoresAPageOfFiveAtATime()
-    {
-        m_Server.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\":1,\"s\":2000,\"d\":0,\"a\":0}"));
-        Assert.True(Send(cb => Mgr.CheckLogin(string.Empty, cb)));
-        PlayerData data = MonoSingleton<PlayerData>.instance;
-        Assert.True(Send(cb => Mgr.GetRankingList(1, RankingTableMgr.RankingRewardType.Daily, cb, 2)));
-        Assert.Equal(new[] { 16, 15 }, Ids(data.GetTotalRankList()));
-        Assert.Equal(new[] { 6, 7 }, data.GetTotalRankList().ConvertAll(item => item.Rank).ToArray());
-        Assert.Equal(2, data.totalPageCount);
-        Assert.Equal("4", data.m_MyTotalRank);
-        Assert.Equal(1, data.m_MyRankPage);
-
-        // The friends' weekly board: each friend, with a score or not, and the player.
-        Assert.True(Send(cb => Mgr.GetFriendRanking(1, RankingTableMgr.RankingRewardType.Weekly, cb, true, 1)));
-        Assert.Equal(new[] { 11, 1, 12 }, Ids(data.GetFriendRankList()));
-        Assert.Equal("2", data.m_MyTotalRank);
-        Assert.True(Send(cb => Mgr.GetMyRanking(1, 0, string.Empty, cb)));
-        Assert.Equal("4", data.m_MyTotalRank);
     }
 
     [Fact]

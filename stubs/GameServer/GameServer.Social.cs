@@ -45,15 +45,8 @@ public partial class GameServer
 
     static void RemoveId(JsonData userIds, int userId)
     {
-        JsonData rest = Array();
-        foreach (JsonData id in userIds)
-        {
-            if ((int)id != userId)
-                rest.Add((int)id);
-        }
-        userIds.Clear();
-        foreach (JsonData id in rest)
-            userIds.Add((int)id);
+        foreach (JsonData id in userIds.Cast<JsonData>().Where(id => (int)id == userId).ToList())
+            Remove(userIds, id);
     }
 
     /// <summary>
