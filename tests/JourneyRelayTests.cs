@@ -19,7 +19,7 @@ public class JourneyRelayTests
 	public void ASecondRunnerChosenInTheLobbyTakesOverWhenTheFirstFalls()
 	{
 		// Level 5 opens the second slot (SecondRelayCharacterLevelLimit).
-		GameServer server = JourneyRunTests.Lobby(s =>
+		GameServer server = StartTests.StartToLobby(s =>
 		{
 			s.Record["playerlevel"] = 5;
 			OwnJake(s);
@@ -59,7 +59,7 @@ public class JourneyRelayTests
 	[Fact]
 	public void BelowItsLevelTheRelaySlotStaysLockedAndTellsTheLevel()
 	{
-		GameServer server = JourneyRunTests.Lobby(OwnJake);
+		GameServer server = StartTests.StartToLobby(OwnJake);
 		try
 		{
 			Stage lobby = MonoSingleton<StageMgr>.instance.GetStageObj("StageLobby").GetComponent<Stage>();

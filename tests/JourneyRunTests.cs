@@ -11,15 +11,6 @@ using Xunit;
 public class JourneyRunTests
 {
 	/// <summary>
-	/// The start to the lobby; seed, if given, changes the player's record first. The caller stops
-	/// the server.
-	/// </summary>
-	internal static GameServer Lobby(System.Action<GameServer> seed = null)
-	{
-		return StartTests.StartToLobby(seed);
-	}
-
-	/// <summary>
 	/// From the lobby: Run, episode 1 on the map, the run's lobby and its start button; runs the
 	/// frames until the run plays, outside the tutorial.
 	/// </summary>
@@ -49,7 +40,7 @@ public class JourneyRunTests
 	[Fact]
 	public void RunFromTheLobbyToTheGoalShowsTheResultAndTheServerKeepsIt()
 	{
-		GameServer server = Lobby();
+		GameServer server = StartTests.StartToLobby();
 		try
 		{
 			string materials = server.Record["materiallist"].ToJson();
@@ -154,7 +145,7 @@ public class JourneyRunTests
 	[Fact]
 	public void TheSkillKeyUsesTheRunnersSkillAsBubblegumsBananaGuards()
 	{
-		GameServer server = Lobby(s =>
+		GameServer server = StartTests.StartToLobby(s =>
 		{
 			s.Record["characterlist"].Add(LitJson.JsonMapper.ToObject("{\"u\": 4, \"i\": 103, \"n\": 1, \"l\": 1, \"e\": 0, \"s\": 0, \"g\": 0, \"b\": 0, \"sk\": \"\"}"));
 			s.Record["characterid"] = 103;
@@ -186,7 +177,7 @@ public class JourneyRunTests
 	{
 		// The continue is offered once the episode that the config names (3) is cleared: the record
 		// has the run of its two milestones.
-		GameServer server = Lobby(s => s.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\": 3, \"s\": 900, \"d\": 2, \"a\": 900}")));
+		GameServer server = StartTests.StartToLobby(s => s.Record["myepisodebestscore"].Add(LitJson.JsonMapper.ToObject("{\"e\": 3, \"s\": 900, \"d\": 2, \"a\": 900}")));
 		try
 		{
 			TomInGameManager manager = StartEpisode1();
@@ -224,7 +215,7 @@ public class JourneyRunTests
 	[Fact]
 	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsItBeforeANextRunThatPlays()
 	{
-		GameServer server = Lobby();
+		GameServer server = StartTests.StartToLobby();
 		try
 		{
 			TomInGameManager manager = StartEpisode1();
@@ -271,7 +262,7 @@ public class JourneyRunTests
 	public void ALockedEpisodeOrNoHeartStartsNoRun()
 	{
 		// No heart left, the last one spent just now.
-		GameServer server = Lobby(s =>
+		GameServer server = StartTests.StartToLobby(s =>
 		{
 			s.Record["st"] = 0;
 			s.Record["st_at"] = System.DateTime.Now.ToString("s");
@@ -304,7 +295,7 @@ public class JourneyRunTests
 	[Fact]
 	public void BeforeTheRevivalEpisodeAFallEndsTheRunWithItsResult()
 	{
-		GameServer server = Lobby();
+		GameServer server = StartTests.StartToLobby();
 		try
 		{
 			TomInGameManager manager = StartEpisode1();

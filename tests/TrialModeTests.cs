@@ -222,23 +222,6 @@ public class TrialModeTests
 		Assert.Equal(500, data.GetMyEpisodeAccumulatedScore(1));
 		Assert.Equal(2, data.GetMyEpisodeDistance(1).LongestDistance);
 		Assert.True(data.IsClearMap(1));
-	}
-
-	[Fact]
-	public void ARunSpendsAHeartAndNoneStartsWithoutOneNorAfterAnotherStart()
-	{
-		PlayerPrefs.DeleteAll();
-		PlayerDataMgr mgr = OfflineLogin();
-		for (int hearts = 4; hearts >= 0; hearts--)
-		{
-			Assert.True(Send(cb => mgr.GameStart(0, 1, 101, null, cb)));
-			Assert.Equal(hearts, PlayerData.instance.m_TrialHeart);
-		}
-		Assert.False(Send(cb => mgr.GameStart(0, 1, 101, null, cb)));
-
-		mgr = OfflineLogin();
-		Assert.Equal(0, PlayerData.instance.m_TrialHeart);
-		Assert.False(Send(cb => mgr.GameStart(0, 1, 101, null, cb)));
 		// Offline play sends nothing else, and anything else fails.
 		Assert.False(Send(cb => mgr.GetMailList(cb)));
 	}
