@@ -14,14 +14,6 @@ public class JourneySocialTests
 {
 	#region Helpers
 	/// <summary>
-	/// The start to the lobby; the login popups left to the caller. The caller stops the server.
-	/// </summary>
-	static GameServer Lobby(Action<GameServer> seed = null)
-	{
-		return StartTests.StartToLobby(seed);
-	}
-
-	/// <summary>
 	/// Closes the login's first popups, the record's image notice and event offer
 	/// (stubs/GameServer/player.json).
 	/// </summary>
@@ -36,7 +28,7 @@ public class JourneySocialTests
 	/// </summary>
 	internal static GameServer QuietLobby(Action<GameServer> seed = null)
 	{
-		GameServer server = Lobby(seed);
+		GameServer server = StartTests.StartToLobby(seed);
 		CloseNoticeAndOffer();
 		StartTests.Answer("StageNewbieAttendance", "Close");
 		StartTests.Answer("StageAttendance", "Close");
@@ -336,7 +328,7 @@ public class JourneySocialTests
 	[Fact]
 	public void DaysFirstLoginTakesTheNextAttendanceDay()
 	{
-		GameServer server = Lobby(s => { JsonData days = s.Record["attendancerewards"][0]; days["r"] = 3; days["r7"] = 3; days["d"] = "2000-01-01"; });
+		GameServer server = StartTests.StartToLobby(s => { JsonData days = s.Record["attendancerewards"][0]; days["r"] = 3; days["r7"] = 3; days["d"] = "2000-01-01"; });
 		Run(server, () =>
 		{
 			CloseNoticeAndOffer();
@@ -357,7 +349,7 @@ public class JourneySocialTests
 	public void ImageNoticeAndEventOfferOpenOnEnteringAndTheNoticeCanStayAwayForTheDay()
 	{
 		// stubs/GameServer/player.json: image notice 1, then the event offer of quest 5001.
-		GameServer server = Lobby();
+		GameServer server = StartTests.StartToLobby();
 		Run(server, () =>
 		{
 			Until(() => Top == "StageImgNotice");
