@@ -6,8 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The account's removal, at the end of the options' privacy Disagree path: Remove removes it
-/// through UserSecession, as the options' withdrawal does, says so and ends the program; Close
-/// keeps the account and answers "No".
+/// through UserSecession, as the options' withdrawal does (with its texts), says so and ends the
+/// program; Close keeps the account and answers "No".
 /// </summary>
 public class StageAccountRemovalPopup : Stage
 {
@@ -16,7 +16,7 @@ public class StageAccountRemovalPopup : Stage
 
 	public override void init()
 	{
-		sp_txt_Text.text = LocalizationMgr.GetMessage(15740);
+		sp_txt_Text.text = LocalizationMgr.GetMessage(12334);
 		sp_txt_RemoveBtnTitle.text = LocalizationMgr.GetMessage(15741);
 	}
 
@@ -44,7 +44,7 @@ public class StageAccountRemovalPopup : Stage
 					if (success)
 					{
 						MonoSingleton<StageMgr>.instance.CloseCurPopup(true, true);
-						MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(15742)), (string str) =>
+						MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(12335)), (string str) =>
 						{
 							Application.Quit();
 						}, false);

@@ -180,14 +180,7 @@ public class StageBuddyEvolve : Stage
 				if (TimeLeft() > TimeSpan.Zero && MonoSingleton<PlayerData>.instance.Cash < m_Step.TimePrice)
 				{
 					// Short of diamonds: Yes opens the diamond shop, as the evolve screens do.
-					MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ItemTableMgr.ItemType.DIA).Name)), (string str) =>
-					{
-						if (str == "Yes")
-						{
-							MonoSingleton<StageMgr>.instance.CloseAllPopup(true);
-							MonoSingleton<StageMgr>.instance.OpenPopup("StageShop", UTIL.Hash("Type", "Diamond"), (string str2) => { });
-						}
-					});
+					StageEnhanceTreasure.OfferShop(ItemTableMgr.ItemInfo_ItemType.Cash, () => { });
 					break;
 				}
 				MonoSingleton<PlayerDataMgr>.instance.DirectEvolveBuddy(m_BuddyUID, (Packet p, bool success) =>

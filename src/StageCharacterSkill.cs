@@ -8,8 +8,8 @@ using UnityEngine.UI;
 /// A character's skill, from its row on the character screen (ListItemSetCharacterSkill: "CharId",
 /// "AbilityId", "SkillIndex", "LevelUpBtnActive"): its icon and name, its level against its max
 /// level, and the next level's cost, as the row counts them. The level-up button shows when the
-/// caller asks for it and the owned character's skill is below its max; it enhances the skill
-/// through EnhanceCharacterSkill and answers "Yes". Close answers "No".
+/// caller asks for it and the owned character's skill is below its max; it closes, has the skill's
+/// row ("SkillIndex") level it up through EnhanceCharacterSkill and answers "Yes". Close answers "No".
 /// </summary>
 public class StageCharacterSkill : Stage
 {
@@ -25,6 +25,7 @@ public class StageCharacterSkill : Stage
 
 	private int m_CharId;
 	private int m_ItemAbilityId;
+	private int m_SkillIndex;
 	private bool m_LevelUpBtnActive;
 	private WhatNeedToSkillEnhanceInfo m_Next;
 
@@ -41,6 +42,7 @@ public class StageCharacterSkill : Stage
 		PopupCallback = callback;
 		m_CharId = (int)hash["CharId"];
 		m_ItemAbilityId = MonoSingleton<ItemTableMgr>.instance.GetItemAbilityId(m_CharId, (int)hash["AbilityId"]);
+		m_SkillIndex = (int)hash["SkillIndex"];
 		m_LevelUpBtnActive = (bool)hash["LevelUpBtnActive"];
 		AbilityInfo ability = MonoSingleton<ItemTableMgr>.instance.GetAbilityData((int)hash["AbilityId"]);
 		sp_img_SkillIcon.sprite = MonoSingleton<DataMgr>.instance.GetSprite(ability.Icon);
@@ -94,24 +96,11 @@ public class StageCharacterSkill : Stage
 				break;
 
 			case "sp_btn_LevelUp":
-				ItemInfo resource = MonoSingleton<ItemTableMgr>.instance.GetItemData(m_Next.ResourceItemId);
-				long held = resource.ItemType == ItemTableMgr.ItemInfo_ItemType.Coin ? MonoSingleton<PlayerData>.instance.Coin
-					: resource.ItemType == ItemTableMgr.ItemInfo_ItemType.Cash ? MonoSingleton<PlayerData>.instance.Cash
-					: MonoSingleton<PlayerData>.instance.GetUserItem(resource.ItemId) == null ? 0 : MonoSingleton<PlayerData>.instance.GetUserItem(resource.ItemId).Number;
-				if (held < MonoSingleton<WhatNeedToSkillEnhanceTableMgr>.instance.GetResourceItemNumber_EventFactor(m_Next))
-				{
-					MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50044, resource.Name)), (string str) => { });
-					break;
-				}
-				MonoSingleton<PlayerDataMgr>.instance.EnhanceCharacterSkill(MonoSingleton<PlayerData>.instance.GetUserItem(m_CharId), m_ItemAbilityId, 0, (p, success) =>
-				{
-					if (success)
-					{
-						Refresh();
-						if (PopupCallback != null)
-							PopupCallback("Yes");
-					}
-				});
+				// The skill's row on the character screen levels it up, as its own price button does.
+				MonoSingleton<StageMgr>.instance.CloseCurPopup(true, true);
+				StageSetCharacter.Instance.skillList[m_SkillIndex].LevelUpSkill(MonoSingleton<ItemTableMgr>.instance.GetItemData(m_Next.ResourceItemId).ItemType, m_Next);
+				if (PopupCallback != null)
+					PopupCallback("Yes");
 				break;
 		}
 	}

@@ -67,14 +67,7 @@ public class StagePopupBooster : Stage
 				if (MonoSingleton<PlayerData>.instance.Coin < m_Booster.CoinPricesApplyEventFactor)
 				{
 					// Short of coins: Yes opens the coin shop, as the lobby's other purchases do.
-					MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ItemTableMgr.ItemInfo_ItemType.Coin + 1).Name)), (string str) =>
-					{
-						if (str == "Yes")
-						{
-							MonoSingleton<StageMgr>.instance.CloseAllPopup(true);
-							MonoSingleton<StageMgr>.instance.OpenPopup("StageShop", UTIL.Hash("Type", "Gold"), (string str2) => { });
-						}
-					});
+					StageEnhanceTreasure.OfferShop(ItemTableMgr.ItemInfo_ItemType.Coin, () => { });
 					break;
 				}
 				MonoSingleton<PlayerDataMgr>.instance.BuyConsumableItem(m_Booster.ItemId, IsRandom ? 1 : 0, (p, success) =>

@@ -127,6 +127,20 @@ public class JourneyItemTests : IDisposable
 		return OpenPopup<StageSetTreasure>("StageSetTreasure");
 	}
 
+	/// <summary>
+	/// The evolve (Button_Evolve) or enhancement (Button_Upgrade) screen, with the treasure picked.
+	/// </summary>
+	static T OpenUpgrade<T>(string button, long uid) where T : Stage
+	{
+		OpenTreasures();
+		Assert.True(Host.Tap(button));
+		T screen = OpenPopup<T>(typeof(T).Name);
+		Assert.True(Host.Tap("Button_EmptyTreasure"));
+		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
+		TapCell(uid);
+		return screen;
+	}
+
 	#region Treasure slots
 	[Fact]
 	public void TreasureScreenShowsTheOwnedTreasuresAndTheWornOne()
@@ -377,12 +391,7 @@ public class JourneyItemTests : IDisposable
 	[Fact]
 	public void TreasureEvolvedWithCoinsSpendsItsIngredients()
 	{
-		OpenTreasures();
-		Assert.True(Host.Tap("Button_Evolve"));
-		StageEvolveTreasure evolve = OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
-		Assert.True(Host.Tap("Button_EmptyTreasure"));
-		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
-		TapCell(11);
+		StageEvolveTreasure evolve = OpenUpgrade<StageEvolveTreasure>("Button_Evolve", 11);
 		// Assets/Tables/4.json: the crown evolves for 5000 coins, a golden sword and 5 magic stones.
 		Assert.Equal("StageEvolveTreasure", MonoSingleton<StageMgr>.instance.CurPopupName);
 		Assert.Equal("Crystal Crown", evolve.sp_txt_NowName.text);
@@ -415,12 +424,7 @@ public class JourneyItemTests : IDisposable
 	public void EvolveWithoutEnoughCoinsOffersTheCoinShop()
 	{
 		Owns("ci", 100);
-		OpenTreasures();
-		Assert.True(Host.Tap("Button_Evolve"));
-		StageEvolveTreasure evolve = OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
-		Assert.True(Host.Tap("Button_EmptyTreasure"));
-		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
-		TapCell(12);
+		StageEvolveTreasure evolve = OpenUpgrade<StageEvolveTreasure>("Button_Evolve", 12);
 		Assert.True(Host.Tap("sp_btn_CoinBtn"));
 		Assert.Equal("Not enough Coin. Go to the shop?", Message());
 		Assert.True(Host.Tap("Button_No"));
@@ -451,21 +455,11 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal("StageSetTreasureBook", MonoSingleton<StageMgr>.instance.CurPopupName);
 	}
 
-	static StageEnhanceTreasure OpenEnhance(long uid)
-	{
-		OpenTreasures();
-		Assert.True(Host.Tap("Button_Upgrade"));
-		StageEnhanceTreasure enhance = OpenPopup<StageEnhanceTreasure>("StageEnhanceTreasure");
-		Assert.True(Host.Tap("Button_EmptyTreasure"));
-		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
-		TapCell(uid);
-		return enhance;
-	}
 
 	[Fact]
 	public void TreasureEnhancedWithCoinsGoesUpALevel()
 	{
-		StageEnhanceTreasure enhance = OpenEnhance(11);
+		StageEnhanceTreasure enhance = OpenUpgrade<StageEnhanceTreasure>("Button_Upgrade", 11);
 		// Assets/Tables/4.json: the crown's third level costs 3000 coins or 30 diamonds.
 		Assert.Equal("+2", enhance.sp_txt_Level.text);
 		Assert.Equal("Lv.3", enhance.sp_txt_NextLevel.text);
@@ -490,7 +484,7 @@ public class JourneyItemTests : IDisposable
 	public void EnhanceWithoutEnoughCashOffersTheDiamondShop()
 	{
 		Owns("cs", 10);
-		StageEnhanceTreasure enhance = OpenEnhance(11);
+		StageEnhanceTreasure enhance = OpenUpgrade<StageEnhanceTreasure>("Button_Upgrade", 11);
 		Assert.True(Host.Tap("sp_btn_CashBtn"));
 		Assert.Equal("Not enough Diamond. Go to the shop?", Message());
 		Assert.True(Host.Tap("Button_No"));
@@ -506,7 +500,7 @@ public class JourneyItemTests : IDisposable
 		bool synced = false, answered = true;
 		MonoSingleton<PlayerDataMgr>.instance.GetTreasureList((p, success) => synced = success);
 		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
-		StageEnhanceTreasure enhance = OpenEnhance(11);
+		StageEnhanceTreasure enhance = OpenUpgrade<StageEnhanceTreasure>("Button_Upgrade", 11);
 		Assert.Equal("Max", enhance.sp_txt_NextLevel.text);
 		Assert.False(enhance.sp_btn_CoinBtn.interactable);
 
@@ -523,12 +517,7 @@ public class JourneyItemTests : IDisposable
 		bool synced = false;
 		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
 		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
-		OpenTreasures();
-		Assert.True(Host.Tap("Button_Evolve"));
-		StageEvolveTreasure evolve = OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
-		Assert.True(Host.Tap("Button_EmptyTreasure"));
-		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
-		TapCell(12);
+		StageEvolveTreasure evolve = OpenUpgrade<StageEvolveTreasure>("Button_Evolve", 12);
 		Assert.True(evolve.sp_obj_NotHaveSlot1.activeSelf);
 
 		Assert.True(Host.Tap("Button_PlusSlot1"));

@@ -235,7 +235,7 @@ public class JourneyScreenTests : IDisposable
 		Assert.False(m_Server.Record.ContainsKey("secession"));
 
 		TapUntil("Button_Remove", "StageBasicPopup");
-		Assert.Equal("Your account has been removed.", Text("StageBasicPopup", "sp_txt_Text"));
+		Assert.Equal("Your account will be deleted. The game will now close.", Text("StageBasicPopup", "sp_txt_Text"));
 		Assert.Equal(1, (int)m_Server.Record["secession"]);
 		Assert.False(Application.QuitRequested);
 		Assert.True(Host.Tap("Button_OK"));
