@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static JourneySocialTests;
 
 /// <summary>
 /// The buddy's evolution, a character's skill, the run lobby's boosters, the credits, the purchase
@@ -34,21 +35,6 @@ public class JourneyScreenTests : IDisposable
 	JsonData Buddy
 	{
 		get { return m_Server.Record["buddyList"][0]; }
-	}
-
-	static string Top
-	{
-		get { return MonoSingleton<StageMgr>.instance.CurPopupName; }
-	}
-
-	static GameObject Element(string stage, string name)
-	{
-		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name);
-	}
-
-	static string Text(string stage, string name)
-	{
-		return Element(stage, name).GetComponent<Text>().text;
 	}
 
 	static void Until(Func<bool> done)

@@ -82,17 +82,17 @@ public class JourneySocialTests
 		Settle();
 	}
 
-	static string Top
+	internal static string Top
 	{
 		get { return MonoSingleton<StageMgr>.instance.CurPopupName; }
 	}
 
-	static GameObject Element(string stage, string name)
+	internal static GameObject Element(string stage, string name)
 	{
 		return MonoSingleton<StageMgr>.instance.GetStageObj(stage).GetComponent<Stage>().GetElement(name);
 	}
 
-	static string Text(string stage, string name)
+	internal static string Text(string stage, string name)
 	{
 		return Element(stage, name).GetComponent<Text>().text;
 	}
