@@ -585,7 +585,7 @@ public class JourneyItemTests : IDisposable
 	}
 
 	[Fact]
-	public void BuddysImprintCancelAsksForItsRemoverAndWithoutOneCancelsNothing()
+	public void BuddysImprintCancelSpendsOneRemoverAndWithoutOneCancelsNothing()
 	{
 		StageItemInven inventory = OpenItems();
 		Assert.True(Host.Tap("BuddyTab_Off"));
@@ -597,7 +597,20 @@ public class JourneyItemTests : IDisposable
 		Assert.True(Host.Tap("Button_Yes"));
 		Assert.Equal("Not enough Imprint Remover.", Message());
 		Assert.Equal(101, (int)m_Server.Record["buddyList"][0]["ci"]);
-		Assert.Empty(EngineLoop.Exceptions);
+		Assert.True(Host.Tap("Button_OK"));
+
+		// With two, one is spent and the buddy is free.
+		Record["materiallist"].Add(JsonMapper.ToObject("{\"i\":1001002,\"n\":2}"));
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		Assert.True(Host.Tap("sp_btn_CarvCancel"));
+		Assert.Equal("Remove the imprint of BMO? It uses Imprint Remover x1. (You have 2, need 1)", Message());
+		Assert.True(Host.Tap("Button_Yes"));
+		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<PlayerData>.instance.GetUserItem(1001002).Number == 1, 10f));
+		Assert.Equal(0, MonoSingleton<PlayerData>.instance.GetUserBuddyList()[0].CharacterId);
+		Assert.Equal(0, (int)m_Server.Record["buddyList"][0]["ci"]);
+		Assert.Equal(1, Material(1001002));
 	}
 
 	[Fact]

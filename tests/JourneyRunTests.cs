@@ -99,7 +99,7 @@ public class JourneyRunTests
 			// purchase.
 			Assert.Equal(1, PlayerData.instance.GetQuestData(20115).Value);
 			Assert.Equal(0, PlayerData.instance.GetQuestData(20215).Value);
-			Assert.Null(PlayerData.instance.GetQuestData(1003));
+			Assert.Equal(0, PlayerData.instance.GetQuestData(1003).Value);
 
 			// The goal met episode 1's open condition, so its end made episode 2 the player's and the
 			// map opens it, past the level-up; the map shown again keeps it open (episode 3 locked),

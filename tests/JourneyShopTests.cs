@@ -109,6 +109,8 @@ public class JourneyShopTests : IDisposable
 		Assert.Equal(LocalizationMgr.GetMessage(70036), Message());
 		Assert.Equal(70, (int)Record["cs"]);
 		Assert.Equal(2, Record["buddyList"].Count);
+		// The bought buddy starts with the skill of its preview.
+		Assert.Equal(1001001, (int)Record["buddyList"][1]["a0"]);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
@@ -207,7 +209,7 @@ public class JourneyShopTests : IDisposable
 		Assert.True(Host.Tap("Button_Shop"));
 		StageShop shop = OpenPopup<StageShop>("StageShop");
 		Assert.True(Host.Tap("Btn_MedalTab"));
-		Assert.True(EngineLoop.RunUntil(() => Rows<ListItemMedalShop>(shop, "sp_obj_medalHolder").Length == 3, 10f));
+		Assert.True(EngineLoop.RunUntil(() => Rows<ListItemMedalShop>(shop, "sp_obj_medalHolder").Length == 4, 10f));
 		ListItemMedalShop[] rows = Rows<ListItemMedalShop>(shop, "sp_obj_medalHolder");
 		Assert.Equal("Jake Piece", rows[0].sp_txt_ShopItemName.text);
 		Assert.Equal("20", rows[0].sp_txt_ShopItemCostDigit.text);

@@ -424,7 +424,8 @@ public class JourneySocialTests
 	[Fact]
 	public void GuideQuestRewardIsTakenOnce()
 	{
-		GameServer server = QuietLobby(s => ((System.Collections.IList)s.Record["normallist"]).Insert(0, JsonMapper.ToObject("{\"q\":1001,\"v\":1,\"r\":0}")));
+		// stubs/GameServer/player.json: the first guide quest, "First run", has its run.
+		GameServer server = QuietLobby(s => s.Record["normallist"][0]["v"] = 1);
 		Run(server, () =>
 		{
 			// The lobby opens the guide by itself, its first quest being complete.
@@ -434,7 +435,8 @@ public class JourneySocialTests
 
 			Assert.Equal("Coin X 500", Text("StageQuestGetReward", "sp_txt_RewardList"));
 			Tap("Button_OK");
-			Assert.Equal(string.Empty, Top);
+			// The guide goes on to the next guide quest.
+			Assert.Equal("High score", Text("StageGuideQuest", "sp_txt_QuestName"));
 			Assert.Equal(1, (int)server.Record["normallist"][0]["r"]);
 			Assert.Equal(5500, (long)server.Record["ci"]);
 		});

@@ -209,7 +209,15 @@ public partial class GameServer
         m_Handlers["EquipBuddy"] = r => Buddy(r, b => b["eq"] = 1);
         m_Handlers["UnEquipBuddy"] = r => Buddy(r, b => b["eq"] = 0);
         m_Handlers["SetImPrinting"] = r => Buddy(r, b => { b["cu"] = r["characteruid"]; b["ci"] = r["characterid"]; b["sm"] = 1; });
-        m_Handlers["UnSetImPrinting"] = r => Buddy(r, b => { b["cu"] = 0; b["ci"] = 0; b["eq"] = 0; b["sm"] = 0; });
+        // A removal takes one imprint remover (1001002), which the client takes off its own count.
+        m_Handlers["UnSetImPrinting"] = r =>
+        {
+            if (Find(P["buddyList"], "u", Long(r, "buddyuid")) == null)
+                return Error(ERROR_NOT_FOUND);
+            if (!Take("materiallist", 1001002, 1))
+                return Error(ERROR_NOT_ENOUGH_PRICE);
+            return Buddy(r, b => { b["cu"] = 0; b["ci"] = 0; b["eq"] = 0; b["sm"] = 0; });
+        };
         #endregion
 
         #region Quests

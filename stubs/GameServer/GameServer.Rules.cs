@@ -646,6 +646,21 @@ public partial class GameServer
     }
 
     /// <summary>
+    /// The skill a buddy starts with: the ability item of the evolve sheet's step 0 Items entry
+    /// that names the buddy first, the last such entry as the client reads them; else 0.
+    /// </summary>
+    int StartingAbility(int buddyId)
+    {
+        int ability = 0;
+        foreach (JsonData item in JsonMapper.ToObject((string)Row("BuddyEvolve", "BuddyEvolveStep", 0)["GainAbilityItemId"])["Items"])
+        {
+            if (item.Count > 1 && (string)item[0] == buddyId.ToString())
+                ability = int.Parse((string)item[1]);
+        }
+        return ability;
+    }
+
+    /// <summary>
     /// A random booster's effect: one of the random item sheet's rows, drawn by its Chance.
     /// </summary>
     int RandomBooster()

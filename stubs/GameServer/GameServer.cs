@@ -239,7 +239,7 @@ public partial class GameServer
                 break;
             case "buddyList":
                 for (int i = 0; i < count; i++)
-                    P[kind].Add(Object("u", NextUid(), "i", itemId, "cu", 0, "ci", 0, "eq", 0, "sm", 0, "a0", 0, "a1", 0, "a2", 0, "a3", 0, "el", 0, "ev", 0, "et", DateTime.Now.ToString("s")));
+                    P[kind].Add(Object("u", NextUid(), "i", itemId, "cu", 0, "ci", 0, "eq", 0, "sm", 0, "a0", StartingAbility(itemId), "a1", 0, "a2", 0, "a3", 0, "el", 0, "ev", 0, "et", DateTime.Now.ToString("s")));
                 break;
             case "materiallist":
             case "consumableItemList":
