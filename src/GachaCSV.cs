@@ -7,6 +7,7 @@ public class GachaCSV
 {
     public int GachaId;
     public string Name;
+    public string Description;
     public string Icon;
     public string PriceType;
     public int Price;

@@ -5,6 +5,7 @@ public class GachaInfo
 {
     public int GachaId;
     public string Name;
+    public string Description;
     public string Icon;
     public ItemTableMgr.ItemInfo_ItemType PriceType;
     public int Price;
@@ -15,6 +16,7 @@ public class GachaInfo
     {
         GachaId = csvinfo.GachaId;
         Name = csvinfo.Name;
+        Description = csvinfo.Description;
         Icon = csvinfo.Icon;
         PriceType = ItemTableMgr.ParseEnum(csvinfo.PriceType, ItemTableMgr.ItemInfo_ItemType.None);
         Price = csvinfo.Price;

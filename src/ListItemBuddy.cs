@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One buddy of the inventory's buddy tab. A tap makes it the inventory's selected buddy and shows
-/// it in the inventory's panel.
+/// it in the inventory's panel, which the selected buddy's row redraws as it is filled again.
 /// </summary>
 public class ListItemBuddy : ListItem
 {
@@ -21,6 +21,8 @@ public class ListItemBuddy : ListItem
 		sp_img_BuddyIcon.sprite = MonoSingleton<DataMgr>.instance.GetSprite(MonoSingleton<ItemTableMgr>.instance.GetItemData(buddy.ItemId).Icon);
 		sp_obj_Equiped.SetActive(buddy.IsEquiped);
 		sp_obj_SeletImg.SetActive(StageItemInven.SelectUserBuddySell == this);
+		if (StageItemInven.SelectUserBuddySell == this && StageItemInven.m_SelectBuddyInfo != null)
+			StageItemInven.m_SelectBuddyInfo(buddy);
 	}
 
 	public PlayerData.UserBuddyItem GetSelectBuddyInfo()

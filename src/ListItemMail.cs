@@ -69,6 +69,7 @@ public class ListItemMail : ListItem
         itemData = item;
         _index = index;
         MailType = type;
+        remainTime = System.DateTime.MinValue;
         SetItemMailData();
     }
     public void SetItemMailData()

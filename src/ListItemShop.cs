@@ -46,6 +46,7 @@ public class ListItemShop : ListItem
 			sp_obj_DrawItem.SetActive(true);
 			sp_obj_ShopItem.SetActive(false);
 			sp_txt_DrawItemName.text = m_GachaInfo.Name;
+			sp_txt_DrawDesc.text = m_GachaInfo.Description;
 			sp_img_DrawCostImg.sprite = PriceIcon(m_GachaInfo.PriceType);
 			CoolTime();
 		}

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lists the player's treasures to pick one for the screen that opened it ("Type" Evolve: the
-/// evolution screen, Enhance: the enhancement screen). A picked treasure closes the popup and goes
-/// to that screen's selection.
+/// evolution screen, which lists the unevolved ones; Enhance: the enhancement screen). A picked
+/// treasure closes the popup and goes to that screen's selection.
 /// </summary>
 public class StagePopupSelectTreasure : Stage
 {
@@ -33,7 +33,7 @@ public class StagePopupSelectTreasure : Stage
 		selecttreasure = Select;
 		m_Type = (TreasureType)hash["Type"];
 
-		var treasures = MonoSingleton<PlayerData>.instance.GetUserTreasureList();
+		var treasures = MonoSingleton<PlayerData>.instance.GetUserTreasureList().FindAll(t => m_Type != TreasureType.Evolve || t.IsEvolve == 0);
 		for (int i = 0; i < treasures.Count; i++)
 		{
 			if (m_TreasureList.GetList().Count <= i)

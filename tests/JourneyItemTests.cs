@@ -76,6 +76,16 @@ public class JourneyItemTests : IDisposable
 			MonoSingleton<PlayerData>.instance.Coin = value;
 	}
 
+	/// <summary>
+	/// The client learns the record's treasures again.
+	/// </summary>
+	static void SyncTreasures()
+	{
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetTreasureList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+	}
+
 	static T OpenPopup<T>(string name) where T : Stage
 	{
 		Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == name, 10f), name + " did not open");
@@ -421,6 +431,26 @@ public class JourneyItemTests : IDisposable
 	}
 
 	[Fact]
+	public void EvolvePickerLeavesOutEvolvedTreasuresWhichTheServerRefuses()
+	{
+		Treasure(11)["e"] = 1;
+		SyncTreasures();
+		OpenTreasures();
+		Assert.True(Host.Tap("Button_Evolve"));
+		OpenPopup<StageEvolveTreasure>("StageEvolveTreasure");
+		Assert.True(Host.Tap("Button_EmptyTreasure"));
+		OpenPopup<StagePopupSelectTreasure>("StagePopupSelectTreasure");
+		Assert.Null(Cell(11));
+		Assert.NotNull(Cell(12));
+
+		bool answered = true;
+		MonoSingleton<PlayerDataMgr>.instance.EvoloveTreasure(11, (int)ItemTableMgr.ItemInfo_ItemType.Cash, 50, (p, success) => answered = success);
+		Assert.True(EngineLoop.RunUntil(() => !answered, 10f));
+		Assert.Equal(100, (int)Record["cs"]);
+		Assert.Equal(5, Material(100001));
+	}
+
+	[Fact]
 	public void EvolveWithoutEnoughCoinsOffersTheCoinShop()
 	{
 		Owns("ci", 100);
@@ -497,9 +527,8 @@ public class JourneyItemTests : IDisposable
 	{
 		// Assets/Tables/1.json: MaxTreasureEnhanceStep 5.
 		Treasure(11)["l"] = 5;
-		bool synced = false, answered = true;
-		MonoSingleton<PlayerDataMgr>.instance.GetTreasureList((p, success) => synced = success);
-		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		SyncTreasures();
+		bool answered = true;
 		StageEnhanceTreasure enhance = OpenUpgrade<StageEnhanceTreasure>("Button_Upgrade", 11);
 		Assert.Equal("Max", enhance.sp_txt_NextLevel.text);
 		Assert.False(enhance.sp_btn_CoinBtn.interactable);

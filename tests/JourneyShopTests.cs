@@ -43,6 +43,18 @@ public class JourneyShopTests : IDisposable
 	}
 
 	/// <summary>
+	/// The buddy preview of the shop's buddy row.
+	/// </summary>
+	static StageGachaAndUnLockResult OpenBuddyPreview()
+	{
+		Assert.True(Host.Tap("Button_Shop"));
+		StageShop shop = OpenPopup<StageShop>("StageShop");
+		Assert.True(Host.Tap("Btn_BuddyTab"));
+		Tap(Rows<ListItemShop>(shop, "sp_obj_BuddyHolder")[0].sp_obj_ShopItem);
+		return OpenPopup<StageGachaAndUnLockResult>("StageGachaAndUnLockResult");
+	}
+
+	/// <summary>
 	/// Waits for the one-button or two-button popup and returns its text.
 	/// </summary>
 	static string Message()
@@ -95,12 +107,8 @@ public class JourneyShopTests : IDisposable
 	[Fact]
 	public void BuddyRowShowsItsPreviewWhoseBuyButtonBuysIt()
 	{
-		Assert.True(Host.Tap("Button_Shop"));
-		StageShop shop = OpenPopup<StageShop>("StageShop");
-		Assert.True(Host.Tap("Btn_BuddyTab"));
-		Tap(Rows<ListItemShop>(shop, "sp_obj_BuddyHolder")[0].sp_obj_ShopItem);
 		// Assets/Tables/12.json: BMO for 30 cash; 18.json and 6.json: its skill, Extra Heart.
-		StageGachaAndUnLockResult preview = OpenPopup<StageGachaAndUnLockResult>("StageGachaAndUnLockResult");
+		StageGachaAndUnLockResult preview = OpenBuddyPreview();
 		Assert.Equal("Base effect: Extra Heart 15", preview.sp_txt_BuddyTitleInfo.text);
 		Assert.Equal("Buy for 30 Diamond", preview.sp_txt_GoldText.text);
 		Assert.Equal(100, (int)Record["cs"]);
@@ -110,6 +118,20 @@ public class JourneyShopTests : IDisposable
 		Assert.Equal(70, (int)Record["cs"]);
 		Assert.Equal(2, Record["buddyList"].Count);
 		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BuddyPreviewShortOfDiamondsClosesUnderTheNotEnoughMessage()
+	{
+		Record["cs"] = 25;
+		MonoSingleton<PlayerData>.instance.Cash = 25;
+		StageGachaAndUnLockResult preview = OpenBuddyPreview();
+		Assert.True(Host.Tap("Button_OK"));
+		Assert.Equal(LocalizationMgr.GetMessage(50025, "Diamond"), Message());
+		Assert.False(preview.gameObject.activeSelf);
+		Assert.True(Host.Tap("Button_No"));
+		Assert.Equal("StageShop", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Equal(1, Record["buddyList"].Count);
 	}
 
 	[Fact]

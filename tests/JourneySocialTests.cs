@@ -365,7 +365,7 @@ public class JourneySocialTests
 
 	#region Mail
 	[Fact]
-	public void MailReceivedGivesItsRewardAndLeavesTheList()
+	public void MailReceivedGivesItsRewardAndItsRowShowsTheNextMail()
 	{
 		GameServer server = QuietLobby();
 		Run(server, () =>
@@ -383,6 +383,8 @@ public class JourneySocialTests
 			Assert.Equal(2, server.Record["maillist"].Count);
 			Tap("Button_OK");
 			Assert.Equal(2, MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>().Length);
+			// The login's attendance mails expire in 30 days, the welcome mail in 2100.
+			Assert.Equal(LocalizationMgr.GetMessage(10608, 29, 23), welcome.sp_txt_RemainTime.text);
 		});
 	}
 

@@ -35,7 +35,7 @@ namespace ElsarixFramework
 		internal void SetProperty(string name)
 		{
 			stageName = name;
-			BindView(this, OnBtnClickEvent, OnDropdownValueChanged);
+			BindView(this, (go) => MonoSingleton<StageMgr>.instance.OnStageClick(this, go), OnDropdownValueChanged);
 			setVariable();
 			init();
 		}

@@ -8,8 +8,9 @@ namespace ElsarixFramework
 	/// <summary>
 	/// Makes each stage once, from its view, under the canvas that UIBUilderInfo names for it (at
 	/// the scene's root when it names none), and keeps the current stage and the popups opened
-	/// over it. Popups close in the reverse order of their opening; each answers its own callback.
-	/// Every frame the loop of each active stage runs.
+	/// over it. Popups close in the reverse order of their opening, but for one that closes itself
+	/// from its own button; each answers its own callback. Every frame the loop of each active stage
+	/// runs.
 	/// </summary>
 	public class StageMgr : MonoSingleton<StageMgr>
 	{
@@ -35,6 +36,7 @@ namespace ElsarixFramework
 		private string m_strCurStage = string.Empty;
 		private string m_strPrevPopup = string.Empty;
 		private bool m_bOpeningPopup = false;
+		private Stage m_clickStage = null;
 		private Material m_BMOGameMaterial = null;
 
 		public string CurStageName
@@ -177,7 +179,8 @@ namespace ElsarixFramework
 		}
 
 		/// <summary>
-		/// Closes the popup on top. A popup opened again over itself shows its earlier opening
+		/// Closes the popup on top, or the popup whose own button is being clicked, under those
+		/// that its click opened. A popup opened again over itself shows its earlier opening
 		/// again. When the last popup closes and activateStage is set, the current stage is
 		/// activated again; with resetCanvas a popup canvas left with no stage showing goes back
 		/// behind the others.
@@ -187,10 +190,13 @@ namespace ElsarixFramework
 			if (m_listPopup.Count == 0)
 				return;
 
-			Popup top = m_listPopup[m_listPopup.Count - 1];
-			m_listPopup.RemoveAt(m_listPopup.Count - 1);
-			m_strPrevPopup = top.m_stage.stageName;
-			HidePopup(top.m_stage, resetCanvas);
+			int index = m_listPopup.FindLastIndex(p => m_clickStage != null && p.m_stage == m_clickStage);
+			if (index < 0)
+				index = m_listPopup.Count - 1;
+			Popup closing = m_listPopup[index];
+			m_listPopup.RemoveAt(index);
+			m_strPrevPopup = closing.m_stage.stageName;
+			HidePopup(closing.m_stage, resetCanvas);
 
 			if (m_listPopup.Count == 0 && activateStage)
 				ActivateCurStage();
@@ -215,6 +221,22 @@ namespace ElsarixFramework
 
 			if (activateStage)
 				ActivateCurStage();
+		}
+
+		/// <summary>
+		/// Hands a click of one of the stage's buttons to the stage.
+		/// </summary>
+		internal void OnStageClick(Stage stage, GameObject go)
+		{
+			m_clickStage = stage;
+			try
+			{
+				stage.OnBtnClickEvent(go);
+			}
+			finally
+			{
+				m_clickStage = null;
+			}
 		}
 
 		/// <summary>

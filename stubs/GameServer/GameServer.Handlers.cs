@@ -166,7 +166,7 @@ public partial class GameServer
         m_Handlers["EvolveTreasure"] = r =>
         {
             JsonData treasure = Find(P["treasurelist"], "u", Long(r, "treasureuid"));
-            if (treasure == null)
+            if (treasure == null || (int)treasure["e"] == 1)
                 return Error(ERROR_NOT_FOUND);
             if (!TakeEvolveIngredients(treasure, () => Pay(Currency(Int(r, "pricetype")), Int(r, "pricevalue"))))
                 return Error(ERROR_NOT_ENOUGH_PRICE);
