@@ -837,6 +837,9 @@ public class ATBattleManager : BattleManager
 
         InGameLightManager.Instance.SetColor(Color.white, Color.white, Color.white, 0f);
 
+        // The run's runners leave the play as they are forgotten.
+        foreach (TomRunnerController runner in m_friends.Values)
+            runner.gameObject.SetActive(false);
         m_friends.Clear();
     }
 

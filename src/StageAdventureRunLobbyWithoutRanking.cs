@@ -331,8 +331,10 @@ public class StageAdventureRunLobbyWithoutRanking : Stage, IEventSystemHandler, 
                     }
                     else
                     {
-                        // Multi-touch is turned on before loading gameplay.
+                        // Multi-touch is turned on before loading gameplay. The map and this
+                        // lobby close for the run, as the trial map does.
                         Input.multiTouchEnabled = true;
+                        StageMgr.instance.CloseAllPopup(false);
                         StageMgr.instance.SetCurStage("StageInGameLoading");
                     }
                 }

@@ -61,6 +61,8 @@ public class StageInGame : Stage, IListener
 		}
 		sp_txt_HUD.gameObject.SetActive(false);
 		sp_obj_Quest.SetActive(false);
+		// The box count is this run's, not the last run's.
+		SetMysteryBoxCount(0);
 	}
 
 	public override void loop()

@@ -47,6 +47,9 @@ public class JourneyRunTests
 			TomInGameManager manager = StartEpisode1();
 			TomRunnerController runner = manager.GetMainCharacter();
 			Assert.Equal(0f, runner.GetPosition().x);
+			// The map and the run's lobby closed for the run: their buttons no longer answer.
+			Assert.False(Host.Tap("sp_obj_btnEp1/sp_obj_Button_Episode"));
+			Assert.False(Host.Tap("Button_AdventureRun"));
 
 			// The arrow keys move the runner a lane over and make it jump.
 			Input.TapKey(KeyCode.RightArrow);
@@ -102,14 +105,13 @@ public class JourneyRunTests
 			Assert.Null(PlayerData.instance.GetQuestData(1003));
 
 			// The goal met episode 1's open condition, so its end made episode 2 the player's and the
-			// map opens it, past the level-up; the map shown again keeps it open (episode 3 locked),
-			// and it runs.
+			// map opens it, past the level-up, once: one Back reaches the lobby. The map shown again
+			// keeps it open (episode 3 locked), and it runs.
 			Assert.Equal(2, PlayerData.instance.CurEpisodeID);
 			Assert.True(Host.Tap("Button_OK"));
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageEpisodeMapAdv" && !PlayerData.instance.IsAnimationing(), 10f));
 			Assert.True(Host.Tap("Button_Back"));
-			Assert.True(Host.Tap("Button_Close"));
-			Assert.True(Host.Tap("Button_Back"));
+			Assert.Equal(string.Empty, MonoSingleton<StageMgr>.instance.CurPopupName);
 			Assert.True(Host.Tap("Button_Run"));
 			EngineLoop.Step();
 			Assert.True(Host.Tap("sp_obj_btnEp3/sp_obj_Button_Episode"));
@@ -120,13 +122,17 @@ public class JourneyRunTests
 			Assert.True(Host.Tap("Button_AdventureRun"));
 			Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode 2 did not start");
 
-			// Episode 2's goal meets its own open condition: the map then opens episode 3.
+			// Episode 2's goal meets its own open condition: the map then opens episode 3, after the
+			// box that the battle's exit may have laid.
 			Assert.True(EngineLoop.RunUntil(() =>
 			{
 				manager.GetMainCharacter().isInvincible = true;
 				return StageIs("StageResult");
 			}, 90f));
+			bool box = MonoSingleton<OngoingGameDataMgr>.instance.GetMysteryBoxCount() > 0;
 			Assert.True(Host.Tap("Button_OK"));
+			if (box)
+				StartTests.Answer("StagePopupResultBoxOpen", "sp_btn_ConfirmBtn");
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StagePlayerLevelUp", 10f));
 			Assert.Equal(3, PlayerData.instance.CurEpisodeID);
 			Assert.True(Host.Tap("Button_OK"));
@@ -235,26 +241,78 @@ public class JourneyRunTests
 			EngineLoop.Run(1f);
 			Assert.True(runner.GetPosition().z > z + 5f);
 
-			// Giving up, once asked, ends the run with its result.
+			// Giving up, once asked, ends the run with its result, which stays: the runner stops where
+			// it is, unhurt from then on, past the time the goal would take, and the episode is not
+			// cleared.
 			Assert.True(Host.Tap("Button_Pause"));
 			EngineLoop.Step();
 			Assert.True(Host.Tap("Button_Quit"));
 			Assert.True(Host.Tap("Button_Yes"));
 			Assert.True(StageIs("StageResult"));
 			Assert.Equal(InGameManager.STATE.END_INGAME, manager.GetState());
+			Vector3 givenUp = runner.GetPosition();
+			float hp = runner.GetHP();
+			EngineLoop.Run(20f);
+			Assert.True(StageIs("StageResult"));
+			Assert.Equal(givenUp, runner.GetPosition());
+			Assert.Equal(hp, runner.GetHP());
+			Assert.False(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
 
-			// The next run plays.
+			// The next run plays, and a key press moves its runner alone.
 			Assert.True(Host.Tap("Button_OK"));
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
-			runner = StartEpisode1().GetMainCharacter();
-			z = runner.GetPosition().z;
+			TomRunnerController next = StartEpisode1().GetMainCharacter();
+			z = next.GetPosition().z;
+			Input.TapKey(KeyCode.RightArrow);
 			EngineLoop.Run(1f);
-			Assert.True(runner.GetPosition().z > z + 5f);
+			Assert.True(next.GetPosition().z > z + 5f);
+			Assert.Equal(DynamicPlatform.widthPerLine, next.GetPosition().x, 2);
+			Assert.Equal(givenUp, runner.GetPosition());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally
 		{
 			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void RunsOfTheFirstEpisodesMeetAMysteryBoxNowAndThenWhichTheResultOpens()
+	{
+		// The sheets' random box lays a mystery box by its drop chance: on the left of episode 1's
+		// second grass piece, at the exit of episode 2's battle. Of a few runs of each, one meets a
+		// box.
+		foreach (int episode in new[] { 1, 2 })
+		{
+			bool met = false;
+			for (int run = 0; run < 40 && !met; ++run)
+			{
+				GameServer server = StartTests.StartToLobby();
+				try
+				{
+					TomInGameManager manager = JourneyTrackTests.StartEpisode(episode);
+					if (episode == 1)
+						Input.TapKey(KeyCode.LeftArrow);
+					Assert.True(EngineLoop.RunUntil(() =>
+					{
+						manager.GetMainCharacter().isInvincible = true;
+						return StageIs("StageResult");
+					}, 90f));
+					met = MonoSingleton<OngoingGameDataMgr>.instance.GetMysteryBoxCount() > 0;
+					if (met)
+					{
+						Assert.True(Host.Tap("Button_OK"));
+						StartTests.Answer("StagePopupResultBoxOpen", "sp_btn_ConfirmBtn");
+						Assert.NotEqual(0, server.Record["treasurelist"].Count);
+						Assert.Empty(EngineLoop.Exceptions);
+					}
+				}
+				finally
+				{
+					server.Stop();
+				}
+			}
+			Assert.True(met, "no run of episode " + episode + " met a mystery box");
 		}
 	}
 

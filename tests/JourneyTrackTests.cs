@@ -13,7 +13,7 @@ public class JourneyTrackTests
 	/// From the lobby: the run's lobby of the episode (on the BMO map: its help popup closed and
 	/// Finn picked) and its start button; runs the frames until the run plays.
 	/// </summary>
-	static TomInGameManager StartEpisode(int episodeId)
+	internal static TomInGameManager StartEpisode(int episodeId)
 	{
 		PlayerData.instance.CurEpisodeID = episodeId;
 		MonoSingleton<StageMgr>.instance.OpenPopup("StageAdventureRunLobbyWithoutRanking", null, s => { }, false);
