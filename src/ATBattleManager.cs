@@ -410,12 +410,14 @@ public class ATBattleManager : BattleManager
 
         var prevmode = m_gameMode;
 
-        // The return position is remembered only when leaving normal mode or at the first start of
-        // the round. A portal taken between two special modes must not overwrite it.
+        // The return position is remembered, and the normal track's pieces not yet run from there
+        // kept to come again, only when leaving normal mode or at the first start of the round. A
+        // portal taken between two special modes must not overwrite them.
         if ((m != MODE.NORMAL && m_gameMode == MODE.NORMAL)
             || ingameStart == true) // 인게임시작 1회
         {
             GetMain().RememberCurPosbyEnterPortal(ingameStart);
+            DynamicPlatform.Instance.RequeueUnrunPlatforms(GetMain().GetPosition());
         }
 
         // Every reserved spawn from PORTAL up to NONE is cancelled, so that nothing from the old

@@ -170,6 +170,15 @@ public class DynamicPlatform : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Leaving the normal track: its pieces that pos has not run to their end come again when it
+	/// restarts, first and in their order.
+	/// </summary>
+	public void RequeueUnrunPlatforms(Vector3 pos)
+	{
+		m_builder.RequeuePlatforms(m_nodes.FindAll(n => n.GetMax().z > pos.z).ConvertAll(n => n.GetPlatformName()));
+	}
+
+	/// <summary>
 	/// A mode change: the track of the new mode starts at pos.
 	/// </summary>
 	public void ReplacePlatformByModeChange(Vector3 pos)

@@ -131,6 +131,15 @@ public class PlatformBuilder : MonoBehaviour
 		StartCoroutine(PlacePatterns(name, z));
 	}
 
+	/// <summary>
+	/// The names go back to the front of the queue, in their order, before those still queued.
+	/// </summary>
+	public void RequeuePlatforms(List<string> names)
+	{
+		names.AddRange(m_platformQueue);
+		m_platformQueue = new Queue<string>(names);
+	}
+
 	public void ClearQueueData()
 	{
 		PotalPosList.Clear();

@@ -77,7 +77,7 @@ public class JourneyTrackTests
 	}
 
 	[Fact]
-	public void ABattlePortalOnTheTrackLeadsIntoTheBattleWhoseExitPortalLeadsBackToTheRun()
+	public void ABattlePortalOnTheTrackLeadsIntoTheBattleWhoseExitPortalLeadsBackToTheRunWhichClearsAtItsGoal()
 	{
 		GameServer server = StartTests.StartToLobby();
 		try
@@ -91,7 +91,8 @@ public class JourneyTrackTests
 			Assert.True(EngineLoop.RunUntil(() => battle.GetAllEnemies().Count > 0, 2f));
 
 			// The runner fights the waves to the exit portal, which leads back to the episode's
-			// track, on which it runs on to its magic stone.
+			// track, on which it runs on to its magic stone: the pieces that it had not run before the
+			// battle come again, so it clears with the distance bar full.
 			Assert.True(EngineLoop.RunUntil(() =>
 			{
 				runner.isInvincible = true;
@@ -99,8 +100,9 @@ public class JourneyTrackTests
 			}, 40f));
 			Assert.Empty(battle.GetAllEnemies());
 			Assert.NotNull(DynamicPlatform.Instance.GetNode(runner.GetPosition()));
-			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 30f));
-			Assert.True(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode, 30f));
+			Assert.Equal(1f, battle.GetNormalizedGoalDistance());
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurStageName == "StageResult", 10f));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally
