@@ -1171,7 +1171,7 @@ public class ATBattleManager : BattleManager
 
     public Vector3 GetBackStepLimitForBossMode()
     {
-        return ((ATBattleModeWave)m_ModeWave[MODE.BOSS]).GetBackStepLimit();
+        return ((ATBossModeWave)m_ModeWave[MODE.BOSS]).GetBackStepLimit();
     }
 
     public void SetCurNormalPlatformType(string name)

@@ -3,7 +3,8 @@ using Tangent.Game;
 
 /// <summary>
 /// The main character's battle side: the track is laid as far ahead as it sees, and in the battle
-/// and boss modes it attacks the nearest mob ahead of it within its range whenever it can.
+/// and boss modes it attacks the nearest mob within its range, ahead of it or passed, whenever it
+/// can.
 /// </summary>
 public class ATMainCharacter : ATCharacter
 {
@@ -39,7 +40,7 @@ public class ATMainCharacter : ATCharacter
 		foreach (var enemy in battle.GetHostileObjects(this))
 		{
 			float distance = Vector3.Distance(enemy.GetCenterPosition(), GetPosition());
-			if (enemy is ATMob && enemy.GetPosition().z >= GetPosition().z && distance <= min)
+			if (enemy is ATMob && distance <= min)
 			{
 				min = distance;
 				target = enemy;

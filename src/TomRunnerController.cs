@@ -239,14 +239,19 @@ public partial class TomRunnerController : ATMainCharacter
 	}
 
 	/// <summary>
-	/// In a battle zone the runner stops at the zone and fights; leaving it, it runs on.
+	/// In a battle zone the runner stops at the zone and fights; a zone behind it steps it back, no
+	/// farther than the wave's back-step limit. Leaving it, it runs on.
 	/// </summary>
 	public void SetBattleMode(bool on, float zone, bool boss = false)
 	{
 		m_battleMode = on;
 		m_battleZone = zone;
 		if (on)
+		{
+			var battle = BattleManager.Instance as ATBattleManager;
+			m_battleZone = Mathf.Max(zone, (boss ? battle.GetBackStepLimitForBossMode() : battle.GetBackStepLimit()).z);
 			m_speedController.Stop();
+		}
 		else if (running && m_controllable)
 			m_speedController.Restore();
 	}

@@ -222,6 +222,26 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheRunnerHeldAtItsZoneHitsTheEnemiesThatPassItSoThatTheWavesRunOnToTheExitPortal()
+	{
+		var runner = StartRun();
+		var battle = (ATBattleManager)BattleManager.Instance;
+		DynamicPlatform.Instance.m_builder.AddItem(runner.GetPosition() + Vector3.forward * 15f, "BattlePortal", null);
+		Assert.True(EngineLoop.RunUntil(() => battle.GetAllEnemies().Count > 3, 3f));
+		float timeUp = Time.time + battle.GetRemainingTimeForCurrentMode();
+		float zone = NearestZ(battle);
+		Assert.True(EngineLoop.RunUntil(() => runner.GetPosition().z >= zone, 3f));
+
+		// The wave that holds it wanders past it, to within the 10 behind it that the battle keeps;
+		// it turns on them, and the waves come on to the exit portal before the mode's time is up.
+		var passed = battle.GetAllEnemies().FindAll(e => e.GetPosition().z < zone + 15f);
+		passed.ForEach(e => e.SetPosition(new Vector3(e.GetPosition().x, 0f, zone - 5f), Vector3.back, Vector3.up));
+		Assert.True(EngineLoop.RunUntil(() => passed.TrueForAll(e => e.IsDead()), 10f));
+		Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 30f));
+		Assert.True(Time.time < timeUp);
+	}
+
+	[Fact]
 	public void AnEnemyThatRunsIntoTheRunnerHurtsItByItsAttackLessTheRunnersDefense()
 	{
 		var runner = StartRun();
