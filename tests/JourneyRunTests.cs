@@ -123,16 +123,17 @@ public class JourneyRunTests
 			Assert.True(EngineLoop.RunUntil(() => (manager = InGameManager.Instance as TomInGameManager) != null && manager.isPlaying, 30f), "episode 2 did not start");
 
 			// Episode 2's goal meets its own open condition: the map then opens episode 3, after the
-			// box that the battle's exit may have laid.
+			// boxes that the run may have picked up.
 			Assert.True(EngineLoop.RunUntil(() =>
 			{
 				manager.GetMainCharacter().isInvincible = true;
 				return StageIs("StageResult");
 			}, 90f));
-			bool box = MonoSingleton<OngoingGameDataMgr>.instance.GetMysteryBoxCount() > 0;
+			int boxes = MonoSingleton<OngoingGameDataMgr>.instance.GetMysteryBoxCount();
 			Assert.True(Host.Tap("Button_OK"));
-			if (box)
-				StartTests.Answer("StagePopupResultBoxOpen", "sp_btn_ConfirmBtn");
+			// They open one at a time, each to its confirm.
+			for (int i = 0; i < boxes; ++i)
+				Assert.True(EngineLoop.RunUntil(() => Host.Tap("sp_btn_ConfirmBtn"), 10f));
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StagePlayerLevelUp", 10f));
 			Assert.Equal(3, PlayerData.instance.CurEpisodeID);
 			Assert.True(Host.Tap("Button_OK"));

@@ -80,24 +80,30 @@ public class JourneyTrackTests
 	public void ABattlePortalOnTheTrackLeadsIntoTheBattleWhoseExitPortalLeadsBackToTheRunWhichClearsAtItsGoal()
 	{
 		GameServer server = StartTests.StartToLobby();
+		float smallChance = TomInGameManager.ingameSetting.sPortalChance;
 		try
 		{
-			// Episode 2 opens on the ice kingdom's portal piece, whose pattern holds a battle portal.
+			// Episode 2 opens on the ice kingdom's portal piece, whose pattern holds a battle portal,
+			// here the big one of the two that the builder picks from.
+			TomInGameManager.ingameSetting.sPortalChance = -1f;
 			TomRunnerController runner = StartEpisode(2).GetMainCharacter();
 			runner.isInvincible = true;
 			var battle = (ATBattleManager)Tangent.Game.BattleManager.Instance;
 			Assert.True(EngineLoop.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.BATTLE, 10f));
 			Assert.Equal(1, battle.GetEnterModeNumber());
 			Assert.True(EngineLoop.RunUntil(() => battle.GetAllEnemies().Count > 0, 2f));
+			float timeUp = Time.time + battle.GetRemainingTimeForCurrentMode();
 
-			// The runner fights the waves to the exit portal, which leads back to the episode's
-			// track, on which it runs on to its magic stone: the pieces that it had not run before the
-			// battle come again, so it clears with the distance bar full.
+			// The runner fights the waves to the exit portal before the mode's time is up; the portal
+			// leads back to the episode's track, on which it runs on to its magic stone: the pieces
+			// that it had not run before the battle come again, so it clears with the distance bar
+			// full.
 			Assert.True(EngineLoop.RunUntil(() =>
 			{
 				runner.isInvincible = true;
 				return battle.GetMode() == ATBattleManager.MODE.NORMAL;
 			}, 40f));
+			Assert.True(Time.time < timeUp);
 			Assert.Empty(battle.GetAllEnemies());
 			Assert.NotNull(DynamicPlatform.Instance.GetNode(runner.GetPosition()));
 			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode, 30f));
@@ -107,6 +113,7 @@ public class JourneyTrackTests
 		}
 		finally
 		{
+			TomInGameManager.ingameSetting.sPortalChance = smallChance;
 			server.Stop();
 		}
 	}
