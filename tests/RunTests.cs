@@ -184,7 +184,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void RunnerPicksUpAnItemOnceAndDoublesCoinsWhileDoubling()
+	public void RunnerPicksUpAnItemOfItsLaneOnceAndDoublesCoinsWhileDoubling()
 	{
 		var runner = NewRunner(100f, true);
 		var coin = NewItem("Coin1", TomInGameObject.TYPE.Coin1, 3f);
@@ -195,6 +195,12 @@ public class RunTests
 		EngineLoop.Run(0.2f);
 		Assert.True(coin == null);
 		Assert.DoesNotContain(TomInGameItem.m_items, i => ReferenceEquals(i, coin));
+
+		// One in the next lane, which the runner's side only touches, is passed by.
+		var side = NewItem("Coin1", TomInGameObject.TYPE.Coin1, runner.GetPosition().z + 3f);
+		side.SetPosition(new Vector3(DynamicPlatform.widthPerLine, 0f, side.GetPosition().z), Vector3.back, Vector3.up);
+		EngineLoop.Run(0.5f);
+		Assert.False(side.IsDeleting());
 
 		float z = runner.GetPosition().z;
 		NewItem("DoubleCoin", TomInGameObject.TYPE.DoubleCoin, z + 3f);

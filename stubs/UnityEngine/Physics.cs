@@ -105,7 +105,7 @@ namespace UnityEngine
 					if (a == b || (!a.isTrigger && !b.isTrigger) || b.attachedRigidbody == ra)
 						continue;
 					(Collider, Collider) pair = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
-					if (!now.Contains(pair) && ba.Intersects(b.bounds))
+					if (!now.Contains(pair) && Overlap(ba, b.bounds))
 						now.Add(pair);
 				}
 			}
@@ -115,6 +115,14 @@ namespace UnityEngine
 				if (!now.Contains(pair) && pair.Item1 != null && pair.Item2 != null)
 					Send(pair, "OnTriggerExit");
 			s_touching = now;
+		}
+
+		/// <summary>
+		/// Boxes that only touch, as a runner and an obstacle in the next lane, are no contact.
+		/// </summary>
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			return a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y && a.min.z < b.max.z && a.max.z > b.min.z;
 		}
 
 		static void Send((Collider, Collider) pair, string message)
