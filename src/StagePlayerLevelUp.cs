@@ -27,6 +27,8 @@ public class StagePlayerLevelUp : Stage
 		{
 			case "Button_OK":
 				MonoSingleton<StageMgr>.instance.CloseCurPopup();
+				// The lobby, shown again, has read it; the next run's result asks anew.
+				MonoSingleton<OngoingGameDataMgr>.instance.LevelupPopupOpen = false;
 				if (PopupCallback != null)
 					PopupCallback("No");
 				break;

@@ -222,7 +222,12 @@ public class JourneyRunTests
 	[Fact]
 	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsItBeforeANextRunThatPlays()
 	{
-		GameServer server = StartTests.StartToLobby();
+		// Level 2 at 280 exp: the first give-up's 30 reach level 3 (300), the second's stay below 4 (600).
+		GameServer server = StartTests.StartToLobby(s =>
+		{
+			s.Record["playerlevel"] = 2;
+			s.Record["playerexp"] = 280;
+		});
 		try
 		{
 			TomInGameManager manager = StartEpisode1();
@@ -259,8 +264,9 @@ public class JourneyRunTests
 			Assert.Equal(hp, runner.GetHP());
 			Assert.False(MonoSingleton<OngoingGameDataMgr>.instance.GetOnGoingGameData().isClearEpisode);
 
-			// The next run plays, and a key press moves its runner alone.
+			// The next run plays, past the level-up, and a key press moves its runner alone.
 			Assert.True(Host.Tap("Button_OK"));
+			StartTests.Answer("StagePlayerLevelUp", "Button_OK");
 			Assert.True(EngineLoop.RunUntil(() => StageIs("StageLobby"), 10f));
 			TomRunnerController next = StartEpisode1().GetMainCharacter();
 			z = next.GetPosition().z;
@@ -269,6 +275,14 @@ public class JourneyRunTests
 			Assert.True(next.GetPosition().z > z + 5f);
 			Assert.Equal(DynamicPlatform.widthPerLine, next.GetPosition().x, 2);
 			Assert.Equal(givenUp, runner.GetPosition());
+
+			// Its give-up reaches no new level: its result goes on to the map with no level-up.
+			Assert.True(Host.Tap("Button_Pause"));
+			EngineLoop.Step();
+			Assert.True(Host.Tap("Button_Quit"));
+			Assert.True(Host.Tap("Button_Yes"));
+			Assert.True(Host.Tap("Button_OK"));
+			Assert.True(EngineLoop.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageEpisodeMapAdv", 10f));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 		finally
