@@ -640,6 +640,8 @@ public class JourneyItemTests : IDisposable
 		Assert.Equal(0, MonoSingleton<PlayerData>.instance.GetUserBuddyList()[0].CharacterId);
 		Assert.Equal(0, (int)m_Server.Record["buddyList"][0]["ci"]);
 		Assert.Equal(1, Material(1001002));
+		// The panel shows it free at once, with no cancel left to tap.
+		Assert.False(Host.Tap("sp_btn_CarvCancel"));
 	}
 
 	[Fact]
