@@ -94,10 +94,13 @@ public class JourneyTrackTests
 			Assert.True(EngineLoop.RunUntil(() => battle.GetAllEnemies().Count > 0, 2f));
 			float timeUp = Time.time + battle.GetRemainingTimeForCurrentMode();
 
-			// The runner fights the waves to the exit portal before the mode's time is up; the portal
-			// leads back to the episode's track, on which it runs on to its magic stone: the pieces
-			// that it had not run before the battle come again, so it clears with the distance bar
-			// full.
+			// The runner, moved to a side lane, fights the waves to the exit portal, which spans the
+			// lanes, before the mode's time is up; the portal leads back to the episode's track, on
+			// which it runs on to its magic stone: the pieces that it had not run before the battle
+			// come again, so it clears with the distance bar full.
+			Input.TapKey(KeyCode.RightArrow);
+			EngineLoop.Run(0.5f);
+			Assert.Equal(DynamicPlatform.widthPerLine, runner.GetPosition().x, 2);
 			Assert.True(EngineLoop.RunUntil(() =>
 			{
 				runner.isInvincible = true;
