@@ -687,20 +687,27 @@ public class JourneyItemTests : IDisposable
 	[Fact]
 	public void ItemsExtractedTogetherLeaveMysteryMaterialOut()
 	{
+		Record["materiallist"].Add(JsonMapper.ToObject("{\"i\":150002,\"n\":2}"));
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
 		StageItemInven inventory = OpenItems();
 		Assert.True(Host.Tap("Button_ChangeMultiExtract"));
 		// Mystery material is what extraction gives, so it is not offered.
-		Assert.Single(inventory.GetComponentsInChildren<ListItemItemInvenCell>());
+		Assert.Equal(2, inventory.GetComponentsInChildren<ListItemItemInvenCell>().Length);
 		TapItem(inventory, 100001);
-		Assert.Equal("1/10", Text(inventory, "sp_txt_MultiSeclectedItemDigit"));
-		Assert.Equal("5", Text(inventory, "sp_txt_MultiMysteryMaterialDigit"));
+		TapItem(inventory, 150002);
+		// Assets/Tables/22.json: a magic stone and a Jake piece each give one mystery material.
+		Assert.Equal("2/10", Text(inventory, "sp_txt_MultiSeclectedItemDigit"));
+		Assert.Equal("7", Text(inventory, "sp_txt_MultiMysteryMaterialDigit"));
 
 		Assert.True(Host.Tap("Button_MultiExtract"));
 		Assert.Equal("Extract the chosen items?", Message());
 		Assert.True(Host.Tap("Button_Yes"));
-		Assert.True(EngineLoop.RunUntil(() => Message() == "Extracted: 5 Mystery Material received.", 10f));
+		Assert.True(EngineLoop.RunUntil(() => Message() == "Extracted: 7 Mystery Material received.", 10f));
 		Assert.Equal(0, Material(100001));
-		Assert.Equal(25, Material(12));
+		Assert.Equal(0, Material(150002));
+		Assert.Equal(27, Material(12));
 		Assert.True(Host.Tap("Button_OK"));
 		Assert.Empty(inventory.GetComponentsInChildren<ListItemItemInvenCell>());
 		Assert.Equal("0/10", Text(inventory, "sp_txt_MultiSeclectedItemDigit"));

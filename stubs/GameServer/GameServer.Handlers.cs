@@ -184,18 +184,25 @@ public partial class GameServer
         };
         m_Handlers["Extract"] = r =>
         {
-            // Each item id comes with a treasure's UID, or with a stack's count.
+            // Each item id comes with a treasure's UID, or with a stack's count. Every item is
+            // checked before any is taken, so a refusal takes nothing.
             string[] items = ((string)r["itemuids"]).Split(','), counts = ((string)r["itemcounts"]).Split(',');
+            JsonData[] treasures = new JsonData[items.Length];
             for (int i = 0; i < items.Length; i++)
             {
-                JsonData extract = Row("Extract", "SourceItemId", int.Parse(items[i]));
-                JsonData treasure = ItemKind(int.Parse(items[i])) == "treasurelist" ? Find(P["treasurelist"], "u", long.Parse(counts[i])) : null;
-                int count = treasure == null ? int.Parse(counts[i]) : 1;
-                if (extract == null || (treasure == null && !Take("materiallist", int.Parse(items[i]), count)))
+                JsonData stack = Find(P["materiallist"], "i", int.Parse(items[i]));
+                treasures[i] = ItemKind(int.Parse(items[i])) == "treasurelist" ? Find(P["treasurelist"], "u", long.Parse(counts[i])) : null;
+                if (Row("Extract", "SourceItemId", int.Parse(items[i])) == null || (treasures[i] == null && (stack == null || (int)stack["n"] < int.Parse(counts[i]))))
                     return Error(ERROR_NOT_FOUND);
-                if (treasure != null)
-                    Remove(P["treasurelist"], treasure);
-                GiveItems((string)extract["Items_Json"], count);
+            }
+            for (int i = 0; i < items.Length; i++)
+            {
+                int count = treasures[i] == null ? int.Parse(counts[i]) : 1;
+                if (treasures[i] != null)
+                    Remove(P["treasurelist"], treasures[i]);
+                else
+                    Take("materiallist", int.Parse(items[i]), count);
+                GiveItems((string)Row("Extract", "SourceItemId", int.Parse(items[i]))["Items_Json"], count);
             }
             return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", DateTime.Now.ToString("s"));
         };
