@@ -5,15 +5,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The game's message box. "Type" is OneBtn (one button), TwoBtn (Yes and No) or CustomTwoBtn
-/// (Yes and No labelled with "OKBtn" and "CancelBtn"); "Text" is the message. A button closes it,
+/// The game's message box. "Type" is OneBtn (one button), TwoBtn (Yes and No, labelled with the
+/// message sheet's confirm and cancel, 10000 and 10001) or CustomTwoBtn (Yes and No labelled with
+/// "OKBtn" and "CancelBtn"); "Text" is the message. A button closes it,
 /// then it answers "Yes" (the one button, or Yes) or "No" to its caller.
 /// </summary>
 public class StageBasicPopup : Stage
 {
-	private const string YesText = "Yes";
-	private const string NoText = "No";
-
 	public Text sp_txt_Text { get; set; }
 	public GameObject sp_obj_OneBtn { get; set; }
 	public GameObject sp_obj_TwoBtn { get; set; }
@@ -29,8 +27,8 @@ public class StageBasicPopup : Stage
 		sp_obj_OneBtn.SetActive(type == "OneBtn");
 		sp_obj_TwoBtn.SetActive(type != "OneBtn");
 		bool custom = type == "CustomTwoBtn";
-		sp_txt_Yes.text = custom ? (string)hash["OKBtn"] : YesText;
-		sp_txt_No.text = custom ? (string)hash["CancelBtn"] : NoText;
+		sp_txt_Yes.text = custom ? (string)hash["OKBtn"] : LocalizationMgr.GetMessage(10000);
+		sp_txt_No.text = custom ? (string)hash["CancelBtn"] : LocalizationMgr.GetMessage(10001);
 
 		BuildUI.Instance.SetCanvasSortOder(gameObject.name);
 	}

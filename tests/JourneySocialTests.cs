@@ -383,8 +383,35 @@ public class JourneySocialTests
 			Assert.Equal(2, server.Record["maillist"].Count);
 			Tap("Button_OK");
 			Assert.Equal(2, MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>().Length);
-			// The login's attendance mails expire in 30 days, the welcome mail in 2100.
+			// The login's attendance mails expire in 30 days, the welcome mail in 2050.
 			Assert.Equal(LocalizationMgr.GetMessage(10608, 29, 23), welcome.sp_txt_RemainTime.text);
+		});
+	}
+
+	[Fact]
+	public void DrawBoughtInTheSpecialShopWaitsOnTheDrawTabAndItsUseGivesItsTreasure()
+	{
+		GameServer server = QuietLobby();
+		Run(server, () =>
+		{
+			// Assets/Tables/13.json: the Treasure Draw, gacha 1 of 14.json (treasure 10001), for 10 event coins.
+			Tap("sp_obj_SpecialShopIcon");
+			Assert.True(Host.Tap("sp_obj_EventItem", 3));
+			Tap("Button_Yes");
+			Assert.Equal(LocalizationMgr.GetMessage(70047), Text("StageBasicPopup", "sp_txt_Text"));
+			Assert.Equal(0, server.Record["treasurelist"].Count);
+			Tap("Button_OK");
+			Tap("Button_Close");
+
+			Tap("Button_Mail");
+			Tap("Button_DrawTab");
+			TapRow("StageMail", "Treasure Draw X 1", "sp_btn_Use");
+			Until(() => Top == "StageGachaAndUnLockResult");
+			Assert.Equal("Golden Sword", Text("StageGachaAndUnLockResult", "sp_txt_TreName"));
+			Assert.Equal(10001, (int)server.Record["treasurelist"][0]["i"]);
+			Assert.Equal(10001, MonoSingleton<PlayerData>.instance.GetUserTreasureList()[0].ItemId);
+			Assert.Equal(0, server.Record["gachamaillist"].Count);
+			Assert.True(Shown("StageMail", "sp_obj_Empty"));
 		});
 	}
 

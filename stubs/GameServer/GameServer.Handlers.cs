@@ -250,10 +250,11 @@ public partial class GameServer
         m_Handlers["GetMailList"] = r => Mails(null);
         m_Handlers["ReceiveMail"] = r =>
         {
-            JsonData mail = Find(P["maillist"], "u", Long(r, "mailuid"));
+            string list = Find(P["maillist"], "u", Long(r, "mailuid")) != null ? "maillist" : "gachamaillist";
+            JsonData mail = Find(P[list], "u", Long(r, "mailuid"));
             if (mail == null)
                 return Error(ERROR_NOT_FOUND);
-            return Mails(ReceiveMail(mail));
+            return Mails(ReceiveMail(mail, list));
         };
         m_Handlers["ReceiveAllMail"] = r =>
         {

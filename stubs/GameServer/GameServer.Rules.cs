@@ -262,15 +262,21 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Gives a mail's gifts, drops it, and returns what it gave.
+    /// Gives a mail's gifts, or draws a draw mail's gachas (gachamaillist), drops it from its list,
+    /// and returns what it gave.
     /// </summary>
-    JsonData ReceiveMail(JsonData mail)
+    JsonData ReceiveMail(JsonData mail, string list = "maillist")
     {
         string[] items = ((string)mail["i"]).Split(','), counts = ((string)mail["c"]).Split(',');
         for (int i = 0; i < items.Length; i++)
-            Give(int.Parse(items[i]), int.Parse(counts[i]));
-        Remove(P["maillist"], mail);
-        return Object("i", (string)mail["i"], "c", (string)mail["c"], "g", "", "n", 0);
+        {
+            if (list == "gachamaillist")
+                items[i] = Draw(int.Parse(items[i]), int.Parse(counts[i])).ToString();
+            else
+                Give(int.Parse(items[i]), int.Parse(counts[i]));
+        }
+        Remove(P[list], mail);
+        return Object("i", string.Join(",", items), "c", (string)mail["c"], "g", "", "n", 0);
     }
 
     JsonData Mails(JsonData given)
@@ -353,7 +359,7 @@ public partial class GameServer
 
     /// <summary>
     /// A shop row costs Price in the currency its PriceType names and gives Count of ItemId; a
-    /// special shop row costs Price event coins and gives its Items_Json.
+    /// special shop row costs Price event coins and gives its Items_Json, its draws as draw mails.
     /// </summary>
     JsonData Shop(JsonData request, string list)
     {
@@ -365,7 +371,7 @@ public partial class GameServer
         if (list != null)
             Give(Int(row, "ItemId"), Int(row, "Count"));
         else
-            GiveItems((string)row["Items_Json"], 1);
+            GiveItems((string)row["Items_Json"], 1, "Special shop");
         return Reply("consumableItemList", P["consumableItemList"], "characterlist", P["characterlist"], "treasurelist", P["treasurelist"], "materiallist", P["materiallist"]);
     }
 
@@ -383,12 +389,22 @@ public partial class GameServer
         bool isFree = Int(gacha, "FreeCoolTime") > 0 && (free == null || DateTime.Parse((string)free["t"]).AddSeconds(Int(gacha, "FreeCoolTime")) <= DateTime.Now);
         if (!isFree && !Pay(Currency(buyType), Int(gacha, "Price")))
             return Error(ERROR_NOT_ENOUGH_PRICE);
-        Give(Int(gacha, "ItemId"), 1);
+        Draw(gachaId, 1);
         if (isFree && free == null)
             P["freegachalist"].Add(free = Object("i", gachaId, "t", ""));
         if (isFree)
             free["t"] = DateTime.Now.ToString("s");
         return Reply("treasurelist", P["treasurelist"], "materiallist", P["materiallist"], "GachaCreateTime", free == null ? DateTime.MinValue.ToString("s") : (string)free["t"]);
+    }
+
+    /// <summary>
+    /// Draws a gacha count times: gives its row's item, and returns that item's id.
+    /// </summary>
+    int Draw(int gachaId, int count)
+    {
+        int itemId = Int(Row("Gacha", "GachaId", gachaId), "ItemId");
+        Give(itemId, count);
+        return itemId;
     }
 
     /// <summary>

@@ -257,16 +257,21 @@ public partial class GameServer
 
     /// <summary>
     /// Gives, times over, the items of a table's JSON cell {"Items":[[item id, number, gacha flag]]}:
-    /// with the flag 1 the id is a gacha's, which gives the gacha's item.
+    /// with the flag 1 the id is a gacha's, which is drawn, or, given a mail's text, sent as a draw
+    /// mail (gachamaillist) that the mailbox's draw tab opens.
     /// </summary>
-    void GiveItems(string json, int times)
+    void GiveItems(string json, int times, string drawMailText = null)
     {
         foreach (JsonData item in JsonMapper.ToObject(json)["Items"])
         {
-            int itemId = (int)item[0];
-            if (item.Count > 2 && (int)item[2] == 1)
-                itemId = Int(Row("Gacha", "GachaId", itemId), "ItemId");
-            Give(itemId, (int)item[1] * times);
+            int itemId = (int)item[0], count = (int)item[1] * times;
+            if (item.Count > 2 && (int)item[2] == 1 && drawMailText != null)
+                P["gachamaillist"].Add(Object("u", NextUid(), "t", 0, "tx", drawMailText, "n", "GM", "i", itemId.ToString(), "c", count.ToString(),
+                    "l", DateTime.Now.AddDays(30).ToString("s")));
+            else if (item.Count > 2 && (int)item[2] == 1)
+                Draw(itemId, count);
+            else
+                Give(itemId, count);
         }
     }
 
