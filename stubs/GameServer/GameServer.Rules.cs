@@ -40,11 +40,19 @@ public partial class GameServer
             if ((string)row["Type"] == type && Int(row, "AttendanceId") == id && Int(row, "Step") == (int)attendance[count] + 1)
             {
                 attendance[count] = Int(row, "Step");
-                P["maillist"].Add(Object("u", NextUid(), "t", 0, "tx", text + row["Step"], "n", "GM", "i", row["ItemId"].ToString(), "c", row["Value"].ToString(),
-                    "l", DateTime.Now.AddDays(30).ToString("s")));
+                AddMail("maillist", text + row["Step"], row["ItemId"].ToString(), row["Value"].ToString());
                 return;
             }
         }
+    }
+
+    /// <summary>
+    /// Sends the GM's mail of the items and counts given ("id,id", "n,n") to a mail list, to expire
+    /// in 30 days.
+    /// </summary>
+    void AddMail(string list, string text, string items, string counts)
+    {
+        P[list].Add(Object("u", NextUid(), "t", 0, "tx", text, "n", "GM", "i", items, "c", counts, "l", DateTime.Now.AddDays(30).ToString("s")));
     }
 
     /// <summary>

@@ -266,8 +266,7 @@ public partial class GameServer
         {
             int itemId = (int)item[0], count = (int)item[1] * times;
             if (item.Count > 2 && (int)item[2] == 1 && drawMailText != null)
-                P["gachamaillist"].Add(Object("u", NextUid(), "t", 0, "tx", drawMailText, "n", "GM", "i", itemId.ToString(), "c", count.ToString(),
-                    "l", DateTime.Now.AddDays(30).ToString("s")));
+                AddMail("gachamaillist", drawMailText, itemId.ToString(), count.ToString());
             else if (item.Count > 2 && (int)item[2] == 1)
                 Draw(itemId, count);
             else
