@@ -85,8 +85,6 @@ public class StageInGame : Stage, IListener
 			case "Button_Pause":
 				if (!InGameManager.Instance.isPlaying)
 					return;
-				// The in-game clock stands still until the time count resumes it.
-				TimeManager.PauseAndResumeTime(float.PositiveInfinity);
 				ListenerManager.instance.SendDirectEvent("InGame_Pause");
 				MonoSingleton<StageMgr>.instance.SetCurStage("StageInGamePause");
 				break;
@@ -111,7 +109,6 @@ public class StageInGame : Stage, IListener
 		else if (eventName == "InGamePause_SelectGiveUp")
 		{
 			// The pause ends with the run, as the time count ends it, so that the next run plays.
-			TimeManager.PauseAndResumeTime(0f);
 			ListenerManager.instance.SendDirectEvent("InGame_UnPause");
 			InGameManager.Instance.EndGame();
 		}

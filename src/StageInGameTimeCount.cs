@@ -45,7 +45,6 @@ public class StageInGameTimeCount : Stage
 		}
 
 		MonoSingleton<StageMgr>.instance.SetCurStage(StageInGame.stageObjectName);
-		TimeManager.PauseAndResumeTime(0f);
 		ListenerManager.instance.SendDirectEvent("InGame_UnPause");
 		if (type == pauseType.Revival)
 			((TomInGameManager)InGameManager.Instance).Revive();

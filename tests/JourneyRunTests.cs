@@ -1,4 +1,5 @@
 using ElsarixFramework;
+using Tangent.Game;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -223,7 +224,8 @@ public class JourneyRunTests
 	public void PauseHoldsTheRunUntilTheCountAndGivingUpEndsItBeforeANextRunThatPlays()
 	{
 		// Level 2 at 280 exp: the first give-up's 30 reach level 3 (300), the second's stay below 4 (600).
-		GameServer server = StartTests.StartToLobby(s =>
+		// The login popups are answered first: while they wait, the back key does nothing.
+		GameServer server = JourneySocialTests.QuietLobby(s =>
 		{
 			s.Record["playerlevel"] = 2;
 			s.Record["playerexp"] = 280;
@@ -232,11 +234,16 @@ public class JourneyRunTests
 		{
 			TomInGameManager manager = StartEpisode1();
 			TomRunnerController runner = manager.GetMainCharacter();
-			Assert.True(Host.Tap("Button_Pause"));
+			// The back key pauses as the pause button does: the runner and the in-game clock that
+			// the battles go on stand still.
+			Host.Command("back");
 			EngineLoop.Step();
+			Assert.True(MonoSingleton<StageMgr>.instance.GetStageObj("StageInGamePause").activeSelf);
 			float z = runner.GetPosition().z;
+			float clock = TimeManager.time;
 			EngineLoop.Run(2f);
 			Assert.Equal(z, runner.GetPosition().z);
+			Assert.Equal(clock, TimeManager.time, 3);
 
 			// Going on counts 3, 2, 1 before the runner runs again.
 			Assert.True(Host.Tap("Button_Continue"));

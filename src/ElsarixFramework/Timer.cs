@@ -1,8 +1,10 @@
+using Tangent.Game;
+
 namespace ElsarixFramework
 {
 	/// <summary>
-	/// The game's pause state: the in-game pause events pause it and unpause it, and Reset starts
-	/// it afresh.
+	/// The game's pause state: the in-game pause events pause it and unpause it, with the in-game
+	/// clock that the run's battles go on, and Reset starts it afresh.
 	/// </summary>
 	public class Timer : MonoSingleton<Timer>, IListener
 	{
@@ -26,9 +28,15 @@ namespace ElsarixFramework
 		bool IListener.HandleEvent(string eventName, object data)
 		{
 			if (eventName == "InGame_Pause")
+			{
 				m_bPause = true;
+				TimeManager.PauseAndResumeTime(float.PositiveInfinity);
+			}
 			else if (eventName == "InGame_UnPause")
+			{
 				m_bPause = false;
+				TimeManager.PauseAndResumeTime(0f);
+			}
 			return true;
 		}
 	}
