@@ -107,6 +107,8 @@ public static class GameDefine
 	public static string PopupTextPermissionNeverAskAgain = "Please allow the permission in the settings.";
 	public static string PopupTextWhenCloseBtn = "Close";
 	public static string PopupTextWhenSetupBtn = "Settings";
+	public static string PopupTextYesBtn = "Yes";
+	public static string PopupTextNoBtn = "No";
 	public static string PopupErrorTextWhenCantConnectServer = "Cannot connect to the server.";
 	public static string PopupErrorTextWhenTryToConnectServer = "Cannot connect to the server. Try again?";
 	public static string PopupErrorTextWhenTryToNotNetwork = "No network connection.";

@@ -23,7 +23,7 @@ public class LocalizationMgr : MonoSingleton<LocalizationMgr>, ILoadData
 	public const string LanguageKey = "Language";
 
 	private const int SheetId = 1433962417;
-	private const string SheetName = "Localization";
+	public const string SheetName = "Localization";
 
 	/// <summary>
 	/// The loading tips are the messages numbered from 60000 on.

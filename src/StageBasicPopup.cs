@@ -6,7 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The game's message box. "Type" is OneBtn (one button), TwoBtn (Yes and No, labelled with the
-/// message sheet's confirm and cancel, 10000 and 10001) or CustomTwoBtn (Yes and No labelled with
+/// message sheet's confirm and cancel, 10000 and 10001, or before the sheet is loaded with
+/// GameDefine's texts, as the start's other texts) or CustomTwoBtn (Yes and No labelled with
 /// "OKBtn" and "CancelBtn"); "Text" is the message. A button closes it,
 /// then it answers "Yes" (the one button, or Yes) or "No" to its caller.
 /// </summary>
@@ -27,8 +28,10 @@ public class StageBasicPopup : Stage
 		sp_obj_OneBtn.SetActive(type == "OneBtn");
 		sp_obj_TwoBtn.SetActive(type != "OneBtn");
 		bool custom = type == "CustomTwoBtn";
-		sp_txt_Yes.text = custom ? (string)hash["OKBtn"] : LocalizationMgr.GetMessage(10000);
-		sp_txt_No.text = custom ? (string)hash["CancelBtn"] : LocalizationMgr.GetMessage(10001);
+		bool sheetLoaded;
+		MonoSingleton<LoadDataMgr>.instance.m_DocsLoadComplete.TryGetValue(LocalizationMgr.SheetName, out sheetLoaded);
+		sp_txt_Yes.text = custom ? (string)hash["OKBtn"] : sheetLoaded ? LocalizationMgr.GetMessage(10000) : GameDefine.PopupTextYesBtn;
+		sp_txt_No.text = custom ? (string)hash["CancelBtn"] : sheetLoaded ? LocalizationMgr.GetMessage(10001) : GameDefine.PopupTextNoBtn;
 
 		BuildUI.Instance.SetCanvasSortOder(gameObject.name);
 	}

@@ -23,6 +23,9 @@ public class TrialModeTests
 		EngineLoop.Reset();
 		Host.BuildScene();
 		Assert.True(EngineLoop.RunUntil(() => Host.Tap("sp_btn_TrialMode"), 30f));
+		// The box opens before the message sheet is loaded: its buttons read the start's texts.
+		Assert.Equal("Yes", JourneySocialTests.Text("StageBasicPopup", "sp_txt_Yes"));
+		Assert.Equal("No", JourneySocialTests.Text("StageBasicPopup", "sp_txt_No"));
 		StartTests.Answer("StageBasicPopup", "Button_Yes");
 		if (firstStart)
 		{
