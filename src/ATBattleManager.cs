@@ -347,11 +347,14 @@ public class ATBattleManager : BattleManager
 
     public void SetPrizmoSkyColor()
     {
-        // Original keys are saved here, before every key is overwritten, so SetupSkyColor can
+        // Original keys are saved here once, before the first overwrite, so SetupSkyColor can
         // restore them later.
-        skyColor = TOD_Sky.Instance.Day.SkyColor.colorKeys;
-        AmbientColor = TOD_Sky.Instance.Day.AmbientColor.colorKeys;
-        cloudColor = TOD_Sky.Instance.Day.CloudColor.colorKeys;
+        if (skyColor == null || skyColor.Length == 0)
+        {
+            skyColor = TOD_Sky.Instance.Day.SkyColor.colorKeys;
+            AmbientColor = TOD_Sky.Instance.Day.AmbientColor.colorKeys;
+            cloudColor = TOD_Sky.Instance.Day.CloudColor.colorKeys;
+        }
 
         Color topPrizmoColor = new Color(255 / 255f, 50 / 255f, 247 / 255f);
         Color bottomPrizmoColor = new Color(255 / 255f, 204 / 255f, 245 / 255f);
