@@ -156,8 +156,8 @@ public class ATBuddy : ATInGameObjectAbility
 			var info = MonoSingleton<ItemTableMgr>.instance.GetItemData(buddyData.Level3_AbilityID);
 			if (info != null && info.ListItemAbility.Count > 0)
 			{
-				// Only the first ability in the list is registered, and curAbilityEffect is never
-				// set here, so it stays None.
+				// Only the first ability in the list is registered, and curAbilityEffect records
+				// its effect.
 				switch (info.ListItemAbility[0].Ability.Effect)
 				{
 				case ItemTableMgr.Ability_Effect.AddHp:
@@ -183,6 +183,7 @@ public class ATBuddy : ATInGameObjectAbility
 				default:
 					break;
 				}
+				curAbilityEffect = info.ListItemAbility[0].Ability.Effect;
 				curAbilityTriggerCondition = info.ListItemAbility[0].Ability.TriggerCondition;
             }
 		}
