@@ -517,6 +517,10 @@ public class ListItemEpisodeMapBtn : ListItem, IListener
 				GAHelper.GALogEvent(GAHelper.GAEventCategory.Quest, "GetReward", questInfo.Type.ToString(), questInfo.Id);
 				MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.UI);
 				CustomNetwork.QUESTINFO questinfo = p as CustomNetwork.QUESTINFO;
+				if (!success)
+				{
+					return;
+				}
 				MonoSingleton<PlayerDataMgr>.instance.GetMaterialList(null);
 				ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(questInfo.ListQuestReward[0].ItemId);
 				if (itemData != null && itemData.ItemType == ItemTableMgr.ItemInfo_ItemType.Character)
