@@ -57,11 +57,17 @@ public class ListItemManager<ListItemClass>
     }
     public void Remove(ListItemClass item)
     {
-        m_list.Remove(item);
+        int index = m_list.IndexOf(item);
+        if (index != -1)
+        {
+            m_list.RemoveAt(index);
+            UID.RemoveAt(index);
+        }
     }
 
     public void RemoveRange(int index, int count)
     {
         m_list.RemoveRange(index, count);
+        UID.RemoveRange(index, count);
     }
 }
