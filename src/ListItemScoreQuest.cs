@@ -61,6 +61,7 @@ public class ListItemScoreQuest : ListItem
 		m_scoreTreasureInfo = scoreTreasureInfo;
 		// The treasure block starts hidden and is only shown when treasure info is present.
 		sp_obj_Treasure.SetActive (false);
+		sp_txt_questName.gameObject.SetActive (true);
 		if (null != m_ingameQuestInfo) {
 			sp_txt_questName.text = LocalizationMgr.GetMessage (m_ingameQuestInfo.LocalizationId , m_ingameQuestInfo.TriggerValue);
 			// Percent values are stored scaled by 100, e.g. scoreValue 250 shows "+ SCORE 2.5%".
