@@ -840,6 +840,13 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
                                                                                                                 // When the send comes from a replayed leftover
                                                                                                                 // result, the reward and popup flow below is
                                                                                                                 // skipped.
+                                                                                                                if (isFeedbackOfPopup)
+                                                                                                                {
+                                                                                                                    ongoingGameData = new OngoingGameData();
+                                                                                                                    saveData();
+                                                                                                                    if (callback != null)
+                                                                                                                        callback();
+                                                                                                                }
                                                                                                                 if (isFeedbackOfPopup == false)
                                                                                                                 {
                                                                                                                     CustomNetwork.GAMERESULT packet = p as CustomNetwork.GAMERESULT;
@@ -986,7 +993,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
             var type = postconditionList[i];
 
             // 스프링코인의 경우 해당 아이템을 POGO상태로 획득했는지 카운트
-            if (itemInfo.ItemType == ItemTableMgr.ItemInfo_ItemType.InGameCoin)
+            if (i == 0 && itemInfo.ItemType == ItemTableMgr.ItemInfo_ItemType.InGameCoin)
             {
                 TomInGameManager manager = (TomInGameManager)InGameManager.Instance;
                 if (manager.GetMainCharacter() != null && manager.GetMainCharacter().GetPrevJumpType() == TomRunnerController.JUMPTYPE.POGO)
