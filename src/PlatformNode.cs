@@ -221,8 +221,8 @@ public abstract class PlatformNode : Tangent.Game.InGameObject
         for (int i = 0; i < bones.Count; ++i)
         {
             // Maps bone index to curve parameter 0..1; with 5 bones the values are 0, 0.25, 0.5,
-            // 0.75 and 1. A single bone gives 1/0, so t is not finite.
-            var p = (1f / (bones.Count-1)) * i;
+            // 0.75 and 1. A single bone is placed at 0.
+            var p = bones.Count > 1 ? (1f / (bones.Count-1)) * i : 0f;
 
             Vector3 pos, tangent, up, g;
             GetPositionAndTangent(p, out pos, out tangent, out up, out g);
@@ -301,10 +301,10 @@ public abstract class PlatformNode : Tangent.Game.InGameObject
 
     public static void CombineMeshes(GameObject go)
     {
+        MeshFilter[] meshFilters = go.GetComponentsInChildren<MeshFilter>();
+
         MeshFilter meshFilter = go.AddComponent<MeshFilter>();
         MeshRenderer meshRenderer = go.AddComponent<MeshRenderer>();
-
-        MeshFilter[] meshFilters = go.GetComponentsInChildren<MeshFilter>();
         CombineInstance[] combine = new CombineInstance[ meshFilters.Length ];
 
         HashSet<Material> materials = new HashSet<Material>();
