@@ -33,7 +33,7 @@ class SpeedController : IGOAction
 
     public bool IsStopped()
     {
-        return m_targetSpeed == 0f;
+        return !m_normalSpeed && m_targetSpeed == 0f;
     }
 
     public void Restore()
