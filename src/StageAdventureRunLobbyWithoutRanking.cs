@@ -564,7 +564,15 @@ public class StageAdventureRunLobbyWithoutRanking : Stage, IEventSystemHandler, 
         sp_obj_JakeOff.SetActive(!findj);
 
         PlayerData.UserCharacterItem CharacterItem = PlayerData.instance.GetUserCharacterInfo(finnid);
-        StageLobby.instance.SetCharacterGrade_ImageSet_Handler(CharacterItem.Grade, false, sp_img_FinnGrade, null);
+        if (CharacterItem != null)
+        {
+            StageLobby.instance.SetCharacterGrade_ImageSet_Handler(CharacterItem.Grade, false, sp_img_FinnGrade, null);
+        }
+        else
+        {
+            ItemInfo finnInfo = ItemTableMgr.instance.GetItemData(finnid);
+            StageLobby.instance.SetCharacterGrade_ImageSet_Handler(finnInfo.Grade, false, sp_img_FinnGrade, null);
+        }
 
         PlayerData.UserCharacterItem jakeCharacter = PlayerData.instance.GetUserCharacterInfo(jakeid);
         if (jakeCharacter != null)
