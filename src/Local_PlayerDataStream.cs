@@ -97,8 +97,7 @@ public class Local_PlayerDataStream : AbstractPlayerDataStream
         data.AddQuest(m_Record.QuestList.ToArray());
         data.SyncToEpisodeDistance(m_Record.EpisodeBestScoreList.ToArray());
         data.SyncToEpisodeBestScore(m_Record.EpisodeBestScoreList.ToArray());
-        // The start screen shows the server's loading layer before the login, which its answer
-        // hides, as the server stream's does.
+        // The login's answer hides the server's loading layer, as the server stream's does.
         MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
         Accept(resultFunc);
     }

@@ -294,6 +294,7 @@ public class StageBI : Stage, IListener
 		}
 		else
 		{		
+			MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
 			CLog.LogWarning("Success Stage BI ConnectInit");
             setToggleObnenixClause(string.Empty);
 		}

@@ -94,6 +94,8 @@ public class TrialModeTests
 			Assert.True(EngineLoop.RunUntil(() => Host.Tap("sp_btn_OnlineConnect"), 30f));
 			Assert.Equal("StageBasicPopup", MonoSingleton<StageMgr>.instance.CurPopupName);
 			Assert.Equal(GameDefine.PopupErrorTextWhenTryToNotNetwork, MonoSingleton<StageMgr>.instance.GetStageObj("StageBasicPopup").GetComponent<Stage>().GetElement("sp_txt_Text").GetComponent<UnityEngine.UI.Text>().text);
+			// No request waits on the panel: no loading indicator over it.
+			Assert.False(MonoSingleton<StageMgr>.instance.GetStageObj(GameDefine.StageLoadingIndicatorName).activeSelf);
 
 			StartTrial(true);
 			Assert.Equal(5, Hearts());
