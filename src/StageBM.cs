@@ -84,6 +84,7 @@ public class StageBM : Stage
 		{
 			// Escape follows the same close path as Button_Close, so the "don't show today" choice
 			// is saved on the back key as well.
+			m_SuccessPucharse_Handler = null;
 			SetTodayShow();
 			sp_obj_Root.SetActive(false);
 			MonoSingleton<StageMgr>.instance.CloseCurPopup(true,true);
