@@ -210,8 +210,8 @@ public class StageCharacterEvolution : Stage
                 {
                     isThereEnoughGoldOrEmer = true;
                 }
-                // Both branches set the Cash item type, so the shortage text names the item (Cash
-                // + 1) whichever currency is short.
+                // Each branch sets the item type one below the id of its currency item, so the
+                // shortage text names the currency that is short.
                 itemtype = ItemTableMgr.ItemInfo_ItemType.Cash;
                 shoptype = "Diamond";
             }
@@ -222,7 +222,7 @@ public class StageCharacterEvolution : Stage
                 {
                     isThereEnoughGoldOrEmer = true;
                 }
-                itemtype = ItemTableMgr.ItemInfo_ItemType.Cash;
+                itemtype = ItemTableMgr.ItemInfo_ItemType.Coin;
                 shoptype = "Gold";
 
             }
