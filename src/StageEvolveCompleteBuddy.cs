@@ -105,7 +105,7 @@ public class StageEvolveCompleteBuddy : Stage
         }
         else
         {
-            sp_txt_BuddySkillInfo.text = "Null Reference Exception : Buddy Info";
+            Debug.LogWarning("Null Reference Exception : Buddy Info");
         }
 
     }
