@@ -347,6 +347,7 @@ public class StageGachaAndUnLockResult : Stage
                 sp_obj_Character.SetActive(true);
                 sp_obj_Gacha.SetActive(false);
                 sp_obj_MasterBuddy.SetActive(false);
+                sp_obj_GachaCharacter.SetActive(false);
                 SettingBuddyResult(m_BuddyAbilityId);
                 break;
 
