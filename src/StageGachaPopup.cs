@@ -30,14 +30,14 @@ public class StageGachaPopup : Stage
 
 		// Each key is optional and each target may be absent, so only present pairs are applied;
 		// missing ones keep their previous text or sprite.
-		if(hash.ContainsKey("Price") && sp_txt_ConfirmTitle != null)
+		if(hash.ContainsKey("Price") && sp_txt_price_text != null)
 		{
-			sp_txt_ConfirmTitle.text = hash["Price"].ToString();
+			sp_txt_price_text.text = hash["Price"].ToString();
 		}
 
-		if(hash.ContainsKey("Text") && sp_txt_price_text != null)
+		if(hash.ContainsKey("Text") && sp_txt_ConfirmTitle != null)
 		{
-			sp_txt_price_text.text = hash["Text"].ToString();
+			sp_txt_ConfirmTitle.text = hash["Text"].ToString();
 		}
 
 		if(hash.ContainsKey("InfoText") && sp_txt_Info != null)
