@@ -160,10 +160,14 @@ public class StageGuideQuest : Stage, IListener
 						// One reward uses message 50082 and two use 50088; an empty second name,
 						// such as one missing from both tables, also falls back to the single
 						// form.
-						if(str_items2 == string.Empty)
+						if(listRewardInfo.Count == 0)
 						{
-							// Indexes listRewardInfo[0], so a quest with no rewards would throw
-							// here.
+							str_addMessage = string.Empty;
+						}
+						else if(str_items2 == string.Empty)
+						{
+							// Indexes listRewardInfo[0]; reached only when there is at least one
+							// reward.
 							str_addMessage = LocalizationMgr.GetMessage(50082, str_items1, listRewardInfo[0].Number);	
 						}
 						else
@@ -295,7 +299,7 @@ public class StageGuideQuest : Stage, IListener
 		if(sp_img_Reward1.gameObject.activeSelf)
 		{
 			ItemInfo RewardInfo = MonoSingleton<ItemTableMgr>.instance.GetItemData(Info.ListQuestReward[0].ItemId);
-			sp_img_Reward1.sprite = MonoSingleton<DataMgr>.instance.GetSprite(RewardInfo.Icon);
+			sp_img_Reward1.sprite = MonoSingleton<DataMgr>.instance.GetSprite((Info.ListQuestReward[0].IsGacha == 1) ? MonoSingleton<GachaTableMgr>.instance.GetGachaInfo(Info.ListQuestReward[0].ItemId).Icon : RewardInfo.Icon);
 
 			sp_txt_RewardText1.text = Info.ListQuestReward[0].Number.ToString();
 		}
@@ -303,7 +307,7 @@ public class StageGuideQuest : Stage, IListener
 		if(sp_img_Reward2.gameObject.activeSelf)
 		{
 			ItemInfo RewardInfo = MonoSingleton<ItemTableMgr>.instance.GetItemData(Info.ListQuestReward[1].ItemId);
-			sp_img_Reward2.sprite = MonoSingleton<DataMgr>.instance.GetSprite(RewardInfo.Icon);
+			sp_img_Reward2.sprite = MonoSingleton<DataMgr>.instance.GetSprite((Info.ListQuestReward[1].IsGacha == 1) ? MonoSingleton<GachaTableMgr>.instance.GetGachaInfo(Info.ListQuestReward[1].ItemId).Icon : RewardInfo.Icon);
 
 			sp_txt_RewardText2.text = Info.ListQuestReward[1].Number.ToString();
 		}
@@ -377,7 +381,7 @@ public class StageGuideQuest : Stage, IListener
 					}
 				}
 				else {
-					PlayerData.UserCharacterItem lss = MonoSingleton<PlayerData>.instance.m_RelayCharacterList.Find(item => item.ItemId == Info.Postcondition.Id);
+					PlayerData.UserCharacterItem lss = MonoSingleton<PlayerData>.instance.m_RelayCharacterList.Find(item => item != null && item.ItemId == Info.Postcondition.Id);
 					if(lss != null) {
 						return true;
 					}
