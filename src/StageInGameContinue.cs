@@ -117,9 +117,9 @@ public class StageInGameContinue : Stage, IListener
 
     private void SwitchStatusTimeCount()
     {
-        // Toggled rather than set so the countdown pauses while the ad or confirm popup is up;
+        // Cleared so the countdown pauses while the ad or confirm popup is up;
         // ResetTimeCount restarts it if the player declines.
-        timeCheck = !timeCheck;
+        timeCheck = false;
     }
 
     private void SetRelayCharacter()
