@@ -912,6 +912,7 @@ public class StageItemInven : Stage, IListener
       parentTf.GetChild(i).gameObject.SetActive(false);
     }
     m_ItemInvenList.Clear();
+    noExtractItem.Clear();
     AddScrollItem();
   }
 

@@ -714,6 +714,26 @@ public class JourneyItemTests : IDisposable
 	}
 
 	[Fact]
+	public void ItemLeftAfterAnExtractIsOfferedToExtractTogether()
+	{
+		Record["materiallist"].Add(JsonMapper.ToObject("{\"i\":150002,\"n\":2}"));
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		StageItemInven inventory = OpenItems();
+		TapItem(inventory, 100001);
+		Assert.True(Host.Tap("Button_Extract"));
+		OpenPopup<StageItemExtract>("StageItemExtract");
+		Assert.True(Host.Tap("Button_Max"));
+		Assert.True(Host.Tap("Button_Extract"));
+		Assert.Equal("Extracted: 5 Mystery Material received.", Message());
+		Assert.True(Host.Tap("Button_OK"));
+		// The Jake piece now takes the cell that held the mystery material.
+		Assert.True(Host.Tap("Button_ChangeMultiExtract"));
+		Assert.Single(inventory.GetComponentsInChildren<ListItemItemInvenCell>());
+	}
+
+	[Fact]
 	public void MaterialUsedOpensTheTreasureScreen()
 	{
 		StageItemInven inventory = OpenItems();
