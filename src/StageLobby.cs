@@ -2002,6 +2002,7 @@ public class StageLobby : Stage, IListener
                 {
                     SteminaOnCoolTime = false;
                     PlayerData.instance.m_StaminaTime = DateTime.Now;
+                    this.newStaminaRemainTime = DateTime.UtcNow.AddSeconds(ConfigTableMgr.instance.GetConfigData("StaminaChargingTime") * 60);
                     PlayerData.instance.Stamina++;
                     StaminaCountAdd();
                 }
