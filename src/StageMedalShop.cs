@@ -226,7 +226,7 @@ public class StageMedalShop : Stage
     }
     /// <summary>
     /// List items are reused across refreshes and only new ones are added. Rows left over from a
-    /// longer earlier list are not removed or cleared.
+    /// longer earlier list are hidden until they are needed again.
     /// </summary>
     private void SettingMedalShop()
     {
@@ -240,7 +240,13 @@ public class StageMedalShop : Stage
                 m_ListItemMedal.Add(sp_obj_Holder, "ListItemMedalShop");
             }
 
+            m_ListItemMedal.GetList()[i].gameObject.SetActive(true);
             m_ListItemMedal.GetList()[i].SettingUI(medalShopClone[i], i);
+        }
+
+        for (int i = medalShopClone.Count; i < m_ListItemMedal.GetList().Count; i++)
+        {
+            m_ListItemMedal.GetList()[i].gameObject.SetActive(false);
         }
     }
 }

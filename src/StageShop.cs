@@ -549,13 +549,18 @@ public class StageShop : Stage, IListener
 		for (int i = 0; i < userMedalShopList.Count; i++)
 		{
 			// Medal rows grow to match the server list and are reinitialised each time. Any extra
-			// old rows are left as they are.
+			// old rows are hidden below.
 			if (this.m_MedalList.GetList().Count <= i)
 			{
 				this.m_MedalList.Add(this.sp_obj_medalHolder, "ListItemMedalShop");
 			}
+			this.m_MedalList.GetList()[i].gameObject.SetActive(true);
 			this.m_MedalList.GetList()[i].init();
 			this.m_MedalList.GetList()[i].SettingUI(userMedalShopList[i], i);
+		}
+		for (int i = userMedalShopList.Count; i < this.m_MedalList.GetList().Count; i++)
+		{
+			this.m_MedalList.GetList()[i].gameObject.SetActive(false);
 		}
 	}
 
