@@ -54,6 +54,7 @@ public class StageOlympicPopup : Stage
 
     public override void OnPopupOpened(Hashtable hash, Action<string> callback)
     {
+        PopupCallback = callback;
         // On the first open of a week the last-week tab is shown and the open time is stored.
         // Later opens show the current week.
         if (CheckFirstOpen())
@@ -109,8 +110,12 @@ public class StageOlympicPopup : Stage
         if (!string.IsNullOrEmpty(UTIL.PreGetStringWithDecrypt("FirstOlympicOpen", string.Empty)))
         {
             // Parsed with the current culture, matching the ToString() used when the value was
-            // saved.
-            firstOpen = DateTime.Parse(UTIL.PreGetStringWithDecrypt("FirstOlympicOpen", string.Empty));
+            // saved. A value saved under another culture that does not parse counts as a first
+            // open.
+            if (!DateTime.TryParse(UTIL.PreGetStringWithDecrypt("FirstOlympicOpen", string.Empty), out firstOpen))
+            {
+                return true;
+            }
         }
         else
         {

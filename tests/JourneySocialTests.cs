@@ -584,6 +584,30 @@ public class JourneySocialTests
 			Assert.Equal(string.Empty, Top);
 		});
 	}
+
+	[Fact]
+	public void OlympicPopupOpensAgainAfterTheDevicesRegionChanged()
+	{
+		GameServer server = QuietLobby();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			Run(server, () =>
+			{
+				// The first open keeps its time in the date format of the device's region.
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+				Tap("sp_obj_OlympicIcon");
+				Tap("Button_Close");
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+				Tap("sp_obj_OlympicIcon");
+				Assert.True(Shown("StageOlympicPopup", "sp_obj_LastWeeklyOn"));
+			});
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 	#endregion
 
 	#region Friends
