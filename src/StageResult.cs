@@ -291,8 +291,7 @@ public class StageResult : Stage
                     SetOpenUI(pastPopup);
 
                     // The quest and bonus-item score list appears only when the player scored
-                    // something. With zero score, IngameQuestScore stays at whatever value it had
-                    // before.
+                    // something. With zero score, IngameQuestScore stays at zero.
                     if (Score > 0) {
 
                         if (GameDefine.DynamicScrollOn) {
@@ -568,11 +567,15 @@ public class StageResult : Stage
                     {
                         holderRectTransform.anchoredPosition = new Vector2(holderRectTransform.rect.x, 76 * (displayScoreQuestCount - 1));
                     }
-                    // In the non-dynamic path newlistScoreQuest is empty, so this only advances
-                    // the count.
+                    // In the non-dynamic path newlistScoreQuest is empty, so the rows of
+                    // scoreQuestList are revealed instead.
                     if (displayScoreQuestCount < newlistScoreQuest.Count)
                     {
                         newlistScoreQuest[displayScoreQuestCount].gameObject.SetActive(true);
+                    }
+                    else if (displayScoreQuestCount < scoreQuestList.GetList().Count)
+                    {
+                        scoreQuestList.GetList()[displayScoreQuestCount].gameObject.SetActive(true);
                     }
                     displayScoreQuestCount++;
                     displayElapseTime = 0f;
@@ -669,6 +672,7 @@ public class StageResult : Stage
         // values into treasureScore, which was reset above.
         Score = MonoSingleton<OngoingGameDataMgr>.instance.GetScore();
         Score = SetInitScore(OngoingGameDataMgr.ResultAccountType.Score, Score);
+        IngameQuestScore = Score > 0 ? MonoSingleton<OngoingGameDataMgr>.instance.GetIngameQuestScore() : 0;
         Levelbouse = MonoSingleton<OngoingGameDataMgr>.instance.GetLevelBonus();
 
         // Gold results show the final totals at once. Normal results show the totals before
@@ -995,7 +999,8 @@ public class StageResult : Stage
                 {
                     IconList[j].SetActive(false);
                 }
-                TreasureListObject[i].SetActive(false);
+                if (i < TreasureListObject.Count)
+                    TreasureListObject[i].SetActive(false);
             }
         }
 
