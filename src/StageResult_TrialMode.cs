@@ -212,7 +212,7 @@ public class StageResult_TrialMode : Stage
         MonoSingleton<TrialModeManager>.instance.SetDisplayedCharacter_ResultPositionHandler();
 
         // The score quest list is built only when Score is above zero. With a zero score the list
-        // stays empty and IngameQuestScore keeps its previous value.
+        // stays empty and IngameQuestScore stays at zero.
         if (!didSetOpenUI)
         {
             SetOpenUI(pastPopup);
@@ -290,6 +290,7 @@ public class StageResult_TrialMode : Stage
         treasureScore = 0;
         Score = MonoSingleton<OngoingGameDataMgr>.instance.GetScore();
         Score = SetInitScore(OngoingGameDataMgr.ResultAccountType.Score, Score);
+        IngameQuestScore = Score > 0 ? MonoSingleton<OngoingGameDataMgr>.instance.GetIngameQuestScore() : 0;
 
         Levelbouse = MonoSingleton<OngoingGameDataMgr>.instance.GetLevelBonus();
         IsLoop = false;
@@ -331,8 +332,8 @@ public class StageResult_TrialMode : Stage
 
             InGameRootController.SetActiveRoot(false);
         }
-        // Runs last, because it reads Score and treasureScore as set above. IngameQuestScore is
-        // filled later by the list setup, so it still holds its earlier value here.
+        // Runs last, because it reads Score, IngameQuestScore and treasureScore as set above.
+        // IngameQuestScore is zero when Score is zero.
         PreSetAccumulatedScore();
     }
     /// <summary>
@@ -674,8 +675,7 @@ public class StageResult_TrialMode : Stage
                     {
                         holderRectTransform.anchoredPosition = new Vector2(holderRectTransform.rect.x, (listitemScoreQuestHeight + holderSpacing) * (displayScoreQuestCount - 1));
                     }
-                    // newlistScoreQuest is filled only by the dynamic scroll path. In the other
-                    // path this check skips activation, so the rows stay hidden.
+                    // newlistScoreQuest is filled by both list setup paths, in display order.
                     if(displayScoreQuestCount < newlistScoreQuest.Count)
                     {
                         newlistScoreQuest[displayScoreQuestCount].gameObject.SetActive(true);
@@ -770,8 +770,9 @@ public class StageResult_TrialMode : Stage
                     IconList[j].SetActive(false);
                 }
                 // TreasureListObject is indexed by bonus entry. The coin and XP lists hold six
-                // slots, so more entries of one type than that would run past the end.
-                TreasureListObject[i].SetActive(false);
+                // slots; entries past them have no slot to hide.
+                if (i < TreasureListObject.Count)
+                    TreasureListObject[i].SetActive(false);
             }
         }
         NowAnimType = NowAnimType + 1;
@@ -813,6 +814,7 @@ public class StageResult_TrialMode : Stage
  #region Not using LoopScrollRect
      void SetListItemScoreQuest()
     {
+        newlistScoreQuest.Clear();
         List<OngoingGameDataMgr.ResultAccount> ScoreTreasureList = MonoSingleton<OngoingGameDataMgr>.instance.GetResultAccountList(OngoingGameDataMgr.ResultAccountType.Score);
 
         int questCount = MonoSingleton<OngoingGameDataMgr>.instance.GetIngameScoreQuestSuccess().Count;
@@ -841,6 +843,7 @@ public class StageResult_TrialMode : Stage
         for (int i = 0; i < scoreQuestList.GetList().Count; i++)
         {
             scoreQuestList.GetList()[i].gameObject.SetActive(false);
+            newlistScoreQuest.Add(scoreQuestList.GetList()[i]);
         }
         IngameQuestScore = MonoSingleton<OngoingGameDataMgr>.instance.GetIngameQuestScore();
         displayLoop = true;
