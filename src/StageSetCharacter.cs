@@ -1500,7 +1500,7 @@ public class StageSetCharacter : Stage, IDragHandler, IBeginDragHandler, IEndDra
           for (int i = 0; i < CharacterList.Count; ++i)
                CharacterList[i] = MonoSingleton<ItemTableMgr>.instance.GetItemsByType(ItemTableMgr.ItemInfo_ItemType.Character).Find(item => item.Sort == i);
 
-          ItemInfo thisInfo = CharacterList.Find(item => item.ItemId == characterIndex);
+          ItemInfo thisInfo = CharacterList.Find(item => item != null && item.ItemId == characterIndex);
 
           for (int i = 0; i < CharacterList.Count; ++i)
           {
