@@ -1202,8 +1202,10 @@ public class StageSetTreasure : ElsarixFramework.Stage
             return -1;
         else if ((GetTreasureInfo(item1)).Grade == (GetTreasureInfo(item2)).Grade && item1.UID > item2.UID)
             return -1;
-        else
+        else if ((GetTreasureInfo(item1)).Grade == (GetTreasureInfo(item2)).Grade && item1.UID == item2.UID)
             return 0;
+        else
+            return 1;
     }
     private int CompareDownTreasure(PlayerData.UserTreasureItem item1, PlayerData.UserTreasureItem item2)
     {
@@ -1214,8 +1216,10 @@ public class StageSetTreasure : ElsarixFramework.Stage
             return -1;
         else if ((GetTreasureInfo(item1)).Grade == (GetTreasureInfo(item2)).Grade && item1.UID > item2.UID)
             return -1;
-        else
+        else if ((GetTreasureInfo(item1)).Grade == (GetTreasureInfo(item2)).Grade && item1.UID == item2.UID)
             return 0;
+        else
+            return 1;
     }
 
     /// <summary>
@@ -1230,8 +1234,10 @@ public class StageSetTreasure : ElsarixFramework.Stage
             return -1;
         else if (item1.IsEvolve == item2.IsEvolve && item1.UID > item2.UID)
             return -1;
-        else
+        else if (item1.IsEvolve == item2.IsEvolve && item1.UID == item2.UID)
             return 0;
+        else
+            return 1;
     }
     private int CompareNotEvolveTreasure(PlayerData.UserTreasureItem item1, PlayerData.UserTreasureItem item2)
     {
@@ -1242,8 +1248,10 @@ public class StageSetTreasure : ElsarixFramework.Stage
             return -1;
         else if (item1.IsEvolve == item2.IsEvolve && item1.UID > item2.UID)
             return -1;
-        else
+        else if (item1.IsEvolve == item2.IsEvolve && item1.UID == item2.UID)
             return 0;
+        else
+            return 1;
     }
 
 
