@@ -27,6 +27,7 @@ public class StageSpecialShopPopup : Stage
 
 	public override void OnPopupOpened(Hashtable hash, Action<string> callback)
 	{
+		PopupCallback = callback;
 		sp_txt_Title.text = LocalizationMgr.GetMessage((int)eTextType.TEXT_SPECIAL_SHOP_TITLE);
 		ScrollRefresh();
 		SetUserInfo();
