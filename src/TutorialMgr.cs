@@ -251,7 +251,7 @@ public class TutorialMgr : MonoSingleton<TutorialMgr>, IListener
 		}
 		if (_tutorialInfo.IsLast)
 		{
-			// The completion request is sent at most once. This class never resets the flag.
+			// The completion request is sent at most once per quest. finishTutorial resets the flag.
 			if (LastServerAccept == false)
 			{
 				LastServerAccept = true;
@@ -281,6 +281,7 @@ public class TutorialMgr : MonoSingleton<TutorialMgr>, IListener
 
 		// Nulled before the callback so that it, Update and HandleEvent see no active step.
 		_tutorialInfo = null;
+		LastServerAccept = false;
 		// Character setting stays blocked until the fade callback below lifts it.
 		PlayerData.instance.forcePreventSetOnCharacter = true;
 
