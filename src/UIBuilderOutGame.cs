@@ -256,15 +256,16 @@ public class UIBuilderOutGame : UIBuilder, IListener
 				// A value of 1 means the terms were already accepted.
 				bool showTermsPopup = PlayerPrefs.GetInt("TermsOfUse_show") == 1 ? false : true;
 
-				// A positive Player_AgeGate means the age was already given. In that case
-				// Player_SetAgeTime must hold a date that DateTime.Parse can read.
+				// A positive Player_AgeGate means the age was already given, on the day that
+				// Player_SetAgeTime holds.
 				bool showAgePopup = 0 < PlayerPrefs.GetInt("Player_AgeGate") ? false : true;
 				if (showAgePopup == false)
 				{
 					DateTime resetTime = System.DateTime.UtcNow.Date;
-					DateTime setAgeTime = DateTime.Parse(PlayerPrefs.GetString("Player_SetAgeTime"));
-					// If the age was saved on today's UTC date, the age popup is shown again.
-					if (resetTime == setAgeTime)
+					DateTime setAgeTime;
+					// If the age was saved on today's UTC date, or under another region's date
+					// format that does not parse, the age popup is shown again.
+					if (!DateTime.TryParse(PlayerPrefs.GetString("Player_SetAgeTime"), out setAgeTime) || resetTime == setAgeTime)
 						showAgePopup = true;
 				}
 

@@ -112,4 +112,28 @@ public class StartTests
 			server.Stop();
 		}
 	}
+
+	[Fact]
+	public void StartAfterTheDevicesRegionChangedReachesTheLobby()
+	{
+		GameServer server = StartToLobby();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			// The age was given on a device set to Korea, which kept the day in its date format;
+			// the device is now set to the US.
+			PlayerPrefs.SetString("Player_SetAgeTime", DateTime.UtcNow.Date.ToString(new System.Globalization.CultureInfo("ko-KR")));
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+			EngineLoop.Reset();
+			Host.BuildScene();
+			Answer("StageAgePopup", "Button_OK");
+			WaitForLobby();
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+			server.Stop();
+		}
+	}
 }
