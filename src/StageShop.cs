@@ -458,8 +458,8 @@ public class StageShop : Stage, IListener
 		{
 			TabButtonOn(this.sp_obj_DiamondOn);
 			this.sp_obj_DiamondTap.SetActive(true);
-			bool flag = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_CashEvent, day);
-			if (flag)
+			bool noticeOn = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_CashEvent, day);
+			if (noticeOn)
 			{
 				UINotificationMgr.instance.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_CashEvent, day);
 			}
@@ -469,8 +469,8 @@ public class StageShop : Stage, IListener
 		{
 			TabButtonOn(this.sp_obj_GoldOn);
 			this.sp_obj_GoldTap.SetActive(true);
-			bool flag = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, day);
-			if (flag)
+			bool noticeOn = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, day);
+			if (noticeOn)
 			{
 				UINotificationMgr.instance.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_GoldEvent, day);
 			}
@@ -480,8 +480,8 @@ public class StageShop : Stage, IListener
 		{
 			TabButtonOn(this.sp_obj_HeartOn);
 			this.sp_obj_HeartTap.SetActive(true);
-			bool flag = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_HeartEvent, day);
-			if (flag)
+			bool noticeOn = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_HeartEvent, day);
+			if (noticeOn)
 			{
 				UINotificationMgr.instance.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_HeartEvent, day);
 			}
@@ -491,8 +491,8 @@ public class StageShop : Stage, IListener
 		{
 			TabButtonOn(this.sp_obj_MedalOn);
 			this.sp_obj_MedalTap.SetActive(true);
-			bool flag = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_MedalEvent, day);
-			if (flag)
+			bool noticeOn = UINotificationMgr.instance.IsNotiveOn(UINotificationMgr.PopUpNoticeType.Shop_MedalEvent, day);
+			if (noticeOn)
 			{
 				UINotificationMgr.instance.AddNotive(UINotificationMgr.PopUpNoticeType.Shop_MedalEvent, day);
 			}
