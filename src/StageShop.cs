@@ -634,33 +634,33 @@ public class StageShop : Stage, IListener
 
 	private void ScrollRefresh(TabState state)
 	{
-		int num = 0;
-		List<ShopInfo> list = new List<ShopInfo>();
-		List<GachaInfo> list2 = new List<GachaInfo>();
-		List<InAppPurchaseInfo> list3 = new List<InAppPurchaseInfo>();
+		int rowCount = 0;
+		List<ShopInfo> shopList = new List<ShopInfo>();
+		List<GachaInfo> gachaList = new List<GachaInfo>();
+		List<InAppPurchaseInfo> inAppPurchaseList = new List<InAppPurchaseInfo>();
 		ListItemManager<ListItemShop> listItemManager = null;
 		GameObject go = null;
-		List<QuestEventInfo> list5 = new List<QuestEventInfo>();
+		List<QuestEventInfo> eventQuests = new List<QuestEventInfo>();
 		switch (state)
 		{
 		case TabState.Diamond:
 		{
-			list3 = MonoSingleton<InAppPurchaseTableMgr>.instance.GetShopInAppPurchaseList(ShopTableMgr.ShopType.None);
-			num = list3.Count;
+			inAppPurchaseList = MonoSingleton<InAppPurchaseTableMgr>.instance.GetShopInAppPurchaseList(ShopTableMgr.ShopType.None);
+			rowCount = inAppPurchaseList.Count;
 			listItemManager = this.m_DiamondList;
 			go = this.sp_obj_DiamondHolder;
 			break;
 		}
 		case TabState.Draw:
 		{
-			list2 = MonoSingleton<GachaTableMgr>.instance.GetGachaList(true);
+			gachaList = MonoSingleton<GachaTableMgr>.instance.GetGachaList(true);
 			// A draw ID from 100 to 200 inclusive marks an event draw. This flag is only ever set
 			// to true here.
-			if (list2.Find((GachaInfo item) => item.GachaId >= 100 && item.GachaId <= 200) != null)
+			if (gachaList.Find((GachaInfo item) => item.GachaId >= 100 && item.GachaId <= 200) != null)
 			{
 				this.isDrawEvent = true;
 			}
-			num = list2.Count;
+			rowCount = gachaList.Count;
 			listItemManager = this.m_DrawList;
 			// When an event draw exists, the draw rows are built under the event holder instead of
 			// the normal one.
@@ -669,28 +669,28 @@ public class StageShop : Stage, IListener
 		}
 		case TabState.Gold:
 		{
-			list = MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Coin);
+			shopList = MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Coin);
 			listItemManager = this.m_GoldList;
-			num = list.Count;
+			rowCount = shopList.Count;
 			go = this.sp_obj_GoldHolder;
 			break;
 		}
 		case TabState.Heart:
 		{
-			list = MonoSingleton<ShopTableMgr>.instance.GetShopListStaminaType();
-			list3 = MonoSingleton<InAppPurchaseTableMgr>.instance.GetShopInAppPurchaseList(ShopTableMgr.ShopType.StaminaFreeCoupon);
+			shopList = MonoSingleton<ShopTableMgr>.instance.GetShopListStaminaType();
+			inAppPurchaseList = MonoSingleton<InAppPurchaseTableMgr>.instance.GetShopInAppPurchaseList(ShopTableMgr.ShopType.StaminaFreeCoupon);
 			listItemManager = this.m_HearList;
 			// The row count is the sum of both sources, matching the offset indexing in the fill
 			// loop below.
-			num = list.Count + list3.Count;
+			rowCount = shopList.Count + inAppPurchaseList.Count;
 			go = this.sp_obj_HeartHolder;
 			break;
 		}
 		case TabState.Buddy:
 		{
-			list = MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Buddy);
+			shopList = MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Buddy);
 			listItemManager = this.m_BuddyList;
-			num = list.Count;
+			rowCount = shopList.Count;
 			go = this.sp_obj_BuddyHolder;
 			break;
 		}
@@ -701,11 +701,11 @@ public class StageShop : Stage, IListener
 			foreach (KeyValuePair<long, QuestEventInfo> keyValuePair in eventQuestList)
 			{
 				QuestInfo questInfo = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(keyValuePair.Value.QuestId);
-				bool flag = MonoSingleton<PlayerData>.instance.IsClearQuest(keyValuePair.Value.QuestId);
+				bool isCleared = MonoSingleton<PlayerData>.instance.IsClearQuest(keyValuePair.Value.QuestId);
 				// Only quests whose postcondition is a limited purchase and that are not yet
 				// cleared contribute a promotion row, and only when the package table contains the
 				// matching Id.
-				if (questInfo != null && questInfo.Postcondition.Type == QuestTableMgr.PostconditionType.LimitInAppParchase && !flag)
+				if (questInfo != null && questInfo.Postcondition.Type == QuestTableMgr.PostconditionType.LimitInAppParchase && !isCleared)
 				{
 					limitPakageInAppPurchaseList = MonoSingleton<InAppPurchaseTableMgr>.instance.GetLimitPakageInAppPurchaseList();
 					if (limitPakageInAppPurchaseList != null)
@@ -713,15 +713,15 @@ public class StageShop : Stage, IListener
 						InAppPurchaseInfo inAppPurchaseInfo = limitPakageInAppPurchaseList.Find((InAppPurchaseInfo item) => item.Id == questInfo.Postcondition.Id);
 						if (inAppPurchaseInfo != null)
 						{
-							// list3 and list5 are always appended together, so index j in the fill
+							// inAppPurchaseList and eventQuests are always appended together, so index j in the fill
 							// loop pairs a purchase with its own event quest.
-							list3.Add(inAppPurchaseInfo);
-							list5.Add(keyValuePair.Value);
+							inAppPurchaseList.Add(inAppPurchaseInfo);
+							eventQuests.Add(keyValuePair.Value);
 						}
 					}
 				}
 			}
-			num = list3.Count;
+			rowCount = inAppPurchaseList.Count;
 			listItemManager = this.m_PromotionList;
 			go = this.sp_obj_PromotionHolder;
 			break;
@@ -730,14 +730,14 @@ public class StageShop : Stage, IListener
 		this.SetUILoadingIndicator(true);
 		// Surplus rows from an earlier, longer fill are cleared but kept, so a later fill can
 		// reuse them instead of adding new objects.
-		if (listItemManager.GetList().Count > num)
+		if (listItemManager.GetList().Count > rowCount)
 		{
-			for (int i = num; i < listItemManager.GetList().Count; i++)
+			for (int i = rowCount; i < listItemManager.GetList().Count; i++)
 			{
 				listItemManager.GetList()[i].Clear();
 			}
 		}
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < rowCount; j++)
 		{
 			// Rows are created lazily. The manager only grows when the reused rows run out.
 			if (listItemManager.GetList().Count <= j)
@@ -746,27 +746,27 @@ public class StageShop : Stage, IListener
 			}
 			if (state == TabState.Diamond)
 			{
-				if (list3.Count > j)
+				if (inAppPurchaseList.Count > j)
 				{
-					listItemManager.GetList()[j].Set(state, null, j + 1, null, list3[j].Type, list3[j], null);
+					listItemManager.GetList()[j].Set(state, null, j + 1, null, inAppPurchaseList[j].Type, inAppPurchaseList[j], null);
 				}
 			}
 			else if (state == TabState.Promotion)
 			{
-				if (list3.Count > j)
+				if (inAppPurchaseList.Count > j)
 				{
-					listItemManager.GetList()[j].Set(state, null, j + 1, null, list3[j].Type, list3[j], list5[j]);
+					listItemManager.GetList()[j].Set(state, null, j + 1, null, inAppPurchaseList[j].Type, inAppPurchaseList[j], eventQuests[j]);
 				}
 			}
 			else if (state == TabState.Draw)
 			{
-				if (list2.Count > j)
+				if (gachaList.Count > j)
 				{
-					listItemManager.GetList()[j].Set(state, null, j + 1, list2[j], InAppPurchaseTableMgr.InAppPurchase_Type.Cash, null, null);
+					listItemManager.GetList()[j].Set(state, null, j + 1, gachaList[j], InAppPurchaseTableMgr.InAppPurchase_Type.Cash, null, null);
 					// The event draw row is filled like the others, then its texts and cost sprite
 					// are copied onto the event banner. The row itself is hidden, so the banner is
 					// the only visible entry for it.
-					if (list2[j].GachaId >= 100 && list2[j].GachaId <= 200)
+					if (gachaList[j].GachaId >= 100 && gachaList[j].GachaId <= 200)
 					{
 						this.listItemEventDrawCache = listItemManager.GetList()[j];
 						this.listItemEventDrawCache.init();
@@ -778,13 +778,13 @@ public class StageShop : Stage, IListener
 					}
 				}
 			}
-			else if (list.Count > j)
+			else if (shopList.Count > j)
 			{
-				listItemManager.GetList()[j].Set(state, list[j], j + 1, null, InAppPurchaseTableMgr.InAppPurchase_Type.Cash, null, null);
+				listItemManager.GetList()[j].Set(state, shopList[j], j + 1, null, InAppPurchaseTableMgr.InAppPurchase_Type.Cash, null, null);
 			}
-			else if (list3.Count > j - list.Count)
+			else if (inAppPurchaseList.Count > j - shopList.Count)
 			{
-				listItemManager.GetList()[j].Set(state, null, j + 1, null, list3[j - list.Count].Type, list3[j - list.Count], null);
+				listItemManager.GetList()[j].Set(state, null, j + 1, null, inAppPurchaseList[j - shopList.Count].Type, inAppPurchaseList[j - shopList.Count], null);
 			}
 		}
 		this.SetUILoadingIndicator(false);
