@@ -302,14 +302,14 @@ public class ListItemEpisodeMapBtn : ListItem, IListener
 		}
 		// A bonus map is gated by its own episode. A regular map is gated by the previous one: Id
 		// 5 checks episode 4.
-		int num = (!MonoSingleton<EpisodeTableMgr>.instance.CheckBonusMap(this.m_ItemInfo.Id)) ? (this.m_ItemInfo.Id - 1) : this.m_ItemInfo.Id;
-		EpisodeInfo episodeInfo = MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeInfo(num);
+		int gateEpisodeId = (!MonoSingleton<EpisodeTableMgr>.instance.CheckBonusMap(this.m_ItemInfo.Id)) ? (this.m_ItemInfo.Id - 1) : this.m_ItemInfo.Id;
+		EpisodeInfo episodeInfo = MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeInfo(gateEpisodeId);
 		int achievementMaxCount = episodeInfo.AchievementMaxCount;
 		int questClearCountByEpisode = MonoSingleton<QuestTableMgr>.instance.GetQuestClearCountByEpisode(episodeInfo.Id);
-		// flag is true only when every listed open condition is found and its quest value reaches
+		// conditionsMet is true only when every listed open condition is found and its quest value reaches
 		// the postcondition. Conditions whose QuestInfo is null are skipped. An empty list means
 		// false.
-		bool flag = episodeInfo.OpenCondition.Length > 0;
+		bool conditionsMet = episodeInfo.OpenCondition.Length > 0;
 		for (int i = 0; i < episodeInfo.OpenCondition.Length; i++)
 		{
 			QuestInfo questInfo = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(episodeInfo.OpenCondition[i]);
@@ -318,14 +318,14 @@ public class ListItemEpisodeMapBtn : ListItem, IListener
 				PlayerData.UserQuest questData = MonoSingleton<PlayerData>.instance.GetQuestData(questInfo.Id);
 				if (questData == null || questData.Value < questInfo.Postcondition.Value)
 				{
-					flag = false;
+					conditionsMet = false;
 					break;
 				}
 			}
 		}
 		// The episode stays locked only when both gates fail: the quest clear count is below
 		// AchievementMaxCount and the open conditions are not met.
-		if (achievementMaxCount > questClearCountByEpisode && !flag)
+		if (achievementMaxCount > questClearCountByEpisode && !conditionsMet)
 		{
 			this.sp_obj_lock.SetActive(true);
 			this.sp_obj_lockGold.SetActive(true);
