@@ -221,11 +221,11 @@ public class ListItemEpisodeMapBtn : ListItem, IListener
 		this.sp_txt_EpisodeNum.text = this.m_ItemInfo.Id.ToString();
 		if (!GameDefine.offlineModeWithoutSelectButton)
 		{
-			if (this.m_ItemInfo.Id == 10001)
+			if (this.m_ItemInfo.Id == EpisodeTableMgr.GoldMapID)
 			{
 				this.isGoldMap = true;
 			}
-			if (this.m_ItemInfo.Id == 10002)
+			if (this.m_ItemInfo.Id == EpisodeTableMgr.BMOMapID)
 			{
 				this.isBMOMap = true;
 			}
