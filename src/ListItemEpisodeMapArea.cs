@@ -273,8 +273,8 @@ public class ListItemEpisodeMapArea : ListItem
 			this.EpisodeButtonList.Add(this.sp_obj_btnEpGold, "ListItemEpisodeMapBtn");
 			this.EpisodeButtonList.Add(this.sp_obj_btnEpBMO, "ListItemEpisodeMapBtn");
 		}
-		int num = 0;
-		// num advances even for special-map entries that are skipped. The episode table's
+		int buttonIndex = 0;
+		// buttonIndex advances even for special-map entries that are skipped. The episode table's
 		// iteration order therefore has to match the registration order of the buttons; otherwise
 		// an entry lands on the wrong slot or indexes past the list.
 		foreach (EpisodeInfo episodeInfo in MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeList().Values)
@@ -287,9 +287,9 @@ public class ListItemEpisodeMapArea : ListItem
 			}
 			if (!MonoSingleton<EpisodeTableMgr>.instance.CheckSpecialMap(episodeInfo.Id))
 			{
-				this.EpisodeButtonList.GetList()[num].SetEpisodeButton(episodeInfo, false);
+				this.EpisodeButtonList.GetList()[buttonIndex].SetEpisodeButton(episodeInfo, false);
 			}
-			num++;
+			buttonIndex++;
 		}
 		if (this.IsActiveSpecialMap() && !GameDefine.offlineModeWithoutSelectButton)
 		{
