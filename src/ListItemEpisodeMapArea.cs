@@ -203,10 +203,9 @@ public class ListItemEpisodeMapArea : ListItem
 		{
 			if (j != this.areaNum)
 			{
-				foreach (object obj in this.areaList[j].transform)
+				foreach (Transform child in this.areaList[j].transform)
 				{
-					Transform transform = (Transform)obj;
-					UnityEngine.Object.Destroy(transform.gameObject);
+					UnityEngine.Object.Destroy(child.gameObject);
 				}
 			}
 		}
