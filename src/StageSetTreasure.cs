@@ -884,7 +884,7 @@ public class StageSetTreasure : ElsarixFramework.Stage
                 if (sizetype == StageLobby.SortStringTextSize.TreasureDetailBook)
                     EvolveState = 2;
                 string formatstring = ElsarixFramework.MonoSingleton<ItemLocalizationTableMgr>.instance.GetStringFormat(ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription, info.ItemAbilityId, EvolveState);
-                string ELekstr = string.Empty;
+                string abilityLine = string.Empty;
                 // Ability entries are separated by a blank line. For example, two abilities give
                 // "▶A\n\n▶B".
                 if (i > 0)
@@ -905,17 +905,17 @@ public class StageSetTreasure : ElsarixFramework.Stage
                         // its entries equals the argument at the same position. Entries beyond the
                         // length of format are not compared. When deletformet is null, the line is
                         // never red.
-                        bool newline = true;
+                        bool highlight = true;
                         if (deletformet != null)
                         {
                             for (int j = 0; j < deletformet.Length; ++j)
                             {
                                 if (format.Length > j && format[j] != deletformet[j])
-                                    newline = false;
+                                    highlight = false;
                             }
                         }
                         else
-                            newline = false;
+                            highlight = false;
 						
                         // Japanese uses a round bullet, and other languages use an arrow. The
                         // glyph size comes from textsize.
@@ -928,14 +928,14 @@ public class StageSetTreasure : ElsarixFramework.Stage
 
                         if (!string.IsNullOrEmpty(info.AbilitySkillDescription))
                         {
-                            TryFormat(info.AbilitySkillDescription, out ELekstr, format);
+                            TryFormat(info.AbilitySkillDescription, out abilityLine, format);
                         
-                            ELekstr = SetTextSort(ELekstr, sizetype);
+                            abilityLine = SetTextSort(abilityLine, sizetype);
 
-                            if (newline) // 색 변환
-                                str += "<color=#ff0048>" + ELekstr + "</color>";
+                            if (highlight) // 색 변환
+                                str += "<color=#ff0048>" + abilityLine + "</color>";
                             else
-                                str += ELekstr;
+                                str += abilityLine;
                         }
                     }
                 }
@@ -946,11 +946,11 @@ public class StageSetTreasure : ElsarixFramework.Stage
                     else
                         str += "<size=" + textsize.ToString() + ">▶</size>";
 
-                    TryFormat(info.AbilitySkillDescription, out ELekstr, format);
+                    TryFormat(info.AbilitySkillDescription, out abilityLine, format);
 
-                    ELekstr = SetTextSort(ELekstr, sizetype);
+                    abilityLine = SetTextSort(abilityLine, sizetype);
 
-                    str += ELekstr;
+                    str += abilityLine;
                 }
 
 
