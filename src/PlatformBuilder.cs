@@ -1979,11 +1979,11 @@ public class PlatformBuilder : MonoBehaviour
             FormPatternList[patternName].SetActive(false);
         }
 
-        GameObject gameObject = FormPatternList[patternName];
+        GameObject form = FormPatternList[patternName];
         
-        if (gameObject != null)
+        if (form != null)
         {
-            Transform trans = gameObject.transform;
+            Transform trans = form.transform;
             float currentStartZ = startPos.z;
 	        
 	        // With remove set, this call deletes any overlapping queued entries and always returns
