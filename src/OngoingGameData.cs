@@ -190,7 +190,7 @@ public class OngoingGameData
             // The component is added when it is missing, so the character list can be read. A
             // freshly added component may hold no characters.
             if(stage == null)
-                stage = go.AddComponent<StageInGame>() as StageInGame;
+                stage = go.AddComponent<StageInGame>();
 
             List<ListItemInGameSwitch> listChracter = stage.m_Characterlist.GetList();
             for(int i = 0; i < listChracter.Count; i++)

@@ -515,7 +515,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
         MonoSingleton<StageMgr>.instance.SetLoadingIndicator(true, StageMgr.LoadingIndicatorLayer.Server);
 
         // The server expects the map flag as an int, 1 or 0.
-        ServerManager.Network.ChoiceCharacter((Int64)characterUID, characterID, relayCharacterID, isBMOMap ? 1 : 0, (Packet p) =>
+        ServerManager.Network.ChoiceCharacter(characterUID, characterID, relayCharacterID, isBMOMap ? 1 : 0, (Packet p) =>
         {
             MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
 

@@ -125,7 +125,7 @@ public class StageCharacterEvolution : Stage
         this.sp_txt_CharName.text = itemdata.Name;
 
         // The limit bar is always drawn full here.
-        sp_img_BreakeLimitBar.fillAmount = (float)1;
+        sp_img_BreakeLimitBar.fillAmount = 1f;
 
         // In the coin recipe, source id 1 is the gold cost; every other entry is a required item
         // and is shown in the single item slot, so with several items the last one wins.

@@ -463,7 +463,7 @@ public class StageEvolveTreasure : Stage {
                 if (success) {
                     string UseType = string.Empty;
 
-                    if ((int)price_type == (int)ItemInfo_ItemType.Coin)
+                    if (price_type == ItemInfo_ItemType.Coin)
                         UseType = "Coin";
                     else if (price_type == ItemInfo_ItemType.Cash)
                         UseType = "Cash";

@@ -211,7 +211,7 @@ public class StageGachaAndUnLockResult : Stage
              }
              // This runs whenever a valid ResultType is given, even None, so the canvas sort order
              // is set even when nothing is rebuilt.
-             BuildUI.Instance.SetCanvasSortOder(((GameObject)(gameObject)).name, false);
+             BuildUI.Instance.SetCanvasSortOder(gameObject.name, false);
          }
     }
 

@@ -177,13 +177,13 @@ public class StageItemExtract : Stage
 			
 			case "Button_Minus":
 			{
-				SelectExtractItemCount((int)-1);
+				SelectExtractItemCount(-1);
             }
 			break;
 			
 			case "Button_Plus":
 			{
-				SelectExtractItemCount((int)1);
+				SelectExtractItemCount(1);
             }
 			break;
 			

@@ -350,7 +350,7 @@ public class StageOption : Stage, IListener
 		// under-age players.
 		int AgeGate = PlayerPrefs.GetInt("Player_AgeGate");
         base.OnBtnClickEvent(go);
-        switch (((Object)go).name)
+        switch (go.name)
 		{
 			case "Button_Change":
 				{
