@@ -287,7 +287,7 @@ public class StageResult : Stage
 
                 // didSetOpenUI keeps a repeated callback from rebuilding the UI and restarting the
                 // animations. OnDisable clears it for the next showing.
-                if (p.ERROR == 0 && success && didSetOpenUI == false) {
+                if (p.ERROR == CustomNetwork.GameErrorCode.ERROR_NONE && success && didSetOpenUI == false) {
                     SetOpenUI(pastPopup);
 
                     // The quest and bonus-item score list appears only when the player scored
