@@ -211,7 +211,7 @@ public class StageGachaAndUnLockResult : Stage
              }
              // This runs whenever a valid ResultType is given, even None, so the canvas sort order
              // is set even when nothing is rebuilt.
-             BuildUI.Instance.SetCanvasSortOder(((GameObject)(gameObject)).name, false);
+             BuildUI.Instance.SetCanvasSortOder(gameObject.name, false);
          }
     }
 
@@ -347,6 +347,7 @@ public class StageGachaAndUnLockResult : Stage
                 sp_obj_Character.SetActive(true);
                 sp_obj_Gacha.SetActive(false);
                 sp_obj_MasterBuddy.SetActive(false);
+                sp_obj_GachaCharacter.SetActive(false);
                 SettingBuddyResult(m_BuddyAbilityId);
                 break;
 
