@@ -543,9 +543,7 @@ public class JourneyItemTests : IDisposable
 	public void MaterialBoughtFromTheEvolveScreenFillsItsSlot()
 	{
 		Record["materiallist"][0]["n"] = 1;
-		bool synced = false;
-		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
-		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		SyncMaterials();
 		StageEvolveTreasure evolve = OpenUpgrade<StageEvolveTreasure>("Button_Evolve", 12);
 		Assert.True(evolve.sp_obj_NotHaveSlot1.activeSelf);
 
@@ -579,6 +577,16 @@ public class JourneyItemTests : IDisposable
 	#endregion
 
 	#region Item inventory
+	/// <summary>
+	/// Reads the materials again from the server, after a test changed its record.
+	/// </summary>
+	static void SyncMaterials()
+	{
+		bool synced = false;
+		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
+		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+	}
+
 	static StageItemInven OpenItems()
 	{
 		Assert.True(Host.Tap("Button_Item"));
@@ -630,9 +638,7 @@ public class JourneyItemTests : IDisposable
 
 		// With two, one is spent and the buddy is free.
 		Record["materiallist"].Add(JsonMapper.ToObject("{\"i\":1001002,\"n\":2}"));
-		bool synced = false;
-		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
-		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		SyncMaterials();
 		Assert.True(Host.Tap("sp_btn_CarvCancel"));
 		Assert.Equal("Remove the imprint of BMO? It uses Imprint Remover x1. (You have 2, need 1)", Message());
 		Assert.True(Host.Tap("Button_Yes"));
@@ -688,9 +694,7 @@ public class JourneyItemTests : IDisposable
 	public void ItemsExtractedTogetherLeaveMysteryMaterialOut()
 	{
 		Record["materiallist"].Add(JsonMapper.ToObject("{\"i\":150002,\"n\":2}"));
-		bool synced = false;
-		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
-		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		SyncMaterials();
 		StageItemInven inventory = OpenItems();
 		Assert.True(Host.Tap("Button_ChangeMultiExtract"));
 		// Mystery material is what extraction gives, so it is not offered.
@@ -717,9 +721,7 @@ public class JourneyItemTests : IDisposable
 	public void ItemLeftAfterAnExtractIsOfferedToExtractTogether()
 	{
 		Record["materiallist"].Add(JsonMapper.ToObject("{\"i\":150002,\"n\":2}"));
-		bool synced = false;
-		MonoSingleton<PlayerDataMgr>.instance.GetMaterialList((p, success) => synced = success);
-		Assert.True(EngineLoop.RunUntil(() => synced, 10f));
+		SyncMaterials();
 		StageItemInven inventory = OpenItems();
 		TapItem(inventory, 100001);
 		Assert.True(Host.Tap("Button_Extract"));
