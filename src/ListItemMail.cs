@@ -143,6 +143,10 @@ public class ListItemMail : ListItem
             {
                 sp_txt_RewardName.gameObject.SetActive(false);
                 sp_img_Icon.gameObject.SetActive(false);
+                sp_img_CharIcon.gameObject.SetActive(false);
+                sp_obj_TiKetGacha.SetActive(false);
+                sp_btn_Collect.gameObject.SetActive(false);
+                sp_btn_Use.gameObject.SetActive(false);
             }
         }
     }
@@ -164,12 +168,12 @@ public class ListItemMail : ListItem
                 if (itemData.giftList[0].ItemId == 10 &&
                     MonoSingleton<PlayerData>.instance.m_SocialPoint + itemData.giftList[0].Number > MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialPoint"))
                 {
-                    SocialMaxCheck(LocalizationMgr.GetMessage(50070));
+                    SocialMaxCheck(LocalizationMgr.GetMessage(50070), GetMail);
                 }
                 else if (itemData.giftList[0].ItemId == 10 &&
                     MonoSingleton<PlayerData>.instance.m_TodayReceiveSocialPoint+itemData.giftList[0].Number>= MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialpointDaily"))
                 {
-                    SocialMaxCheck(LocalizationMgr.GetMessage(50097, new object[] { MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialpointDaily") }));
+                    SocialMaxCheck(LocalizationMgr.GetMessage(50097, new object[] { MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialpointDaily") }), GetMail);
                 }
                 else
                 {
@@ -181,7 +185,7 @@ public class ListItemMail : ListItem
                 if (itemData.giftList[0].ItemId == 10 &&
                     MonoSingleton<PlayerData>.instance.m_TodayReceiveSocialPoint + itemData.giftList[0].Number >= MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialpointDaily"))
                 {
-                    SocialMaxCheck(LocalizationMgr.GetMessage(50097, new object[] { MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialpointDaily") }));
+                    SocialMaxCheck(LocalizationMgr.GetMessage(50097, new object[] { MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxSocialpointDaily") }), DrawMailUse);
                 }
                 else {
                     DrawMailUse();
@@ -189,7 +193,7 @@ public class ListItemMail : ListItem
                 break;
         }
     }
-    void SocialMaxCheck(string text)
+    void SocialMaxCheck(string text, System.Action claim)
     {
         // Two-button warning. Declining leaves the mail unclaimed.
         MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash(
@@ -197,10 +201,10 @@ public class ListItemMail : ListItem
                         "Text", text),
                         new System.Action<string>((string str) =>
                         {
-                            // Only "Yes" claims. The claim always goes through GetMail.
+                            // Only "Yes" claims, the way of the button that asked.
                             if (str == "Yes")
                             {
-                                GetMail();
+                                claim();
                             }
                         }), false);
     }
@@ -366,8 +370,12 @@ public class ListItemMail : ListItem
                     }
                     if (_mainReceive != null)
                     {
+                        // Each chained reload answers; the results show once, on the last answer.
+                        int pending = _mainReceive.GetInvocationList().Length;
                         _mainReceive.Invoke((TangentFramework.HttpNetwork.Packet p2, bool success2) =>
                         {
+                            if (--pending > 0)
+                                return;
                             if (success2)
                             {
                                 if (bChangeItem)

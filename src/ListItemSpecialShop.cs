@@ -122,8 +122,7 @@ public class ListItemSpecialShop : ListItem
 	public delegate void CallBack();
 
 	/// <summary>
-	/// A null info keeps the previous offer in m_SpecialShopInfo, but the switch below reads
-	/// info.Type and needs a non-null value.
+	/// A null info keeps the previous offer in m_SpecialShopInfo.
 	/// </summary>
 	public void Set(SpecialShopInfo info, int index)
 	{
@@ -143,7 +142,7 @@ public class ListItemSpecialShop : ListItem
 
 		// Icon size is set only for some offer types; the other types keep whatever size the icon
 		// last had.
-		switch(info.Type)
+		switch(m_SpecialShopInfo.Type)
 		{
 		case SpecialShopTableMgr.SpecialShopType.Coin:
 		case SpecialShopTableMgr.SpecialShopType.Stamina:

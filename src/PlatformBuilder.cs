@@ -1458,7 +1458,9 @@ public class PlatformBuilder : MonoBehaviour
 					else if (PlayerData.instance.IsBMOEpisode && !string.IsNullOrEmpty(goalPlatformPattern))
 					{
 						//bmo일떄는 공백을 제외한 아이템 아닌 다른 아이템은 모두 제거 
-						for (int i = 0; i < m_obstacleQueue.Count; i++)
+						// The rows ahead of the BMO item row are dropped; the branch above then
+						// takes that row.
+						while (m_obstacleQueue.Count > 0)
 						{
 							row = m_obstacleQueue.Peek();
 							if (row.path1 == null)
@@ -1471,7 +1473,12 @@ public class PlatformBuilder : MonoBehaviour
 								row = m_obstacleQueue.Dequeue();
 								yield return null;
 							}
+							else
+							{
+								break;
+							}
 						}
+						continue;
 					}
 					else
 					{

@@ -828,7 +828,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         int[] DailyQuestId = Utils.ConvertToIntList(quest.dailyquestids);
                         if (quest.complaterefresh >= 2)//2인경우 7일이상 방치했을 경우 리셋을 안하기 때문에 강제 리셋
                             RefreshDailyWeeklyQuest(MonoSingleton<PlayerData>.instance.GetUserQuestListByType(PlayerData.QuestType.Weekly), quest.weeklyllist, DailyQuestId);
-                        RefreshDailyWeeklyQuest(MonoSingleton<PlayerData>.instance.GetUserQuestListByType(PlayerData.QuestType.Daily), quest.weeklyllist, DailyQuestId);
+                        RefreshDailyWeeklyQuest(MonoSingleton<PlayerData>.instance.GetUserQuestListByType(PlayerData.QuestType.Daily), quest.dailyllist, DailyQuestId);
                     }
                 }
 

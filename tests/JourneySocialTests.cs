@@ -416,6 +416,32 @@ public class JourneySocialTests
 	}
 
 	[Fact]
+	public void DrawMailOfTwoDrawsRefreshesTheMailboxOnceAndANoteOffersNoButton()
+	{
+		GameServer server = QuietLobby(s =>
+		{
+			s.Record["gachamaillist"].Add(JsonMapper.ToObject("{\"u\": 7, \"t\": 0, \"tx\": \"Two draws\", \"n\": \"GM\", \"i\": \"1,2\", \"c\": \"1,1\", \"l\": \"2050-01-01T00:00:00\"}"));
+			s.Record["maillist"].Add(JsonMapper.ToObject("{\"u\": 8, \"t\": 0, \"tx\": \"Just a note\", \"n\": \"GM\", \"i\": \"\", \"c\": \"\", \"l\": \"2050-01-01T00:00:00\"}"));
+		});
+		Run(server, () =>
+		{
+			Tap("Button_Mail");
+			ListItemMail note = Array.Find(MonoSingleton<StageMgr>.instance.GetStageObj("StageMail").GetComponentsInChildren<ListItemMail>(), row => row.sp_txt_RewardType.text == "Just a note");
+			Assert.False(note.sp_btn_Collect.gameObject.activeSelf || note.sp_btn_Use.gameObject.activeSelf);
+
+			// The draw answers once both treasures' reloads are in: one refresh of the mailbox.
+			int refreshes = 0;
+			StageMail.RefreshMail refresh = StageMail._RefreshMail;
+			StageMail._RefreshMail = (index, uid, item) => { refreshes++; refresh(index, uid, item); };
+			Tap("Button_DrawTab");
+			TapRow("StageMail", "Treasure Draw X 1", "sp_btn_Use");
+			Until(() => Top == "StageGachaAndUnLockResult");
+			Assert.Equal(1, refreshes);
+			Assert.Equal(2, MonoSingleton<PlayerData>.instance.GetUserTreasureList().Count);
+		});
+	}
+
+	[Fact]
 	public void MailboxWithTheServerGoneShowsTheNetworkError()
 	{
 		GameServer server = QuietLobby();
